@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+
+namespace PriteTro.Controls
+{
+
+    public partial class SharingTargetList : Grid
+    {
+
+        /// <summary>
+        /// A grid that holds the AppWindowListBox list.
+        /// </summary>
+        public SharingTargetList()
+        {
+            this.InitializeComponent();
+        }
+
+    }
+
+}

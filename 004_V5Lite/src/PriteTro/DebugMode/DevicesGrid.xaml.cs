@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+using System.Runtime.Versioning;
+
+namespace PriteTro.DebugMode
+{
+    /// <summary>
+    /// DevicesGrid.xaml の相互作用ロジック
+    /// </summary>
+    public partial class DevicesGrid : Grid
+    {
+        public DevicesGrid()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace PriteTro
+{
+    /// <summary>
+    /// ShareDesktopGrid.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ShareDesktopGrid : Grid
+    {
+        /// <summary>
+        /// Layout comes from XAML. ShareBaseGridVM sets the DataContext.
+        /// </summary>
+        public ShareDesktopGrid()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using libv5liteWrapper;
+
+#pragma warning disable
+
+ //
+  // V5ConferenceStatisticsInfo internal structure
+  //
+  public class V5ConferenceStatisticsInfoCli
+  {
+	  //
+    // Dalmevel statistics information.
+    // 
+    public V5DalmevelStatisticsInfoCli dalmevelStatisticsInfo;
+    //
+    // Dynamic participant order information.
+    // 
+    public V5DalmevelDynamicParticipantOrderInfoCli dalmevelDynamicParitipantOrderInfo;
+    public V5AdjusterInformationCli adjusterInformation;
+
+    /// <summary>
+    /// The statistics record starts at offset 0 of the conference record. The participant order
+    /// sits at 424 and the adjuster data at 436. Each part is copied in full, so the native record
+    /// can be freed once this constructor returns.
+    /// </summary>
+    internal unsafe V5ConferenceStatisticsInfoCli(V5ConferenceStatisticsInfo* confStatInfo)
+    {
+    
+      dalmevelStatisticsInfo = new V5DalmevelStatisticsInfoCli((V5DalmevelStatisticsInfo*)confStatInfo);
+      dalmevelDynamicParitipantOrderInfo = new V5DalmevelDynamicParticipantOrderInfoCli((V5DalmevelDynamicParticipantOrderInfo*)((sbyte*)confStatInfo + 424));
+      adjusterInformation = new V5AdjusterInformationCli((V5AdjusterInformation*)((sbyte*)confStatInfo + 436));
+    }
+
+    public V5ConferenceStatisticsInfoCli()
+    {
+    }
+  }

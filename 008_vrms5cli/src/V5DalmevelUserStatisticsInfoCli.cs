@@ -1,0 +1,55 @@
+using libv5liteWrapper;
+
+#pragma warning disable
+
+  //
+  // V5DalmevelUserStatisticsInfo internal structure
+  //
+  public class V5DalmevelUserStatisticsInfoCli
+  {
+    //
+    // Fully qualified domain name of the portal host. (Available only)
+    // 
+    public string host;
+    //
+    // Dalmevel specific id of the user.
+    // 
+    public string id;
+    //
+    // TCP port of the portal host. (Available only)
+    // 
+    public uint port;
+    //
+    // Room list.
+    // 
+    public V5DalmevelRoomStatisticsInfoCli[] roomStats;
+    //
+    // The service type. Either "Available" or "Guest".
+    // 
+    public string serviceType;
+
+    /// <summary>
+    /// The room list at 52 lies between port at 48 and serviceType at 64, so field order here does
+    /// not follow offset order.
+    /// </summary>
+    internal unsafe V5DalmevelUserStatisticsInfoCli(V5DalmevelUserStatisticsInfo* src)
+    {
+      host = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)(src)));
+      id = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 24)));
+      port = (uint)(*((int*)((sbyte*)src + 48)));
+      serviceType = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 64)));
+      {
+        var items = (V5DalmevelUserStatisticsInfo*)((sbyte*)src + 52);
+        var size = Module1.ecw((std.ga*)items);
+        roomStats = new V5DalmevelRoomStatisticsInfoCli[size];
+        for (var i = 0u; i < size; i++)
+        {
+          roomStats[i] = new V5DalmevelRoomStatisticsInfoCli(Module1.ecv((std.ga*)items, i));
+        }
+      }
+    }
+
+    public V5DalmevelUserStatisticsInfoCli()
+    {
+    }
+  }
