@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows;
 using System.Diagnostics;
 using libv5litehttpdwrapper;
-using V5ConfWrapper;
 using System.Runtime.InteropServices;
 using System.Net;
 using V5Lite;

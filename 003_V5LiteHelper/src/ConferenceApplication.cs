@@ -189,7 +189,7 @@ namespace V5LiteHelper
             switch (messageBody.Type)
             {
                 // メッセージ受信要求に対する応答
-                case V5LiteConnection.Messages.MessageTypes.V5LiteHelperConnectionInfoResponse:
+                case V5LiteConnection.Messages.MessageTypes.ConferenceConnectionInfoRequest:
                     lock (lockObj)
                     {
                         // The first response only marks the app as started; a response that

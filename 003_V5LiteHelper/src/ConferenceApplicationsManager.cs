@@ -24,11 +24,11 @@ namespace V5LiteHelper
         public event Action<ConferenceApplicationBase> ConferenceApplicationExited;
         public event Action NoticeFirstWindowStarted;
 
-        private Amplitude.AmplitudeManager amplitudeManager;
+        private AmplitudeManager amplitudeManager;
         private List<ConferenceApplication> conferenceApplications = new List<ConferenceApplication>();
         private object lockObject = new object();
         private bool isWorkingToExit;
-        public ConferenceApplicationsManager(Amplitude.AmplitudeManager amplitudeManager)
+        public ConferenceApplicationsManager(AmplitudeManager amplitudeManager)
         {
             this.amplitudeManager = amplitudeManager;
         }

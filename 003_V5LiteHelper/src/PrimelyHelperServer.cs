@@ -152,17 +152,17 @@ namespace V5LiteHelper
             switch (message.Type)
             {
                 //会議入室
-                case MessageTypes.StartConference:
+                case MessageTypes.StartConferenceRequest:
                     StartConferenceRequestHandler(message);
                     break;
 
                 //スタートチェック
-                case MessageTypes.StartCheck:
+                case MessageTypes.StartCheckRequest:
                     StartCheckRequestHandler(message);
                     break;
 
                 //アプリケーション終了
-                case MessageTypes.TerminateApp:
+                case MessageTypes.TerminateAppRequest:
                     TerminateAppRequestHandler(message);
                     break;
 

@@ -1,6 +1,5 @@
 using System.IO.Pipes;
 
-using V5LiteHelper.RoomList.AccountSetting;
 
 namespace V5LiteHelper
 {

@@ -1,5 +1,6 @@
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
+using Level = V5LiteCommon.VM5LoggingBase.Level;
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;

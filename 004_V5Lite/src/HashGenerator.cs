@@ -31,7 +31,7 @@ namespace V5Lite
          * @param  passwd パスワード
          * @return パスワードデータ
          */
-        public V5PasswdInfoCli generate(String passwd)
+        public V5PasswdInfoCli Generate(String passwd)
         {
             if (passwd == String.Empty)
             {

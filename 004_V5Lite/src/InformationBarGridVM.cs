@@ -35,7 +35,7 @@ namespace V5Lite
 
         public InformationBarGridVM(RXLibVM5 rxLibVM5)
         {
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[In] InformationBarGridVM");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[In] InformationBarGridVM");
 
             this.rxLibVM5 = rxLibVM5;
 
@@ -82,7 +82,7 @@ namespace V5Lite
                 .Where(x => !x)
                 .Subscribe(x => this.RemoveInformationBarItem(InformationBarType.START_DESKTOP_SHARE));
 
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] InformationBarGridVM");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] InformationBarGridVM");
         }
 
         ~InformationBarGridVM()
@@ -112,7 +112,7 @@ namespace V5Lite
 
         public void AddInformationBarItem(InformationBarLevel level, InformationBarType type, string msg)
         {
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[In] AddInformationBarItem Levlel : {0}, Type : {1}, Message : {2}", level, type, msg);
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[In] AddInformationBarItem Levlel : {0}, Type : {1}, Message : {2}", level, type, msg);
 
             // Removing first keeps at most one item per type, so a repeated add moves that type to
             // the front with the new message.
@@ -126,12 +126,12 @@ namespace V5Lite
             // item.
             this.IsShow.Value = true;
 
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] AddInformationBarItem");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] AddInformationBarItem");
         }
 
         public void RemoveInformationBarItem(InformationBarType type)
         {
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[In] RemoveInformationBarItem Type : {0}", type);
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[In] RemoveInformationBarItem Type : {0}", type);
 
             // Walks backwards so RemoveAt does not shift the items still to be checked.
             for (int i = this.informationList.Count - 1; i >= 0; i--)
@@ -149,16 +149,16 @@ namespace V5Lite
 
             this.ReloadInformationBar();
 
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] RemoveInformationBarItem");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] RemoveInformationBarItem");
         }
 
         private void ReloadInformationBar()
         {
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[In] ReloadInformationBar");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[In] ReloadInformationBar");
 
             if (this.informationList.Count <= 0)
             {
-                Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] ReloadInformationBar informationList is Empty");
+                Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] ReloadInformationBar informationList is Empty");
                 return;
             }
 
@@ -177,7 +177,7 @@ namespace V5Lite
                 this.Background.Value = Color.FromRgb(255, 80, 80);
             }
 
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] ReloadInformationBar");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] ReloadInformationBar");
         }
 
         public class InformationBarItem

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System.Windows;
-using Vrms.Rms.Legacy;
 
 namespace V5Lite
 {

@@ -12,12 +12,8 @@ namespace V5Lite
     using Reactive.Bindings;
     using Reactive.Bindings.Extensions;
     using V5Lite.Layout;
-    using V5Lite.Layout.SubLayout;
-    using V5Lite.Layout.SubLayoutInitialSize;
-    using V5Lite.Models.ContentsSharingFeature;
-    using V5Lite.Models.WhiteboardFeature;
-    using V5Lite.Models.ConferenceFeature;
-    using V5Lite.Models.ConferenceFeature.ConferenceInformation;
+    using static V5Lite.Models.WhiteboardFeature;
+    using static V5Lite.Models.ConferenceFeature;
     using V5Lite.Whiteboard.Body;
     using V5LiteCommon;
     using V5LiteCommon.Logging;

@@ -6,12 +6,10 @@ using System.Windows.Media;
 using vrms5cli;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using VRMS5LiteConnection;
 using System.Reactive.Linq;
 using V5LiteCommon;
 using V5LiteCommon.Logging;
 
-using V5LiteCommon.IOC;
 using V5Lite.Models;
 
 namespace V5Lite

@@ -44,7 +44,7 @@ namespace V5Lite
 
         public ParticipantListGridVM(RXLibVM5 rxLibVM5)
         {
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[In] ParticipantListGridVM");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[In] ParticipantListGridVM");
 
             this.rxLibVM5 = rxLibVM5;
 
@@ -95,7 +95,7 @@ namespace V5Lite
                 rxLibVM5.AmplitudeManager.SetEventType("Setting - Turn Off All Users Mic");
             }).AddTo(Disposable);
 
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] ParticipantVideoVM");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] ParticipantVideoVM");
         }
 
         ~ParticipantListGridVM()

@@ -1,3 +1,4 @@
+using Level = V5LiteCommon.VM5LoggingBase.Level;
 using System;
 using System.Reactive.Linq;
 using System.Windows;

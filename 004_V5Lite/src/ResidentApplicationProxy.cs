@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
+using System.Windows.Threading;
 using V5LiteConnection;
 using V5LiteConnection.Messages;
 
@@ -13,6 +14,73 @@ namespace V5Lite
     class ResidentApplicationProxy
     {
         /// <summary>
+        /// 会議への接続方法（常駐アプリケーションから受け取る entryMethod の文字列に対応）
+        /// </summary>
+        public enum ConferenceEntryMethod
+        {
+            ConferenceRoomEnterWindow,      ///< 入室画面を表示する（"https"|"http"|未指定）
+            SkipConferenceRoomEnterWindow,  ///< 入室画面を表示せずに入室する（"conf"）
+            Rejoin,                         ///< 再接続（"rejoin"）
+        }
+
+        /// <summary>
+        /// 会議前接続情報
+        /// </summary>
+        public class ConferenceConnectionInfo
+        {
+            public string Token { get; set; }
+            public string PortalURI { get; set; }
+            public ConferenceEntryMethod EntryMethod { get; set; }
+            public string DefaultDisplayName { get; set; }
+            public string Password { get; set; }
+            public V5PasswdInfoCli PasswordInfo { get; set; }
+            public string EventDataUserId { get; set; }
+        }
+
+        /// <summary>
+        /// 共有専用モードの会議前接続情報
+        /// </summary>
+        public class SharingConferenceConnectionInfo
+        {
+            public string Token { get; set; }
+            public string PortalURI { get; set; }
+            public ConferenceEntryMethod EntryMethod { get; set; }
+            public V5PasswdInfoCli PasswordInfo { get; set; }
+            public string EventDataUserId { get; set; }
+        }
+
+        /// <summary>
+        /// entryMethod の文字列を接続方法に変換します。
+        /// </summary>
+        public static ConferenceEntryMethod ToConferenceEntryMethod(string entryMethod)
+        {
+            switch (entryMethod)
+            {
+                case "conf":
+                    return ConferenceEntryMethod.SkipConferenceRoomEnterWindow;
+                case "rejoin":
+                    return ConferenceEntryMethod.Rejoin;
+                default:
+                    return ConferenceEntryMethod.ConferenceRoomEnterWindow;
+            }
+        }
+
+        /// <summary>
+        /// パスワードとハッシュ情報からパスワード情報を作ります。パスワードが無い場合はnullです。
+        /// </summary>
+        public static V5PasswdInfoCli ToPasswordInfo(string password, string passwordHashType, uint passwordHashCount, string passwordSalt)
+        {
+            if (string.IsNullOrEmpty(password)) return null;
+
+            V5PasswdInfoCli info = new V5PasswdInfoCli();
+            info.passwd = password;
+            info.hashType = (passwordHashType == "sha1") ? vrms5cli.V5HashType_tag.V5_HASH_TYPE_SHA1 : vrms5cli.V5HashType_tag.V5_HASH_TYPE_RAW;
+            info.hashCount = passwordHashCount;
+            info.salt = passwordSalt;
+            return info;
+        }
+
+        /// <summary>
         /// Parameterless delegate type for the UI notifications. Dispatcher.BeginInvoke takes a
         /// Delegate, and a lambda cannot be passed to it directly, so each lambda is first assigned
         /// to this type.
@@ -20,6 +88,10 @@ namespace V5Lite
         private delegate void EventSendDelegate();
 
         private ClientConnection m_clientConnection = null;  ///< 常駐アプリケーションとのコネクション
+        /// <summary>
+        /// Events are raised on the thread that created the proxy (the UI thread in App).
+        /// </summary>
+        private readonly Dispatcher m_dispatcher = Dispatcher.CurrentDispatcher;
         /// <summary>
         /// Each outgoing message gets one second. A send that runs over is reported through
         /// OnSendMessageTimeout as a ConnectionError and is not thrown to the caller.
@@ -44,7 +116,17 @@ namespace V5Lite
         /// <summary>
         /// ConferenceConnectionInforResponceの受信時に呼ばれます。
         /// </summary>
-        public event Action<String, String> ConferenceConnectionInfoReceived;
+        public event Action<ConferenceConnectionInfo> ConferenceConnectionInfoReceived;
+
+        /// <summary>
+        /// SharingConferenceConnectionInfoResponceの受信時に呼ばれます。
+        /// </summary>
+        public event Action<SharingConferenceConnectionInfo> SharingConferenceConnectionInfoReceived;
+
+        /// <summary>
+        /// RejoinConferenceResponseの受信時に呼ばれます。
+        /// </summary>
+        public event Action RejoinConferenceResponseReceived;
 
         /// <summary>
         /// ApplyBandWidthSettingsOrderの受信時に呼ばれます。
@@ -72,7 +154,7 @@ namespace V5Lite
 
             // Open handlers are attached before BeginOpen so that a completion reported right away
             // is not missed.
-            m_clientConnection = new ClientConnection(address);
+            m_clientConnection = new ClientConnection(address, Logging.Instance.Logger);
             AddClientConnectionOpenDelegates();
             m_clientConnection.BeginOpen();
         }
@@ -110,6 +192,42 @@ namespace V5Lite
             // ConferenceConnectionInfoReceived. Throws InvalidOperationException before Open or
             // after Release.
             SendMessage(MessageBody.ConferenceConnectionInfoRequest());
+        }
+
+        /// <summary>
+        /// 帯域幅が管理者に指定されていることを通知します。
+        /// </summary>
+        public void SendSpecifiedBandWidthInfo()
+        {
+            SendMessage(MessageBody.SpecifiedBandWidthInfo());
+        }
+
+        /// <summary>
+        /// ビデオ最大表示数が変更できないことを通知します。
+        /// </summary>
+        public void SendCannotChangeMaxNumberOfVideo()
+        {
+            SendMessage(MessageBody.CannotChangeMaxNumberOfVideo());
+        }
+
+        /// <summary>
+        /// 会議への再接続を要求します。
+        /// </summary>
+        public void SendRejoinConferenceRequest(string appMode, string portalServerUrl, string token, V5PasswdInfoCli passwordInfo)
+        {
+            string passwd = (passwordInfo != null) ? passwordInfo.passwd : string.Empty;
+            string hashType = (passwordInfo != null && passwordInfo.hashType == vrms5cli.V5HashType_tag.V5_HASH_TYPE_SHA1) ? "sha1" : "raw";
+            string salt = (passwordInfo != null) ? passwordInfo.salt : string.Empty;
+            uint hashCount = (passwordInfo != null) ? passwordInfo.hashCount : 0;
+            SendMessage(MessageBody.RejoinConferenceRequest(appMode, portalServerUrl, token, passwd, hashType, salt, hashCount));
+        }
+
+        /// <summary>
+        /// 最初の画面が表示されたことを通知します。
+        /// </summary>
+        public void SendNoticeFirstWindowStarted()
+        {
+            SendMessage(MessageBody.NoticeFirstWindowStarted());
         }
 
         /// <summary>
@@ -176,7 +294,7 @@ namespace V5Lite
         /// 常駐アプリケーションからのメッセージ受信に成功した時に呼ばれます。
         /// </summary>
         /// <param name="messageBody">受信したメッセージ</param>
-        private void OnClientConnectionMessageReceived(MessageBody messageBody)
+        internal void OnClientConnectionMessageReceived(MessageBody messageBody)
         {
             // Runs on the connection's receive thread, not the UI thread. Types not listed below
             // are logged and ignored.
@@ -186,6 +304,12 @@ namespace V5Lite
             {
                 case MessageTypes.ConferenceConnectionInfoResponce:
                     ConferenceConnectionInfoResponceHandler(messageBody);
+                    break;
+                case MessageTypes.SharingConferenceConnectionInfoResponce:
+                    SharingConferenceConnectionInfoResponceHandler(messageBody);
+                    break;
+                case MessageTypes.RejoinConferenceResponse:
+                    RejoinConferenceResponseHandler(messageBody);
                     break;
                 case MessageTypes.ApplyBandWidthSettingsOrder:
                     ApplyBandWidthSettingsOrderHandler(messageBody);
@@ -225,14 +349,80 @@ namespace V5Lite
 
             if (token == null || portalURI == null) throw new System.ServiceModel.CommunicationException();
 
+            ConferenceConnectionInfo info = new ConferenceConnectionInfo()
+            {
+                Token = token,
+                PortalURI = portalURI,
+                EntryMethod = ToConferenceEntryMethod(messageBody.GetParameter(MessageParameterKeys.ENTRY_METHOD) as String),
+                DefaultDisplayName = messageBody.GetParameter(MessageParameterKeys.DEFAULT_DISPLAY_NAME) as String,
+                Password = messageBody.GetParameter(MessageParameterKeys.PASSWORD) as String,
+                PasswordInfo = ToPasswordInfo(messageBody),
+                EventDataUserId = messageBody.GetParameter(MessageParameterKeys.EVENT_DATA_USER_ID) as String,
+            };
+
             EventSendDelegate del = null;
             if (ConferenceConnectionInfoReceived != null)
             {
-                // The lambda captures token and portalURI, so the UI thread later receives the
-                // values read here.
-                if (del == null) del = () => ConferenceConnectionInfoReceived(token, portalURI);
+                // The lambda captures the info, so the UI thread later receives the values read
+                // here.
+                if (del == null) del = () => ConferenceConnectionInfoReceived(info);
                 BeginInvoke(del);
             }
+        }
+
+        /// <summary>
+        /// 共有専用モードの会議前接続情報の受信を処理します。
+        /// </summary>
+        /// <param name="messageBody">受信したメッセージ</param>
+        private void SharingConferenceConnectionInfoResponceHandler(MessageBody messageBody)
+        {
+            ValidateMessageBody(messageBody, MessageTypes.SharingConferenceConnectionInfoResponce);
+
+            // A first start carries empty token and URI; the entry window then logs in by PIN.
+            SharingConferenceConnectionInfo info = new SharingConferenceConnectionInfo()
+            {
+                Token = messageBody.GetParameter(MessageParameterKeys.TOKEN) as String,
+                PortalURI = messageBody.GetParameter(MessageParameterKeys.PORTAL_URI) as String,
+                EntryMethod = ToConferenceEntryMethod(messageBody.GetParameter(MessageParameterKeys.ENTRY_METHOD) as String),
+                PasswordInfo = ToPasswordInfo(messageBody),
+                EventDataUserId = messageBody.GetParameter(MessageParameterKeys.EVENT_DATA_USER_ID) as String,
+            };
+
+            EventSendDelegate del = null;
+            if (SharingConferenceConnectionInfoReceived != null)
+            {
+                if (del == null) del = () => SharingConferenceConnectionInfoReceived(info);
+                BeginInvoke(del);
+            }
+        }
+
+        /// <summary>
+        /// 再接続要求への応答を処理します。
+        /// </summary>
+        /// <param name="messageBody">受信したメッセージ</param>
+        private void RejoinConferenceResponseHandler(MessageBody messageBody)
+        {
+            ValidateMessageBody(messageBody, MessageTypes.RejoinConferenceResponse);
+
+            EventSendDelegate del = null;
+            if (RejoinConferenceResponseReceived != null)
+            {
+                if (del == null) del = () => RejoinConferenceResponseReceived();
+                BeginInvoke(del);
+            }
+        }
+
+        /// <summary>
+        /// メッセージのパスワードとハッシュ情報からパスワード情報を作ります。
+        /// </summary>
+        private static V5PasswdInfoCli ToPasswordInfo(MessageBody messageBody)
+        {
+            object hashCount = messageBody.GetParameter(MessageParameterKeys.PASSWORD_HASH_COUNT);
+            return ToPasswordInfo(
+                messageBody.GetParameter(MessageParameterKeys.PASSWORD) as String,
+                messageBody.GetParameter(MessageParameterKeys.PASSWORD_HASH_TYPE) as String,
+                (hashCount is uint) ? (uint)hashCount : 0,
+                messageBody.GetParameter(MessageParameterKeys.PASSWORD_SALT) as String);
         }
 
         /// <summary>
@@ -309,9 +499,8 @@ namespace V5Lite
         private void BeginInvoke(EventSendDelegate del)
         {
             // Queued at normal priority and returns at once, so handlers run later on the UI
-            // thread in the order they were posted. Requires a running WPF Application; otherwise
-            // Application.Current is null.
-            Application.Current.Dispatcher.BeginInvoke(del);
+            // thread in the order they were posted.
+            m_dispatcher.BeginInvoke(del);
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System.Collections.Generic;
 using V5Lite.Models;
-using V5Lite.Models.SettingsFeature;
+using static V5Lite.Models.SettingsFeature;
 using System.Diagnostics;
 using System.Reactive.Linq;
 using System;

@@ -6,7 +6,6 @@ using V5Lite.Models;
 using V5LiteCommon.Properties;
 using System.Windows;
 using Xceed.Wpf.Toolkit;
-using V5LiteConnection.Properties;
 using V5LiteCommon;
 using System;
 using Reactive.Bindings.Extensions;

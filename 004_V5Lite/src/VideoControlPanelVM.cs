@@ -2,8 +2,6 @@ using System;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using Reactive.Bindings;
-using Amplitude;
-using Logging;
 using V5LiteCommon.Properties;
 using V5Lite.Layout;
 using System.Reactive.Disposables;

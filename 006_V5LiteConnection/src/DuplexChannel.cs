@@ -42,8 +42,7 @@ namespace V5LiteConnection
         public event Action<MessageBody> OnMessageSent;
 
         /// <summary>
-        /// Raised only when channel.BeginSend itself throws a TimeoutException. A timeout reported
-        /// when the send completes is not observed, because SendCallback never calls EndSend.
+        /// Raised when the send times out, whether BeginSend or EndSend reports it.
         /// </summary>
         public event Action<MessageBody> OnSendMessageTimeout;
 
@@ -383,11 +382,33 @@ namespace V5LiteConnection
         void SendCallback(IAsyncResult ar)
         {
             Logger.Debug("DuplexChannel#SendCallback");
-            // EndSend is not called here, so errors from the completed send never reach
-            // OnSendError.
+            var messageBody = ar.AsyncState as MessageBody;
+            try
+            {
+                var sendingChannel = channel;
+                if (sendingChannel != null)
+                {
+                    sendingChannel.EndSend(ar);
+                }
+            }
+            catch (TimeoutException)
+            {
+                Logger.Warning("DuplexChannel#SendCallback Timeout");
+                if (OnSendMessageTimeout != null)
+                {
+                    OnSendMessageTimeout(messageBody);
+                }
+                return;
+            }
+            catch (CommunicationException ce)
+            {
+                Logger.Warning("DuplexChannel#SendCallback CommunicationException error: {0}", ce.Message);
+                RaiseSendErrorEvent(ce, messageBody);
+                return;
+            }
             if (OnMessageSent != null)
             {
-                OnMessageSent(ar.AsyncState as MessageBody);
+                OnMessageSent(messageBody);
             }
         }
 

@@ -705,8 +705,7 @@ namespace V5LiteConnection
                 if (channelListener != null)
                 {
                     channelListener.OnOpened -= OnListenerOpened;
-                    // Detaching a handler that was never attached is harmless for C# events.
-                    channelListener.OnOpenTimeout -= OnChannelOpenTimeout;
+                    channelListener.OnOpenTimeout -= OnListenerOpenTimeout;
                 }
             }
         }

@@ -10,11 +10,11 @@ using libv5liteWrapper;
 	  //
     // Dalmevel statistics information.
     // 
-    public V5DalmevelStatisticsInfoCli dalmevelStatisticsInfo;
+    public V5VidyoStatisticsInfoCli vidyoStatisticsInfo;
     //
     // Dynamic participant order information.
     // 
-    public V5DalmevelDynamicParticipantOrderInfoCli dalmevelDynamicParitipantOrderInfo;
+    public V5VidyoDynamicParticipantOrderInfoCli vidyoDynamicParitipantOrderInfo;
     public V5AdjusterInformationCli adjusterInformation;
 
     /// <summary>
@@ -25,8 +25,8 @@ using libv5liteWrapper;
     internal unsafe V5ConferenceStatisticsInfoCli(V5ConferenceStatisticsInfo* confStatInfo)
     {
     
-      dalmevelStatisticsInfo = new V5DalmevelStatisticsInfoCli((V5DalmevelStatisticsInfo*)confStatInfo);
-      dalmevelDynamicParitipantOrderInfo = new V5DalmevelDynamicParticipantOrderInfoCli((V5DalmevelDynamicParticipantOrderInfo*)((sbyte*)confStatInfo + 424));
+      vidyoStatisticsInfo = new V5VidyoStatisticsInfoCli((V5DalmevelStatisticsInfo*)confStatInfo);
+      vidyoDynamicParitipantOrderInfo = new V5VidyoDynamicParticipantOrderInfoCli((V5DalmevelDynamicParticipantOrderInfo*)((sbyte*)confStatInfo + 424));
       adjusterInformation = new V5AdjusterInformationCli((V5AdjusterInformation*)((sbyte*)confStatInfo + 436));
     }
 

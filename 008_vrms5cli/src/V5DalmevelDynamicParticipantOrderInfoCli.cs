@@ -6,7 +6,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelDynamicParticipantOrderInfo internal structure
   //
-  public class V5DalmevelDynamicParticipantOrderInfoCli
+  public class V5VidyoDynamicParticipantOrderInfoCli
   {
     //
     // List of participants with current order.
@@ -17,7 +17,7 @@ using libv5liteWrapper;
     /// Names come out in the order the native list holds them. That order is what this type
     /// reports, so do not sort the array.
     /// </summary>
-    internal unsafe V5DalmevelDynamicParticipantOrderInfoCli(V5DalmevelDynamicParticipantOrderInfo* src)
+    internal unsafe V5VidyoDynamicParticipantOrderInfoCli(V5DalmevelDynamicParticipantOrderInfo* src)
     {
       {
         var size = Module1.edi((std.cd*)src);
@@ -31,7 +31,7 @@ using libv5liteWrapper;
 	  }
     }
 
-    public V5DalmevelDynamicParticipantOrderInfoCli()
+    public V5VidyoDynamicParticipantOrderInfoCli()
     {
     }
   }

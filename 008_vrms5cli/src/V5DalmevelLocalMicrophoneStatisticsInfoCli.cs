@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelLocalMicrophoneStatisticsInfo internal structure
   //
-  public class V5DalmevelLocalMicrophoneStatisticsInfoCli
+  public class V5VidyoLocalMicrophoneStatisticsInfoCli
   {
     /// <summary>
     /// Audio processing figures, copied as raw uints with no scaling.
@@ -24,7 +24,7 @@ using libv5liteWrapper;
     public string name;
     public uint noiseSuppressionSnr;
     public uint numberOfChannels;
-    public V5DalmevelRemoteSpeakerStreamStatisticsInfoCli[] remoteSpeakerStreams;
+    public V5VidyoRemoteSpeakerStreamStatisticsInfoCli[] remoteSpeakerStreams;
     public uint sampleRateMeasured;
     public uint sampleRateSet;
 
@@ -32,7 +32,7 @@ using libv5liteWrapper;
     /// Strings sit at 12, 36 and 60, each 24 bytes. The remote speaker list at 92 takes 12 bytes,
     /// which is why sampleRateMeasured starts at 104 and not 92.
     /// </summary>
-    internal unsafe V5DalmevelLocalMicrophoneStatisticsInfoCli(V5DalmevelLocalMicrophoneStatisticsInfo* src)
+    internal unsafe V5VidyoLocalMicrophoneStatisticsInfoCli(V5DalmevelLocalMicrophoneStatisticsInfo* src)
     {
       aecEchoCoupling = (uint)(*((int*)(src)));
       agcAverageGain = (uint)(*((int*)((sbyte*)src + 4)));
@@ -49,15 +49,15 @@ using libv5liteWrapper;
         // empty array.
         var items = (V5DalmevelLocalMicrophoneStatisticsInfo*)((sbyte*)src + 92);
         var size = Module1.ecs((std.fy*)items);
-        remoteSpeakerStreams = new V5DalmevelRemoteSpeakerStreamStatisticsInfoCli[size];
+        remoteSpeakerStreams = new V5VidyoRemoteSpeakerStreamStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          remoteSpeakerStreams[i] = new V5DalmevelRemoteSpeakerStreamStatisticsInfoCli(Module1.ecr((std.fy*)items, i));
+          remoteSpeakerStreams[i] = new V5VidyoRemoteSpeakerStreamStatisticsInfoCli(Module1.ecr((std.fy*)items, i));
         }
       }
     }
 
-    public V5DalmevelLocalMicrophoneStatisticsInfoCli()
+    public V5VidyoLocalMicrophoneStatisticsInfoCli()
     {
     }
   }

@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelLocalSpeakerStatisticsInfo internal structure
   //
-  public class V5DalmevelLocalSpeakerStatisticsInfoCli
+  public class V5VidyoLocalSpeakerStatisticsInfoCli
   {
     /// <summary>
     /// The measured and configured sample rates are kept apart so the two can be compared.
@@ -27,7 +27,7 @@ using libv5liteWrapper;
     /// <summary>
     /// A single int comes first, then three 24-byte strings from 4 to 76, then three ints.
     /// </summary>
-    internal unsafe V5DalmevelLocalSpeakerStatisticsInfoCli(V5DalmevelLocalSpeakerStatisticsInfo* src)
+    internal unsafe V5VidyoLocalSpeakerStatisticsInfoCli(V5DalmevelLocalSpeakerStatisticsInfo* src)
     {
       bitsPerSample = (uint)(*((int*)(src)));
       format = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 4)));
@@ -38,7 +38,7 @@ using libv5liteWrapper;
       sampleRateSet = (uint)(*((int*)((sbyte*)src + 84)));
     }
 
-    public V5DalmevelLocalSpeakerStatisticsInfoCli()
+    public V5VidyoLocalSpeakerStatisticsInfoCli()
     {
     }
   }

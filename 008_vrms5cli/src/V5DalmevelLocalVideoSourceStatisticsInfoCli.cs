@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelLocalVideoSourceStatisticsInfo internal structure
   //
-  public class V5DalmevelLocalVideoSourceStatisticsInfoCli
+  public class V5VidyoLocalVideoSourceStatisticsInfoCli
   {
     /// <summary>
     /// Capture format string.
@@ -21,12 +21,12 @@ using libv5liteWrapper;
     // Dalmevel specific id of the video source.
     // 
     public string id;
-    public V5DalmevelLocalRendererStreamStatisticsInfoCli[] localRendererStreams;
+    public V5VidyoLocalRendererStreamStatisticsInfoCli[] localRendererStreams;
     //
     // The video source friendly name.
     // 
     public string name;
-    public V5DalmevelRemoteRendererStreamStatisticsInfoCli[] remoteRendererStreams;
+    public V5VidyoRemoteRendererStreamStatisticsInfoCli[] remoteRendererStreams;
     public uint targetBitRate;
     //
     // Total number of frames captured.
@@ -38,7 +38,7 @@ using libv5liteWrapper;
     /// The string slots at 44 and 80 are 24 bytes each, and the lists at 68 and 104 are 12 bytes
     /// each. targetBitRate, totalFrames and width follow at 116 to 124.
     /// </summary>
-    internal unsafe V5DalmevelLocalVideoSourceStatisticsInfoCli(V5DalmevelLocalVideoSourceStatisticsInfo* src)
+    internal unsafe V5VidyoLocalVideoSourceStatisticsInfoCli(V5DalmevelLocalVideoSourceStatisticsInfo* src)
     {
       format = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)(src)));
       frameIntervalMeasured = (ulong)(*((long*)((sbyte*)src + 24)));
@@ -54,24 +54,24 @@ using libv5liteWrapper;
         // size and element accessor.
         var items = (V5DalmevelLocalVideoSourceStatisticsInfo*)((sbyte*)src + 68);
         var size = Module1.edg((std.gf*)items);
-        localRendererStreams = new V5DalmevelLocalRendererStreamStatisticsInfoCli[size];
+        localRendererStreams = new V5VidyoLocalRendererStreamStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          localRendererStreams[i] = new V5DalmevelLocalRendererStreamStatisticsInfoCli(Module1.edf((std.gf*)items, i));
+          localRendererStreams[i] = new V5VidyoLocalRendererStreamStatisticsInfoCli(Module1.edf((std.gf*)items, i));
         }
       }
       {
         var items = (V5DalmevelLocalVideoSourceStatisticsInfo*)((sbyte*)src + 104);
         var size = Module1.ecu((std.fz*)items);
-        remoteRendererStreams = new V5DalmevelRemoteRendererStreamStatisticsInfoCli[size];
+        remoteRendererStreams = new V5VidyoRemoteRendererStreamStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          remoteRendererStreams[i] = new V5DalmevelRemoteRendererStreamStatisticsInfoCli(Module1.ect((std.fz*)items, i));
+          remoteRendererStreams[i] = new V5VidyoRemoteRendererStreamStatisticsInfoCli(Module1.ect((std.fz*)items, i));
         }
       }
     }
 
-    public V5DalmevelLocalVideoSourceStatisticsInfoCli()
+    public V5VidyoLocalVideoSourceStatisticsInfoCli()
     {
     }
   }

@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelParticipantStatisticsInfo internal structure
   //
-  public class V5DalmevelParticipantStatisticsInfoCli
+  public class V5VidyoParticipantStatisticsInfoCli
   {
     /// <summary>
     /// Display name of the participant, read from the start of the native record.
@@ -22,15 +22,15 @@ using libv5liteWrapper;
     //
     // Remote camera video source stats.
     // 
-    public V5DalmevelRemoteVideoSourceStatisticsInfoCli[] remoteCameraStats;
+    public V5VidyoRemoteVideoSourceStatisticsInfoCli[] remoteCameraStats;
     //
     // Remote microphone stats.
     // 
-    public V5DalmevelRemoteMicrophoneStatisticsInfoCli[] remoteMicrophoneStats;
+    public V5VidyoRemoteMicrophoneStatisticsInfoCli[] remoteMicrophoneStats;
     //
     // Remote window share stats.
     // 
-    public V5DalmevelRemoteVideoSourceStatisticsInfoCli[] remoteWindowShareStats;
+    public V5VidyoRemoteVideoSourceStatisticsInfoCli[] remoteWindowShareStats;
     public string userId;
 
     /// <summary>
@@ -38,7 +38,7 @@ using libv5liteWrapper;
     /// the native layout exactly. Strings sit in 24-byte slots (0, 24, 48, 108) and the three lists
     /// in 12-byte slots (72, 84, 96). Nothing is kept pointing at native memory afterwards.
     /// </summary>
-    internal unsafe V5DalmevelParticipantStatisticsInfoCli(V5DalmevelParticipantStatisticsInfo* src)
+    internal unsafe V5VidyoParticipantStatisticsInfoCli(V5DalmevelParticipantStatisticsInfo* src)
     {
       displayName = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)(src)));
       id = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 24)));
@@ -49,34 +49,34 @@ using libv5liteWrapper;
         // An empty native list yields an empty array, never null.
         var items = (V5DalmevelParticipantStatisticsInfo*)((sbyte*)src + 72);
         var size = Module1.ede((std.ge*)items);
-        remoteCameraStats = new V5DalmevelRemoteVideoSourceStatisticsInfoCli[size];
+        remoteCameraStats = new V5VidyoRemoteVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          remoteCameraStats[i] = new V5DalmevelRemoteVideoSourceStatisticsInfoCli(Module1.edd((std.ge*)items, i));
+          remoteCameraStats[i] = new V5VidyoRemoteVideoSourceStatisticsInfoCli(Module1.edd((std.ge*)items, i));
         }
       }
       {
         // Microphone entries are a different native list type, so they go through edc and edb.
         var items = (V5DalmevelParticipantStatisticsInfo*)((sbyte*)src + 84);
         var size = Module1.edc((std.gd*)items);
-        remoteMicrophoneStats = new V5DalmevelRemoteMicrophoneStatisticsInfoCli[size];
+        remoteMicrophoneStats = new V5VidyoRemoteMicrophoneStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          remoteMicrophoneStats[i] = new V5DalmevelRemoteMicrophoneStatisticsInfoCli(Module1.edb((std.gd*)items, i));
+          remoteMicrophoneStats[i] = new V5VidyoRemoteMicrophoneStatisticsInfoCli(Module1.edb((std.gd*)items, i));
         }
       }
       {
         var items = (V5DalmevelParticipantStatisticsInfo*)((sbyte*)src + 96);
         var size = Module1.ede((std.ge*)items);
-        remoteWindowShareStats = new V5DalmevelRemoteVideoSourceStatisticsInfoCli[size];
+        remoteWindowShareStats = new V5VidyoRemoteVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          remoteWindowShareStats[i] = new V5DalmevelRemoteVideoSourceStatisticsInfoCli(Module1.edd((std.ge*)items, i));
+          remoteWindowShareStats[i] = new V5VidyoRemoteVideoSourceStatisticsInfoCli(Module1.edd((std.ge*)items, i));
         }
       }
     }
 
-    public V5DalmevelParticipantStatisticsInfoCli()
+    public V5VidyoParticipantStatisticsInfoCli()
     {
     }
   }

@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelRateShaperStatisticsInfo internal structure
   //
-  public class V5DalmevelRateShaperStatisticsInfoCli
+  public class V5VidyoRateShaperStatisticsInfoCli
   {
     //
     // Average packet delay(microsecond) for normal packets.
@@ -32,7 +32,7 @@ using libv5liteWrapper;
     /// Five consecutive 4-byte counters, 20 bytes in all. The room record reads three of these back
     /// to back at 304, 324 and 344.
     /// </summary>
-    internal unsafe V5DalmevelRateShaperStatisticsInfoCli(V5DalmevelRateShaperStatisticsInfo* src)
+    internal unsafe V5VidyoRateShaperStatisticsInfoCli(V5DalmevelRateShaperStatisticsInfo* src)
     {
       // Each value is read as a signed int and cast to uint, so the bit pattern is kept and a
       // native value above int.MaxValue is not lost.
@@ -43,7 +43,7 @@ using libv5liteWrapper;
       packetsRetransmit = (uint)(*((int*)((sbyte*)src + 16)));
     }
 
-    public V5DalmevelRateShaperStatisticsInfoCli()
+    public V5VidyoRateShaperStatisticsInfoCli()
     {
     }
   }

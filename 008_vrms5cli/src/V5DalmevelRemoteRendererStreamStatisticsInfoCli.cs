@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelRemoteRendererStreamStatisticsInfo internal structure
   //
-  public class V5DalmevelRemoteRendererStreamStatisticsInfoCli
+  public class V5VidyoRemoteRendererStreamStatisticsInfoCli
   {
     /// <summary>
     /// Video codec counters. The names follow the native fields, and no units are given for them.
@@ -41,7 +41,7 @@ using libv5liteWrapper;
     /// sendNetworkRtt at 104, which are 8 bytes. The gap from 52 to 56 keeps the 8-byte value
     /// aligned.
     /// </summary>
-    internal unsafe V5DalmevelRemoteRendererStreamStatisticsInfoCli(V5DalmevelRemoteRendererStreamStatisticsInfo* src)
+    internal unsafe V5VidyoRemoteRendererStreamStatisticsInfoCli(V5DalmevelRemoteRendererStreamStatisticsInfo* src)
     {
       codecFir = (uint)(*((int*)(src)));
       codecIFrames = (uint)(*((int*)((sbyte*)src + 4)));
@@ -63,7 +63,7 @@ using libv5liteWrapper;
       width = (uint)(*((int*)((sbyte*)src + 112)));
     }
 
-    public V5DalmevelRemoteRendererStreamStatisticsInfoCli()
+    public V5VidyoRemoteRendererStreamStatisticsInfoCli()
     {
     }
   }

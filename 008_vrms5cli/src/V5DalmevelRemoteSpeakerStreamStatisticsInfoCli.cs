@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelRemoteSpeakerStreamStatisticsInfo internal structure
   //
-  public class V5DalmevelRemoteSpeakerStreamStatisticsInfoCli
+  public class V5VidyoRemoteSpeakerStreamStatisticsInfoCli
   {
     public uint bitsPerSample;
     public uint codecDtx;
@@ -30,7 +30,7 @@ using libv5liteWrapper;
     /// Two int fields come first, then the codec name string at 8 and the speaker name at 36. The
     /// round trip time is an 8-byte signed value at 72.
     /// </summary>
-    internal unsafe V5DalmevelRemoteSpeakerStreamStatisticsInfoCli(V5DalmevelRemoteSpeakerStreamStatisticsInfo* src)
+    internal unsafe V5VidyoRemoteSpeakerStreamStatisticsInfoCli(V5DalmevelRemoteSpeakerStreamStatisticsInfo* src)
     {
       bitsPerSample = (uint)(*((int*)(src)));
       codecDtx = (uint)(*((int*)((sbyte*)src + 4)));
@@ -43,7 +43,7 @@ using libv5liteWrapper;
       sendNetworkRtt = (long)(*((long*)((sbyte*)src + 72)));
     }
 
-    public V5DalmevelRemoteSpeakerStreamStatisticsInfoCli()
+    public V5VidyoRemoteSpeakerStreamStatisticsInfoCli()
     {
     }
   }

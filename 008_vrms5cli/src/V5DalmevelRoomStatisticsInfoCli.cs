@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelRoomStatisticsInfo internal structure
   //
-  public class V5DalmevelRoomStatisticsInfoCli
+  public class V5VidyoRoomStatisticsInfoCli
   {
     //
     // How much bandwidth is still left on the colibri imposed by the
@@ -30,15 +30,15 @@ using libv5liteWrapper;
     //
     // Application bandwidth statistics
     // 
-    public V5DalmevelBandwidthStatisticsInfoCli bandwidthApp;
+    public V5VidyoBandwidthStatisticsInfoCli bandwidthApp;
     //
     // Media(audio) bandwidth statistics
     // 
-    public V5DalmevelBandwidthStatisticsInfoCli bandwidthAudio;
+    public V5VidyoBandwidthStatisticsInfoCli bandwidthAudio;
     //
     // Media(video) bandwidth statistics
     // 
-    public V5DalmevelBandwidthStatisticsInfoCli bandwidthVideo;
+    public V5VidyoBandwidthStatisticsInfoCli bandwidthVideo;
     //
     // Call (portal) id of the room.
     // 
@@ -71,19 +71,19 @@ using libv5liteWrapper;
     //
     // Participant list.
     // 
-    public V5DalmevelParticipantStatisticsInfoCli[] participantStats;
+    public V5VidyoParticipantStatisticsInfoCli[] participantStats;
     //
     // Application rate shaper statistics
     // 
-    public V5DalmevelRateShaperStatisticsInfoCli rateShaperApp;
+    public V5VidyoRateShaperStatisticsInfoCli rateShaperApp;
     //
     // Media(audio) rate shaper statistics
     // 
-    public V5DalmevelRateShaperStatisticsInfoCli rateShaperAudio;
+    public V5VidyoRateShaperStatisticsInfoCli rateShaperAudio;
     //
     // Media(video) rate shaper statistics
     // 
-    public V5DalmevelRateShaperStatisticsInfoCli rateShaperVideo;
+    public V5VidyoRateShaperStatisticsInfoCli rateShaperVideo;
     //
     // The total bit rate the DalmevelClient can receive from the DalmevelRouter.
     // 
@@ -109,14 +109,14 @@ using libv5liteWrapper;
     // are coming from.
     // 
     public uint staticSources;
-    public V5DalmevelMediaConnectionTransportStatisticsInfoCli[] transportInformation;
+    public V5VidyoMediaConnectionTransportStatisticsInfoCli[] transportInformation;
 
     /// <summary>
     /// Fixed offsets into the native room record. The three bandwidth blocks take 48 bytes each
     /// (16, 64, 112), so strings start at 160. The rate shaper blocks are 20 bytes apart. A layout
     /// change on the native side silently corrupts every field after it.
     /// </summary>
-    internal unsafe V5DalmevelRoomStatisticsInfoCli(V5DalmevelRoomStatisticsInfo* src)
+    internal unsafe V5VidyoRoomStatisticsInfoCli(V5DalmevelRoomStatisticsInfo* src)
     {
       availableDecodeBwPercent = (uint)(*((int*)(src)));
       availableDecodeCpuPercent = (uint)(*((int*)((sbyte*)src + 4)));
@@ -143,36 +143,36 @@ using libv5liteWrapper;
       staticSources = (uint)(*((int*)((sbyte*)src + 424)));
       // The nested bandwidth and rate shaper objects copy from inside this record, not from
       // separate allocations.
-      bandwidthApp = new V5DalmevelBandwidthStatisticsInfoCli((V5DalmevelBandwidthStatisticsInfo*)((sbyte*)src + 16));
-      bandwidthAudio = new V5DalmevelBandwidthStatisticsInfoCli((V5DalmevelBandwidthStatisticsInfo*)((sbyte*)src + 64));
-      bandwidthVideo = new V5DalmevelBandwidthStatisticsInfoCli((V5DalmevelBandwidthStatisticsInfo*)((sbyte*)src + 112));
+      bandwidthApp = new V5VidyoBandwidthStatisticsInfoCli((V5VidyoBandwidthStatisticsInfo*)((sbyte*)src + 16));
+      bandwidthAudio = new V5VidyoBandwidthStatisticsInfoCli((V5VidyoBandwidthStatisticsInfo*)((sbyte*)src + 64));
+      bandwidthVideo = new V5VidyoBandwidthStatisticsInfoCli((V5VidyoBandwidthStatisticsInfo*)((sbyte*)src + 112));
       {
         // Each participant is converted in turn, including its own camera, microphone and share
         // lists, so the cost grows with the number of participants times their streams.
         var items = (V5DalmevelRoomStatisticsInfo*)((sbyte*)src + 292);
         var size = Module1.eda((std.gc*)items);
-        participantStats = new V5DalmevelParticipantStatisticsInfoCli[size];
+        participantStats = new V5VidyoParticipantStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          participantStats[i] = new V5DalmevelParticipantStatisticsInfoCli(Module1.ecz((std.gc*)items, i));
+          participantStats[i] = new V5VidyoParticipantStatisticsInfoCli(Module1.ecz((std.gc*)items, i));
         }
       }
-      rateShaperApp = new V5DalmevelRateShaperStatisticsInfoCli((V5DalmevelRateShaperStatisticsInfo*)((sbyte*)src + 304));
-      rateShaperAudio = new V5DalmevelRateShaperStatisticsInfoCli((V5DalmevelRateShaperStatisticsInfo*)((sbyte*)src + 324));
-      rateShaperVideo = new V5DalmevelRateShaperStatisticsInfoCli((V5DalmevelRateShaperStatisticsInfo*)((sbyte*)src + 344));
+      rateShaperApp = new V5VidyoRateShaperStatisticsInfoCli((V5DalmevelRateShaperStatisticsInfo*)((sbyte*)src + 304));
+      rateShaperAudio = new V5VidyoRateShaperStatisticsInfoCli((V5DalmevelRateShaperStatisticsInfo*)((sbyte*)src + 324));
+      rateShaperVideo = new V5VidyoRateShaperStatisticsInfoCli((V5DalmevelRateShaperStatisticsInfo*)((sbyte*)src + 344));
       {
         // Transport entries sit last in the record, at offset 428.
         var items = (V5DalmevelRoomStatisticsInfo*)((sbyte*)src + 428);
         var size = Module1.ecy((std.gb*)items);
-        transportInformation = new V5DalmevelMediaConnectionTransportStatisticsInfoCli[size];
+        transportInformation = new V5VidyoMediaConnectionTransportStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          transportInformation[i] = new V5DalmevelMediaConnectionTransportStatisticsInfoCli(Module1.ecx((std.gb*)items, i));
+          transportInformation[i] = new V5VidyoMediaConnectionTransportStatisticsInfoCli(Module1.ecx((std.gb*)items, i));
         }
       }
     }
 
-    public V5DalmevelRoomStatisticsInfoCli()
+    public V5VidyoRoomStatisticsInfoCli()
     {
     }
   }

@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelStatisticsInfo internal structure
   //
-  public class V5DalmevelStatisticsInfoCli
+  public class V5VidyoStatisticsInfoCli
   {
     //
     // Dalmevel VC WebRTC library application tag. v60012 for 6.0.1.2. v0 if telemetry is turned off.
@@ -48,23 +48,23 @@ using libv5liteWrapper;
     //
     // Local camera video source stats.
     // 
-    public V5DalmevelLocalVideoSourceStatisticsInfoCli[] localCameraStats;
+    public V5VidyoLocalVideoSourceStatisticsInfoCli[] localCameraStats;
     //
     // Local microphone stats.
     // 
-    public V5DalmevelLocalMicrophoneStatisticsInfoCli[] localMicrophoneStats;
+    public V5VidyoLocalMicrophoneStatisticsInfoCli[] localMicrophoneStats;
     //
     // Local speaker stats.
     // 
-    public V5DalmevelLocalSpeakerStatisticsInfoCli[] localSpeakerStats;
+    public V5VidyoLocalSpeakerStatisticsInfoCli[] localSpeakerStats;
     //
     // Local Monitor video source stats.
     // 
-    public V5DalmevelLocalVideoSourceStatisticsInfoCli[] localMonitorStats;
+    public V5VidyoLocalVideoSourceStatisticsInfoCli[] localMonitorStats;
     //
     // Local window share stats.
     // 
-    public V5DalmevelLocalVideoSourceStatisticsInfoCli[] localWindowShareStats;
+    public V5VidyoLocalVideoSourceStatisticsInfoCli[] localWindowShareStats;
     //
     // Latency of login process in ms.
     // 
@@ -126,11 +126,11 @@ using libv5liteWrapper;
     //
     // User list.
     // 
-    public V5DalmevelUserStatisticsInfoCli[] userStats;
+    public V5VidyoUserStatisticsInfoCli[] userStats;
     //
     // Virtual video source stats.
     // 
-    public V5DalmevelLocalVideoSourceStatisticsInfoCli[] virtualVideoSourceStats;
+    public V5VidyoLocalVideoSourceStatisticsInfoCli[] virtualVideoSourceStats;
 
     /// <summary>
     /// This is the root of the statistics tree, and building it walks every nested list at once.
@@ -139,7 +139,7 @@ using libv5liteWrapper;
     /// embeds this one at offset 0 and places more data from 424 onward, so this layout must end
     /// before 424.
     /// </summary>
-    internal unsafe V5DalmevelStatisticsInfoCli(V5DalmevelStatisticsInfo* src)
+    internal unsafe V5VidyoStatisticsInfoCli(V5DalmevelStatisticsInfo* src)
     {
       applicationTag = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)(src)));
       buildTag = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 24)));
@@ -169,70 +169,70 @@ using libv5liteWrapper;
         // so all of them go through ecq and ecp.
         var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 152);
         var size = Module1.ecq((std.fx*)items);
-        localCameraStats = new V5DalmevelLocalVideoSourceStatisticsInfoCli[size];
+        localCameraStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          localCameraStats[i] = new V5DalmevelLocalVideoSourceStatisticsInfoCli(Module1.ecp((std.fx*)items, i));
+          localCameraStats[i] = new V5VidyoLocalVideoSourceStatisticsInfoCli(Module1.ecp((std.fx*)items, i));
         }
       }
       {
         var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 164);
         var size = Module1.eco((std.fw*)items);
-        localMicrophoneStats = new V5DalmevelLocalMicrophoneStatisticsInfoCli[size];
+        localMicrophoneStats = new V5VidyoLocalMicrophoneStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          localMicrophoneStats[i] = new V5DalmevelLocalMicrophoneStatisticsInfoCli(Module1.ecn((std.fw*)items, i));
+          localMicrophoneStats[i] = new V5VidyoLocalMicrophoneStatisticsInfoCli(Module1.ecn((std.fw*)items, i));
         }
       }
       {
         var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 176);
         var size = Module1.ecm((std.fv*)items);
-        localSpeakerStats = new V5DalmevelLocalSpeakerStatisticsInfoCli[size];
+        localSpeakerStats = new V5VidyoLocalSpeakerStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          localSpeakerStats[i] = new V5DalmevelLocalSpeakerStatisticsInfoCli(Module1.ecl((std.fv*)items, i));
+          localSpeakerStats[i] = new V5VidyoLocalSpeakerStatisticsInfoCli(Module1.ecl((std.fv*)items, i));
         }
       }
       {
         var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 188);
         var size = Module1.ecq((std.fx*)items);
-        localMonitorStats = new V5DalmevelLocalVideoSourceStatisticsInfoCli[size];
+        localMonitorStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          localMonitorStats[i] = new V5DalmevelLocalVideoSourceStatisticsInfoCli(Module1.ecp((std.fx*)items, i));
+          localMonitorStats[i] = new V5VidyoLocalVideoSourceStatisticsInfoCli(Module1.ecp((std.fx*)items, i));
         }
       }
       {
         var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 200);
         var size = Module1.ecq((std.fx*)items);
-        localWindowShareStats = new V5DalmevelLocalVideoSourceStatisticsInfoCli[size];
+        localWindowShareStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          localWindowShareStats[i] = new V5DalmevelLocalVideoSourceStatisticsInfoCli(Module1.ecp((std.fx*)items, i));
+          localWindowShareStats[i] = new V5VidyoLocalVideoSourceStatisticsInfoCli(Module1.ecp((std.fx*)items, i));
         }
       }
       {
         // Users hold rooms, and rooms hold participants, so this loop converts most of the tree.
         var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 400);
         var size = Module1.eck((std.fu*)items);
-        userStats = new V5DalmevelUserStatisticsInfoCli[size];
+        userStats = new V5VidyoUserStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          userStats[i] = new V5DalmevelUserStatisticsInfoCli(Module1.ecj((std.fu*)items, i));
+          userStats[i] = new V5VidyoUserStatisticsInfoCli(Module1.ecj((std.fu*)items, i));
         }
       }
       {
         var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 412);
         var size = Module1.ecq((std.fx*)items);
-        virtualVideoSourceStats = new V5DalmevelLocalVideoSourceStatisticsInfoCli[size];
+        virtualVideoSourceStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          virtualVideoSourceStats[i] = new V5DalmevelLocalVideoSourceStatisticsInfoCli(Module1.ecp((std.fx*)items, i));
+          virtualVideoSourceStats[i] = new V5VidyoLocalVideoSourceStatisticsInfoCli(Module1.ecp((std.fx*)items, i));
         }
       }
     }
 
-    public V5DalmevelStatisticsInfoCli()
+    public V5VidyoStatisticsInfoCli()
     {
     }
   }

@@ -5,7 +5,7 @@ using libv5liteWrapper;
   //
   // V5DalmevelUserStatisticsInfo internal structure
   //
-  public class V5DalmevelUserStatisticsInfoCli
+  public class V5VidyoUserStatisticsInfoCli
   {
     //
     // Fully qualified domain name of the portal host. (Available only)
@@ -22,7 +22,7 @@ using libv5liteWrapper;
     //
     // Room list.
     // 
-    public V5DalmevelRoomStatisticsInfoCli[] roomStats;
+    public V5VidyoRoomStatisticsInfoCli[] roomStats;
     //
     // The service type. Either "Available" or "Guest".
     // 
@@ -32,7 +32,7 @@ using libv5liteWrapper;
     /// The room list at 52 lies between port at 48 and serviceType at 64, so field order here does
     /// not follow offset order.
     /// </summary>
-    internal unsafe V5DalmevelUserStatisticsInfoCli(V5DalmevelUserStatisticsInfo* src)
+    internal unsafe V5VidyoUserStatisticsInfoCli(V5DalmevelUserStatisticsInfo* src)
     {
       host = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)(src)));
       id = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 24)));
@@ -41,15 +41,15 @@ using libv5liteWrapper;
       {
         var items = (V5DalmevelUserStatisticsInfo*)((sbyte*)src + 52);
         var size = Module1.ecw((std.ga*)items);
-        roomStats = new V5DalmevelRoomStatisticsInfoCli[size];
+        roomStats = new V5VidyoRoomStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
         {
-          roomStats[i] = new V5DalmevelRoomStatisticsInfoCli(Module1.ecv((std.ga*)items, i));
+          roomStats[i] = new V5VidyoRoomStatisticsInfoCli(Module1.ecv((std.ga*)items, i));
         }
       }
     }
 
-    public V5DalmevelUserStatisticsInfoCli()
+    public V5VidyoUserStatisticsInfoCli()
     {
     }
   }

@@ -72,7 +72,6 @@ namespace d
             AppDomain.CurrentDomain.ProcessExit += value;
         }
 
-        [PrePrepareMethod]
         [SecurityCritical]
         private void SingletonDomainUnload(object source, EventArgs arguments)
         {

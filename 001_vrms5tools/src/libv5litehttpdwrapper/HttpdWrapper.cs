@@ -40,6 +40,25 @@ namespace libv5litehttpdwrapper
         /// </summary>
         private readonly RequestListenerHandle requestListener = new RequestListenerHandle();
         private readonly EventSinkHandle m_v5HttpdEventSink = new EventSinkHandle();
+        private readonly HttpdService service;
+
+        public HttpdWrapper(IV5HttpdEventSinkCli eventSink)
+        {
+            service = new HttpdService(eventSink);
+        }
+
+        /// <summary>
+        /// Starts the local web service on the given port; join requests and alive checks go to the sink.
+        /// </summary>
+        public V5HTTPDStart HTTPDStart(int port)
+        {
+            return service.Start(port);
+        }
+
+        public void HTTPDStop()
+        {
+            service.Stop();
+        }
 
         public void Reset()
         {
@@ -58,6 +77,7 @@ namespace libv5litehttpdwrapper
                 {
                     // The event sink is released before the listener, and the nested finally
                     // blocks still release the listener if releasing the sink throws.
+                    service.Dispose();
                     try { m_v5HttpdEventSink.Dispose(); } finally {
                         try { requestListener.Dispose(); } finally
                         {

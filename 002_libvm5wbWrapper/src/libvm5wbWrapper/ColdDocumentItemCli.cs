@@ -20,6 +20,44 @@ namespace libvm5wbWrapper
 		/// ネイティブのC++/CLIclassのポインタ(thumbnail data)
 		/// </summary>
 		private readonly ColdThumbnailHandle m_ColdThumbnail;
+
+		private readonly string m_DocumentID;
+		private readonly string m_Title;
+		private readonly string m_Owner;
+		private readonly bool m_IsOwner;
+		private readonly ulong m_Timestamp;
+		// Native thumbnail callback of this item
+		internal readonly ThumbnailEventCallbackBase ThumbnailCallback;
+
+		private readonly PageEditorCli m_Thumbnail;
+
+		internal unsafe ColdDocumentItemCli(string documentID, string title, string owner, bool isOwner, ulong timestamp, PageEditorCli thumbnail)
+		{
+			m_Thumbnail = thumbnail;
+			m_DocumentID = documentID;
+			m_Title = title;
+			m_Owner = owner;
+			m_IsOwner = isOwner;
+			m_Timestamp = timestamp;
+			m_ColdDocumentItem = new ColdDocumentHandle(null);
+			m_ColdThumbnail = new ColdThumbnailHandle(null);
+			ThumbnailCallback = new ThumbnailEventCallbackCli(this);
+		}
+
+		public string DocumentID { get { return m_DocumentID; } }
+		public string Title { get { return m_Title; } }
+		public string Owner { get { return m_Owner; } }
+		public bool IsOwner { get { return m_IsOwner; } }
+		/// <summary>Unix time (seconds) of the last update.</summary>
+		public ulong Timestamp { get { return m_Timestamp; } }
+
+		/// <summary>
+		/// The answer comes through OnGetThumbnailSuccess (the document's first page) or OnGetThumbnailFailed.
+		/// </summary>
+		public void GetThumbnail()
+		{
+			ThumbnailCallback.OnCallback(m_Thumbnail);
+		}
         /// <summary>
         /// On success the handler receives the page editor. Failure carries no arguments.
         /// </summary>
@@ -64,6 +102,17 @@ namespace libvm5wbWrapper
 			public ThumbnailEventCallbackCli(ColdDocumentItemCli docuemntItem)
 			{
                 this.m_DocuemntItem = new ColdDocumentItemWeakRef(docuemntItem);
+			}
+
+			public override void OnCallback(PageEditorCli thumbnail)
+			{
+				ColdDocumentItemCli item = this.m_DocuemntItem.Target;
+				if (item == null)
+					return;
+				if (thumbnail != null)
+					item.raise_OnGetThumbnailSuccess(thumbnail);
+				else
+					item.raise_OnGetThumbnailFailed();
 			}
 		}
 		public void Visit()

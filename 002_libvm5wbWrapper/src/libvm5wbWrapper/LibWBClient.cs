@@ -21,10 +21,114 @@ namespace libvm5wbWrapper
         }
 
         /// <summary>
+        /// 初始化白板客户端DLL（日志目录、日志文件轮换大小与个数、日志级别）。
+        /// </summary>
+        public static void Initialize(string logDirectory, uint rotateFileSize, uint rotateFileCount, WhiteboardLogLevel_tag logLevel)
+        {
+            WhiteboardEngine.Initialize(logDirectory, rotateFileSize, rotateFileCount, logLevel);
+        }
+
+        /// <summary>
+        /// 构造函数。
+        /// </summary>
+        /// <param name="eventSinkClis">事件接收器（共享文档通知）。</param>
+        /// <param name="downloader">页面内容下载器。</param>
+        /// <param name="dispatcher">托管层调度器。</param>
+        public LibWBClient(EventISinkClis eventSinkClis, IDownloaderCli downloader, System.Windows.Threading.Dispatcher dispatcher)
+        {
+            m_Dispatcher = dispatcher;
+            m_Downloader = downloader;
+            m_WhiteboardClient = new WhiteboardClientHandle();
+            m_WBEventSink = new WhiteboardEventSink();
+            m_Engine = new WhiteboardEngine(eventSinkClis.iWBEventSinkCli, downloader);
+            RegisterUnmanagedCallbacks();
+            RegisterManagedCallbacks();
+        }
+
+        /// <summary>
+        /// 白板引擎（请求的执行者）。
+        /// </summary>
+        private readonly WhiteboardEngine m_Engine;
+
+        public virtual void ConnectToPotalServer(string url, string conferenceID, string token)
+        {
+            m_Engine.ConnectToPortalServer(url, conferenceID, token);
+        }
+
+        public virtual void ConnectToLiveServer(string url, string conferenceID, string token, string participantID)
+        {
+            m_Engine.ConnectToLiveServer(url, conferenceID, token, participantID);
+        }
+
+        public virtual void ReconnectToLiveServer()
+        {
+            m_Engine.ReconnectToLiveServer();
+        }
+
+        public virtual void DisconnectToPortalServer()
+        {
+            m_Engine.DisconnectFromPortalServer();
+        }
+
+        public virtual void CloseWhiteboardConnection()
+        {
+            m_Engine.CloseConnection();
+        }
+
+        public virtual bool HandWritingRequest()
+        {
+            return m_Engine.HandWriting();
+        }
+
+        public virtual void DocumentUploadRequest(string title, string path,
+            ILibWBClient.OnDocumentUploadSuccessDelegate onSuccess,
+            ILibWBClient.OnDocumentUploadFailedDelegate onFailed)
+        {
+            // 每次上传都有各自的响应回调。
+            m_Engine.UploadDocument(title, path, new NotifyDocumentUploadResponseEventCallbackCli(this, onSuccess, onFailed));
+        }
+
+        public virtual bool StartShareDocumentRequest(string documentID)
+        {
+            return m_Engine.StartShareDocument(documentID);
+        }
+
+        public virtual bool UnshareDocumentRequest(string documentID)
+        {
+            return m_Engine.UnshareDocument(documentID);
+        }
+
+        public virtual void OpenDocumentRequest(string documentID)
+        {
+            m_Engine.OpenDocument(documentID);
+        }
+
+        public virtual void UpdateColdDocumentList()
+        {
+            m_Engine.UpdateColdDocumentList();
+        }
+
+        public virtual void StartSketchBook()
+        {
+            m_Engine.StartSketchBook();
+        }
+
+        /// <summary>
         /// 将本地回调函数注册到非托管动态链接库。
         /// </summary>
         private void RegisterUnmanagedCallbacks()
         {
+            m_Engine.ColdListCallback = new ColdDocumentListUpdateEventCallbackCli(this);
+            m_Engine.HotListCallback = new HotDocumentListUpdateEventCallbackCli(this);
+            m_Engine.WillOpenDocumentCallback = new WillOpenDocumentRecieveEventCallbackCli(this);
+            m_Engine.CreationFailedCallback = new NoticeDocumentCreationFailedEventCallbackCli(this);
+            m_Engine.OpenDocumentCallback = new NotifyOpenDocumentResponseEventCallbackCli(this);
+            m_Engine.StartShareCallback = new NotifyStartShareDocumentResponseCallbackCli(this);
+            m_Engine.UnshareCallback = new NotifyUnshareDocumentResponseCallbackCli(this);
+            m_Engine.SketchBookCallback = new OpenSketchBookResponseCallbackCli(this);
+            m_Engine.BecomePublisherCallback = new BecomePublisherEventCallbackCli(this);
+            m_Engine.DisconnectCallback = new DisconnectToLiveServerEventCallbackCli(this);
+            m_Engine.ConnectFailedCallback = new ConnectFailedToLiveServerEventCallbackCli(this);
         }
 
         /// <summary>
@@ -54,6 +158,21 @@ namespace libvm5wbWrapper
                 // does not keep the whole client alive.
                 m_LibWBClient = new WeakWBClientRef(libWBClient);
             }
+
+            /// <summary>
+            /// 处理冷文档列表更新的回调函数。
+            /// </summary>
+            public override void OnCallback(bool success, System.Collections.Generic.IList<ColdDocumentItemCli> documents)
+            {
+                LibWBClient libWBClient = m_LibWBClient.Target;
+                if (libWBClient != null)
+                {
+                    if (success)
+                        libWBClient.raise_OnColdDocumentListUpdateSuccess(new ColdDocumentItemListCli(documents));
+                    else
+                        libWBClient.raise_OnColdDocumentListUpdateFailed();
+                }
+            }
         }
 
         /// <summary>
@@ -73,6 +192,18 @@ namespace libvm5wbWrapper
             public HotDocumentListUpdateEventCallbackCli(LibWBClient libWBClient)
             {
                 m_LibWBClient = new WeakWBClientRef(libWBClient);
+            }
+
+            /// <summary>
+            /// 处理热文档列表更新的回调函数。
+            /// </summary>
+            public override void OnCallback(System.Collections.Generic.IList<HotDocumentItemCli> documents)
+            {
+                LibWBClient libWBClient = m_LibWBClient.Target;
+                if (libWBClient != null)
+                {
+                    libWBClient.raise_OnHotDocumentListUpdate(new HotDocumentItemListCli(documents));
+                }
             }
         }
 
@@ -135,6 +266,18 @@ namespace libvm5wbWrapper
             {
                 m_LibWBClient = new WeakWBClientRef(libWBClient);
             }
+
+            /// <summary>
+            /// 处理收到即将打开的文档的回调函数。
+            /// </summary>
+            public override void OnCallback(string oldDocumentID, string newDocumentID)
+            {
+                LibWBClient libWBClient = m_LibWBClient.Target;
+                if (libWBClient != null)
+                {
+                    libWBClient.raise_OnWillOpenDocumentRecieve(oldDocumentID, newDocumentID);
+                }
+            }
         }
 
         /// <summary>
@@ -172,6 +315,26 @@ namespace libvm5wbWrapper
                 // fields. Handlers subscribed to the client's events are not used for it.
                 m_OnSuccess = onSuccess;
                 m_OnFailed = onFailed;
+            }
+
+            /// <summary>
+            /// 处理文档上传响应的回调函数。成功时传文档ID，失败时传原因。
+            /// </summary>
+            public override void OnCallback(bool success, string documentIDOrReason, string title)
+            {
+                LibWBClient libWBClient = m_LibWBClient.Target;
+                if (libWBClient != null)
+                {
+                    if (success)
+                    {
+                        if (m_OnSuccess != null)
+                            m_OnSuccess(documentIDOrReason, title);
+                    }
+                    else if (m_OnFailed != null)
+                    {
+                        m_OnFailed(documentIDOrReason, title);
+                    }
+                }
             }
         }
 
@@ -213,6 +376,18 @@ namespace libvm5wbWrapper
             {
                 m_LibWBClient = new WeakWBClientRef(libWBClient);
             }
+
+            /// <summary>
+            /// 处理文档创建失败通知的回调函数。
+            /// </summary>
+            public override void OnCallback(string reason, string title)
+            {
+                LibWBClient libWBClient = m_LibWBClient.Target;
+                if (libWBClient != null)
+                {
+                    libWBClient.raise_OnNoticeDocumentCreationFailed(reason, title);
+                }
+            }
         }
 
         /// <summary>
@@ -239,7 +414,7 @@ namespace libvm5wbWrapper
             /// 处理通知打开文档响应事件的回调函数。
             /// </summary>
             /// <param name="success">打开文档是否成功，若成功，则该值为 <c>true</c> ；反之则为 <c>false</c>。</param>
-            public virtual void OnCallback(
+            public override void OnCallback(
                 [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool success)
             {
                 // The helper holds the client only weakly. Once the client has been collected,
@@ -303,7 +478,7 @@ namespace libvm5wbWrapper
             /// 处理通知开始共享文档响应事件的回调函数。
             /// </summary>
             /// <param name="success">开始共享文档是否成功，若成功，则该值为 <c>true</c> ；反之则为 <c>false</c>。</param>
-            public virtual void OnCallback(
+            public override void OnCallback(
                 [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool success)
             {
                 // Take Target once into a local. A second read could return null if the client is
@@ -340,7 +515,7 @@ namespace libvm5wbWrapper
             /// 处理通知取消共享文档响应事件的回调函数。
             /// </summary>
             /// <param name="success">取消共享文档是否成功，若成功，则该值为 <c>true</c> ；反之则为 <c>false</c>。</param>
-            public virtual void OnCallback(
+            public override void OnCallback(
                 [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool success)
             {
                 // Same weak-reference rule: if the client has been collected, the unshare response
@@ -377,7 +552,7 @@ namespace libvm5wbWrapper
             /// 处理通知删除文档响应事件的回调函数。
             /// </summary>
             /// <param name="success">删除文档是否成功，若成功，则该值为 <c>true</c> ；反之则为 <c>false</c>。</param>
-            public virtual void OnCallback(
+            public override void OnCallback(
                 [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool success)
             {
                 // Same weak-reference rule: if the client has been collected, the delete response
@@ -414,7 +589,7 @@ namespace libvm5wbWrapper
             /// 处理通知打开会话笔记本响应事件的回调函数。
             /// </summary>
             /// <param name="success">打开会话笔记本是否成功，若成功，则该值为 <c>true</c> ；反之则为 <c>false</c>。</param>
-            public virtual void OnCallback(
+            public override void OnCallback(
                 [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool success)
             {
                 // Same weak-reference rule: if the client has been collected, the sketch-book
@@ -451,7 +626,7 @@ namespace libvm5wbWrapper
             /// 处理通知从服务器移除文件响应事件的回调函数。
             /// </summary>
             /// <param name="success">从服务器移除文件响应是否成功，若成功，则该值为 <c>true</c> ；反之则为 <c>false</c>。</param>
-            public virtual void OnCallback(
+            public override void OnCallback(
                 [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool success)
             {
                 // Same weak-reference rule: if the client has been collected, the
@@ -486,7 +661,7 @@ namespace libvm5wbWrapper
             /// <summary>
             /// 处理成为共享者事件的回调函数。
             /// </summary>
-            public virtual void OnCallback()
+            public override void OnCallback()
             {
                 // Same weak-reference rule: if the client has been collected, the become-publisher
                 // notice is ignored.
@@ -517,6 +692,18 @@ namespace libvm5wbWrapper
             {
                 m_LibWBClient = new WeakWBClientRef(libWBClient);
             }
+
+            /// <summary>
+            /// 处理断线事件的回调函数。
+            /// </summary>
+            public override void OnCallback(string reason)
+            {
+                LibWBClient libWBClient = m_LibWBClient.Target;
+                if (libWBClient != null)
+                {
+                    libWBClient.raise_OnDisconnectToLiveServer(reason);
+                }
+            }
         }
 
         /// <summary>
@@ -536,6 +723,18 @@ namespace libvm5wbWrapper
             public ConnectFailedToLiveServerEventCallbackCli(LibWBClient libWBClient)
             {
                 m_LibWBClient = new WeakWBClientRef(libWBClient);
+            }
+
+            /// <summary>
+            /// 处理连接失败事件的回调函数。
+            /// </summary>
+            public override void OnCallback(string reason)
+            {
+                LibWBClient libWBClient = m_LibWBClient.Target;
+                if (libWBClient != null)
+                {
+                    libWBClient.raise_OnConnectFailedToLiveServer(reason);
+                }
             }
         }
 

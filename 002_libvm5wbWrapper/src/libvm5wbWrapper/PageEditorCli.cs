@@ -33,7 +33,7 @@ namespace libvm5wbWrapper
     using System.Runtime.InteropServices;
     using vrms5tools;
 
-    public class PageEditorCli : IDisposable
+    public partial class PageEditorCli : IDisposable
     {
         // Handlers of the OnChangeScale event
         private OnChangeScaleDelegate OnChangeScaleEvent;
@@ -51,6 +51,35 @@ namespace libvm5wbWrapper
         private ViewerCanvasCli m_OverlayCanvas;
         private ViewerCanvasCli m_OverlayTempCanvas;
         private ViewerCanvasCli m_BackgroundCanvas;
+
+        private readonly string m_ID;
+        private readonly Size m_Size;
+        private Point m_Location;
+        private double m_Scale = 1.0;
+        // Native callbacks for scale and transform changes
+        private readonly ScaleChangeCallbackBase m_ScaleChangeCallback;
+        private readonly TransformChangeCallbackBase m_TransformChangeCallback;
+
+        internal PageEditorCli(string id, Size size)
+        {
+            this.m_ID = id;
+            this.m_Size = size;
+            this.m_PageEditor = new PageEditorHandle();
+            this.m_Canvas = new ViewerCanvasCli();
+            this.m_TempCanvas = new ViewerCanvasCli();
+            this.m_OverlayCanvas = new ViewerCanvasCli();
+            this.m_OverlayTempCanvas = new ViewerCanvasCli();
+            this.m_BackgroundCanvas = new ViewerCanvasCli();
+            this.m_ScaleChangeCallback = new OnChangeScaleEventCallbackCli(this);
+            this.m_TransformChangeCallback = new OnChangeTransformEventCallbackCli(this);
+        }
+
+        public string ID { get { return this.m_ID; } }
+        /// <summary>Size of the page at scale 1.</summary>
+        public Size Size { get { return this.m_Size; } }
+        /// <summary>Where the page's origin lies in the view (page-relative point = view point - Location).</summary>
+        public Point Location { get { return this.m_Location; } }
+        public double Scale { get { return this.m_Scale; } }
 
         private void OnDisposing()
         {
@@ -137,7 +166,7 @@ namespace libvm5wbWrapper
             /// The native float scale is widened to double; nothing is raised once the editor has
             /// been collected.
             /// </summary>
-            public virtual void OnCallback(float scale)
+            public override void OnCallback(float scale)
             {
                 PageEditorCli pageEditor = (PageEditorCli)m_PageEditor.Target;
                 if (pageEditor != null) {
@@ -176,7 +205,7 @@ namespace libvm5wbWrapper
                 this.m_PageEditor = new WeakPageEditorReference(pageEditor);
             }
 
-            public virtual unsafe void OnCallback(WBFloatPoint* point)
+            public override unsafe void OnCallback(WBFloatPoint* point)
             {
                 PageEditorCli pageEditor = (PageEditorCli)m_PageEditor.Target;
                 if (pageEditor != null) {

@@ -36,6 +36,14 @@ namespace libvm5wbWrapper
         /// offset 76 becomes the width and the value at offset 72 becomes the height. Each entry
         /// spans 80 bytes.
         /// </summary>
+        internal PageSummaryCli(string id, string content, string contentType, Size size)
+        {
+            m_ID = id;
+            m_Content = content;
+            m_ContentType = contentType;
+            m_Size = size;
+        }
+
         public unsafe PageSummaryCli(vrms5.core.whiteboard.IDocumentEditor.PageSummary* pageSummary)
         {
             // The UTF-8 text is copied into managed strings, so the native summary can be freed

@@ -28,6 +28,12 @@ namespace libvm5wbWrapper
         /// Native layout: a published flag byte at offset 0, the page string at offset 4, then
         /// begin and end pointers of the PageSummary array at offsets 28 and 32.
         /// </summary>
+        internal SubscribeDocumentCli(bool isPublished, string publishedPage, System.Collections.Generic.List<PageSummaryCli> pageSummaryList)
+        {
+            this.m_IsPublished = isPublished;
+            this.m_PublishedPage = publishedPage;
+            this.m_PageSummaryList = pageSummaryList;
+        }
         public unsafe SubscribeDocumentCli(vrms5.core.whiteboard.IDocumentEditor.SubscribedDocumentData* data)
         {
             this.m_IsPublished = (*(byte*)data != 0);

@@ -22,6 +22,26 @@ namespace libvm5wbWrapper
 
 		private IList<IAnnotationCli> m_AnnotationList;
 
+		// Handlers the engine calls when it adds an annotation to, or removes one from, this canvas.
+		internal readonly AnnotationEventHandlerBase AnnotationAdded;
+		internal readonly AnnotationEventHandlerBase AnnotationRemoved;
+
+		internal ViewerCanvasCli()
+		{
+			this.m_ViewerCanvas = new vrms5tools.NativeCanvasHandle();
+			this.m_AnnotationsLock = new object();
+			this.AnnotationAdded = new AddAnnotationEvent(this);
+			this.AnnotationRemoved = new RemoveAnnotationEvent(this);
+		}
+
+		private void SetUpAnnotationClisIfNotYet()
+		{
+			if (this.m_AnnotationList == null)
+			{
+				this.m_AnnotationList = new System.Collections.Generic.List<IAnnotationCli>();
+			}
+		}
+
 		[global::System.Runtime.CompilerServices.SpecialName]
 		protected void raise_OnAddAnnotation(IAnnotationCli value0)
 		{
@@ -165,6 +185,20 @@ namespace libvm5wbWrapper
 			{
 				m_ViewerCanvas = new WeakCanvasReference(viewerCanvas);
 			}
+
+			public override void OnCallback(IAnnotationCli annotation)
+			{
+				ViewerCanvasCli canvas = m_ViewerCanvas.Target;
+				if (canvas != null)
+				{
+					using (Locker mAnnotationsLock = new Locker(canvas.m_AnnotationsLock))
+					{
+						canvas.SetUpAnnotationClisIfNotYet();
+						canvas.m_AnnotationList.Add(annotation);
+					}
+					canvas.raise_OnAddAnnotation(annotation);
+				}
+			}
 		}
 
 		private class RemoveAnnotationEvent : AnnotationEventHandlerBase
@@ -174,6 +208,20 @@ namespace libvm5wbWrapper
 			public RemoveAnnotationEvent(ViewerCanvasCli viewerCanvas)
 			{
 				m_ViewerCanvas = new WeakCanvasReference(viewerCanvas);
+			}
+
+			public override void OnCallback(IAnnotationCli annotation)
+			{
+				ViewerCanvasCli canvas = m_ViewerCanvas.Target;
+				if (canvas != null)
+				{
+					using (Locker mAnnotationsLock = new Locker(canvas.m_AnnotationsLock))
+					{
+						canvas.SetUpAnnotationClisIfNotYet();
+						canvas.m_AnnotationList.Remove(annotation);
+					}
+					canvas.raise_OnRemoveAnnotation(annotation);
+				}
 			}
 		}
 	}

@@ -40,10 +40,10 @@ namespace V5LiteHelper.CustomScheme
                 string.Empty;
             return new JoinConferenceInfo(
                 token: token,
-                serverURL: portalURI,
+                portalURI: portalURI,
                 entryMethod: entryMethod,
                 defaultDisplayName: defaultDisplayName,
-                confirmLock: confirmLock);
+                password: confirmLock);
         }
 
         public static StartCheckInfo
@@ -80,7 +80,7 @@ namespace V5LiteHelper.CustomScheme
             {
                 terminateApp = parameters["terminateApp"] ?? string.Empty;
             }
-            return new TerminateAppInfo(terminateApp: terminateApp);
+            return new TerminateAppInfo(appName: terminateApp);
         }
 
         private static NameValueCollection

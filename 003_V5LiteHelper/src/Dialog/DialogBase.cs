@@ -3,7 +3,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Reactive.Bindings;
-using System.Reactive.Windows.Threading;
 
 namespace V5LiteHelper.Dialog
 {

@@ -5,7 +5,6 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using V5LiteCommon.Logging;
 using V5LiteCommon.Properties;
-using V5LiteCommon.VM;
 using V5LiteHelper.Models;
 
 namespace V5LiteHelper.FirstGuidance

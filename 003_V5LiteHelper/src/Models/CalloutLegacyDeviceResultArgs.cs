@@ -1,4 +1,3 @@
-using V5Lite.Models;
 
 namespace V5LiteHelper.Models
 {

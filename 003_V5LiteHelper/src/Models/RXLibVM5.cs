@@ -3,8 +3,6 @@ using libv5liteWrapper;
 using vrms5cli;
 using V5Lite;
 using V5Lite.Models;
-using V5Lite.Models.ServiceISinkHandle;
-using vrms5cli_lib;
 using V5Lite.Models.OverlayCursorFeature;
 using System.Windows.Controls;
 using System.Windows.Interop;

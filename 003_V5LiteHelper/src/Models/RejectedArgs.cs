@@ -1,5 +1,4 @@
 using Reactive.Bindings;
-using V5LiteConferenceCommon.Models;
 
 namespace V5LiteHelper.Models
 {

@@ -14,7 +14,6 @@ using V5Lite.Preferences;
 using V5LiteCommon;
 using V5LiteCommon.Amplitude;
 using V5LiteCommon.Network;
-using V5LiteCommon.VM5Logging;
 using V5LiteHelper.DR;
 using V5LiteHelper.Portal.API;
 

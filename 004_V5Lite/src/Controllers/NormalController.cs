@@ -1,6 +1,6 @@
 using libv5liteWrapper;
 using Reactive.Bindings.Extensions;
-using ResidentApplicationProxy;
+using static V5Lite.ResidentApplicationProxy;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -20,7 +20,7 @@ using V5Lite.Portal.API;
 using V5Lite.Preferences;
 using V5Lite.Translation;
 using V5LiteCommon;
-using V5LiteCommon.CrashReporter;
+using static V5LiteCommon.CrashReporter;
 using V5LiteCommon.Logging;
 using V5LiteCommon.Properties;
 using V5LiteCommon.Util;
@@ -158,6 +158,7 @@ internal class NormalController : Controller
 			conferenceFeature.LeftAbnormally.ObserveOnUIDispatcher().Subscribe(OnLeftAbnormally);
 			conferenceFeature.Rejected.ObserveOnUIDispatcher().Subscribe(OnRejected);
 			conferenceFeature.LeavedConference.ObserveOnUIDispatcher().Subscribe(OnLeavedConference);
+			conferenceFeature.ConferenceStatisticsNotice.ObserveOnUIDispatcher().Subscribe(OnConferenceStatisticsNotice);
 			// Pairs each abnormal leave with the most recent connection parameters, so a rejoin
 			// request carries the portal URL, token and password that were used for this meeting.
 			// Nothing is sent if no connection parameters have been published before the leave, or
@@ -280,6 +281,17 @@ internal class NormalController : Controller
 		connectionStatusWindow.DataContext = new ConnectionStatusWindowVM(base.RXLibVM5.V5Library);
 		connectionStatusWindow.Visibility = Visibility.Visible;
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Out] ShowConnectionInfoWindow()");
+	}
+
+	/// <summary>
+	/// Feeds the open status window; ignored while none is open.
+	/// </summary>
+	private void OnConferenceStatisticsNotice(V5ConferenceStatisticsInfoCli info)
+	{
+		if (connectionStatusWindow?.DataContext is ConnectionStatusWindowVM connectionStatusWindowVM)
+		{
+			connectionStatusWindowVM.UpdateStatus(info);
+		}
 	}
 
 	private void ShowConferenceRoomEnterWindow()

@@ -11,7 +11,7 @@ using V5Lite.Controls.Popups.Common;
 using V5Lite.Messages;
 using V5Lite.Models;
 using V5Lite.SharingOnlyMode;
-using V5LiteCommon.CrashReporter;
+using static V5LiteCommon.CrashReporter;
 using V5LiteCommon.Models;
 using V5LiteCommon.Util;
 using V5LiteConnection;

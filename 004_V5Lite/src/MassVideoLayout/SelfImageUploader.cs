@@ -11,7 +11,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reactive.Concurrency;
-using System.Reactive.Windows.Threading;
 using System.Threading.Tasks;
 using V5Lite.Models;
 

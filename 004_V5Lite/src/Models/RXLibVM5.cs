@@ -4,7 +4,7 @@ using System;
 using System.Windows;
 using V5Lite.Preferences;
 using V5Lite.Whiteboard;
-using V5LiteCommon.VM5LoggingBase;
+using static V5LiteCommon.VM5LoggingBase;
 using vrms5cli;
 
 namespace V5Lite.Models

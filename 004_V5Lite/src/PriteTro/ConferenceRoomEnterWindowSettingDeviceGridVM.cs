@@ -7,12 +7,12 @@ using System.Reactive.Subjects;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 
-namespace PriteTro
+namespace V5Lite
 {
     // ビュー名 SettingDevice
     public class ConferenceRoomEnterWindowSettingDeviceGridVM : IDisposable
     {
-        private PriteTro.Models.RXLibVM5 rxLibVM5;
+        private V5Lite.Models.RXLibVM5 rxLibVM5;
 
         public ReactiveCommand SelfViewToggleCommand { get; private set; }
         public ReactiveCommand AlwaysSelfViewToggleCommand { get; private set; }

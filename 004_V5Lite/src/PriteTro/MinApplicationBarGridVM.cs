@@ -5,13 +5,13 @@ using System.Reactive.Linq;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 
-using PriteTroCommon;
+using V5LiteCommon;
 
-namespace PriteTro
+namespace V5Lite
 {
     public class MinApplicationBarGridVM : IDisposable
     {
-        private PriteTro.Models.RXLibVM5 rxLibVM5;
+        private V5Lite.Models.RXLibVM5 rxLibVM5;
 
         public ReactiveProperty<bool> IsMinApplicationBarVisible { get; private set; }
         public ReadOnlyReactiveProperty<bool> IsElapsedTimeOnly { get; private set; }

@@ -1,6 +1,6 @@
 using Reactive.Bindings;
 
-namespace PriteTro
+namespace V5Lite
 {
     /// <summary>
     /// Notificationボタン による会議室ウィンドウ拡張

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Collections.Generic;
 
-namespace PriteTro
+namespace V5Lite
 {
     /// <summary>
     /// Attached property that routes every hyperlink in a read-only RichTextBox to one command.

@@ -3,11 +3,11 @@ using Reactive.Bindings.Extensions;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
-using PriteTro.Models;
-using PriteTroCommon;
-using PriteTroCommon.Properties;
+using V5Lite.Models;
+using V5LiteCommon;
+using V5LiteCommon.Properties;
 
-namespace PriteTro
+namespace V5Lite
 {
     /// <summary>
     /// View model for the application-window share page. It keeps the window list, the selected

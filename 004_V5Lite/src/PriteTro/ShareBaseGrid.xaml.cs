@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using PriteTro.Models;
-using PriteTro.Whiteboard;
-using PriteTroCommon;
+using V5Lite.Models;
+using V5Lite.Whiteboard;
+using V5LiteCommon;
 
-namespace PriteTro
+namespace V5Lite
 {
     /// <summary>
     /// ShareBaseGrid.xaml の相互作用ロジック

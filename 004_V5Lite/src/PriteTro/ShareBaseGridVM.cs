@@ -1,15 +1,15 @@
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System;
-using PriteTro.Models;
+using V5Lite.Models;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Windows.Controls;
-using PriteTro.Whiteboard;
-using PriteTroCommon;
-using PriteTroCommon.Properties;
+using V5Lite.Whiteboard;
+using V5LiteCommon;
+using V5LiteCommon.Properties;
 
-namespace PriteTro
+namespace V5Lite
 {
     /// <summary>
     /// View model for the share panel. It owns the whiteboard, desktop and application pages and

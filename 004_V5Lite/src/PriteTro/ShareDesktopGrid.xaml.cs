@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace PriteTro
+namespace V5Lite
 {
     /// <summary>
     /// ShareDesktopGrid.xaml の相互作用ロジック

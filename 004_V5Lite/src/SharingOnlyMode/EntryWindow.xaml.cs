@@ -6,7 +6,6 @@ using V5LiteCommon.View;
 
 using V5LiteCommon.Portal;
 using V5LiteCommon;
-using V5LiteCommon.Portal.API.Conference.Sharing;
 using V5Lite.Controls;
 using V5Lite.Controls.Popups;
 using V5Lite.Controls.Popups.Common;

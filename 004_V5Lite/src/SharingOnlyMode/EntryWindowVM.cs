@@ -7,7 +7,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Runtime.CompilerServices;
 using Reactive.Bindings;
-using V5Lite.Controls.Services;
+using V5Lite.Preferences;
 using V5Lite.Models;
 using V5LiteCommon;
 using V5LiteCommon.Models;

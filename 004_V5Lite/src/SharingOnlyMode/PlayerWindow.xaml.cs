@@ -3,16 +3,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using V5LiteCommon.View;
-
-using V5LiteCommon.Viewer;
-using V5LiteCommon.Viewer.v5wb;
-using V5LiteCommon.Conference;
+using System.Windows.Interop;
 using System.ComponentModel;
 using V5Lite.Controls.Popups;
 using V5LiteCommon;
 using System.Windows.Forms;
 using V5Lite.Controls.Popups.Common;
-using V5LiteCommon.Vidyo3;
 
 namespace V5Lite.SharingOnlyMode
 {
@@ -22,7 +18,6 @@ namespace V5Lite.SharingOnlyMode
     public partial class PlayerWindow : WindowBase
     {
         private PlayerWindowVM vm;
-        private InitialVidyoInfo initialVidyoInfo = new InitialVidyoInfo(0, 0, new IntPtr(0));
 
 
         public PlayerWindow(PlayerWindowVM vm) :
@@ -32,6 +27,14 @@ namespace V5Lite.SharingOnlyMode
             this.DataContext = this.vm;
             this.vm.SharingStopError += this.OnSharingStopError;
             this.InitializeComponent();
+        }
+
+        /// <summary>
+        /// 映像描画先としてエンジンに渡すウィンドウハンドル(未表示でも作成する)
+        /// </summary>
+        public IntPtr GetWindowHandleForVidyo()
+        {
+            return new WindowInteropHelper(this).EnsureHandle();
         }
 
         private void OnSharingStopError()

@@ -308,7 +308,7 @@ namespace V5Lite
                     return vrms5cli.V5LogLevel.V5_LOGLEVEL_NONE;
                 case "ERROR":
                     return vrms5cli.V5LogLevel.V5_LOGLEVEL_ERROR; ;
-                case "WARING":
+                case "WARNING":
                     return vrms5cli.V5LogLevel.V5_LOGLEVEL_WARNING;
                 case "INFO":
                     return vrms5cli.V5LogLevel.V5_LOGLEVEL_INFO;

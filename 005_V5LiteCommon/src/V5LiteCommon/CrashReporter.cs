@@ -75,6 +75,7 @@ namespace V5LiteCommon
             /// 会議アプリケーション
             /// </summary>
             Conference,
+            HELPER_APP = Helper,
         }
 
         /// <summary>
@@ -185,7 +186,9 @@ namespace V5LiteCommon
         {
             Unknown = 0,
             Pin,
-            Token
+            Token,
+            EncryptedPin = Pin, PinCode = Pin,
+            VolatileToken = Token, JOIN_CONFERENCE_2 = Token, RX005 = Token,
         }
 
         /// <summary>

@@ -23,6 +23,7 @@ namespace V5LiteCommon
             /// 会議アプリケーション
             /// </summary>
             Conference,
+            HELPER_APP = Helper,
         };
 
         /// <summary>

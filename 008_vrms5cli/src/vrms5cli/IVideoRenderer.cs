@@ -86,6 +86,8 @@ namespace vrms5cli
             /// </summary>
             MEDIA_TYPE_VIDEO = 0,				///< 動画
             MEDIAL_TYPE_APPLICATION = 1,		///< アプリケーション写真
+            Video = MEDIA_TYPE_VIDEO, Participant = MEDIA_TYPE_VIDEO,
+            Application = MEDIAL_TYPE_APPLICATION, CONTENT = MEDIAL_TYPE_APPLICATION, SHARING = MEDIAL_TYPE_APPLICATION,
         };
 
         /// <summary>
@@ -215,6 +217,10 @@ namespace vrms5cli
             {
                 Dispose(true);
                 System.GC.SuppressFinalize(this);
+            }
+            internal VideoRendererPtrCli(VideoRendererSharedPtr ptr)
+            {
+                this.ptr = ptr;
             }
             private readonly VideoRendererSharedPtr ptr;
         }

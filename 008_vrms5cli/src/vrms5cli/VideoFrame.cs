@@ -7,7 +7,7 @@ namespace vrms5cli
     /// <summary>
     /// Frame dimensions plus a pixel buffer held through a shared native pointer.
     /// </summary>
-    class VideoFrame:IDisposable
+    partial class VideoFrame:IDisposable
     {
         #region Members
         private int width;

@@ -6,7 +6,7 @@ using System.Windows.Media.Imaging;
 
 namespace vrms5cli {
     // C#実装 IVideoRenderer
-    public class VideoRenderer : IVideoRenderer {
+    public partial class VideoRenderer : IVideoRenderer {
         public virtual event IVideoRenderer.DisposeHandler DisposeEvent;
         protected virtual void raise_DisposeEvent() {
             var handler = DisposeEvent;
@@ -44,7 +44,7 @@ namespace vrms5cli {
         private vrms5cli.signals.Connection isOccupantChangedConnection;
         private vrms5cli.signals.Connection frameFixedChangedConnection;
 
-        private readonly vrms5tools.zu pImpl;
+        private readonly vrms5tools.VideoRendererSharedPtr pImpl;
         private VideoFrame currentFrame;
         private int isDirtyCounter;
         private static uint bgra_format = 1095911234;

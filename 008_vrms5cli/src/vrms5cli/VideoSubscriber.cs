@@ -16,7 +16,7 @@ namespace vrms5cli {
     /// <summary>
     /// V5サブスクライバを利用するクラスのラッパー
     /// </summary>
-    public class VideoSubscriber : IVideoSubscriber, System.IDisposable {
+    public partial class VideoSubscriber : IVideoSubscriber, System.IDisposable {
         public virtual event IVideoSubscriber.VideoRendererAddedHandler VideoRendererAddedEvent;
         protected virtual void raise_VideoRendererAddedEvent(IVideoRenderer value0) {
             var handler = VideoRendererAddedEvent;

@@ -753,7 +753,12 @@ namespace vrms5cli
         /// since LEAVE is 8 and ENTER is 7.
         /// </summary>
         V5_LOG_LEVEL_ENTER = 7,          //!< Indicates subroutine entry
-        V5_LOG_LEVEL_LEAVE = 8           //!< Indicates subroutine exit
+        V5_LOG_LEVEL_LEAVE = 8,          //!< Indicates subroutine exit
+
+        // Spellings read by V5LiteCommon LogSettingManager.GetLibVM5LogLevel.
+        V5_LOGLEVEL_NONE = V5_LOG_LEVEL_OFF, V5_LOGLEVEL_ERROR = V5_LOG_LEVEL_ERROR, V5_LOGLEVEL_WARNING = V5_LOG_LEVEL_WARNING,
+        V5_LOGLEVEL_INFO = V5_LOG_LEVEL_INFO, V5_LOGLEVEL_DEBUG = V5_LOG_LEVEL_DEBUG, V5_LOGLEVEL_SENT = V5_LOG_LEVEL_SENT,
+        V5_LOGLEVEL_RECEIVED = V5_LOG_LEVEL_RECEIVED, V5_LOGLEVEL_ENTER = V5_LOG_LEVEL_ENTER, V5_LOGLEVEL_LEAVE = V5_LOG_LEVEL_LEAVE
     }
 
     /// <summary>

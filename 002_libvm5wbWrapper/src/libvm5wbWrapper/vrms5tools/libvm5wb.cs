@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 
-namespace libvm5wbWrapper.vrms5tools
+namespace vrms5tools
 {
 	public class DocumentItemPointer : IDisposable
 	{
@@ -270,6 +270,19 @@ namespace libvm5wbWrapper
 				// alive.
 				m_DocuemntItem = new WeakDocumentItemRef(docuemntItem);
 			}
+			/// <summary>
+			/// A null thumbnail means the engine could not get it.
+			/// </summary>
+			public override void OnCallback(PageEditorCli thumbnail)
+			{
+				HotDocumentItemCli item = this.m_DocuemntItem.Target;
+				if (item == null)
+					return;
+				if (thumbnail != null)
+					item.raise_OnGetThumbnailSuccess(thumbnail);
+				else
+					item.raise_OnGetThumbnailFailed();
+			}
 			private readonly WeakDocumentItemRef m_DocuemntItem;
 		}
 
@@ -279,7 +292,7 @@ namespace libvm5wbWrapper
 			{
 				m_DocuemntItem = new WeakDocumentItemRef(docuemntItem);
 			}
-			public virtual unsafe void OnCallback(vrms5.core.whiteboard.WBHotDocumentState_tag* state)
+			public override unsafe void OnCallback(vrms5.core.whiteboard.WBHotDocumentState_tag* state)
 			{
 				// The weak reference lets the native callback outlive the item: once the item has
 				// been collected, Target is null and the state change is dropped instead of
@@ -293,6 +306,40 @@ namespace libvm5wbWrapper
 
 		private readonly vrms5tools.DocumentItemPointer m_DocumentItem;
 		private readonly vrms5tools.ThumbnailPointer m_HotThumbnail;
+
+		private readonly string m_DocumentID;
+		private readonly string m_Title;
+		private WBHotDocumentState_tag m_State;
+		// Native callbacks of this item
+		internal readonly ThumbnailEventCallbackBase ThumbnailCallback;
+		internal readonly pv StateChangeCallback;
+
+		private readonly PageEditorCli m_Thumbnail;
+
+		internal HotDocumentItemCli(string documentID, string title, WBHotDocumentState_tag state, PageEditorCli thumbnail)
+		{
+			m_Thumbnail = thumbnail;
+			m_DocumentID = documentID;
+			m_Title = title;
+			m_State = state;
+			m_DocumentItem = new vrms5tools.DocumentItemPointer();
+			m_HotThumbnail = new vrms5tools.ThumbnailPointer();
+			ThumbnailCallback = new ThumbnailEventCallbackCli(this);
+			StateChangeCallback = new DocumentStateChangeEventCallbackCli(this);
+			OnDocumentStateChanged += delegate (WBHotDocumentState_tag newState) { m_State = newState; };
+		}
+
+		public string DocumentID { get { return m_DocumentID; } }
+		public string Title { get { return m_Title; } }
+		public WBHotDocumentState_tag State { get { return m_State; } }
+
+		/// <summary>
+		/// The answer comes through OnGetThumbnailSuccess (the document's first page) or OnGetThumbnailFailed.
+		/// </summary>
+		public void GetThumbnail()
+		{
+			ThumbnailCallback.OnCallback(m_Thumbnail);
+		}
 
 		[SpecialName]
 		protected void raise_OnGetThumbnailSuccess(PageEditorCli value0)

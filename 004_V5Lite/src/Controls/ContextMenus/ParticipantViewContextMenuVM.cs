@@ -133,7 +133,7 @@ namespace V5Lite.Controls.ContextMenus
                 .Select(x => GetPinText(x))
                 .ToReadOnlyReactiveProperty();
             // Pin/Unpinのコマンド登録
-            this.PinCommand = rxOccupyCommand;
+            this.PinCommand = rxPinCommand;
             // Occupy/Unoccupy有効化
             this.IsOccupyEnable = rxLibVM5.ParticipantFeature.GetIsCamMute(this.DisplayName.Value).Select(x => !x).ToReadOnlyReactiveProperty();
             // Occupy/Unoccupyのコンテキストメニューと文字列

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using PriteTro.Controls.Popups.Common;
+using V5Lite.Controls.Popups.Common;
 
-namespace PriteTro.Controls
+namespace V5Lite.Controls
 {
     /// <summary>
     /// ボタン２つ以上のメッセージボックス.xaml の相互作用ロジック

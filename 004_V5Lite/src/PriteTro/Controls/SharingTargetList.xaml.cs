@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace PriteTro.Controls
+namespace V5Lite.Controls
 {
 
     public partial class SharingTargetList : Grid

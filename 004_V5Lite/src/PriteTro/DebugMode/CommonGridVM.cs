@@ -2,40 +2,10 @@ using Reactive.Bindings;  // リアクティブプロパティを使うのに必
 using Reactive.Bindings.Extensions;  // AddTo を使うのに必要
 using System.Reactive.Linq;
 using System.Windows;
-using vrms5nlbridge;
-using PriteTro.Models;
-using PriteTro.Models.BinaryCachingFeature;
-using PriteTro.Models.CalendarFeature;
-using PriteTro.Models.CaptureFeature;
-using PriteTro.Models.ChatFeature;
-using PriteTro.Models.ConferenceFeature;
-using PriteTro.Models.DocumentFeature;
-using PriteTro.Models.ExceptionFeature;
-using PriteTro.Models.LoginFeature;
-using PriteTro.Models.MassVideoLayoutFeature;
-using PriteTro.Models.NewVersionFeature;
-using PriteTro.Models.PermissionFeature;
-using PriteTro.Models.PictureCache;
-using PriteTro.Models.PlatformFeature;
-using PriteTro.Models.PlaybackFeature;
-using PriteTro.Models.PortalFeature;
-using PriteTro.Models.PushMessageFeature;
-using PriteTro.Models.ReconnectFeature;
-using PriteTro.Models.RecordingFeature;
-using PriteTro.Models.SettingsFeature;
-using PriteTro.Models.ShareContentsFeature;
-using PriteTro.Models.SystemFeature;
-using PriteTro.Models.TranslationFeature;
-using PriteTro.Models.VideoLayoutFeature;
-using PriteTro.Models.VideoPauseFeature;
-using PriteTro.Models.WhiteboardFeature;
-using PriteTro.Sdk.Common;
-using PriteTro.Sdk.Portal;
-using PriteTro.Sdk.UploadFile.Common;
-using PriteTro.Sdk.Whiteboard.Common;
+using V5Lite.Models;
 using Vrms5;
 
-namespace PriteTro.DebugMode
+namespace V5Lite.DebugMode
 {
     /// <summary>
     /// Exposes the mass video layout flag for the common debug grid.

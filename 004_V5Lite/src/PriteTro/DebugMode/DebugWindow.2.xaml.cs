@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace PriteTro.DebugMode
+namespace V5Lite.DebugMode
 {
     /// <summary>
     /// デバッグウィンドウ.xaml の相互作用ロジック

@@ -3,9 +3,9 @@ using Reactive.Bindings.Extensions;  // AddTo を使うのに必要
 using System.Reactive.Disposables; // CompositeDisposable を使うのに必要
 using System.Windows;
 using System.Windows.Controls;
-using PriteTro.Models;
+using V5Lite.Models;
 
-namespace PriteTro.DebugMode
+namespace V5Lite.DebugMode
 {
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using System.Runtime.Versioning;
 
-namespace PriteTro.DebugMode
+namespace V5Lite.DebugMode
 {
     /// <summary>
     /// DevicesGrid.xaml の相互作用ロジック

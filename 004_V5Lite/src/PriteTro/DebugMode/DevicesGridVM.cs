@@ -6,12 +6,11 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Disposables; // CompositeDisposable を使うのに必要
 using System.Reactive.Linq; // Select を使うのに必要
-using PriteTro.Models;
-using PriteTro.Models.PlatformFeature;
-using PriteTro.Models.SettingsFeature;
+using V5Lite.Models;
+using static V5Lite.Models.SettingsFeature;
 using Vrms5;
 
-namespace PriteTro.DebugMode
+namespace V5Lite.DebugMode
 {
     /// <summary>
     /// Debug view model that can hide the camera, microphone and speaker lists by swapping each

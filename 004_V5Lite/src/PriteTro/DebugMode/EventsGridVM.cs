@@ -2,9 +2,9 @@ using Reactive.Bindings;  // リアクティブプロパティを使うのに必
 using Reactive.Bindings.Extensions;  // AddTo を使うのに必要
 using System; // IDisposable を使うのに必要
 using System.Reactive.Disposables; // CompositeDisposable を使うのに必要
-using PriteTro.Models;
+using V5Lite.Models;
 
-namespace PriteTro.DebugMode
+namespace V5Lite.DebugMode
 {
 
     /// <summary>

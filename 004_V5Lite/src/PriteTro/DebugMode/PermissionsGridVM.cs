@@ -1,39 +1,9 @@
 using Reactive.Bindings;
 using System.Windows;
-using vrms5nlbridge;
-using PriteTro.Models;
-using PriteTro.Models.BinaryCachingFeature;
-using PriteTro.Models.CalendarFeature;
-using PriteTro.Models.CaptureFeature;
-using PriteTro.Models.ChatFeature;
-using PriteTro.Models.ConferenceFeature;
-using PriteTro.Models.DocumentFeature;
-using PriteTro.Models.ExceptionFeature;
-using PriteTro.Models.LoginFeature;
-using PriteTro.Models.MassVideoLayoutFeature;
-using PriteTro.Models.NewVersionFeature;
-using PriteTro.Models.PermissionFeature;
-using PriteTro.Models.PictureCache;
-using PriteTro.Models.PlatformFeature;
-using PriteTro.Models.PlaybackFeature;
-using PriteTro.Models.PortalFeature;
-using PriteTro.Models.PushMessageFeature;
-using PriteTro.Models.ReconnectFeature;
-using PriteTro.Models.RecordingFeature;
-using PriteTro.Models.SettingsFeature;
-using PriteTro.Models.ShareContentsFeature;
-using PriteTro.Models.SystemFeature;
-using PriteTro.Models.TranslationFeature;
-using PriteTro.Models.VideoLayoutFeature;
-using PriteTro.Models.VideoPauseFeature;
-using PriteTro.Models.WhiteboardFeature;
-using PriteTro.Sdk.Common;
-using PriteTro.Sdk.Portal;
-using PriteTro.Sdk.UploadFile.Common;
-using PriteTro.Sdk.Whiteboard.Common;
+using V5Lite.Models;
 using Vrms5;
 
-namespace PriteTro.DebugMode
+namespace V5Lite.DebugMode
 {
     /// <summary>
     /// Exposes each permission flag from PermissionFeature so the debug window can show and toggle

@@ -3,13 +3,11 @@ using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
-using PriteTro.Models;
-using PriteTro.Sdk.Portal;
-using PriteTro.Sdk.UploadFile.Common;
+using V5Lite.Models;
 using vrms5cli;
 using Vrms5;
 
-namespace PriteTro.DebugMode
+namespace V5Lite.DebugMode
 {
     /// <summary>
     /// Simulates a reconnection by raising the conference event sink callbacks directly, with a 5

@@ -5,9 +5,9 @@ using Reactive.Bindings.Extensions;
 using System.Reactive.Linq;
 using System.Reactive.Disposables;
 using System.Collections.Generic;
-using PriteTroCommon;
+using V5LiteCommon;
 
-namespace PriteTro.Layout
+namespace V5Lite.Layout
 {
     /// <summary>
     /// Turns the visibility toggles, window size, orientation and video count into area layout
@@ -286,24 +286,24 @@ namespace PriteTro.Layout
                 {
                     ContentsBaseAreaStates.CHAT_IS_ENABLED,
                     new ContentsBaseAreaDefinitionSet(
-                        whiteboardDefinition: Collapsed,
-                        videoDefinition:      BaseAreaFullFill
+                        videoDefinition:      Collapsed,
+                        chatDefinition:       BaseAreaFullFill
                     )
                 },
                 // VisualContent:Enabled
                 {
                     ContentsBaseAreaStates.VISUAL_CONTENT_IS_ENABLED,
                     new ContentsBaseAreaDefinitionSet(
-                        whiteboardDefinition: BaseAreaFullFill,
-                        videoDefinition:      Collapsed
+                        videoDefinition:      BaseAreaFullFill,
+                        chatDefinition:       Collapsed
                     )
                 },
                 // Chat:Enabled,VisualContent:Enabled
                 {
                     ContentsBaseAreaStates.CHAT_IS_ENABLED | ContentsBaseAreaStates.VISUAL_CONTENT_IS_ENABLED,
                     new ContentsBaseAreaDefinitionSet(
-                        whiteboardDefinition: BaseAreaLeft,
-                        videoDefinition:      BaseAreaRight
+                        videoDefinition:      BaseAreaLeft,
+                        chatDefinition:       BaseAreaRight
                     )
                 }
             }; // Dictionary<ContentsBaseAreaStates, ContentsBaseAreaDefinitionSet> baseAreaDefinitionSetTable
@@ -414,6 +414,8 @@ namespace PriteTro.Layout
         {
             Vertical = 0,
             Horizontal = 1,
+            Portrait = Vertical,
+            Landscape = Horizontal,
         }
 
         /// <summary>
@@ -435,4 +437,4 @@ namespace PriteTro.Layout
             Narrow = 1,
         }
     } // class Coordinator
-} // namespace PriteTro.Layout
+} // namespace V5Lite.Layout

@@ -1,6 +1,6 @@
 using System;
 
-namespace PriteTro.Layout
+namespace V5Lite.Layout
 {
     /// <summary>
     /// Pairs the whiteboard and video placements; value equality lets DistinctUntilChanged suppress

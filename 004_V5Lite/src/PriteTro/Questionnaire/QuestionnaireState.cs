@@ -1,4 +1,4 @@
-namespace PriteTro.Questionnaire {
+namespace V5Lite.Questionnaire {
     /// <summary>
     /// 状態
     /// </summary>

@@ -7,7 +7,7 @@ using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Media;
 using V5LiteCommon.Extensions;
-using V5LiteCommon.VM5LoggingBase;
+using static V5LiteCommon.VM5LoggingBase;
 
 namespace V5Lite.Whiteboard.Body
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Windows;
 using libvm5wbWrapper;
-using libvrms5nl_cm;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using libvm5wb;
 using System.Reactive.Disposables;
 
 namespace V5Lite.Whiteboard.Body

@@ -1,13 +1,10 @@
 using libvm5wbWrapper;
-using libvrms5nl_cm;
 using System;
 using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Media;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using libvm5wb;
-using System.Reactive.Windows.Threading;
 using System.Reactive.Subjects;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;

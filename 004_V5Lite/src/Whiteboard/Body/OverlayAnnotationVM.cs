@@ -1,5 +1,4 @@
 using System;
-using libvm5wb;
 using System.Reactive.Linq;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

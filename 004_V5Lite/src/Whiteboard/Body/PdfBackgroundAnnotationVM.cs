@@ -7,7 +7,6 @@ using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Windows;
-using V5Lite.Helpers;
 using V5LiteCommon;
 using V5LiteCommon.Extensions;
 using V5Lite.Models;

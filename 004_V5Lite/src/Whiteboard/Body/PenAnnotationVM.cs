@@ -2,7 +2,7 @@ using libvm5wbWrapper;
 using System;
 using System.Windows;
 using System.Windows.Media;
-using V5LiteCommon.VM5LoggingBase;
+using static V5LiteCommon.VM5LoggingBase;
 
 namespace V5Lite.Whiteboard.Body
 {

@@ -1,3 +1,4 @@
+using LogLevel = V5LiteCommon.VM5LoggingBase.Level;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System;

@@ -1,3 +1,4 @@
+using LogLevel = V5LiteCommon.VM5LoggingBase.Level;
 using V5LiteCommon.Extensions;
 using V5LiteCommon.Util;
 using System.Windows;

@@ -1,3 +1,4 @@
+using LogLevel = V5LiteCommon.VM5LoggingBase.Level;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -4,7 +4,7 @@ using System.Reactive.Linq;
 using System.Windows;
 using Reactive.Bindings.Extensions;
 using V5Lite;
-using V5Lite.Log;
+using V5LiteLog = V5LiteCommon.VM5LoggingBase;
 
 
 namespace V5Lite.Whiteboard.Body

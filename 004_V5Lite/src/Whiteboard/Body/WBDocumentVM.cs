@@ -10,7 +10,6 @@ namespace V5Lite.Whiteboard.Body
     using libvm5wbWrapper;
     using System.Collections.Generic;
     using System.Reactive.Linq;
-    using V5Lite.Whiteboard.Model;
 
     /// <summary>
     /// WB本体のView Model

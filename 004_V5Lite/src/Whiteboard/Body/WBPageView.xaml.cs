@@ -2,7 +2,6 @@
 
 using System.Windows;
 
-using Xceed.Wpf.Toolkit.Core.Utilities;
 
 #endregion
 

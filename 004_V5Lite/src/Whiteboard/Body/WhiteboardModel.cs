@@ -1,4 +1,5 @@
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using libvm5wbWrapper;
 using System.Collections.Generic;
 using System.Linq;

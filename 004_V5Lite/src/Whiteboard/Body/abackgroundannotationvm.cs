@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
-using V5Lite.AController;
 using V5LiteCommon;
 
 namespace V5Lite.Whiteboard.Body

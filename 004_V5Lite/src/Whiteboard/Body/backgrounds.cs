@@ -4,7 +4,6 @@ using System.Windows;
 using libvm5wbWrapper;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using V5Lite.AController;
 using V5LiteCommon;
 
 namespace V5Lite.Whiteboard.Body

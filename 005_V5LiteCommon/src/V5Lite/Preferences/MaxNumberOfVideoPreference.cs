@@ -7,7 +7,7 @@ namespace V5Lite.Preferences
         /// </summary>
         public uint MaxNumberOfVideo { get; set; }
 
-        public MaxNumberOfVideoPreference(Services.IPersistenceManager persistenceManager) : base(persistenceManager)
+        public MaxNumberOfVideoPreference(IPersistenceManager persistenceManager) : base(persistenceManager)
         {
             
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -7,7 +8,7 @@ namespace V5LiteCommon.Models
   /// Combines the remote status page with a local incident store; the Get methods for the headline
   /// and incident details are async, while the local lookups are synchronous.
   /// </summary>
-  public interface IServiceStatusFeature
+  public interface IServiceStatusFeature : IDisposable
   {
     bool IsStatusSiteAvailabled { get; }
     Task<Headline> GetHeadline();

@@ -8,47 +8,6 @@ using V5Lite.Preferences;
 
 namespace V5LiteCommon.Models
 {
-    public interface IServiceStatusFeature : IDisposable
-    {
-        ///<summary>
-        /// Get latest headline info.
-        ///</summary>
-        System.Threading.Tasks.Task<Headline> GetHeadline();
-
-        ///<summary>
-        /// Update local incidents.
-        /// Return incidents are sorted latest regard to state priority.
-        /// This usage cover to phase of incident regarding to establish trust.
-        /// It is, usability is better than consistency.
-        /// CAUTION:
-        /// Save only that given by incident_id corresponding to that in the headline.
-        ///</summary>
-        System.Threading.Tasks.Task<IEnumerable<IncidentInfo>> UpdateLocalIncidents(Headline headline);
-
-        ///<summary>
-        /// Get local incident by id.
-        ///</summary>
-        IncidentInfo GetLoacalIncident(string incidentId);
-
-        ///<summary>
-        /// Delete incidents is unnecessary.
-        /// ex: resolved incident.
-        ///</summary>
-        void CleanupLocalIncidents(IEnumerable<IncidentInfo> localIncidents);
-
-        ///<summary>
-        /// Obtains the most recently resolved local incident.
-        /// Returns the most recent incident of state 205 in the headline
-        /// otherwise returns null;
-        ///</summary>
-        IncidentInfo GetResolvedLocalIncident();
-
-        ///<summary>
-        /// Indicates self availability.
-        ///</summary>
-        bool IsStatusSiteAvailabled { get; }
-    }
-
     public class ServiceStatusFeature : IServiceStatusFeature
     {
         // Accessor.

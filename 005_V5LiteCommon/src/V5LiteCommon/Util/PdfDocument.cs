@@ -47,6 +47,7 @@ namespace V5LiteCommon.Util
             // see a disposed converter and return null.
             if (diposing)
             {
+                disposed = true;
                 if (pdfConverter != null)
                 {
                     pdfConverter.Dispose();

@@ -1,7 +1,6 @@
 using Reactive.Bindings;
 using System;
 using System.Reactive.Linq;
-using V5LiteCommon.UserControl;
 
 namespace V5Lite.Controls.Popups.Common
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 
-namespace PriteTro.Layout.MassVideoLayout
+namespace V5Lite.Layout.MassVideoLayout
 {
     /// <summary>
     /// Tiles a given number of video frames into a centred grid, choosing the column and row split

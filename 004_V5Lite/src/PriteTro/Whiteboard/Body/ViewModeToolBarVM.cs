@@ -1,5 +1,3 @@
-using MtgCommon.BindableListViewItem.VM;
-using MtgCommon.ThumbnailListView.VM;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System;
@@ -7,9 +5,9 @@ using System.Linq;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Windows.Controls;
-using PriteTroCommon;
+using V5LiteCommon;
 
-namespace PriteTro.Whiteboard.Body
+namespace V5Lite.Whiteboard.Body
 {
     public class ViewModeToolBarVM : IDisposable
     {

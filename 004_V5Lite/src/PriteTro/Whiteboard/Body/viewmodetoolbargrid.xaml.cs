@@ -1,4 +1,3 @@
-using MtgCommon.BindableListViewItem.VM;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System;
@@ -8,9 +7,9 @@ using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using PriteTroCommon;
+using V5LiteCommon;
 
-namespace PriteTro.Whiteboard.Body
+namespace V5Lite.Whiteboard.Body
 {
     /// <summary>
     /// ViewModeToolBarGrid.xaml の相互作用ロジック

@@ -1,6 +1,6 @@
 using System.Windows.Input;
 
-namespace PriteTro.Whiteboard.MouseCursor
+namespace V5Lite.Whiteboard.MouseCursor
 {
     /// <summary>
     /// Pairs a WPF cursor with the MouseCursorType it stands for.

@@ -1,14 +1,14 @@
 using System;
-using PriteTroCommon;
-using PriteTroCommon.Extensions;
-using PriteTroCommon.Util;
-using PriteTro.Whiteboard.Body;
+using V5LiteCommon;
+using V5LiteCommon.Extensions;
+using V5LiteCommon.Util;
+using V5Lite.Whiteboard.Body;
 using libvm5wbWrapper;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
 
-namespace PriteTro.Whiteboard.Print
+namespace V5Lite.Whiteboard.Print
 {
     /// <summary>
     /// View model for one printed page: the page scaled uniformly to fit the printable area, a

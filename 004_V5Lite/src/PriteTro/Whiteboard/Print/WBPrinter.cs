@@ -1,8 +1,8 @@
 using libvm5wbWrapper;
-using PriteTroCommon;
-using PriteTroCommon.Extensions;
-using PriteTroCommon.Util;
-using PriteTro.Whiteboard.Body;
+using V5LiteCommon;
+using V5LiteCommon.Extensions;
+using V5LiteCommon.Util;
+using V5Lite.Whiteboard.Body;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -19,7 +19,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using Size = System.Windows.Size;
 
-namespace PriteTro.Whiteboard.Print
+namespace V5Lite.Whiteboard.Print
 {
     /// <summary>
     /// Prints the pages of one document through a Windows Forms print dialog, renders each page

@@ -1,0 +1,182 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Input;
+using V5LiteCommon.View;
+using V5Lite.Controls;
+using V5Lite.Controls.Popups.Common;
+using V5Lite.Layout;
+using V5Lite.Models;
+using V5Lite.Translation;
+
+namespace V5Lite
+{
+	/// <summary>
+	/// The main meeting window. It is shown (transparent and out of the task bar) before the engine
+	/// exists, so that its handle can be kept out of screen sharing, and comes up for real once the
+	/// meeting is joined.
+	/// </summary>
+	public partial class MainWindow : WindowBase, IDisposable
+	{
+		private Coordinator layoutCoordinator;
+		private PersistenceManager persistenceManager;
+		private RXLibVM5 rxLibVM5;
+		private TranslationLanguageCodeMaster translationLanguageCodeMaster;
+		private bool isJoinedConference = false;
+		private bool isMouseLeftButtonDownEnabled = true;
+
+		/// <summary>
+		/// Closing the window when the meeting has already been left (for example after a forced
+		/// exit) ends the controller through this event.
+		/// </summary>
+		public event Action OnClosingAfterForcedToLeaveConferenceEvent;
+
+		public MainWindow( Coordinator layoutCoordinator, PersistenceManager persistenceManager )
+			: base( Logging.Instance )
+		{
+			Logging.Instance.Log( Logging.Level.INFO, "[In] MainWindow" );
+
+			this.layoutCoordinator = layoutCoordinator;
+			this.persistenceManager = persistenceManager;
+			InitializeComponent();
+
+			Logging.Instance.Log( Logging.Level.INFO, "[Out] MainWindow" );
+		}
+
+		public void Dispose()
+		{
+			PopupView.CloseAll( true );
+		}
+
+		public void SetRX( RXLibVM5 rxLibVM5 )
+		{
+			this.rxLibVM5 = rxLibVM5;
+		}
+
+		public void SetTranslationLanguageCodeMaster( TranslationLanguageCodeMaster translationLanguageCodeMaster )
+		{
+			this.translationLanguageCodeMaster = translationLanguageCodeMaster;
+		}
+
+		public void OnSessionLinked( global::V5WebAPIUserDataCli userData, global::V5WebAPIAppDataCli appData )
+		{
+			Logging.Instance.Log( Logging.Level.INFO, "MainWindow.OnSessionLinked() applicationName : {0}", appData.applicationName );
+		}
+
+		/// <summary>
+		/// 会議参加時の処理
+		/// </summary>
+		public void JoinedConference()
+		{
+			isJoinedConference = true;
+		}
+
+		/// <summary>
+		/// 会議退出時の処理
+		/// </summary>
+		public void LeavedConference()
+		{
+			isJoinedConference = false;
+			PopupView.CloseAll( true );
+		}
+
+		/// <summary>
+		/// Brings the window, shown transparent since start, up as the meeting window.
+		/// </summary>
+		public void ShowSpecially()
+		{
+			this.Opacity = 1;
+			this.ShowInTaskbar = true;
+			this.Show();
+		}
+
+		/// <summary>
+		/// 開いているメニューとポップアップをすべて閉じる
+		/// </summary>
+		public void CloseAllUiWindow()
+		{
+			CloseMenu();
+			PopupView.CloseAll( false );
+		}
+
+		/// <summary>
+		/// メニューを閉じる（メニューを持つ画面が登録する）
+		/// </summary>
+		public void CloseMenu()
+		{
+			if( MenuClosing != null ) {
+				MenuClosing();
+			}
+		}
+
+		/// <summary>
+		/// Raised by CloseMenu; the screens that own a menu close it.
+		/// </summary>
+		public event Action MenuClosing;
+
+		/// <summary>
+		/// 文字起こしタブを表示する（文字起こし画面が登録する）
+		/// </summary>
+		public void ShowTranslationTab()
+		{
+			if( TranslationTabShowing != null ) {
+				TranslationTabShowing();
+			}
+		}
+
+		/// <summary>
+		/// Raised by ShowTranslationTab; the translation screen shows its tab.
+		/// </summary>
+		public event Action TranslationTabShowing;
+
+		public void EnableMouseLeftButtonDown()
+		{
+			isMouseLeftButtonDownEnabled = true;
+		}
+
+		public void DisableMouseLeftButtonDown()
+		{
+			isMouseLeftButtonDownEnabled = false;
+		}
+
+		public IMessageBoxContext ShowMessageBox( string message, string title = null, MessageBoxButtons buttons = MessageBoxButtons.OK )
+		{
+			Logging.Instance.Log( Logging.Level.INFO, "[In] MainWindow.ShowMessageBox()" );
+
+			var ctx = PopupView.ShowMessage( message, title, buttons );
+
+			Logging.Instance.Log( Logging.Level.INFO, "[Out] MainWindow.ShowMessageBox()" );
+			return ctx;
+		}
+
+		/// <summary>
+		/// A click on the window outside a popup closes the open menu, unless a popup of the app
+		/// bar has disabled it.
+		/// </summary>
+		private void MainWindow_MouseLeftButtonDown( object sender, MouseButtonEventArgs e )
+		{
+			if( isMouseLeftButtonDownEnabled ) {
+				CloseMenu();
+			}
+		}
+
+		/// <summary>
+		/// While joined, closing the window leaves the meeting instead; the controller ends the app
+		/// when the leave is done. After the meeting was left, closing ends the controller.
+		/// </summary>
+		private void MainWindow_Closing( object sender, CancelEventArgs e )
+		{
+			Logging.Instance.Log( Logging.Level.INFO, "[In] MainWindow_Closing() isJoinedConference : {0}", isJoinedConference );
+
+			e.Cancel = true;
+			if( isJoinedConference ) {
+				rxLibVM5.V5Library.LeaveConferenceAsync();
+			}
+			else if( OnClosingAfterForcedToLeaveConferenceEvent != null ) {
+				OnClosingAfterForcedToLeaveConferenceEvent();
+			}
+
+			Logging.Instance.Log( Logging.Level.INFO, "[Out] MainWindow_Closing()" );
+		}
+	}
+}

@@ -1,0 +1,66 @@
+using System.Linq;
+using System.Text;
+using V5Lite;
+using V5Lite.Preferences;
+using V5Lite.Util;
+using Xunit;
+
+namespace V5Lite.Tests
+{
+    public class CommonTests
+    {
+        [Fact]
+        public void CipherUnprotectsWhatItProtectedOnlyWithTheSameSecret()
+        {
+            var cipher = new Cipher();
+            var plain = Encoding.Unicode.GetBytes("proxy-pass");
+
+            var protectedBytes = cipher.Protect(plain, "secret");
+
+            Assert.NotEmpty(protectedBytes);
+            Assert.False(protectedBytes.SequenceEqual(plain));
+            Assert.Equal(plain, cipher.Unprotect(protectedBytes, "secret"));
+            Assert.Empty(cipher.Unprotect(protectedBytes, "other"));
+        }
+
+        [Fact]
+        public void EngineLogLevelFollowsTheConferenceLibraryLevelPickedInDebugMode()
+        {
+            var settings = new LogSettingManager();
+
+            settings.LIB_CONF_LOG_LEVEL_FOR_EVSATOR = "WARNING";
+            Assert.Equal(vrms5cli.V5LogLevel.V5_LOG_LEVEL_WARNING, settings.GetLibVM5LogLevel());
+            settings.LIB_CONF_LOG_LEVEL_FOR_EVSATOR = "FATAL";
+            Assert.Equal(vrms5cli.V5LogLevel.V5_LOG_LEVEL_OFF, settings.GetLibVM5LogLevel());
+        }
+
+        [Fact]
+        public void NetworkPreferenceRoundTripsThroughTheRegistryWithItsPasswordProtected()
+        {
+            var before = new NetworkPreference(new PersistenceManager());
+            before.Load();
+            try
+            {
+                var saved = new NetworkPreference(new PersistenceManager())
+                {
+                    UseTCP = true, UseProxySetting = true, UseSystemProxy = false,
+                    ServerName = "proxy.test", PortNumber = "8080",
+                    UsePasswordAuthentication = true, UserName = "user", Password = "pa55",
+                };
+                saved.Save();
+
+                var loaded = new NetworkPreference(new PersistenceManager());
+                loaded.Load();
+
+                Assert.True(loaded.UseTCP && loaded.UseProxySetting && loaded.UsePasswordAuthentication);
+                Assert.False(loaded.UseSystemProxy);
+                Assert.Equal(("proxy.test", "8080", "user", "pa55"), (loaded.ServerName, loaded.PortNumber, loaded.UserName, loaded.Password));
+                Assert.NotEqual(Encoding.Unicode.GetBytes("pa55"), new PersistenceManager().GetProxyPassword());
+            }
+            finally
+            {
+                before.Save();
+            }
+        }
+    }
+}
