@@ -111,8 +111,8 @@ namespace V5LiteHelper
 				{
 					OnShowDialog.Execute(new DialogController.DialogRequest(
 						message:dialogMessage,
-						buttonCaption : V5LiteCommon.Properties.Resources.ROOM_LIST_LOGIN_ERROR_DIALOG_BUTTON,
-						buttonAction : action
+						button1Label: V5LiteCommon.Properties.Resources.ROOM_LIST_LOGIN_ERROR_DIALOG_BUTTON,
+						onClose: action
 					));
 				}
 			}).AddTo(Disposable);
@@ -199,8 +199,8 @@ namespace V5LiteHelper
 			Action<DialogController.DialogResult> action = null;
 			OnShowDialog.Execute(new DialogController.DialogRequest(
 				message: dialogMessage,
-				buttonCaption: V5LiteCommon.Properties.Resources.ROOM_LIST_AUTO_LOGIN_ERROR_DIALOG_BUTTON,
-				buttonAction: action
+				button1Label: V5LiteCommon.Properties.Resources.ROOM_LIST_AUTO_LOGIN_ERROR_DIALOG_BUTTON,
+				onClose: action
 			)); 
 			Logging.Instance.Log(VM5LoggingBase.Level.TRACE, "[Out] AccountInfoWindowVM.ShowDialog : dialog shown");
 		}

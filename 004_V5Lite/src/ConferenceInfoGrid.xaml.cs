@@ -7,16 +7,14 @@ namespace V5Lite
 {
     public partial class ConferenceInfoGrid : Grid
     {
-        private LibV5Lite m_libV5Lite = null;
-        private EventSinkClis m_eventSinkClis = null;
+        private V5Lite.Models.RXLibVM5 m_rxLibVM5 = null;
 
-        public ConferenceInfoGrid(LibV5Lite libV5Lite, EventSinkClis eventSinkClis)
+        public ConferenceInfoGrid(V5Lite.Models.RXLibVM5 rxLibVM5)
         {
             InitializeComponent();
 
-            m_libV5Lite = libV5Lite;
-            m_eventSinkClis = eventSinkClis;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnConferenceStatusUpdatedEvent += OnConferenceStatusUpdated;
+            m_rxLibVM5 = rxLibVM5;
+            m_rxLibVM5.ConferenceFeature.ConferenceStatusUpdated.Subscribe(_ => OnConferenceStatusUpdated());
 
             // Runs once at construction so the notice matches the current status before any update
             // event arrives.
@@ -30,7 +28,7 @@ namespace V5Lite
 
         private void OnConferenceStatusUpdated()
         {
-            V5ConferenceStatusCli conferenceStatus = m_eventSinkClis.v5ConferenceEventSinkCli.ConferenceInfo.conferenceStatus;
+            V5ConferenceStatusCli conferenceStatus = m_rxLibVM5.ConferenceFeature.Status.Value;
             // Recomputes only when the remaining time changed. Other status updates leave the
             // notice as it is.
             if (conferenceStatus.MaintenanceRemainTimeChanged)
@@ -41,7 +39,7 @@ namespace V5Lite
 
         private void CheckMaintenanceInfo()
         {
-            V5ConferenceStatusCli conferenceStatus = m_eventSinkClis.v5ConferenceEventSinkCli.ConferenceInfo.conferenceStatus;
+            V5ConferenceStatusCli conferenceStatus = m_rxLibVM5.ConferenceFeature.Status.Value;
             // Shown only when 0 < remaining time <= 86400 seconds, one day. Zero or negative hides
             // the notice.
             if (conferenceStatus.MaintenanceRemainTime <= 86400 && conferenceStatus.MaintenanceRemainTime > 0)

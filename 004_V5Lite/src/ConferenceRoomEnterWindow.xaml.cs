@@ -10,7 +10,6 @@ using V5Lite.Controls;
 using V5Lite.Controls.Popups;
 using V5Lite.Controls.Popups.Common;
 using V5Lite.Models;
-using V5Lite.ViewModels;
 using V5LiteCommon.Logging;
 using V5LiteCommon.Util;
 

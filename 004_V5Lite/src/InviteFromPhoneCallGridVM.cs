@@ -202,7 +202,7 @@ namespace V5Lite
         //-------------------------------------------------------------------------
         public InviteFromPhoneCallGridVM(RXLibVM5 rxLibVM5, MainWindow mainWindow, ConferenceParticipantMasterVM conferenceParticipantMasterVM, CallOutPhoneDevice callOutPhoneDevice, OutlookController outlookController)
         {
-            Logging.Instance.Log("[In] InviteFromPhoneCallGridVM()");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[In] InviteFromPhoneCallGridVM()");
 
             this.rxLibVM5 = rxLibVM5;
             this.IsTeleConferenceCalloutEnabled = this.rxLibVM5.PermissionFeature.IsTeleConferenceCalloutEnabled.ToReadOnlyReactiveProperty();
@@ -210,7 +210,7 @@ namespace V5Lite
             // call-out area and the cannot-use notice is shown.
             this.IsTeleConferenceCalloutEnabled.ObserveOnUIDispatcher().Subscribe(x => 
             {
-                Logging.Instance.Log($"  InviteFromPhoneCallGridVM IsTeleConferenceCalloutEnabled.Subscribe x : {x}");
+                Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, $"  InviteFromPhoneCallGridVM IsTeleConferenceCalloutEnabled.Subscribe x : {x}");
 
                 if (x)
                 {
@@ -230,7 +230,7 @@ namespace V5Lite
                                                 rxLibVM5.PermissionFeature.IsTeleConferenceLocalCallinEnabled,
                                                 rxLibVM5.PermissionFeature.IsTeleConferenceLowCallinEnabled,
                                                 (a, b, c) => { return (a || b || c); }
-                                                ).Do(x => { Logging.Instance.Log($"  InviteFromPhoneCallGridVM IsTeleConferenceCallinEnable x : {x}");}).ToReadOnlyReactiveProperty();
+                                                ).Do(x => { Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, $"  InviteFromPhoneCallGridVM IsTeleConferenceCallinEnable x : {x}");}).ToReadOnlyReactiveProperty();
 
             this.mainWindow = mainWindow;
             this.conferenceParticipantMasterVM = conferenceParticipantMasterVM;
@@ -257,7 +257,7 @@ namespace V5Lite
 
             this.Initialize();
 
-            Logging.Instance.Log("[Out] InviteFromPhoneCallGridVM()");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[Out] InviteFromPhoneCallGridVM()");
         }
 
         //-------------------------------------------------------------------------
@@ -265,8 +265,8 @@ namespace V5Lite
         //-------------------------------------------------------------------------
         ~InviteFromPhoneCallGridVM()
         {
-            Logging.Instance.Log("[In] ~InviteFromPhoneCallGridVM()");
-            Logging.Instance.Log("[Out] ~InviteFromPhoneCallGridVM()");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[In] ~InviteFromPhoneCallGridVM()");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[Out] ~InviteFromPhoneCallGridVM()");
         }
 
         //-------------------------------------------------------------------------
@@ -298,13 +298,13 @@ namespace V5Lite
         //-------------------------------------------------------------------------
         private void OpenPhoneAddressBook(object obj)
         {
-            Logging.Instance.Log("[In] OpenPhoneAddressBook()");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[In] OpenPhoneAddressBook()");
             // The main view and the address area are always toggled as a pair, so exactly one of
             // them is visible.
             this.MainVisibility = Visibility.Collapsed;
             this.AddressAreaVisibility = Visibility.Visible;
 
-            Logging.Instance.Log("[Out] OpenPhoneAddressBook");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[Out] OpenPhoneAddressBook");
         }
 
         //-------------------------------------------------------------------------
@@ -312,11 +312,11 @@ namespace V5Lite
         //-------------------------------------------------------------------------
         private void ClosePhoneAddressBook(object obj)
         {
-            Logging.Instance.Log("[In] ClosePhoneAddressBook()");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[In] ClosePhoneAddressBook()");
             this.MainVisibility = Visibility.Visible;
             this.AddressAreaVisibility = Visibility.Collapsed;
 
-            Logging.Instance.Log("[Out] ClosePhoneAddressBook");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[Out] ClosePhoneAddressBook");
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace V5Lite
         //-------------------------------------------------------------------------
         public void OnCountryCodesListUpdate(CountryCodesListUpdateArgs countryCodesListUpdateArgs)
         {
-            Logging.Instance.Log("[In] OnCountryCodesListUpdate");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[In] OnCountryCodesListUpdate");
 
             V5CountryCodeCli[] codes = countryCodesListUpdateArgs.Codes;
             // Each update appends entries and never clears the list, so a second notification
@@ -361,7 +361,7 @@ namespace V5Lite
                 this.CountryCodeSelectedItem = this.CountryCodeList[index];
             }
 
-            Logging.Instance.Log("[Out] OnCountryCodesListUpdate");
+            Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[Out] OnCountryCodesListUpdate");
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using V5Lite.Models;
+using V5LiteCommon;
 
 namespace V5Lite
 {

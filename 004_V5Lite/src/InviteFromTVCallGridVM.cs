@@ -6,6 +6,7 @@ using System.Windows.Input;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System.Windows;
+using Level = V5LiteCommon.VM5LoggingBase.Level;
 
 namespace V5Lite
 {

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Level = V5LiteCommon.VM5LoggingBase.Level;
 using System.Runtime.InteropServices;
 
 namespace V5Lite

@@ -4,6 +4,7 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using V5Lite.Models;
 using V5LiteCommon;
+using VM5Logging = V5LiteCommon.VM5LoggingBase;
 
 namespace V5Lite
 {

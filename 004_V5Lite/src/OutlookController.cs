@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Collections.ObjectModel;
+using V5LiteCommon;
 
 namespace V5Lite
 {
@@ -25,7 +26,7 @@ namespace V5Lite
         // get my outlook application object. if it does not exist, make a new instance. 
         private Microsoft.Office.Interop.Outlook.Application GetApplicationObject()
         {
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[In] GetApplicationObject()");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[In] GetApplicationObject()");
             // check if existing outlookApp is still active.
             if (outlookApp != null)
             {
@@ -35,12 +36,12 @@ namespace V5Lite
                     // still answers; if Outlook has exited the call throws and the cache is
                     // dropped so a fresh object is obtained below.
                     string outversion = outlookApp.Version;
-                    Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] GetApplicationObject()");
+                    Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] GetApplicationObject()");
                     return outlookApp;
                 }
                 catch (Exception e)
                 {
-                    Logging.Instance.Log(VM5Logging.Level.VERBOSE, "Exception:{0}", e);
+                    Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "Exception:{0}", e);
                     outlookApp = null;
                 }
             }
@@ -60,7 +61,7 @@ namespace V5Lite
                 }
                 catch (Exception e)
                 {
-                    Logging.Instance.Log(VM5Logging.Level.VERBOSE, "  GetActiveObject() error:{0}", e);
+                    Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "  GetActiveObject() error:{0}", e);
                     tmpOutlook = null;
                 }
             }
@@ -78,14 +79,14 @@ namespace V5Lite
                 }
                 catch (Exception e)
                 {
-                    Logging.Instance.Log(VM5Logging.Level.VERBOSE, "  GetApplicationObject() error:{0}", e);
+                    Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "  GetApplicationObject() error:{0}", e);
                     tmpOutlook = null;
                 }
             }
             // The cache is overwritten even with null, so a failed attempt is retried on the next
             // call instead of leaving a dead object behind.
             outlookApp = tmpOutlook;
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] GetApplicationObject()");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] GetApplicationObject()");
             return outlookApp;
         }
 
@@ -99,7 +100,7 @@ namespace V5Lite
         /// </memo>
         public bool IsOutlookInstalled()
         {
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[In] IsOutlookInstalled()");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[In] IsOutlookInstalled()");
 
             Microsoft.Win32.RegistryKey officeKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
                 @"Software\Microsoft\Office",
@@ -108,7 +109,7 @@ namespace V5Lite
             // user, which is taken as not installed. Only the current user's hive is checked.
             if (officeKey == null) // Officeインストールの有無チェック
             {
-                Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] IsOutlookInstalled() Not installed.");
+                Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] IsOutlookInstalled() Not installed.");
                 return false;
             }
 
@@ -147,7 +148,7 @@ namespace V5Lite
                                         // here catches it.
                                         if (12 < int.Parse(prefixKey))
                                         {
-                                            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] IsOutlookInstalled() is Outlook {0} Installed.", prefixKey);
+                                            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] IsOutlookInstalled() is Outlook {0} Installed.", prefixKey);
                                             return true;
                                         }
                                     }
@@ -157,7 +158,7 @@ namespace V5Lite
                     }
                 }
             }
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] IsOutlookInstalled()");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] IsOutlookInstalled()");
             return false;
         }
 
@@ -166,7 +167,7 @@ namespace V5Lite
         /// </summary>
         public ObservableCollection<AddressItem> GetAddressItems()
         {
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[In] GetAddressList()");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[In] GetAddressList()");
 
             ObservableCollection<AddressItem> addressItems = new ObservableCollection<AddressItem>();
 
@@ -174,7 +175,7 @@ namespace V5Lite
             // the cached object and reuses it, but could return null if Outlook exits in between.
             if (GetApplicationObject() == null)
             {
-                Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] GetAddressList()");
+                Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] GetAddressList()");
                 return addressItems;
             }
 
@@ -206,9 +207,9 @@ namespace V5Lite
             // With no contacts GetArray is never called and the empty collection is returned.
             if (1 <= rowCount)
             {
-                Logging.Instance.Log(VM5Logging.Level.VERBOSE, "table.GetArray({0}) call.", rowCount);
+                Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "table.GetArray({0}) call.", rowCount);
                 dynamic tableArray = tableItems.GetArray(rowCount);
-                Logging.Instance.Log(VM5Logging.Level.VERBOSE, "table.GetArray() returnd.");
+                Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "table.GetArray() returnd.");
                 // GetArray returns a two-dimensional array indexed [row, column], with columns in
                 // the order they were added above, so column 0 is FullName, 1 is CompanyName and 2
                 // to 13 are the twelve telephone fields. Reordering or inserting a column above
@@ -339,7 +340,7 @@ namespace V5Lite
                     }
                 }
             }
-            Logging.Instance.Log(VM5Logging.Level.VERBOSE, "[Out] GetAddressList()");
+            Logging.Instance.Log(VM5LoggingBase.Level.VERBOSE, "[Out] GetAddressList()");
             return addressItems;
         }
     }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Level = V5LiteCommon.VM5LoggingBase.Level;
 
 namespace V5Lite
 {

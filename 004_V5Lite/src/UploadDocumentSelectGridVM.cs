@@ -4,10 +4,8 @@ using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Data;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using System.Linq;
-using Amplitude;
-using Common;
-using Logging;
 using libvm5wbWrapper;
 using V5Lite.Whiteboard;
 using V5LiteCommon;
@@ -409,7 +407,7 @@ namespace V5Lite
                     var itemVM = new ColdDocumetListItem(
                         itemCli.Title,
                         itemCli.Owner,
-                        Common.UnixTimeHelperStatic.FromUnixTime((long)itemCli.Timestamp).ToString("yyyy.MM.dd"),
+                        UnixTimeHelperStatic.FromUnixTime((long)itemCli.Timestamp).ToString("yyyy.MM.dd"),
                         itemCli.IsOwner,
                         itemCli);
 

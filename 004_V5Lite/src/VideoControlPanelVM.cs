@@ -2,6 +2,7 @@ using System;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using V5LiteCommon.Properties;
 using V5Lite.Layout;
 using System.Reactive.Disposables;

@@ -1,97 +1,131 @@
 using libv5liteWrapper;
 using System;
+using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
+using V5Lite.Preferences;
 using V5Lite.Util;
+using V5Lite.Whiteboard;
+using V5LiteCommon.Amplitude;
+using V5LiteCommon.Network;
 
 namespace V5Lite
 {
+    /// <summary>
+    /// プロキシの補正処理を行います（会議ライブラリ、ホワイトボードのページダウンロード、Amplitude）
+    /// </summary>
     class WebProxyManager
     {
-        private LibV5Lite m_libV5Lite;
+        /// <summary>
+        /// Apply pushes the settings to each target that is not null.
+        /// </summary>
+        private ILibV5Lite m_libV5Lite;
+        private libvm5wbWrapper.ILibWBClient m_libWBClient;
+        private WBPageFileDownloader m_wbPageFileDownloader;
+        private string m_portalURI;
         private PersistenceManager m_persistenceManager;
+        private AmplitudeManager m_amplitudeManager;
 
-        public WebProxyManager(LibV5Lite libV5Lite, PersistenceManager persistenceManager)
+        public WebProxyManager(ILibV5Lite libV5Lite, libvm5wbWrapper.ILibWBClient libWBClient, WBPageFileDownloader wbPageFileDownloader, string portalURI, PersistenceManager persistenceManager, AmplitudeManager amplitudeManager)
         {
+            Logging.Instance.Log(Logging.Level.Info, "WebProxyManager portalURI: {0}", portalURI);
             m_libV5Lite = libV5Lite;
+            m_libWBClient = libWBClient;
+            m_wbPageFileDownloader = wbPageFileDownloader;
+            m_portalURI = portalURI;
             m_persistenceManager = persistenceManager;
-
+            m_amplitudeManager = amplitudeManager;
         }
 
-        /// <summary>
-        /// This constructor leaves m_libV5Lite null, so only GetWyUpdateInfo can be used on such an
-        /// instance, and Apply cannot.
-        /// </summary>
-        public WebProxyManager(PersistenceManager persistenceManager)
+        public WebProxyManager(ILibV5Lite libV5Lite, string portalURI, PersistenceManager persistenceManager, AmplitudeManager amplitudeManager)
+            : this(libV5Lite, null, null, portalURI, persistenceManager, amplitudeManager)
         {
-            m_persistenceManager = persistenceManager;
         }
 
         public void Apply()
         {
-            bool useTcp = m_persistenceManager.GetUseTcp();
-            bool useWebProxy = m_persistenceManager.GetUseWebProxy();
-            bool useSecure = m_persistenceManager.GetUseWebProxySecure();
-            string scheme = useSecure ? "https" : "http";
-            string host = m_persistenceManager.GetProxyHost();
-            string port = m_persistenceManager.GetProxyPort();
+            var networkPreference = new NetworkPreference(m_persistenceManager);
+            networkPreference.Load();
+            // Host, port and credentials come from the normalized result for the portal URI, as
+            // the helper stores them; only UseTCP and UseProxySetting are read from the preference.
+            var proxySettingFromCore = Proxy.GetNormalizedProxySettings(m_portalURI, networkPreference);
+
+            bool useTcp = networkPreference.UseTCP;
+            bool useWebProxy = networkPreference.UseProxySetting;
+            string host = proxySettingFromCore.ProxyInfo.Host;
+            string port = proxySettingFromCore.ProxyInfo.Port;
+            // A missing host or port turns the proxy off, so no target gets a half-filled proxy.
+            if (string.IsNullOrEmpty(host) || string.IsNullOrEmpty(port))
+            {
+                useWebProxy = false;
+            }
+
             string user = null;
             string password = null;
-            string urlHost = string.Format("{0}://{1}", scheme, host);
-            int nPort = 0;
-            bool logmask = false;
-
-            try
+            ICredentials cred;
+            if (proxySettingFromCore.UsePasswordAuthentication)
             {
-                // A blank or non-numeric port leaves nPort at 0 rather than failing Apply.
-                nPort = int.Parse(port);
+                cred = new NetworkCredential(proxySettingFromCore.UserId, proxySettingFromCore.Password);
+                user = proxySettingFromCore.UserId;
+                password = proxySettingFromCore.Password;
             }
-            catch (Exception)
-            { }
-
-            if (m_persistenceManager.GetUsePasswordAuthentication())
+            else
             {
-                user = m_persistenceManager.GetProxyUserId();
-                Cipher cipher = new Cipher();
-                byte[] encryptedPass = cipher.Unprotect(
-                    m_persistenceManager.GetProxyPassword(),
-                    "VisualCommunication.");
-                // The protected password is decoded as UTF-16 text.
-                password = Encoding.Unicode.GetString(encryptedPass);
+                cred = CredentialCache.DefaultCredentials;
+                user = string.Empty;
+                password = string.Empty;
             }
 
             Logging.Instance.Log(Logging.Level.DEBUG, "[mid]WebProxyManager.Apply()");
             Logging.Instance.Log(Logging.Level.DEBUG, "  useTcp : {0}", useTcp);
             Logging.Instance.Log(Logging.Level.DEBUG, "  useWebProxy : {0}", useWebProxy);
-            Logging.Instance.Log(Logging.Level.DEBUG, "  secure : {0}  host : {1}  port : {2}",
-                (useSecure), host, port);
-            Logging.Instance.Log(Logging.Level.DEBUG, "  usePasswordAuth : {0}", m_persistenceManager.GetUsePasswordAuthentication());
+            Logging.Instance.Log(Logging.Level.DEBUG, "  host : {0}  port : {1}", host, port);
+            Logging.Instance.Log(Logging.Level.DEBUG, "  usePasswordAuth : {0}", proxySettingFromCore.UsePasswordAuthentication);
             Logging.Instance.Log(Logging.Level.DEBUG, "  user : {0}", user);
-            // Only whether a password is present gets logged, never the password itself.
-            if(!((password == null) || (password == "")))
-                logmask = true;
-            Logging.Instance.Log(Logging.Level.DEBUG, "  password : {0}", logmask);
+            Logging.Instance.Log(Logging.Level.DEBUG, "  password : {0}", !string.IsNullOrEmpty(password));
 
-            // Apply settings.
-            m_libV5Lite.SetProxyForce(useTcp);
+            ushort nPort = useWebProxy ? ParseUShort(port) : (ushort)0;
 
-            if (useWebProxy)
+            if (m_libV5Lite != null)
             {
-                // The library call gets empty strings rather than null when password login is off.
-                if (user == null) { user = ""; }
-                if (password == null) { password = ""; }
+                m_libV5Lite.SetProxyForce(useTcp);
 
-                m_libV5Lite.SetProxySetting(urlHost, nPort, user, password);
-                m_libV5Lite.SetProxyIEOption(vrms5cli.V5ProxyVidyoIEType_tag.V5ProxyIE_MANUAL);
-
+                if (useWebProxy)
+                {
+                    m_libV5Lite.SetProxySetting(host, nPort, user, password);
+                }
+                else
+                {
+                    m_libV5Lite.SetProxySetting("", 0, "", "");
+                }
             }
-            else
+
+            if (m_wbPageFileDownloader != null)
             {
-                // With the proxy off, earlier proxy values are cleared and the connection is set
-                // to direct.
-                m_libV5Lite.SetProxySetting("", 0, "", "");
-                m_libV5Lite.SetProxyIEOption(vrms5cli.V5ProxyVidyoIEType_tag.V5ProxyIE_DIRECT);
+                m_wbPageFileDownloader.SetProxySetting(useWebProxy, useWebProxy ? host : string.Empty, nPort, useWebProxy ? cred : null);
             }
+
+            if (m_amplitudeManager != null)
+            {
+                m_amplitudeManager.SetProxySetting(useWebProxy, useWebProxy ? host : string.Empty, nPort, useWebProxy ? cred : null);
+            }
+        }
+
+        /// <summary>
+        /// Any parse failure yields port 0 and is logged instead of thrown.
+        /// </summary>
+        private ushort ParseUShort(string portNumStr)
+        {
+            ushort port = 0;
+            try
+            {
+                port = ushort.Parse(portNumStr);
+            }
+            catch (Exception ex)
+            {
+                Logging.Instance.Log(Logging.Level.DEBUG, "  ParseUShort Parse Error {0}", ex);
+            }
+            return port;
         }
 
         public WyProxyInfo GetWyUpdateInfo()

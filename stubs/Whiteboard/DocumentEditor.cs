@@ -11,7 +11,7 @@ namespace libvm5wbWrapper
 	{
 		private WhiteboardToolType_tag m_Tool = WhiteboardToolType_tag.WB_TOOL_TYPE_NONE;
 		private WhiteboardShapeToolType_tag m_ShapeTool = WhiteboardShapeToolType_tag.WHITEBOARD_SHAPE_TOOL_TYPE_LINE;
-		private Color m_Color = Colors.Black;
+		private uint m_Color = 0x000000FFu;	// 0xRRGGBBAA, black
 		private double m_Weight = 1.0;
 		private double m_FontSize = 12.0;
 
@@ -135,7 +135,7 @@ namespace libvm5wbWrapper
 
 		public void SetTool(WhiteboardToolType_tag tool) { m_Tool = tool; }
 		public void SetShapeTool(WhiteboardShapeToolType_tag shapeTool) { m_ShapeTool = shapeTool; }
-		public void SetColor(Color color) { m_Color = color; }
+		public void SetColor(Color color) { m_Color = ColorConverterCli.ToRgba(color); }
 		public void SetWeight(double weight) { m_Weight = weight; }
 		public void SetFontSize(double fontSize) { m_FontSize = fontSize; }
 
@@ -223,7 +223,7 @@ namespace libvm5wbWrapper
 			page.HideAnnotation(page.Canvas, edited);
 			if (!committed || string.IsNullOrEmpty(edited.Text))
 				return;
-			TextAnnotationCli text = new TextAnnotationCli(NewAnnotationID(), new Point(edited.X, edited.Y), edited.Color, edited.Weight, edited.Text);
+			TextAnnotationCli text = new TextAnnotationCli(NewAnnotationID(), new Point(edited.X, edited.Y), edited.Rgba, edited.Weight, edited.Text);
 			page.ShowAnnotation(page.Canvas, text);
 			page.FinishAnnotation(text);
 		}

@@ -39,17 +39,21 @@ namespace libvm5wbWrapper
 	/// </summary>
 	public abstract class DrawnAnnotationCli : IAnnotationCli
 	{
-		protected DrawnAnnotationCli(string id, WBEditAnnotationType_tag type, Point initialPoint, Color color, double weight)
+		// The engine keeps colours as 0xRRGGBBAA.
+		private readonly uint m_Rgba;
+
+		protected DrawnAnnotationCli(string id, WBEditAnnotationType_tag type, Point initialPoint, uint rgba, double weight)
 			: base(id, type, initialPoint)
 		{
 			this.X = initialPoint.X;
 			this.Y = initialPoint.Y;
-			this.Color = color;
+			this.m_Rgba = rgba;
 			this.Weight = weight;
 		}
 		public double X { get; protected set; }
 		public double Y { get; protected set; }
-		public Color Color { get; private set; }
+		public Color Color { get { return ColorConverterCli.ToColor(m_Rgba); } }
+		internal uint Rgba { get { return m_Rgba; } }
 		public double Weight { get; private set; }
 		public override void Commit() { }
 		protected unsafe override global::boost.NativeAnnotationEdit* this[global::boost.NativeAnnotationEdit* p0] { get { return p0; } }
@@ -59,8 +63,8 @@ namespace libvm5wbWrapper
 	{
 		private readonly List<Point> m_Points = new List<Point>();
 		public event OnPointDelegate OnAddPoint;
-		public FreehandAnnotationCli(string id, Point initialPoint, Color color, double weight)
-			: base(id, WBEditAnnotationType_tag.WBEDITANNOTATION_FREEHAND, initialPoint, color, weight)
+		public FreehandAnnotationCli(string id, Point initialPoint, uint rgba, double weight)
+			: base(id, WBEditAnnotationType_tag.WBEDITANNOTATION_FREEHAND, initialPoint, rgba, weight)
 		{
 			m_Points.Add(initialPoint);
 		}
@@ -76,8 +80,8 @@ namespace libvm5wbWrapper
 	public class ShapeAnnotationCli : DrawnAnnotationCli
 	{
 		public event OnPointDelegate OnResized;
-		public ShapeAnnotationCli(string id, WhiteboardShapeToolType_tag shapeType, Point initialPoint, Color color, double weight)
-			: base(id, WBEditAnnotationType_tag.WBEDITANNOTATION_SHAPE, initialPoint, color, weight)
+		public ShapeAnnotationCli(string id, WhiteboardShapeToolType_tag shapeType, Point initialPoint, uint rgba, double weight)
+			: base(id, WBEditAnnotationType_tag.WBEDITANNOTATION_SHAPE, initialPoint, rgba, weight)
 		{
 			this.ShapeType = shapeType;
 		}
@@ -98,8 +102,8 @@ namespace libvm5wbWrapper
 
 	public class TextAnnotationCli : DrawnAnnotationCli
 	{
-		public TextAnnotationCli(string id, Point location, Color color, double weight, string text)
-			: base(id, WBEditAnnotationType_tag.WBEDITANNOTATION_TEXT, location, color, weight)
+		public TextAnnotationCli(string id, Point location, uint rgba, double weight, string text)
+			: base(id, WBEditAnnotationType_tag.WBEDITANNOTATION_TEXT, location, rgba, weight)
 		{
 			this.Text = text;
 		}
@@ -116,8 +120,8 @@ namespace libvm5wbWrapper
 		public delegate void OnFinishDelegate(EditableTextAnnotationCli annotation, bool committed);
 		public event OnPointDelegate OnMove;
 		internal event OnFinishDelegate OnFinish;
-		public EditableTextAnnotationCli(string id, Point location, Color color, double weight)
-			: base(id, WBEditAnnotationType_tag.WBEDITANNOTATION_EDITABLETEXT, location, color, weight)
+		public EditableTextAnnotationCli(string id, Point location, uint rgba, double weight)
+			: base(id, WBEditAnnotationType_tag.WBEDITANNOTATION_EDITABLETEXT, location, rgba, weight)
 		{
 		}
 		public string Text { get; private set; }

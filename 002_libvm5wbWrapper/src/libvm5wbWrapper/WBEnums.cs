@@ -72,9 +72,11 @@ namespace libvm5wbWrapper
         WhiteboardLogLevelOff
     }
 
+    /// <summary>
+    /// Modifier keys held with a mouse action (no member is named by the callers).
+    /// </summary>
     [System.Flags]
     public enum WhiteboardMouseModifierFlag_tag
     {
-        WhiteboardMouseModifierFlagNone = 0
     }
 }

@@ -21,7 +21,7 @@ namespace V5LiteHelper.Dialog
 
             internal Action<DialogResult> OnClose { get; private set; }
 
-            public DialogRequest(string message, string button1Label, Action<DialogResult> onClose)
+            public DialogRequest(string message, string button1Label, Action<DialogResult> onClose = null)
             {
                 Message = message;
                 Button1Label = button1Label;

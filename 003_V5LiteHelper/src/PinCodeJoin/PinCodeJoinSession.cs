@@ -297,6 +297,7 @@ namespace V5LiteHelper.PinCodeJoin
             /// 成功
             /// </summary>
             Success,
+            Succeeded = Success,
             /// <summary>
             /// 他の会議に参加中
             /// </summary>
@@ -976,6 +977,7 @@ namespace V5LiteHelper.PinCodeJoin
             /// 成功
             /// </summary>
             Success,
+            Succeeded = Success,
             /// <summary>
             /// 会議終了
             /// </summary>

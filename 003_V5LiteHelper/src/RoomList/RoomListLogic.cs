@@ -34,6 +34,7 @@ namespace V5LiteHelper.RoomList
     public enum RoomListLoadResult
     {
         Success,
+        AllTypesSuccess = Success,
         RoomNotFound,
         InvalidUserIdOrPasswordError,
         CommunicationConnectError,
@@ -70,6 +71,7 @@ namespace V5LiteHelper.RoomList
         CommunicationGenericError,
         GenericError,
         CancelDRAware,
+        AlreadyLoggedIn,
     }
 
     /// <summary>

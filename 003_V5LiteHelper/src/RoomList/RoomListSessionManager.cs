@@ -1454,6 +1454,7 @@ namespace V5LiteHelper.RoomList
                     /// 次の予定が開始時刻
                     /// </summary>
                     ExtensionNextStart,
+                    ESP = ExtensionNextStart,
                 } // public enum State
             } // public class Reservation
         } // public class Room

@@ -25,6 +25,7 @@ using V5LiteCommon.Logging;
 using V5LiteCommon.Properties;
 using V5LiteCommon.Util;
 using vrms5cli;
+using MessageBox = System.Windows.MessageBox;
 
 namespace V5Lite.Controllers
 {
@@ -350,13 +351,13 @@ internal class NormalController : Controller
 
 	private void InitializeDevices()
 	{
-		base.RXLibVM5.V5Library.MuteCamera(mute: false);
+		base.RXLibVM5.V5Library.MuteCamera(muted: false);
 		base.RXLibVM5.V5Library.SelectDefaultDevice(V5DeviceType_tag.V5_DEVICE_TYPE_VIDEO);
 		Logging.Instance.Log(VM5LoggingBase.Level.Error, "[translation][Non Error] NormalController::InitializeDevices() V5Library.MuteMicrophone(false)");
-		base.RXLibVM5.V5Library.MuteMicrophone(mute: false);
+		base.RXLibVM5.V5Library.MuteMicrophone(muted: false);
 		Logging.Instance.Log(VM5LoggingBase.Level.Error, "[translation][Non Error] NormalController::InitializeDevices() V5Library.SelectDefaultDevice(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_IN)");
 		base.RXLibVM5.V5Library.SelectDefaultDevice(V5DeviceType_tag.V5_DEVICE_TYPE_AUDIO_IN);
-		base.RXLibVM5.V5Library.MuteSpeaker(mute: false);
+		base.RXLibVM5.V5Library.MuteSpeaker(muted: false);
 		base.RXLibVM5.V5Library.SelectDefaultDevice(V5DeviceType_tag.V5_DEVICE_TYPE_AUDIO_OUT);
 	}
 
@@ -1292,7 +1293,7 @@ internal class NormalController : Controller
 		// below fires, tells the resident application it may rejoin. The token source is shared
 		// and never replaced, so after the first call's timeout has fired, later calls get a token
 		// that is already cancelled, and their continuations are skipped.
-		Task<Client.NoticeStatusResult> task = new Client(base.RXLibVM5.V5Library.GetConnectionParam().PotalURL, new NetworkPreference(base.PersistenceManager)).NoticeStatus(base.RXLibVM5.V5Library.GetConnectionParam().Token, eventType, errorInfo, base.PersistenceManager.GetUUID(), writeLog: false);
+		Task<Client.NoticeStatusResult> task = new Client(base.RXLibVM5.V5Library.GetConnectionParam().PotalURL, new NetworkPreference(base.PersistenceManager)).NoticeStatus(base.RXLibVM5.V5Library.GetConnectionParam().Token, eventType, errorInfo, base.PersistenceManager.GetUUID(), isConnectionChecker: false);
 		if (task != null)
 		{
 			CancellationToken ct = noticeStatusWaitCancellationTokenSource.Token;

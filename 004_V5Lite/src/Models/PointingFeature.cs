@@ -6,7 +6,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Windows;
 using V5Lite;
-using V5Lite.Ex;
 using Level = V5LiteCommon.VM5LoggingBase.Level;
 
 namespace V5Lite.Models

@@ -1,7 +1,6 @@
 using Reactive.Bindings.Extensions;
 using System;
 using Reactive.Bindings;
-using V5ConferenceEventSinkCli;
 using V5Lite.Questionnaire;
 using System.Reactive.Disposables;
 using System.Reactive;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using V5Lite.Models;
-using V5Lite.Models.ConferenceFeature;
 using Vrms5;
 using V5LiteCommon;
 using System.Collections.Generic;

@@ -18,6 +18,14 @@ namespace Vrms5
         /// <summary>
         /// Each std::string field takes 24 bytes, so the members begin at offsets 0, 24, 48 and 72.
         /// </summary>
+        public EnqueteAnswerAggregate(String participantID, String displayName, UInt32 answerNumber, String inputData)
+        {
+            ParticipantID = participantID;
+            DisplayName = displayName;
+            AnswerNumber = answerNumber;
+            InputData = inputData;
+        }
+
         unsafe public EnqueteAnswerAggregate(V5EnqueteAnswerAggregate_tag* answer)
         {
             byte* ptr = (byte*)answer;
@@ -43,6 +51,12 @@ namespace Vrms5
         /// This reads the same first two string slots, at offsets 0 and 24, as the
         /// answered-respondent layout.
         /// </summary>
+        public EnqueteAnswerUnanswered(String participantID, String displayName)
+        {
+            ParticipantID = participantID;
+            DisplayName = displayName;
+        }
+
         unsafe public EnqueteAnswerUnanswered(V5EnqueteAnswerUnanswered_tag* unAnswer)
         {
             byte* ptr = (byte*)unAnswer;
@@ -59,6 +73,12 @@ namespace Vrms5
     {
         public String Label;						///< 各設問の属性
         public int SortNumber;						///< 属性ソート番号
+
+        public EnqueteAttributeLabel(String label, int sortNumber)
+        {
+            Label = label;
+            SortNumber = sortNumber;
+        }
 
         unsafe public EnqueteAttributeLabel(V5EnqueteAttributeLabel_tag* attrLagel)
         {

@@ -64,6 +64,9 @@ namespace vrms5cli
         /// チャットの受信の可否
         /// </summary>
         V5_PERMISSION_BIT_IDX_CHAT_MESSAGE_RECEIVE_AVAILABLE,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5_PERMISSION_BIT_IDX_ROOMSETTING_TEXTCHAT_AVAILABILITY = V5_PERMISSION_BIT_IDX_CHAT_AVAILABLE, V5_PERMISSION_BIT_IDX_ROOMSETTING_TEXTCHAT_READ_WRITE_EXTENSION_AVAILABILITY = V5_PERMISSION_BIT_IDX_CHAT_EXTENTION_AVILABLE,
+        V5_PERMISSION_BIT_IDX_ROOMSETTING_TEXTCHAT_SEND = V5_PERMISSION_BIT_IDX_CHAT_MESSAGE_SEND_AVAILABLE, V5_PERMISSION_BIT_IDX_ROOMSETTING_TEXTCHAT_RECEIVE = V5_PERMISSION_BIT_IDX_CHAT_MESSAGE_RECEIVE_AVAILABLE,
     }
 
     /// <summary>
@@ -83,6 +86,8 @@ namespace vrms5cli
         /// アンケート作成者
         /// </summary>
         V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_OWNER,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_MANAGER = V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_OWNER, V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_VIEWER = V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_READER,
     }
 
     /// <summary>
@@ -101,7 +106,9 @@ namespace vrms5cli
         /// <summary>
         /// アプリケーション
         /// </summary>
-        V5_SHARING_TYPE_APPLICATION
+        V5_SHARING_TYPE_APPLICATION,
+        // Spellings read by V5Lite/V5LiteHelper.
+        VM5SharingType_None = V5_SHARING_TYPE_NON_SHARE, VM5SharingType_Desktop = V5_SHARING_TYPE_DESKTOP, VM5SharingType_Document = V5_SHARING_TYPE_APPLICATION,
     }
 
     /// <summary>
@@ -129,6 +136,8 @@ namespace vrms5cli
         /// リモートミュート・送信可否
         /// </summary>
         V5_PERMISSION_BIT_IDX_MICROPHONE_REMOTE_MUTE_SEND_AVAILABILITY,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5MicrophoneDevicePermissionIndex_isMicrophoneMutable = V5_PERMISSION_BIT_IDX_MICROPHONE_DEVICE_MUTE, V5_PERMISSION_BIT_IDX_MICROPHONE_MUTE = V5_PERMISSION_BIT_IDX_MICROPHONE_DEVICE_MUTE,
     }
 
     /// <summary>
@@ -156,6 +165,8 @@ namespace vrms5cli
         /// リモートミュート・送信可否
         /// </summary>
         V5_PERMISSION_BIT_IDX_SPEAKER_REMOTE_MUTE_SEND_AVAILABILITY,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5SpeakerDevicePermissionIndex_V5_PERMISSION_BIT_IDX_SPEAKER_MUTE = V5_PERMISSION_BIT_IDX_SPEAKER_DEVICE_MUTE,
     }
 
     /// <summary>
@@ -179,6 +190,8 @@ namespace vrms5cli
         /// ホワイトボード動作可否(システム)
         /// </summary>
         V5_PERMISSION_BIT_IDX_WHITEBOARD_SYSTEM_AVAILABILITY,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5_PERMISSION_BIT_IDX_WHITEBOARD_DRAWING_AVAILABILITY = V5_PERMISSION_BIT_IDX_WHITEBOARD_AVAILABILITY, V5_PERMISSION_BIT_IDX_WHITEBOARD_DOCUMENT_CONVERT_AVAILABILITY = V5_PERMISSION_BIT_IDX_WHITEBOARD_DOCUMENT_CONVERT,
     }
 
     /// <summary>
@@ -243,7 +256,9 @@ namespace vrms5cli
         /// <summary>
         /// FLAT以外の画面にプライオリティ表示
         /// </summary>
-        VM5_VIDEO_LAYOUT_MODE_FULL_FLAT
+        VM5_VIDEO_LAYOUT_MODE_FULL_FLAT,
+        // Spellings read by V5Lite/V5LiteHelper.
+        VM5VideoLayoutNormal = VM5_VIDEO_LAYOUT_MODE_ACTIVE_SPREAKER, VM5VideoLayoutFlat = VM5_VIDEO_LAYOUT_MODE_FLAT, VM5VideoLayoutFullFlat = VM5_VIDEO_LAYOUT_MODE_FULL_FLAT,
     };
 
     /// <summary>
@@ -287,6 +302,9 @@ namespace vrms5cli
         /// Advanced 360p/30
         /// </summary>
         V5_ADVANCED_360p30 = 21,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5VIDEO_PREFERENCE_QUALITY_COLOR = V5_BEST_RESOLUTION, V5VIDEO_PREFERENCE_QUALITY = V5_BEST_QUALITY, V5VIDEO_PREFERENCE_EQUAL = V5_BEST_FRAMERATE,
+        V5VIDEO_PREFERENCE_EQUAL_WIDE = V5_LIMITED_BANDWIDTH, V5VIDEO_PREFERENCE_SPEED = V5_LIMITED_BANDWIDTH,
     };
 
     /// <summary>
@@ -385,7 +403,9 @@ namespace vrms5cli
         /// <summary>
         /// OSネイティブの音声処理設定を踏襲する
         /// </summary>
-        V5_VOICE_PROCESSING_MODE_PLATFORM = 2
+        V5_VOICE_PROCESSING_MODE_PLATFORM = 2,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5VidyoVoiceProcessingModeDefault = V5_VOICE_PROCESSING_MODE_DEFAULT, V5VidyoVoiceProcessingModeVidyo = V5_VOICE_PROCESSING_MODE_VIDYO, V5VidyoVoiceProcessingModePlatform = V5_VOICE_PROCESSING_MODE_PLATFORM,
     };
 
     /// <summary>
@@ -424,7 +444,9 @@ namespace vrms5cli
         /// <summary>
         /// CUSTOMER is the last role at 3.
         /// </summary>
-        VM5_USER_ROLE_CUSTOMER
+        VM5_USER_ROLE_CUSTOMER,
+        // Spellings read by V5Lite/V5LiteHelper.
+        VM5UserRoleContactPerson = VM5_USER_ROLE_STAFF, VM5UserRoleCustomer = VM5_USER_ROLE_CUSTOMER, VM5UserRole_User = VM5_USER_ROLE_USER, VM5UserRole_Customer = VM5_USER_ROLE_CUSTOMER,
     };
 
     /// <summary>
@@ -464,7 +486,9 @@ namespace vrms5cli
         /// <summary>
         /// 拡張アプリケーションタイプ
         /// </summary>
-        VM5_WILL_SHARING_TYPE_EX_APPLICATION
+        VM5_WILL_SHARING_TYPE_EX_APPLICATION,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5WillSharingTypeDocumentShare = VM5_WILL_SHARING_TYPE_APPLICATION,
     };
 
     /// <summary>
@@ -484,7 +508,10 @@ namespace vrms5cli
         /// <summary>
         /// SPEAKER is the highest device type, at 2.
         /// </summary>
-        VM5_REMOTE_MUTE_CONTROL_DEVICE_TYPE_SPEAKER
+        VM5_REMOTE_MUTE_CONTROL_DEVICE_TYPE_SPEAKER,
+        // Spellings read by V5Lite/V5LiteHelper.
+        VM5RemoteMuteControlDeviceTypeCamera = VM5_REMOTE_MUTE_CONTROL_DEVICE_TYPE_CAMERA, VM5RemoteMuteControlDeviceTypeMicrophone = VM5_REMOTE_MUTE_CONTROL_DEVICE_TYPE_MICROPHONE,
+        VM5RemoteMuteControlDeviceType_Camera = VM5_REMOTE_MUTE_CONTROL_DEVICE_TYPE_CAMERA, VM5RemoteMuteControlDeviceType_Microphone = VM5_REMOTE_MUTE_CONTROL_DEVICE_TYPE_MICROPHONE,
     };
 
     /// <summary>
@@ -503,7 +530,9 @@ namespace vrms5cli
         /// <summary>
         /// 翻訳文
         /// </summary>
-        VM5_SPEECH_LANGUAGE_TYPE_TRANS
+        VM5_SPEECH_LANGUAGE_TYPE_TRANS,
+        // 004 TranslationLanguageCodeMaster asks for both lists under this name
+        VM5SpeechLanguageType_Normal = VM5_SPEECH_LANGUAGE_TYPE_BOTH
     };
 
     /// <summary>
@@ -537,7 +566,10 @@ namespace vrms5cli
         //!設定更新
         VM5_TRANS_OPERATE_TYPE_CHANGE,
         //!不明
-        VM5_TRANS_OPERATE_TYPE_UNKNOWN
+        VM5_TRANS_OPERATE_TYPE_UNKNOWN,
+        // 004 (Translation) reads these spellings; a participant whose last operation is start or change is translating
+        V5TransOperationTypeStart = VM5_TRANS_OPERATE_TYPE_START, V5TransOperationTypeStop = VM5_TRANS_OPERATE_TYPE_END, V5TransOperationTypeChange = VM5_TRANS_OPERATE_TYPE_CHANGE,
+        VM5TransOperationType_tag_Translation = VM5_TRANS_OPERATE_TYPE_START, VM5TransOperationType_tag_Message = VM5_TRANS_OPERATE_TYPE_CHANGE
     };
 
     /// <summary>
@@ -554,6 +586,9 @@ namespace vrms5cli
         /// would shift the number the other side receives.
         /// </summary>
         V5_HASH_TYPE_SHA1,
+        V5HashTypeSha1 = V5_HASH_TYPE_SHA1,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5PASSWDTYPE_HASH_SHA1 = V5_HASH_TYPE_SHA1,
     };
 
     /// <summary>
@@ -572,7 +607,9 @@ namespace vrms5cli
         /// <summary>
         /// 共有のみ
         /// </summary>
-        V5_JOIN_CONFERENCE_EXTENTION_SHARING_ONLY
+        V5_JOIN_CONFERENCE_EXTENTION_SHARING_ONLY,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5JOINCONFERENCEEXTENTION_CONFPOTOKEN = V5_JOIN_CONFERENCE_EXTENTION_SHARING_ONLY,
     };
 
     ///<summary>
@@ -615,6 +652,9 @@ namespace vrms5cli
         /// 強制録画
         /// </summary>
         V5_RECORDING_TYPE_FORCE,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5RecordingType_MANUAL = V5_RECORDING_TYPE_MANUAL, V5RecordingType_AUTO = V5_RECORDING_TYPE_AUTO, V5RecordingType_FORCE = V5_RECORDING_TYPE_FORCE,
+        VM5_RT_MANUAL = V5_RECORDING_TYPE_MANUAL, VM5_RT_AUTO = V5_RECORDING_TYPE_AUTO, VM5_RT_FORCE = V5_RECORDING_TYPE_FORCE,
     };
 
     ///<summary>
@@ -637,7 +677,10 @@ namespace vrms5cli
         /// </summary>
         V5_RESULT_RECORD_STATUS_FAILED,
         //!ポータルの上限により開始リクエストをキャンセル
-        V5_RESULT_RECORD_STATUS_CANCELED
+        V5_RESULT_RECORD_STATUS_CANCELED,
+        // Spellings read by V5Lite/V5LiteHelper.
+        V5_RESULT_RECORD_STATUS_STARTED = V5_RESULT_RECORD_STATUS_RECORDING, V5_RESULT_RECORD_STATUS_START_FAILED = V5_RESULT_RECORD_STATUS_FAILED,
+        V5_RESULT_RECORD_STATUS_START_TIMEOUT = V5_RESULT_RECORD_STATUS_CANCELED,
     };
 
     ///<summary>
@@ -681,7 +724,9 @@ namespace vrms5cli
         /// <summary>
         /// AUTO is 3 and comes after OFF. Do not insert new members before it.
         /// </summary>
-        VM5_SELF_VIEW_CONFIGURATION_AUTO
+        VM5_SELF_VIEW_CONFIGURATION_AUTO,
+        // Spellings read by V5Lite/V5LiteHelper.
+        VM5SelfViewConfigrationForceShow = VM5_SELF_VIEW_CONFIGURATION_ON, VM5SelfViewConfigrationForceHide = VM5_SELF_VIEW_CONFIGURATION_OFF, VM5SelfViewConfigrationForceAlwaysShow = VM5_SELF_VIEW_CONFIGURATION_AUTO,
     }
 
     ///<summary>
@@ -700,7 +745,9 @@ namespace vrms5cli
         /// <summary>
         /// MUTE_SYNCHRO is 2, the third rendering choice after ON and OFF.
         /// </summary>
-        VM5_SELF_VIEW_RENDERING_TYPE_MUTE_SYNCHRO
+        VM5_SELF_VIEW_RENDERING_TYPE_MUTE_SYNCHRO,
+        // Spellings read by V5Lite/V5LiteHelper.
+        VM5SelfViewRenderingTypeAlwaysOn = VM5_SELF_VIEW_RENDERING_TYPE_ON, VM5SelfViewRenderingTypeOff = VM5_SELF_VIEW_RENDERING_TYPE_OFF,
     }
 
     /// <summary>
@@ -719,7 +766,9 @@ namespace vrms5cli
         /// <summary>
         /// USER is 2, placed after the two fixed choices.
         /// </summary>
-        VM5_DEVICE_DEFAULT_CONTROL_USER
+        VM5_DEVICE_DEFAULT_CONTROL_USER,
+        // Spellings read by V5Lite/V5LiteHelper.
+        VM5DeviceDefaultControlTypeAssign = VM5_DEVICE_DEFAULT_CONTROL_USER,
     };
 
     /// <summary>

@@ -156,7 +156,7 @@ namespace V5Lite.Models.OverlayCursorFeature
             Win32.RECT rect = default(Win32.RECT);
             // If GetWindowRect fails (for example, the window is gone), the rect is zeroed. The
             // zero-size check below then returns DefaultPosition.
-            if (!Win32.GetWindowRect(hWnd, ref rect))
+            if (!Win32.GetWindowRect(hWnd, out rect))
             {
                 rect.Left = rect.Top = rect.Right = rect.Bottom = 0;
             }

@@ -106,7 +106,7 @@ namespace V5Lite.Questionnaire.Answer
         /// GUIの権限変更時に呼び出されます
         /// </summary>
         /// <param name="bits"></param>
-        private void QuickEnquete_OnChange(BitArray32Observer bits)
+        private void QuickEnquete_OnChange(IBitArrayObserver bits)
         {
             // Permission changes may arrive off the UI thread, so the work is queued on the WPF
             // dispatcher.

@@ -1,6 +1,5 @@
 using System;
 using V5Lite;
-using V5Lite.Common;
 
 namespace V5Lite.Questionnaire.Make
 {

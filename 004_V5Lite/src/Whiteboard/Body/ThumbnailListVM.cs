@@ -1,3 +1,4 @@
+using LogLevel = V5LiteCommon.VM5LoggingBase.Level;
 using libvm5wbWrapper;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

@@ -8,7 +8,6 @@ namespace Microsoft.Office.Interop.Outlook //あえて名前空間を揃える
     /// </summary>
     [ComImport]
     [Guid("00063006-0000-0000-C000-000000000046")]
-    [TypeIdentifier]
     public interface MAPIFolder
     {
         /// <summary>
