@@ -1422,6 +1422,7 @@ namespace V5LiteHelper
                 return false;
             }
 
+            ++EntryRoomSeqenceCounter.Value;  // OnConferenceApplicationExitedで減らす
             this.conferenceApplicationManager.StartNewConference(joinConferenceInfo);
 
             Logging.Instance.Log(VM5LoggingBase.Level.DEBUG, "[Out] App#StartConferenceByCustomScheme()");

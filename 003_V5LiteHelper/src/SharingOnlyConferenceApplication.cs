@@ -21,10 +21,10 @@ namespace V5LiteHelper
             {
                 // 接続情報の要求を受信した場合は、
                 // 会議サーバへ接続情報の応答を返す。
-                case V5LiteConnection.Messages.MessageTypes.SharingOnlyConferenceConnectionInfoRequest:
+                case V5LiteConnection.Messages.MessageTypes.ConferenceConnectionInfoRequest:
                     // Only a connection-info request gets an answer, and the response carries no
                     // data from the request.
-                    SendMessage(V5LiteConnection.Messages.MessageBody.SharingOnlyConferenceConnectionInfoResponce());
+                    SendMessage(V5LiteConnection.Messages.MessageBody.SharingOnlyConferenceConnectionInfoResponce(null));
                     break;
 
                 // Every other message type is ignored here, so this class never reacts to any

@@ -51,11 +51,87 @@ namespace V5Lite
 		public void SetRX( RXLibVM5 rxLibVM5 )
 		{
 			this.rxLibVM5 = rxLibVM5;
+			SetRXToVideoAndApplicationBarAreas( rxLibVM5 );
 		}
+
+		#region screens-video: video tiles, mass video layout, application bar, chat, notices, participant confirmations
+
+		private VideoSubscribeView videoSubscribeView;
+		private ConferencePastTimeVM conferencePastTimeVM;
+		private MinApplicationBarGrid minApplicationBarGrid;
+
+		/// <summary>
+		/// Creates the screens of the video, chat, notice and application bar areas; the window's
+		/// DataContext (MainWindowVM, already given the RXLibVM5) drives their placement.
+		/// </summary>
+		private void SetRXToVideoAndApplicationBarAreas( RXLibVM5 rxLibVM5 )
+		{
+			var vm = (MainWindowVM)DataContext;
+
+			// 映像タイル: エンジンのレンダラを参加者・アプリケーションのタイルか外部ウィンドウへ振り分ける
+			videoSubscribeView = new VideoSubscribeView( rxLibVM5, this, persistenceManager );
+			videoSubscribeView.VideoRegistrationChanged += () => Dispatcher.BeginInvoke( (Action)( () => vm.VideoImageCount.Value = videoSubscribeView.LayoutedVideoCount ) );
+			videoSubscribeView.HasOccupant.Subscribe( vm.SetHasOccuapnt );
+			VieoAreaBase.SizeChanged += ( s, e ) => {
+				videoSubscribeView.VideoAreaSizeChanged( (uint)e.NewSize.Width, (uint)e.NewSize.Height );
+				vm.UpdateVideoAreaSize( e.NewSize );
+			};
+
+			// アプリケーションバー
+			conferencePastTimeVM = new ConferencePastTimeVM( rxLibVM5 );
+			minApplicationBarGrid = new MinApplicationBarGrid( rxLibVM5, this, conferencePastTimeVM );
+			ApplicationBarArea.Children.Add( minApplicationBarGrid );
+			MenuClosing += minApplicationBarGrid.CloseAllUiWindow;
+			VideoControlPanel.DataContext = new VideoControlPanelVM( rxLibVM5, layoutCoordinator, persistenceManager );
+			AudioControlButton.DataContext = new ApplicationBarGridVM( rxLibVM5 );
+
+			// 通知
+			InformationBar.DataContext = new InformationBarGridVM( rxLibVM5 );
+			SourcesReducedArea.DataContext = new SourcesReducedVM( rxLibVM5 );
+
+			// チャット
+			var chatMessageVM = new ChatMessageVM( rxLibVM5 );
+			chatMessageVM.ScrollUpCompletelyCommand = ChatArea.ScrollUpCompletelyCommand;
+			ChatArea.DataContext = chatMessageVM;
+			ChatArea.IsVisibleChanged += ( s, e ) => chatMessageVM.UnreadMessage = 0;
+
+			// 参加者の強制退出と一斉ミュートの確認
+			var participantFeature = rxLibVM5.ParticipantFeature;
+			participantFeature.ShowForceExitConfirmPopupCommand.Subscribe( displayName => {
+				var box = ShowMessageBox( string.Format( V5LiteCommon.Properties.Resources.LABEL_CONFERENCE_FORCE_EXIT, displayName ),
+					V5LiteCommon.Properties.Resources.LABEL_POPUP_TITLE_WARNING, MessageBoxButtons.OKCancel );
+				box.OkCommandLabel = V5LiteCommon.Properties.Resources.LABEL_FORCE_EXIT;
+				box.OnOkClick += () => participantFeature.ExecuteForceExit( displayName );
+			} );
+			participantFeature.ShowAllCamMuteConfirmPopupCommand.Subscribe( _ => {
+				var box = ShowMessageBox( V5LiteCommon.Properties.Resources.LABEL_CONFIRM_ALL_CAM_MUTE, null, MessageBoxButtons.OKCancel );
+				box.OkCommandLabel = V5LiteCommon.Properties.Resources.LABEL_REQUEST_ALL_CAM_MUTE;
+				box.OnOkClick += participantFeature.CamMuteRequestAll;
+			} );
+			participantFeature.ShowAllMicMuteConfirmPopupCommand.Subscribe( _ => {
+				var box = ShowMessageBox( V5LiteCommon.Properties.Resources.LABEL_CONFIRM_ALL_MIC_MUTE, null, MessageBoxButtons.OKCancel );
+				box.OkCommandLabel = V5LiteCommon.Properties.Resources.LABEL_REQUEST_ALL_MIC_MUTE;
+				box.OnOkClick += participantFeature.MicMuteRequestAll;
+			} );
+		}
+
+		private void ChatOnOffButton_Click( object sender, RoutedEventArgs e )
+		{
+			layoutCoordinator.SetChatVisibility( !layoutCoordinator.ChatAreaIsOn.Value );
+		}
+
+		#endregion
 
 		public void SetTranslationLanguageCodeMaster( TranslationLanguageCodeMaster translationLanguageCodeMaster )
 		{
 			this.translationLanguageCodeMaster = translationLanguageCodeMaster;
+
+			// Voice translation: the executant carries out orders for this participant; the board orders
+			// translation for others; the log shows the results.
+			var translationLibExecutant = new TranslationLibExecutant( rxLibVM5, this );
+			ParticipantTranslationBoard.DataContext = new ParticipantTranslationBoardVM( rxLibVM5, translationLibExecutant, new ConferenceParticipantMasterVM( rxLibVM5 ), this, translationLanguageCodeMaster );
+			TranslationContent.DataContext = new TranslationResultVM( rxLibVM5, translationLanguageCodeMaster );
+			TranslationTabShowing += () => TranslationArea.Visibility = Visibility.Visible;
 		}
 
 		public void OnSessionLinked( global::V5WebAPIUserDataCli userData, global::V5WebAPIAppDataCli appData )
@@ -78,6 +154,9 @@ namespace V5Lite
 		{
 			isJoinedConference = false;
 			PopupView.CloseAll( true );
+			if( conferencePastTimeVM != null ) {
+				conferencePastTimeVM.LeavedConference();
+			}
 		}
 
 		/// <summary>

@@ -9,6 +9,7 @@ namespace V5Lite.Models
         {
             DESKTOP,
             APP_WINDOW,
+            APPLICATION = APP_WINDOW,
         }
 
         public ItemTypeEnum ItemType { get; private set; }

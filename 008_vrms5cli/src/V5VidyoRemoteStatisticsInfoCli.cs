@@ -41,6 +41,11 @@ public class V5VidyoRemoteMicrophoneStatisticsInfoCli
 
 public class V5VidyoMediaConnectionTransportStatisticsInfoCli
 {
+    public string addressType;
+    public string componentType;
+    public string connectionType;
+    public string interfaceType;
+    public string transportPlugIn;
     internal unsafe V5VidyoMediaConnectionTransportStatisticsInfoCli(V5DalmevelMediaConnectionTransportStatisticsInfo* src)
     {
     }

@@ -56,7 +56,6 @@ namespace libv5liteWrapper
         private readonly List<V5ParticipantCli> participants = new List<V5ParticipantCli>();
         private V5ConferenceStatusCli conferenceStatus = new V5ConferenceStatusCli();
         private bool cameraMuted, microphoneMuted, speakerMuted;
-        private readonly Dictionary<V5DeviceType_tag, List<V5DeviceCli>> devices = new Dictionary<V5DeviceType_tag, List<V5DeviceCli>>();
         private readonly Dictionary<V5DeviceType_tag, string> selectedDevices = new Dictionary<V5DeviceType_tag, string>();
         private readonly Dictionary<string, uint> microphoneVolumes = new Dictionary<string, uint>();
         private readonly Dictionary<string, bool> microphoneVoiceProcessing = new Dictionary<string, bool>();
@@ -370,13 +369,12 @@ namespace libv5liteWrapper
         #endregion
 
         #region Device API
+        /// <summary>
+        /// この環境のデバイス。カメラ・マイク・スピーカーは見つからない
+        /// </summary>
         public V5DeviceCli[] GetDeviceList(V5DeviceType_tag type)
         {
-            lock (gate)
-            {
-                List<V5DeviceCli> list;
-                return devices.TryGetValue(type, out list) ? list.ToArray() : new V5DeviceCli[0];
-            }
+            return new V5DeviceCli[0];
         }
 
         public string GetCurrentDeviceId(V5DeviceType_tag type)
@@ -418,6 +416,44 @@ namespace libv5liteWrapper
         {
             var list = GetDeviceList(type);
             return list.Length > 0 && SelectDevice(type, list[0].id);
+        }
+
+        // 旧版の画面 (SettingDeviceGrid, GuiWindow) が使う、番号でのデバイス操作と描画領域の通知
+        public int GetDeviceNumber(V5DeviceType_tag type)
+        {
+            return GetDeviceList(type).Length;
+        }
+
+        public int GetCurrentDeviceNo(V5DeviceType_tag type)
+        {
+            string id = GetCurrentDeviceId(type);
+            return Array.FindIndex(GetDeviceList(type), d => d.id == id);
+        }
+
+        private V5DeviceNameCli GetDeviceItem(V5DeviceType_tag type, int index)
+        {
+            var device = GetDeviceList(type)[index];
+            return new V5DeviceNameCli { name = device.name, phyDevName = device.id };
+        }
+
+        public V5DeviceNameCli GetCameraItem(int index) { return GetDeviceItem(V5DeviceType_tag.V5_DEVICE_TYPE_VIDEO, index); }
+        public V5DeviceNameCli GetMicrophoneItem(int index) { return GetDeviceItem(V5DeviceType_tag.V5_DEVICE_TYPE_AUDIO_IN, index); }
+        public V5DeviceNameCli GetSpeakerItem(int index) { return GetDeviceItem(V5DeviceType_tag.V5_DEVICE_TYPE_AUDIO_OUT, index); }
+
+        public void SetConf(V5DeviceType_tag type, int index)
+        {
+            var list = GetDeviceList(type);
+            if (index >= 0 && index < list.Length)
+            {
+                SelectDevice(type, list[index].id);
+            }
+        }
+
+        public Rect VideoWindowRect { get; private set; }
+
+        public void V5WindowResize(Rect rect)
+        {
+            VideoWindowRect = rect;
         }
 
         public bool UnselectDevice(V5DeviceType_tag type)

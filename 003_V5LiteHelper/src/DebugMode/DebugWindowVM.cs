@@ -43,7 +43,7 @@ namespace V5LiteHelper.DebugMode
 					this.connectionCheckWindow = new ConnectionCheckWindow();
 					// No persistence manager is passed, because this preview only drives the
 					// message display.
-					this.connectionCheckWindowVM = new ConnectionCheckWindowVM( persistenceManager:null );
+					this.connectionCheckWindowVM = new ConnectionCheckWindowVM( connectionCheckFeature:null );
 					this.connectionCheckWindow.DataContext = this.connectionCheckWindowVM;
 					// Closing by hand resets the switch so a later true opens a fresh window, and
 					// drops the reference so the false handler does not close it twice.

@@ -54,7 +54,6 @@ namespace CrtImplementationDetails
         }
 
         [SecurityCritical]
-        [PrePrepareMethod]
         private void SingletonDomainUnload(Object  source,EventArgs  arguments)
         {
             // The lock is held for the whole run, so AddHandler calls that race with unload wait

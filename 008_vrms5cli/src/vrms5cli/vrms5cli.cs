@@ -88,6 +88,8 @@ namespace vrms5cli
         V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_OWNER,
         // Spellings read by V5Lite/V5LiteHelper.
         V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_MANAGER = V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_OWNER, V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_VIEWER = V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_READER,
+        // Member spellings of the older V5QuickEnqueteFeatureIndex (004 Questionnaire/Answer).
+        V5QuickEnqueteFeatureIndex_ViewResult = V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_READER, V5QuickEnqueteFeatureIndex_Approval = V5_PERMISSION_BIT_IDX_QUICK_ENQUETE_ANSWERER,
     }
 
     /// <summary>
@@ -489,6 +491,7 @@ namespace vrms5cli
         VM5_WILL_SHARING_TYPE_EX_APPLICATION,
         // Spellings read by V5Lite/V5LiteHelper.
         V5WillSharingTypeDocumentShare = VM5_WILL_SHARING_TYPE_APPLICATION,
+        VM5WillSharingType_Application = VM5_WILL_SHARING_TYPE_APPLICATION, VM5WillSharingType_Desktop = VM5_WILL_SHARING_TYPE_DESKTOP, VM5WillSharingType_ExApplication = VM5_WILL_SHARING_TYPE_EX_APPLICATION,
     };
 
     /// <summary>

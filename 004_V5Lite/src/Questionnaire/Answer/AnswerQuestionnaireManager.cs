@@ -332,7 +332,7 @@ namespace V5Lite.Questionnaire.Answer
             Logging.Instance.Log(Logging.Level.DEBUG, "[In] AnswerQuestionnaireManager.OpenAnswerNumberUi()");
 
             // Without ViewResult the counts stay hidden even when a caller asks for them.
-            if (this.m_permissions[vrms5cli.V5QuickEnqueteFeatureIndex.V5QuickEnqueteFeatureIndex_ViewResult])
+            if (this.m_permissions[vrms5cli.V5QuickEnquetePermissionIndex.V5QuickEnqueteFeatureIndex_ViewResult])
             {
                 this.m_questionnaireVM.OpenAnswerNumberUi();
             }
@@ -359,7 +359,7 @@ namespace V5Lite.Questionnaire.Answer
 
             // Without Approval the meeting is always shown as not paused, whatever value is passed
             // in.
-            if (!this.m_permissions[vrms5cli.V5QuickEnqueteFeatureIndex.V5QuickEnqueteFeatureIndex_Approval])
+            if (!this.m_permissions[vrms5cli.V5QuickEnquetePermissionIndex.V5QuickEnqueteFeatureIndex_Approval])
             {
                 // 「会議中断時アンケート回答中の会議の状況」の表示権限なし
                 // →常に「会議中断なし」の表示とする
@@ -461,8 +461,8 @@ namespace V5Lite.Questionnaire.Answer
             // 仕様書:2.(1)アンケートの開始に関する権限の判定
             // 「アンケート結果確認」「会議中断時のアンケート回答中の会議の状況確認」
             // のいずれかの機能に触る権限を持ってないときにはアンケートを始めない
-            if (!this.m_permissions[vrms5cli.V5QuickEnqueteFeatureIndex.V5QuickEnqueteFeatureIndex_Approval] &&
-                !this.m_permissions[vrms5cli.V5QuickEnqueteFeatureIndex.V5QuickEnqueteFeatureIndex_ViewResult])
+            if (!this.m_permissions[vrms5cli.V5QuickEnquetePermissionIndex.V5QuickEnqueteFeatureIndex_Approval] &&
+                !this.m_permissions[vrms5cli.V5QuickEnquetePermissionIndex.V5QuickEnqueteFeatureIndex_ViewResult])
             {
                 Logging.Instance.Log(Logging.Level.DEBUG, "[Out] AnswerQuestionnaireManager.OnEnqueteQuestionStart()1");
                 return;
@@ -473,7 +473,7 @@ namespace V5Lite.Questionnaire.Answer
 
             // Without Approval the pause flag sent with the poll is ignored; PauseQuestionnaire
             // would also override it later.
-            if (!this.m_permissions[vrms5cli.V5QuickEnqueteFeatureIndex.V5QuickEnqueteFeatureIndex_Approval])
+            if (!this.m_permissions[vrms5cli.V5QuickEnquetePermissionIndex.V5QuickEnqueteFeatureIndex_Approval])
             {
                 // 設問項目からの付加情報を見て中断画面表示の判断をしない様にさせる
                 pauseAnswerEnquete = false;
@@ -535,7 +535,7 @@ namespace V5Lite.Questionnaire.Answer
 
             // 仕様書:4.(0)アンケートの集計結果表示に関する権限の判定
             // 結果確認の権限がない場合は表示しない
-            if (!this.m_permissions[vrms5cli.V5QuickEnqueteFeatureIndex.V5QuickEnqueteFeatureIndex_ViewResult])
+            if (!this.m_permissions[vrms5cli.V5QuickEnquetePermissionIndex.V5QuickEnqueteFeatureIndex_ViewResult])
             {
                 Logging.Instance.Log(Logging.Level.DEBUG, "[Out] AnswerQuestionnaireManager.OnEnqueteAnswerAggregate()1");
                 return;
@@ -596,7 +596,7 @@ namespace V5Lite.Questionnaire.Answer
 
             // Pause and resume notifications are ignored without Approval, so the not-paused
             // display stays as it is.
-            if (!this.m_permissions[vrms5cli.V5QuickEnqueteFeatureIndex.V5QuickEnqueteFeatureIndex_Approval])
+            if (!this.m_permissions[vrms5cli.V5QuickEnquetePermissionIndex.V5QuickEnqueteFeatureIndex_Approval])
             {
                 //権限が無いと解答してない人から来た中断通知を表示しない
                 Logging.Instance.Log(Logging.Level.DEBUG, "[Out] AnswerQuestionnaireManager.OnEnqueteAnswerPause()1");
@@ -620,7 +620,7 @@ namespace V5Lite.Questionnaire.Answer
         {
             Logging.Instance.Log(Logging.Level.DEBUG, "[In] AnswerQuestionnaireManager.OnEnqueteAnswerResume()");
 
-            if (!this.m_permissions[vrms5cli.V5QuickEnqueteFeatureIndex.V5QuickEnqueteFeatureIndex_Approval])
+            if (!this.m_permissions[vrms5cli.V5QuickEnquetePermissionIndex.V5QuickEnqueteFeatureIndex_Approval])
             {
                 //権限が無いと解答してない人から来た中断通知を表示しない
                 Logging.Instance.Log(Logging.Level.DEBUG, "[Out] AnswerQuestionnaireManager.OnEnqueteAnswerResume()1");
