@@ -33,7 +33,7 @@ namespace libvm5wbWrapper
         kSHAPETOOL_ELLIPSE = WHITEBOARD_SHAPE_TOOL_TYPE_ELLIPSE,
         kSHAPETOOL_TRIANGLE = WHITEBOARD_SHAPE_TOOL_TYPE_TRIANGLE,
         // No shape of this engine matches these tools of the other version.
-        kSHAPETOOL_PEN,
+        kSHAPETOOL_PEN = 100,
         kSHAPETOOL_ERASER,
         kSHAPETOOL_HIGHLIGHTER,
         kSHAPETOOL_LASERPOINTER,

@@ -33,7 +33,9 @@ namespace V5Lite.Preferences
             MID         = 2,
             LOW         = 3,
             FOR_NARROW_BAND = 4,
-            AUTO        = 5
+            AUTO        = 5,
+            // Spellings read by 004 Models/BandWidthFeature (its quality tables need six distinct values).
+            HighColor = BEST, High = HIGH, Medium = MID, Low = LOW, Slide = FOR_NARROW_BAND, FrameRatePriority = AUTO,
         }
 
         public VideoQualityValues Quality { get; set; }
