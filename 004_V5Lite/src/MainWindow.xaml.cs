@@ -52,7 +52,26 @@ namespace V5Lite
 		{
 			this.rxLibVM5 = rxLibVM5;
 			SetRXToVideoAndApplicationBarAreas( rxLibVM5 );
+			SetRXToMenuDrawer( rxLibVM5 );
 		}
+
+		#region screens-sharing: menu drawer (share, invite, settings, recording)
+
+		private MenuDrawerGrid menuDrawerGrid;
+
+		/// <summary>
+		/// メニュー(ドロワー)を作り、MenuButton で開閉する。CloseMenu で閉じる
+		/// </summary>
+		private void SetRXToMenuDrawer( RXLibVM5 rxLibVM5 )
+		{
+			menuDrawerGrid = new MenuDrawerGrid( rxLibVM5, this, persistenceManager );
+			MenuDrawerArea.Child = menuDrawerGrid;
+			MenuButton.Checked += ( s, e ) => MenuDrawerArea.Visibility = Visibility.Visible;
+			MenuButton.Unchecked += ( s, e ) => MenuDrawerArea.Visibility = Visibility.Collapsed;
+			MenuClosing += () => MenuButton.IsChecked = false;
+		}
+
+		#endregion
 
 		#region screens-video: video tiles, mass video layout, application bar, chat, notices, participant confirmations
 
@@ -83,10 +102,17 @@ namespace V5Lite
 			ApplicationBarArea.Children.Add( minApplicationBarGrid );
 			MenuClosing += minApplicationBarGrid.CloseAllUiWindow;
 			VideoControlPanel.DataContext = new VideoControlPanelVM( rxLibVM5, layoutCoordinator, persistenceManager );
-			AudioControlButton.DataContext = new ApplicationBarGridVM( rxLibVM5 );
+			var applicationBarGridVM = new ApplicationBarGridVM( rxLibVM5 );
+			AudioControlButton.DataContext = applicationBarGridVM;
+			MenuButton.DataContext = applicationBarGridVM;
 
-			// 通知
-			InformationBar.DataContext = new InformationBarGridVM( rxLibVM5 );
+			// 通知(会議サーバーへの再接続中の表示を含む)
+			var informationBarGridVM = new InformationBarGridVM( rxLibVM5 );
+			InformationBar.DataContext = informationBarGridVM;
+			vm.ShowReconnectionToConferenceServerInfo.Subscribe( _ => informationBarGridVM.AddInformationBarItem( InformationBarGridVM.InformationBarLevel.WARNING,
+				InformationBarGridVM.InformationBarType.RECONNECTING_TO_CONFERENCE_SERVER, V5LiteCommon.Properties.Resources.RECONNECTING_TO_CONFERENCE_SERVER_INFO_MESSAGE ) );
+			vm.HideReconnectionToConferenceServerInfo.Subscribe( _ => informationBarGridVM.RemoveInformationBarItem( InformationBarGridVM.InformationBarType.RECONNECTING_TO_CONFERENCE_SERVER ) );
+			vm.CloseAllUI.Subscribe( _ => CloseAllUiWindow() );
 			SourcesReducedArea.DataContext = new SourcesReducedVM( rxLibVM5 );
 
 			// チャット

@@ -500,7 +500,7 @@ namespace V5Lite
         {
             // Queued at normal priority and returns at once, so handlers run later on the UI
             // thread in the order they were posted.
-            m_dispatcher.BeginInvoke(del);
+            m_dispatcher.BeginInvoke(DispatcherPriority.Normal, del);
         }
 
         /// <summary>

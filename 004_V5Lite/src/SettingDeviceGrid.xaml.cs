@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using libv5liteWrapper;
 using vrms5cli;
+using V5Lite.Models;
 using V5DeviceTypeCli = vrms5cli.V5DeviceType_tag;
 
 namespace V5Lite
@@ -51,9 +52,9 @@ namespace V5Lite
             initDevices();
 
             // デバイス一覧更新のイベントハンドラを設定
-            m_eventSinkClis.v5DeviceEventSinkCli.OnVideoDeviceListChangedEvent += onVideoDeviceListChanged;
-            m_eventSinkClis.v5DeviceEventSinkCli.OnAudioInDeviceListChangedEvent += onAudioInDeviceListChanged;
-            m_eventSinkClis.v5DeviceEventSinkCli.OnAudioOutDeviceListChangedEvent += onAudioOutDeviceListChanged;
+            m_eventSinkClis.V5DeviceEventSinkCli.OnVideoDeviceListChangedEvent += () => onVideoDeviceListChanged(m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_VIDEO));
+            m_eventSinkClis.V5DeviceEventSinkCli.OnAudioInDeviceListChangedEvent += () => onAudioInDeviceListChanged(m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_IN));
+            m_eventSinkClis.V5DeviceEventSinkCli.OnAudioOutDeviceListChangedEvent += () => onAudioOutDeviceListChanged(m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_OUT));
         }
 
         /// <summary>

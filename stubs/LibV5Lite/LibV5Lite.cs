@@ -777,7 +777,27 @@ namespace libv5liteWrapper
                 answers.Add(new EnqueteAnswerAggregate(self.id, self.displayName, answerEnquete.AnswerNumber, answerEnquete.AnswerNumber.ToString()));
             }
             Post(request.ack);
+            PostAnswerAggregate(enqueteID);
             return true;
+        }
+
+        // The running count of a poll: answers per option (option n is AnswerNumber n), who answered and who has not.
+        private void PostAnswerAggregate(string enqueteID)
+        {
+            Enquete enquete;
+            EnqueteAnswerAggregate[] answerList;
+            EnqueteAnswerUnanswered[] unAnswerList;
+            int[] aggregateList;
+            lock (gate)
+            {
+                enquete = enquetes[enqueteID];
+                answerList = enqueteAnswers[enqueteID].ToArray();
+                unAnswerList = participants.Where(p => !answerList.Any(a => a.ParticipantID == p.id))
+                    .Select(p => new EnqueteAnswerUnanswered(p.id, p.displayName)).ToArray();
+                int optionCount = enquete.Info.QuestionType == 1 ? 2 : (int)enquete.AttributeCount;
+                aggregateList = Enumerable.Range(1, optionCount).Select(n => answerList.Count(a => a.AnswerNumber == n)).ToArray();
+            }
+            PostConference(s => s.OnEnqueteAnswerAggregate(enqueteID, enquete.Info, answerList.Length, aggregateList, enquete.AttributeCount, answerList, unAnswerList, false));
         }
 
         public bool PauseEnquete(PauseEnqueteRequest request, string enqueteID)
@@ -990,15 +1010,60 @@ namespace libv5liteWrapper
         #endregion
 
         #region transcribe
+        // The speech languages that the engine offers: label, evsator code, MS API code, written right to left.
+        private static readonly Tuple<string, string, string, bool>[] SpeechLanguages =
+        {
+            Tuple.Create("日本語", "ja", "ja-JP", false),
+            Tuple.Create("English", "en", "en-US", false),
+            Tuple.Create("العربية", "ar", "ar-EG", true),
+        };
+
+        private static V5TransSpeechLangCli[] SpeechLangs(bool wanted)
+        {
+            return SpeechLanguages.Where(_ => wanted)
+                .Select(l => new V5TransSpeechLangCli { label = l.Item1, evsatorCode = l.Item2, msApiCode = l.Item3, isWritingDirectionRightToLeft = l.Item4 })
+                .ToArray();
+        }
+
         public bool SpeechLangGetRequest(VM5SpeechLanguageType_tag type)
         {
-            PostConference(s => s.OnTranscribeSpeachLangUpdate(type, new V5TransSpeechLangCli[0], new V5TransSpeechLangCli[0]));
+            var source = SpeechLangs(type != VM5SpeechLanguageType_tag.VM5_SPEECH_LANGUAGE_TYPE_TRANS);
+            var trans = SpeechLangs(type != VM5SpeechLanguageType_tag.VM5_SPEECH_LANGUAGE_TYPE_SOURCE);
+            PostConference(s => s.OnTranscribeSpeachLangUpdate(type, source, trans));
             return true;
         }
 
+        private V5TransStateLogCli StateLog(V5TransOperateRequestCli side)
+        {
+            lock (gate)
+            {
+                var participant = participants.FirstOrDefault(p => p.id == side.participantID);
+                return new V5TransStateLogCli
+                {
+                    displayName = participant != null ? participant.displayName : side.participantID,
+                    evsatorCode = side.evsatorCode,
+                    msApiCode = side.msApiCode,
+                    isWritingDirectionRightToLeft = side.isWritingDirectionRightToLeft
+                };
+            }
+        }
+
+        // An accepted order (start, stop or change of a participant's translation) goes into the conference's translation log.
         public bool TranscribeOperateRequest(TranscribeOperateRequestObject request, V5TransOperateRequestInfoCli opReqInfo)
         {
-            return Acked(request.ack, request.nack);
+            if (!Acked(request.ack, request.nack))
+            {
+                return false;
+            }
+            var log = new V5TransStateLogInfoCli
+            {
+                timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                type = opReqInfo.type,
+                from = StateLog(opReqInfo.from),
+                to = StateLog(opReqInfo.to)
+            };
+            PostConference(s => s.OnTranscribeLogUpdate(new object[] { log }));
+            return true;
         }
 
         public bool TranscribeMessageRequest(V5TransMessageRequestInfoCli messageReqInfo)

@@ -41,7 +41,7 @@ namespace V5LiteHelper.DebugMode
 				if( this.connectionCheckWindow == null )
 				{
 					this.connectionCheckWindow = new ConnectionCheckWindow();
-					// No persistence manager is passed, because this preview only drives the
+					// No connection check feature is passed, because this preview only drives the
 					// message display.
 					this.connectionCheckWindowVM = new ConnectionCheckWindowVM( connectionCheckFeature:null );
 					this.connectionCheckWindow.DataContext = this.connectionCheckWindowVM;

@@ -1,3 +1,4 @@
+using V5Lite.Models;
 
 namespace V5LiteHelper.Models
 {

@@ -2,6 +2,8 @@ using System;
 using libv5liteWrapper;
 using vrms5cli;
 using V5Lite;
+using V5Lite.Models;
+using V5Lite.Models.OverlayCursorFeature;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows;
@@ -50,6 +52,15 @@ namespace V5LiteHelper.Models
 		/// 会議イベントのリスナー
 		/// </summary>
 		V5ConferenceEventSinkCli v5ConferenceEventSinkCli;
+
+		/// <summary>
+		/// overlayメッセージ 送信機能
+		/// </summary>
+		public SendOverlayCursorFeature SendOverlayCursorFeature { get; private set; }
+		/// <summary>
+		/// overlayメッセージ 受信機能
+		/// </summary>
+		public ReceiveOverlayCursorFeature ReceiveOverlayCursorFeature { get; private set; }
 
 		/// <summary>
 		/// コンストラクタ

@@ -1,4 +1,3 @@
-
 namespace V5Lite.Models
 {
     /// <summary>

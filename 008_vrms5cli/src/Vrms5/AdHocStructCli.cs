@@ -415,6 +415,7 @@ namespace Vrms5
     /// </summary>
     public class V5TransSpeechLangCli
     {
+        public V5TransSpeechLangCli() { } // filled by the engine stand-in
         unsafe public V5TransSpeechLangCli(VM5SpeechLang_tag* lang)
         {
             label = Utf8UnicodeConverter.ToUnicode(NativeStdString.CStr(lang));
@@ -518,6 +519,7 @@ namespace Vrms5
         public String evsatorCode;							///< ベースサーバ利用時の言語コード
         public String msApiCode;							///< Microsoft Translator API利用時の言語コード
         public bool isWritingDirectionRightToLeft;		///< 表示文章を右から左に表示するか
+        public V5TransStateLogCli() { } // filled by the engine stand-in
         unsafe public V5TransStateLogCli(VM5TransStateLog_tag* stateLog)
         {
             displayName = Utf8UnicodeConverter.ToUnicode(*(sbyte**)stateLog);
@@ -539,6 +541,7 @@ namespace Vrms5
         public VM5TransOperationType_tag type;			///< 翻訳の操作
         public V5TransStateLogCli from;					///< 字幕を作成しているユーザの操作状態
         public V5TransStateLogCli to;						///< 操作したユーザ自身の操作状態
+        public V5TransStateLogInfoCli() { } // filled by the engine stand-in
         unsafe public V5TransStateLogInfoCli(VM5TransStateLogInfo_tag* stateLogInfo)
         {
             // The 8-byte timestamp comes first, then the 4-byte type at offset 8, then the blocks.

@@ -1,0 +1,265 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using V5LiteHelper;
+using V5LiteHelper.CustomScheme;
+using V5LiteHelper.PinCodeJoin;
+using V5LiteHelper.Portal.API;
+using V5LiteHelper.RejoinConference;
+using V5LiteHelper.RoomList;
+using libv5litehttpdwrapper;
+using V5Lite;
+using V5Lite.Preferences;
+using V5LiteConnection.Messages;
+using Xunit;
+
+namespace V5Lite.Tests
+{
+    /// <summary>A portal on 127.0.0.1: answers each "?action_x" (or path) with the JSON set for it and records what was asked.</summary>
+    sealed class FakePortal : IDisposable
+    {
+        readonly HttpListener listener = new HttpListener();
+        public readonly string Url;
+        public readonly ConcurrentDictionary<string, string> Answers = new ConcurrentDictionary<string, string>();
+        public readonly ConcurrentQueue<string> Asked = new ConcurrentQueue<string>();
+
+        public FakePortal()
+        {
+            Url = "http://127.0.0.1:" + HelperTests.FreePort() + "/";
+            listener.Prefixes.Add(Url);
+            listener.Start();
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext c;
+                    try { c = listener.GetContext(); } catch { return; }
+                    var body = new StreamReader(c.Request.InputStream).ReadToEnd();
+                    var query = c.Request.Url.Query.TrimStart('?');
+                    var key = query.Split('&').FirstOrDefault(p => p.StartsWith("action_")) ?? c.Request.Url.AbsolutePath;
+                    Asked.Enqueue(key + " " + query + " " + body);
+                    var bytes = Encoding.UTF8.GetBytes(Answers.TryGetValue(key, out var a) ? a : "{\"status\":0}");
+                    c.Response.ContentType = "application/json";
+                    c.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    c.Response.Close();
+                }
+            });
+            Answers["action_login_with_account"] = "{\"status\":1,\"data\":{\"type\":\"member\",\"session\":\"S1\",\"member_info\":{\"member_id\":\"m1\",\"member_name\":\"Member\"}}}";
+            Answers["action_login_with_pincode"] = "{\"status\":1,\"data\":{\"session\":\"P1\",\"room_id\":\"R1\",\"meeting_id\":\"M1\"}}";
+            Answers["action_get_room_list"] = "{\"status\":1,\"data\":{\"rooms\":{\"room\":[{\"room_info\":{\"room_id\":\"R1\",\"max_seat\":\"10\",\"room_name\":\"Room 1\"}}]}}}";
+            Answers["action_get_room_detail"] = "{\"status\":1,\"data\":{\"room_info\":{\"room_id\":\"R1\",\"max_seat\":\"10\",\"room_name\":\"Room 1\"},\"options\":{}}}";
+            Answers["action_get_room_status"] = "{\"status\":1,\"data\":{\"room_status\":[{\"room_id\":\"R1\",\"meeting_id\":\"M1\",\"pin_cd\":\"1234\",\"status\":1,\"pcount\":1,"
+                + "\"participants\":{\"participant\":[{\"participant_name\":\"Alice\"}]},\"reservations\":{\"reservation\":[]}}]}}";
+            Answers["action_start"] = "{\"status\":1,\"data\":{\"token\":\"T1\"}}";
+            Answers["action_logout"] = "{\"status\":1}";
+            Answers["action_connection_checker"] = "{\"status\":1,\"result\":\"OK\",\"token\":\"CT\",\"conferenceAddress\":\"conf.test\"}";
+            Answers["action_regenerate_token"] = "{\"result\":\"OK\",\"token\":\"VT\"}";
+            Answers["/ClientAppCheckResult/"] = "{\"status\":1}";
+        }
+
+        public bool WasAsked(string key, string part) => Asked.Any(x => x.StartsWith(key + " ") && x.Contains(part));
+
+        public void Dispose() => listener.Close();
+    }
+
+    /// <summary>Stands where App's ConferenceApplicationStarter stands: records the conference it is asked to start.</summary>
+    sealed class RecordingStarter : IConferenceApplicationStarter
+    {
+        public readonly List<string> Started = new List<string>();
+        public bool CanStartNewConference() => true;
+        public void StartNewConference(string portalURI, string token, string displayName) => Started.Add(portalURI + "|" + token + "|" + displayName);
+    }
+
+    sealed class Status : IConferenceApplicationStatus
+    {
+        public bool IsBusy { get; set; }
+    }
+
+    [Collection("registry")]
+    public class HelperTests
+    {
+        internal static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++) Thread.Sleep(50);
+            Assert.True(condition());
+        }
+
+        /// <summary>Runs body with the portal URL stored as the server preference, then puts the old one back.</summary>
+        static async Task WithServerUrl(string url, Func<PersistenceManager, Task> body)
+        {
+            var pm = new PersistenceManager();
+            var old = pm.GetServerURL();
+            pm.SetServerURL(url);
+            try { await body(pm); }
+            finally { pm.SetServerURL(old); }
+        }
+
+        [Fact]
+        public void SchemeLinksGiveJoinCheckAndTerminateInfo()
+        {
+            var join = Parser.ParseToJoinConferenceInfo("mtg5-helper:?token=T1&portalURI=https%3A%2F%2Fportal.test%2F&entryMethod=https&defaultDisplayName=Bob");
+            Assert.Equal(("T1", "https://portal.test/", "https", "Bob", ""), (join.Token, join.PortalURI, join.EntryMethod, join.DefaultDisplayName, join.Password));
+
+            var check = Parser.ParseToStartCheckInfo("mtg5-helper:?type=check&token=T2&conferenceURI=https%3A%2F%2Fconf.test%2F");
+            Assert.Equal(("T2", "https://conf.test/"), (check.Token, check.ConferenceURI));
+
+            Assert.Equal("helper", Parser.ParseToTerminateAppInfo("mtg5-helper:?terminateApp=helper").AppName);
+
+            var noToken = Parser.ParseToJoinConferenceInfo("mtg5-helper:?portalURI=https%3A%2F%2Fportal.test%2F");
+            Assert.Null(noToken.Token);
+            Assert.Null(Parser.ParseToJoinConferenceInfo("not a link").PortalURI);
+        }
+
+        [Fact]
+        public void LocalHttpServiceAnswersAliveWithBusyOrIdle()
+        {
+            var status = new Status();
+            using (var httpd = new HttpdWrapper(new V5HttpdEventSinkCli(status)))
+            using (var web = new WebClient())
+            {
+                var port = FreePort();
+                Assert.Equal(V5HTTPDStart.OK, httpd.HTTPDStart(port));
+                var alive = "http://127.0.0.1:" + port + "/alive";
+                Assert.Equal("2", web.DownloadString(alive));
+                status.IsBusy = true;
+                Assert.Equal("1", web.DownloadString(alive));
+                httpd.HTTPDStop();
+            }
+        }
+
+        [Fact]
+        public async Task PortalClientsPostTheirActionsAndReadTheAnswers()
+        {
+            using (var portal = new FakePortal())
+            {
+                var net = new NetworkPreference(new PersistenceManager());
+                var user = new User(portal.Url, net);
+
+                var login = await user.LoginWithAccount("id1", "hash1");
+                Assert.Equal("S1", login.data.session);
+                Assert.True(portal.WasAsked("action_login_with_account", "pw=hash1"));
+                Assert.Equal("Room 1", (await user.GetRoomList("S1")).data.rooms.room[0].room_info.room_name);
+                Assert.Equal("M1", (await user.LoginWithPinCode("1234")).data.meeting_id);
+                Assert.True(portal.WasAsked("action_login_with_pincode", "pin_cd=1234"));
+                Assert.Equal("T1", (await new Meeting(portal.Url, net).Start("S1", "R1", Meeting.NativeLoginType.WithPinCode)).data.token);
+                Assert.True(portal.WasAsked("action_start", "is_pincode_login=1"));
+
+                var client = new Client(portal.Url, net);
+                Assert.Equal("CT", (await client.ConnectionCheck("uuid1")).token);
+                Assert.Equal("VT", (await client.RegenerateToken("T1")).token);
+
+                var check = await new V5LiteHelper.Conference.API.Meeting(portal.Url, "T9", net).Start();
+                Assert.Equal(1, check.status);
+                Assert.True(portal.WasAsked("/ClientAppCheckResult/", "token=T9"));
+
+                portal.Answers["action_login_with_account"] = "{\"status\":0,\"error_info\":{\"error_cd\":\"100\"}}";
+                Assert.True((await user.LoginWithAccount("id1", "bad")).IsFailure);
+            }
+        }
+
+        [Fact]
+        public async Task RoomListLoginRefreshesRoomsAndEnteringStartsTheConference()
+        {
+            using (var portal = new FakePortal())
+            {
+                await WithServerUrl(portal.Url, async pm =>
+                {
+                    var starter = new RecordingStarter();
+                    var feature = new RoomListFeature(pm, starter, TimeSpan.FromSeconds(15), null, null);
+                    try
+                    {
+                        feature.Start();
+                        Assert.Equal(LoginResult.Success, await feature.Login("id1", "secret", false));
+                        feature.IsRoomListUpdateEnabled.Value = true;
+                        Until(() => feature.RoomList.Value != null && feature.RoomList.Value.Count == 1);
+                        Assert.Equal("Room 1", feature.RoomList.Value[0].Name.Value);
+
+                        Assert.Equal(EnterRoomResult.Success, await feature.EnterRoom("R1"));
+                        Assert.Equal(new[] { portal.Url + "|T1|Member" }, starter.Started);
+                        Assert.True(portal.WasAsked("action_start", "is_native_login=1"));
+
+                        portal.Answers["action_login_with_account"] = "{\"status\":0}";
+                        await feature.Logout(false);
+                        Assert.Equal(LoginResult.InvalidUserIdOrPasswordError, await feature.Login("id1", "wrong", false));
+                    }
+                    finally
+                    {
+                        feature.Stop();
+                        feature.Dispose();
+                    }
+                });
+            }
+        }
+
+        [Fact]
+        public async Task PinJoinLogsInRefreshesTheRoomAndEnters()
+        {
+            using (var portal = new FakePortal())
+            {
+                await WithServerUrl(portal.Url, async pm =>
+                {
+                    var starter = new RecordingStarter();
+                    var feature = new PinCodeJoinFeature(pm, starter, TimeSpan.FromSeconds(15), null);
+                    feature.SetCurrentUserName("Guest");
+
+                    var login = await feature.LoginWithPinCode("1234");
+                    Assert.Equal(PinCodeJoinFeature.LoginWithPinCodeResult.Success, login.Result);
+                    var session = login.Session;
+                    Assert.Equal(PinCodeJoinSession.StartResult.Success, await session.Start());
+                    Assert.Equal(("Room 1", 1), (session.LastRoomInfo.Value.Name, session.LastRoomInfo.Value.ParticipantCount));
+                    Assert.Equal(PinCodeJoinSession.EnterRoomResult.Success, await session.EnterRoom());
+                    Assert.Equal(new[] { portal.Url + "|T1|Guest" }, starter.Started);
+                    await session.Stop();
+                    session.Dispose();
+
+                    portal.Answers["action_login_with_pincode"] = "{\"status\":0,\"error_info\":{\"error_cd\":\"100\"}}";
+                    Assert.Equal(PinCodeJoinFeature.LoginWithPinCodeResult.InvalidPinCode, (await feature.LoginWithPinCode("0000")).Result);
+                });
+            }
+        }
+
+        [Fact]
+        public void RejoinStartsOnlyWithRequestNewTokenAndOldProcessGone()
+        {
+            using (var portal = new FakePortal())
+            using (var feature = new RejoinConferenceFeature(new PersistenceManager()))
+            {
+                feature.Start();
+                var request = new RejoinConferenceRequestInfo(MessageBody.RejoinConferenceRequest("normal", portal.Url, "OLD", "pw", "raw", "", 0));
+
+                Assert.False(feature.ReceiveConferenceApplicationExited());
+                Assert.True(feature.StartRejoining(request));
+                Until(() => portal.WasAsked("action_regenerate_token", "token=OLD"));
+                Thread.Sleep(200);
+                Assert.Null(feature.StartConferenceApplicationRequest.Value);
+
+                Assert.True(feature.ReceiveConferenceApplicationExited());
+                Until(() => feature.StartConferenceApplicationRequest.Value != null);
+                Assert.Equal(("VT", portal.Url, "normal"), (feature.StartConferenceApplicationRequest.Value.Token, feature.StartConferenceApplicationRequest.Value.PortalUrl, feature.StartConferenceApplicationRequest.Value.AppMode));
+                Assert.Equal(RejoinConferenceFeature.RejoiningState.Completed, feature.Status.Value);
+
+                portal.Answers["action_regenerate_token"] = "{\"result\":\"NG\",\"detail\":{\"status\":\"1\",\"description\":\"expired\"}}";
+                feature.Start();
+                Assert.True(feature.StartRejoining(request) && feature.ReceiveConferenceApplicationExited());
+                Until(() => feature.Status.Value == RejoinConferenceFeature.RejoiningState.Aborted);
+                Assert.Null(feature.StartConferenceApplicationRequest.Value);
+            }
+        }
+    }
+}
