@@ -7,6 +7,7 @@ using Xunit;
 
 namespace V5Lite.Tests
 {
+    [Collection("registry")]
     public class CommonTests
     {
         [Fact]

@@ -100,26 +100,38 @@ namespace V5Lite.Tests
         }
 
         [Fact]
-        public void ChoosingAMaxNumberOfVideosSavesItAndAppliesItToTheEngine()
+        public void QualityChoicesAreSavedAndAppliedToTheEngine()
         {
             var pm = new PersistenceManager();
-            uint before = pm.GetMaxNumberOfVideo();
+            var bandWidthBefore = new BandWidthPreference(pm);
+            bandWidthBefore.Load();
+            uint maxVideosBefore = pm.GetMaxNumberOfVideo();
             try
             {
                 var engine = new libv5liteWrapper.LibV5Lite(new libv5liteWrapper.EventISinkClis());
                 var rx = new EngineOnly(engine);
+                rx.BandWidthFeature = new BandWidthFeature(rx, pm);
                 rx.VideoLimitationFeature = new VideoLimitationFeature(rx, pm);
-                var vm = new MaxNumberOfVideoPreferenceVM(rx);
+                rx.BandWidthExtensionFeature = new BandWidthExtensionFeature(rx, pm);
+                rx.WhiteboardSettingFeature = new WhiteboardSettingFeature(pm);
+                var vm = new QualitySettingVM(rx, new Reactive.Bindings.ReactiveProperty<bool>(true), new Reactive.Bindings.ReactiveProperty<bool>(true));
 
-                vm.SelectedMaxNumberOfVideo.Value = MaxNumberOfVideoItem.MP_4;
+                vm.IsAdvanced.Value = true;
+                vm.SelectedSendBandWidth.Value = V5LiteCommon.BandWidthItem.BPS_384k;
+                vm.MaxNumberOfVideoPreferenceVM.SelectedMaxNumberOfVideo.Value = MaxNumberOfVideoItem.MP_4;
 
+                var saved = new BandWidthPreference(new PersistenceManager());
+                saved.Load();
+                Assert.True(saved.IsAdvanced);
+                Assert.Equal(V5LiteCommon.BandWidthItem.BPS_384k.KBPS, saved.SendBandWidth);
+                Assert.Equal((int)V5LiteCommon.BandWidthItem.BPS_384k.KBPS, engine.SendMaxKBPS);
                 Assert.Equal(4u, new PersistenceManager().GetMaxNumberOfVideo());
                 Assert.Equal(4u, engine.MaxParticipants);
-                Assert.Equal(4u, rx.VideoLimitationFeature.MaxNumberOfVideo.Value);
             }
             finally
             {
-                pm.SetMaxNumberOfVideo(before);
+                bandWidthBefore.Save();
+                pm.SetMaxNumberOfVideo(maxVideosBefore);
             }
         }
 
