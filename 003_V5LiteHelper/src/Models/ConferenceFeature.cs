@@ -1,4 +1,5 @@
 using System;
+using V5Lite.Models;
 using System.Collections.ObjectModel;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;

@@ -1,4 +1,5 @@
 using System;
+using V5Lite.Models;
 
 namespace V5LiteHelper.Models
 {
