@@ -53,7 +53,49 @@ namespace V5Lite
 			this.rxLibVM5 = rxLibVM5;
 			SetRXToVideoAndApplicationBarAreas( rxLibVM5 );
 			SetRXToMenuDrawer( rxLibVM5 );
+			SetRXToWhiteboardAndTranslation( rxLibVM5 );
 		}
+
+		#region wbqt: whiteboard confirmations and print results, voice translation
+
+		/// <summary>
+		/// The whiteboard's all-clear and print ask here, and print results are told here. Voice translation:
+		/// the executant carries out orders for this participant, the board orders translation for others and
+		/// the log shows the results (the language master is set by the controller before SetRX).
+		/// </summary>
+		private void SetRXToWhiteboardAndTranslation( RXLibVM5 rxLibVM5 )
+		{
+			var whiteboard = rxLibVM5.WhiteboardFeature;
+			whiteboard.ShowConfirmDeleteAllAnnotationsCommand.Subscribe( _ =>
+				ShowMessageBox( V5LiteCommon.Properties.Resources.WHITEBOARD_CONFIRM_DELETE_ALL_ANNOTATION, null, MessageBoxButtons.OKCancel ).OnOkClick += () => whiteboard.DeleteAllAnnotationsCommand.Execute() );
+			whiteboard.RequestPrintCommand.Subscribe( _ => whiteboard.StartPrintCommand.Execute( true ) );
+			whiteboard.RejectPrintCommand.Subscribe( _ => ShowMessageBox( V5LiteCommon.Properties.Resources.WHITEBOARD_PRINT_OUT_REJECT_NOW_PRINTING ) );
+			whiteboard.FinishPrintCommand.Subscribe( result => {
+				switch( result.ResultType ) {
+					case Whiteboard.Print.WBPrinter.PrintResultType.CancelStartByIncompleteBackground:
+						// Some page backgrounds are not downloaded yet: print anyway only if the user agrees.
+						ShowMessageBox( V5LiteCommon.Properties.Resources.WHITEBOARD_PRINT_OUT_CONFIRM_PRINT_NOT_READY_DATA, null, MessageBoxButtons.OKCancel ).OnOkClick += () => whiteboard.StartPrintCommand.Execute( false );
+						break;
+					case Whiteboard.Print.WBPrinter.PrintResultType.CancelStartByApp:
+					case Whiteboard.Print.WBPrinter.PrintResultType.CancelPrintByApp:
+						if( result.CancelByAppReason == Whiteboard.Print.WBPrinter.CancelByAppReason.StopShareDocument ) {
+							ShowMessageBox( V5LiteCommon.Properties.Resources.WHITEBOARD_PRINT_OUT_FAILURE_STOP_SHARE_DOCUMENT );
+						}
+						break;
+					case Whiteboard.Print.WBPrinter.PrintResultType.ErrorStart:
+					case Whiteboard.Print.WBPrinter.PrintResultType.ErrorPrint:
+						ShowMessageBox( V5LiteCommon.Properties.Resources.WHITEBOARD_PRINT_OUT_FAILURE_GENERIC_ERROR );
+						break;
+				}
+			} );
+
+			var translationLibExecutant = new TranslationLibExecutant( rxLibVM5, this );
+			ParticipantTranslationBoard.DataContext = new ParticipantTranslationBoardVM( rxLibVM5, translationLibExecutant, new ConferenceParticipantMasterVM( rxLibVM5 ), this, translationLanguageCodeMaster );
+			TranslationContent.DataContext = new TranslationResultVM( rxLibVM5, translationLanguageCodeMaster );
+			TranslationTabShowing += () => TranslationArea.Visibility = Visibility.Visible;
+		}
+
+		#endregion
 
 		#region screens-sharing: menu drawer (share, invite, settings, recording)
 
@@ -151,13 +193,6 @@ namespace V5Lite
 		public void SetTranslationLanguageCodeMaster( TranslationLanguageCodeMaster translationLanguageCodeMaster )
 		{
 			this.translationLanguageCodeMaster = translationLanguageCodeMaster;
-
-			// Voice translation: the executant carries out orders for this participant; the board orders
-			// translation for others; the log shows the results.
-			var translationLibExecutant = new TranslationLibExecutant( rxLibVM5, this );
-			ParticipantTranslationBoard.DataContext = new ParticipantTranslationBoardVM( rxLibVM5, translationLibExecutant, new ConferenceParticipantMasterVM( rxLibVM5 ), this, translationLanguageCodeMaster );
-			TranslationContent.DataContext = new TranslationResultVM( rxLibVM5, translationLanguageCodeMaster );
-			TranslationTabShowing += () => TranslationArea.Visibility = Visibility.Visible;
 		}
 
 		public void OnSessionLinked( global::V5WebAPIUserDataCli userData, global::V5WebAPIAppDataCli appData )

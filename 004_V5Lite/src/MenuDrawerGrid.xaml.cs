@@ -16,6 +16,8 @@ namespace V5Lite
     {
         private RXLibVM5 rxLibVM5;
 
+        private MainWindow mainWindow;
+
         /// <summary>
         /// 共有タブが表示されている間 true(共有対象一覧はこのとき取り直される)
         /// </summary>
@@ -26,23 +28,9 @@ namespace V5Lite
             InitializeComponent();
             this.rxLibVM5 = rxLibVM5;
 
-            var participantMaster = new ConferenceParticipantMasterVM(rxLibVM5);
-            var callOutPhoneDevice = new CallOutPhoneDevice(rxLibVM5, mainWindow, participantMaster);
-            var callOutLegacyDevice = new CallOutLegacyDevice(rxLibVM5, mainWindow);
-            var outlookController = new OutlookController();
+            this.mainWindow = mainWindow;
 
             ShareTab.Content = new ShareBaseGrid(rxLibVM5) { DataContext = new ShareBaseGridVM(rxLibVM5, isShareListShown) };
-
-            InviteMailTab.Content = new InviteFromMailGrid(mainWindow, rxLibVM5);
-            InviteURLTab.Content = new InviteFromURLGrid(rxLibVM5, rxLibVM5.EventSinkClis);
-            InvitePhoneTab.Content = new InviteFromPhoneCallGrid(rxLibVM5, mainWindow, callOutPhoneDevice, outlookController)
-            {
-                DataContext = new InviteFromPhoneCallGridVM(rxLibVM5, mainWindow, participantMaster, callOutPhoneDevice, outlookController)
-            };
-            InviteTVTab.Content = new InviteFromTVCallGrid(rxLibVM5, mainWindow, callOutLegacyDevice)
-            {
-                DataContext = new InviteFromTVCallGridVM(rxLibVM5, participantMaster, callOutLegacyDevice)
-            };
 
             PersonalSettingContent.Content = new PersonalSettingGrid(new PersonalSettingGridVM(rxLibVM5, persistenceManager, mainWindow.CloseMenu));
             // 管理者が帯域を指定した会議では帯域を、大人数レイアウトとコンタクトセンターでは映像数を変更できない
@@ -59,7 +47,34 @@ namespace V5Lite
             RecordingTab.IsEnabled = rxLibVM5.PermissionFeature.IsRecordingConferenceEnabled.Value;
             rxLibVM5.PermissionFeature.IsRecordingConferenceEnabled.ObserveOnUIDispatcher().Subscribe(x => RecordingTab.IsEnabled = x);
 
-            IsVisibleChanged += (s, e) => UpdateShareListShown();
+            IsVisibleChanged += (s, e) =>
+            {
+                // 招待画面は会議情報(URL・PIN)を読むので、入室後に初めて開いたときに作る
+                if (IsVisible && InviteMailTab.Content == null)
+                {
+                    CreateInviteGrids();
+                }
+                UpdateShareListShown();
+            };
+        }
+
+        private void CreateInviteGrids()
+        {
+            var participantMaster = new ConferenceParticipantMasterVM(rxLibVM5);
+            var callOutPhoneDevice = new CallOutPhoneDevice(rxLibVM5, mainWindow, participantMaster);
+            var callOutLegacyDevice = new CallOutLegacyDevice(rxLibVM5, mainWindow);
+            var outlookController = new OutlookController();
+
+            InviteMailTab.Content = new InviteFromMailGrid(mainWindow, rxLibVM5);
+            InviteURLTab.Content = new InviteFromURLGrid(rxLibVM5, rxLibVM5.EventSinkClis);
+            InvitePhoneTab.Content = new InviteFromPhoneCallGrid(rxLibVM5, mainWindow, callOutPhoneDevice, outlookController)
+            {
+                DataContext = new InviteFromPhoneCallGridVM(rxLibVM5, mainWindow, participantMaster, callOutPhoneDevice, outlookController)
+            };
+            InviteTVTab.Content = new InviteFromTVCallGrid(rxLibVM5, mainWindow, callOutLegacyDevice)
+            {
+                DataContext = new InviteFromTVCallGridVM(rxLibVM5, participantMaster, callOutLegacyDevice)
+            };
         }
 
         private void UpdateShareListShown()
