@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Interop;
 
 using libv5liteWrapper;
 
@@ -16,14 +15,11 @@ namespace V5Lite
 
         private PointerWindow m_pointerWindow;
 
-        private Models.RXLibVM5 m_rxLibVM5;
-
         /// <summary>
         /// コンストラクタ。
         /// </summary>
         public DrawingPointerVM(Models.RXLibVM5 rxLibVM5, V5RemotePointer pointer)
         {
-            m_rxLibVM5 = rxLibVM5;
             // Handlers are attached before the window exists; create runs synchronously below,
             // before the constructor returns.
             pointer.OnPointDelete += DeletePointer;
@@ -120,13 +116,10 @@ namespace V5Lite
             // One window per view model; a second create replaces the reference without closing
             // the earlier window.
             m_pointerWindow = new PointerWindow(displayName);
-            // ポインター自身が自分の共有画面に映り込まないよう、共有対象から除外する
-            m_rxLibVM5.SharingFeature.AddSharingExclude(new WindowInteropHelper(m_pointerWindow).EnsureHandle());
         }
 
         private void deletePointer()
         {
-            m_rxLibVM5.SharingFeature.RemoveSharingExclude(new WindowInteropHelper(m_pointerWindow).Handle);
             m_pointerWindow.Close();
         }
 

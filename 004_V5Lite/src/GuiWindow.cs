@@ -21,6 +21,7 @@ using V5Lite.Services;
 using V5Lite.Questionnaire.Question;
 using V5Lite.Questionnaire.Answer;
 using V5Lite.Questionnaire.Make;
+using V5Lite.Models;
 
 
 namespace V5Lite

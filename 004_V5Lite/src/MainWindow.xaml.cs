@@ -60,8 +60,9 @@ namespace V5Lite
 
 		/// <summary>
 		/// The whiteboard's all-clear and print ask here, and print results are told here. Voice translation:
-		/// the executant carries out orders for this participant, the board orders translation for others and
-		/// the log shows the results (the language master is set by the controller before SetRX).
+		/// the executant carries out orders for this participant, the board (a tab of the menu, enabled by the
+		/// translation permissions) orders translation for others and the log shows the results (the language
+		/// master is set by the controller before SetRX).
 		/// </summary>
 		private void SetRXToWhiteboardAndTranslation( RXLibVM5 rxLibVM5 )
 		{
@@ -90,7 +91,12 @@ namespace V5Lite
 			} );
 
 			var translationLibExecutant = new TranslationLibExecutant( rxLibVM5, this );
-			ParticipantTranslationBoard.DataContext = new ParticipantTranslationBoardVM( rxLibVM5, translationLibExecutant, new ConferenceParticipantMasterVM( rxLibVM5 ), this, translationLanguageCodeMaster );
+			var translationBoard = new ParticipantTranslationBoardView {
+				DataContext = new ParticipantTranslationBoardVM( rxLibVM5, translationLibExecutant, new ConferenceParticipantMasterVM( rxLibVM5 ), this, translationLanguageCodeMaster )
+			};
+			var translationMenuTab = new System.Windows.Controls.TabItem { Header = V5LiteCommon.Properties.Resources.TRANSLATION_MENU, Content = translationBoard };
+			translationMenuTab.SetBinding( IsEnabledProperty, new System.Windows.Data.Binding( "IsEnabled.Value" ) { Source = new TranslationMenuVM( rxLibVM5 ) } );
+			menuDrawerGrid.MenuTabControl.Items.Add( translationMenuTab );
 			TranslationContent.DataContext = new TranslationResultVM( rxLibVM5, translationLanguageCodeMaster );
 			TranslationTabShowing += () => TranslationArea.Visibility = Visibility.Visible;
 		}

@@ -31,6 +31,12 @@ namespace V5Lite
             this.mainWindow = mainWindow;
 
             ShareTab.Content = new ShareBaseGrid(rxLibVM5) { DataContext = new ShareBaseGridVM(rxLibVM5, isShareListShown) };
+            var uploadDocumentSelectGridVM = new UploadDocumentSelectGridVM(rxLibVM5);
+            var uploadDocumentSelectGrid = new UploadDocumentSelectGrid { DataContext = uploadDocumentSelectGridVM };
+            uploadDocumentSelectGrid.Preview.Child = new V5Lite.Whiteboard.SimpleWBPageGrid(uploadDocumentSelectGridVM.CurrentPreview);
+            UploadDocumentSelectContent.Content = uploadDocumentSelectGrid;
+            rxLibVM5.WhiteboardFeature.IsShowHotList.ObserveOnUIDispatcher()
+                .Subscribe(x => UploadDocumentSelectContent.Visibility = x ? Visibility.Visible : Visibility.Collapsed);
 
             PersonalSettingContent.Content = new PersonalSettingGrid(new PersonalSettingGridVM(rxLibVM5, persistenceManager, mainWindow.CloseMenu));
             // 管理者が帯域を指定した会議では帯域を、大人数レイアウトとコンタクトセンターでは映像数を変更できない
