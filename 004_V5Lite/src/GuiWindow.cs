@@ -33,6 +33,7 @@ namespace V5Lite
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
+        private RXLibVM5 m_rxLibVM5;
         private libv5liteWrapper.LibV5Lite m_libV5Lite;
         private EventSinkClis m_eventSinkClis;
         private PersistenceManager m_persistenceManager;
@@ -81,16 +82,16 @@ namespace V5Lite
         };
 
         public GuiWindow(
-            libv5liteWrapper.LibV5Lite libV5Lite,
-            EventSinkClis eventSinkClis,
+            RXLibVM5 rxLibVM5,
             PersistenceManager persistenceManager,
             MainWindow mainWindow,
             ChangeLayoutMode changeLayoutMode,
             libv5liteWrapper.FeatureFlags permissions
             )
         {
-            m_libV5Lite = libV5Lite;
-            m_eventSinkClis = eventSinkClis;
+            m_rxLibVM5 = rxLibVM5;
+            m_libV5Lite = (libv5liteWrapper.LibV5Lite)rxLibVM5.V5Library;
+            m_eventSinkClis = rxLibVM5.EventSinkClis;
             m_persistenceManager = persistenceManager;
             m_mainWindow = mainWindow;
             m_changeLayoutMode = changeLayoutMode;
@@ -136,7 +137,7 @@ namespace V5Lite
             m_layoutManager.SetChangeChatOnOffCommandVM(changeChatOnOffCommandVM);
 
             // チャット領域エレメント
-            m_chatMessageVM = new ChatMessageVM(m_libV5Lite, m_eventSinkClis.v5ChatEventSinkCli);
+            m_chatMessageVM = new ChatMessageVM(m_rxLibVM5);
             m_chatMessageVM.TextChatSoManyCharactersError += OnTextChatSoManyCharactersError;
 
             m_chatGrid = new ChatGrid();
@@ -165,24 +166,24 @@ namespace V5Lite
             #region Eventハンドラ
 
             // 会議終了時刻の超過通知イベント（カウントダウン）
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnConferenceEndTimeOverNoticeEvent += OnConferenceEndTimeOverNotice;
+            m_rxLibVM5.ConferenceFeature.ConferenceEndTimeOverNotice.Subscribe(minute => OnConferenceEndTimeOverNotice(minute));
 
             // 会議参加イベント
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnJoinedConferenceEvent += OnJoinedConference;
+            m_rxLibVM5.ConferenceFeature.JoinedConference.Subscribe(_ => OnJoinedConference());
 
             // 会議状態更新イベント
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnConferenceStatusUpdatedEvent += OnConferenceStatusUpdated;
+            m_rxLibVM5.ConferenceFeature.ConferenceStatusUpdated.Subscribe(_ => OnConferenceStatusUpdated());
 
             // 参加者参加イベント
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnParticipantJoinedEvent += OnParticipantJoined;
+            m_rxLibVM5.ConferenceFeature.ParticipantJoined.Subscribe(OnParticipantJoined);
 
             // 参加者退出イベント
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnParticipantLeavedEvent += OnParticipantLeaved;
+            m_rxLibVM5.ConferenceFeature.ParticipantLeft.Subscribe(OnParticipantLeaved);
 
             #endregion Eventハンドラ
 
             // カメラ・マイク・スピーカーのミュート機能初期化
-            m_changeMuteOnOffCommandVM = new ChangeMuteOnOffCommandVM(m_libV5Lite, m_changeLayoutMode,m_permissions);
+            m_changeMuteOnOffCommandVM = new ChangeMuteOnOffCommandVM(m_rxLibVM5);
 
             // One mute VM serves all three mute buttons.
             ChangeCameraMuteOnOffButton.DataContext = m_changeMuteOnOffCommandVM;
@@ -190,7 +191,7 @@ namespace V5Lite
             ChangeSpeakerMuteOnOffButton.DataContext = m_changeMuteOnOffCommandVM;
 
             // 接続先情報画面の情報を管理するクラスのインスタンス化
-            m_conferenceParticipantMasterVM = new ConferenceParticipantMasterVM(m_libV5Lite, eventSinkClis.v5ConferenceEventSinkCli, m_changeLayoutMode, m_permissions);
+            m_conferenceParticipantMasterVM = new ConferenceParticipantMasterVM(m_rxLibVM5);
 
             // 参加者情報の操作を行うクラスのインスタンス化
             m_participantVM = new ParticipantVM(m_conferenceParticipantMasterVM, m_permissions);
@@ -210,8 +211,8 @@ namespace V5Lite
             dispatcherTimer.Interval = new TimeSpan(0, 0, 1);
             dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
             //パーティシペントプラスのタイムスタンプを受信して経過時間を取得
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnPastTimeStartEvent += onPastTimeStart;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnPastTimeStopEvent += onPastTimeStop;
+            m_rxLibVM5.ConferenceFeature.PastTimeStart.Subscribe(_ => onPastTimeStart(m_rxLibVM5.ConferenceFeature.Status.Value.PastTime));
+            m_rxLibVM5.ConferenceFeature.PastTimeStop.Subscribe(_ => onPastTimeStop());
 
             // アンケート機能の初期化
 
@@ -223,18 +224,18 @@ namespace V5Lite
                 m_libV5Lite,this ,permissions);
             m_answerQuestionnaireManager.OnQuestionnaireErrorOccuredEvent += OnQuestionnaireErrorOccured;
 
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteQuestionStartEvent += m_answerQuestionnaireManager.OnEnqueteQuestionStart;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteAnswerFinishEvent += m_answerQuestionnaireManager.OnEnqueteAnswerFinish;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteAnswerAggregateEvent += m_answerQuestionnaireManager.OnEnqueteAnswerAggregate;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteAnswerAggregateEndEvent += m_answerQuestionnaireManager.OnEnqueteAnswerAggregateEnd;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteAnswerPauseEvent += m_answerQuestionnaireManager.OnEnqueteAnswerPause;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteAnswerResumeEvent += m_answerQuestionnaireManager.OnEnqueteAnswerResume;
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireQuestionStart.Subscribe(a => m_answerQuestionnaireManager.OnEnqueteQuestionStart(a.EnqueteID, a.EnqueteInfo, a.AttrCount, a.AttrLabelList, a.PauseAnswerEnquete));
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireAnswerFinish.Subscribe(m_answerQuestionnaireManager.OnEnqueteAnswerFinish);
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireAnswerAggregate.Subscribe(a => m_answerQuestionnaireManager.OnEnqueteAnswerAggregate(a.EnqueteID, a.EnqueteInfo, a.NumAnswers, a.AggregateList, a.AttrCount, a.AnswerList));
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireAggregateEnd.Subscribe(_ => m_answerQuestionnaireManager.OnEnqueteAnswerAggregateEnd());
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireAnswerPause.Subscribe(m_answerQuestionnaireManager.OnEnqueteAnswerPause);
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireAnswerResume.Subscribe(a => m_answerQuestionnaireManager.OnEnqueteAnswerResume(a.EnqueteID, a.EnqueteInfo, a.AttrCount, a.AttrLabelList));
 
             // 質問者（主催者）側
             m_questionQuestionnaireManager = new QuestionQuestionnaireManager(m_libV5Lite, this, m_permissions, m_answerQuestionnaireManager, m_conferenceParticipantMasterVM);
             m_questionQuestionnaireManager.OnQuestionnaireErrorOccuredEvent += OnQuestionnaireErrorOccured;
 
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteAnswerAggregateForQuestionerEvent += m_questionQuestionnaireManager.OnEnqueteAnswerAggregateForQuestioner;
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireAnswerAggregateForQuestioner.Subscribe(a => m_questionQuestionnaireManager.OnEnqueteAnswerAggregateForQuestioner(a.QuestionType, a.AnswerList, a.UnAnswerList, a.MismatchVer));
             // The questioner side receives the participant list from the master VM.
             m_conferenceParticipantMasterVM.OnParticipantsEvent += m_questionQuestionnaireManager.OnParticipants;
 
@@ -242,8 +243,8 @@ namespace V5Lite
             m_makeQuestionnaireManager = new MakeQuestionnaireManager(m_libV5Lite, this);
             m_makeQuestionnaireManager.OnQuestionnaireErrorOccuredEvent += OnQuestionnaireErrorOccured;
 
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnCreateEnqueteIsSuccessEvent += m_makeQuestionnaireManager.OnCreateEnqueteIsSuccess;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnCreateEnqueteIsFailedEvent += m_makeQuestionnaireManager.OnCreateEnqueteIsFailed;
+            m_rxLibVM5.QuestionnaireFeature.CreateQuestionnaireIsSuccess.Subscribe(m_makeQuestionnaireManager.OnCreateEnqueteIsSuccess);
+            m_rxLibVM5.QuestionnaireFeature.CreateQuestionnaireIsFailed.Subscribe(m_makeQuestionnaireManager.OnCreateEnqueteIsFailed);
 
 
             // 回答者側・作成者側を管理クラスの初期化
@@ -252,12 +253,12 @@ namespace V5Lite
             m_questionnaireManager.OnQuestionnaireErrorOccuredEvent += OnQuestionnaireErrorOccured;
              
 
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteListIsSuccessEvent += m_questionnaireManager.OnEnqueteListIsSuccess;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteListIsFailedEvent += m_questionnaireManager.OnEnqueteListIsFailed;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteDetailIsSuccessEvent += m_questionnaireManager.OnEnqueteDetailIsSuccess;
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnEnqueteDetailIsFailedEvent += m_questionnaireManager.OnEnqueteDetailIsFailed;
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireListIsSuccess.Subscribe(m_questionnaireManager.OnEnqueteListIsSuccess);
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireListIsFailed.Subscribe(m_questionnaireManager.OnEnqueteListIsFailed);
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireDetailIsSuccess.Subscribe(a => m_questionnaireManager.OnEnqueteDetailIsSuccess(a.Enquete, a.AttrList));
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireDetailIsFailed.Subscribe(m_questionnaireManager.OnEnqueteDetailIsFailed);
 
-            m_eventSinkClis.v5ConferenceEventSinkCli.OnFloatingWindowEvent += m_changePointingOnOffCommandVM.OnFloatingWindow;
+            m_rxLibVM5.ConferenceFeature.FloatingWindow.Subscribe(m_changePointingOnOffCommandVM.OnFloatingWindow);
 
             // 通知領域エレメント
             m_notificationGrid = new NotificationGrid();
@@ -984,7 +985,7 @@ namespace V5Lite
             }
 
             // A new info grid is built on every opening, and the shared VM is reset first.
-            m_conferenceInfoGrid = new ConferenceInfoGrid(m_libV5Lite, m_eventSinkClis);
+            m_conferenceInfoGrid = new ConferenceInfoGrid(m_rxLibVM5);
             m_conferenceParticipantMasterVM.Reset();
 
             m_conferenceInfoGrid.DataContext = m_conferenceParticipantMasterVM;
@@ -1016,7 +1017,7 @@ namespace V5Lite
             // every opening.
             if (m_participantListGrid == null)
             {
-                m_participantListGrid = new ParticipantListGrid(this, m_libV5Lite);
+                m_participantListGrid = new ParticipantListGrid();
                 m_participantListGrid.DataContext = this.m_participantVM;
             }
 
@@ -1201,7 +1202,7 @@ namespace V5Lite
         {
             // Only the "UnreadMessages" change notice drives the badge. All other property changes
             // from the chat VM are ignored.
-            if (e.PropertyName == "UnreadMessages")
+            if (e.PropertyName == "UnreadMessage")
             {
                 // A zero count leaves the badge unchanged, so resetting the counter elsewhere does
                 // not redraw it.
@@ -1266,7 +1267,7 @@ namespace V5Lite
         {
             // Status is read fresh on every call. The *Changed flags decide whether an update is
             // acted on.
-            var conferenceInfo = m_eventSinkClis.v5ConferenceEventSinkCli.ConferenceInfo.conferenceStatus;
+            var conferenceInfo = m_rxLibVM5.ConferenceFeature.Status.Value;
 
             // isUpdate = falseの場合（会議参加直後）あるいはisUpdate = true の場合に(RemainTimeChangedが)変更があった場合
             if (!isUpdate ||
@@ -1299,7 +1300,7 @@ namespace V5Lite
         /// </summary>
         private void DeterminantInformationBar(bool isUpdate)
         {
-            var conferenceInfo = m_eventSinkClis.v5ConferenceEventSinkCli.ConferenceInfo.conferenceStatus;
+            var conferenceInfo = m_rxLibVM5.ConferenceFeature.Status.Value;
 
             //全体的に 0＜R≦600 を満たした場合に通知を出す
             //ただし、メンテナンス情報と会議終了予定時間を通知する場合は、残り時間の短い方を優先的に表示する
@@ -1424,7 +1425,7 @@ namespace V5Lite
         {
             Logging.Instance.Log(Logging.Level.DEBUG, "[In] DeterminantNotification(isUpdate:{0})", isUpdate);
 
-            var conferenceInfo = m_eventSinkClis.v5ConferenceEventSinkCli.ConferenceInfo.conferenceStatus;
+            var conferenceInfo = m_rxLibVM5.ConferenceFeature.Status.Value;
 
             // recordingが変更され、判定がtrueならば通知を開始する
             if (conferenceInfo.isRecoadingChanged)
@@ -1468,7 +1469,7 @@ namespace V5Lite
         #region 会議中の状態表示をOffにして初期化する
         private void InitializeConferenceStatus()
         {
-            var conferenceInfo = m_eventSinkClis.v5ConferenceEventSinkCli.ConferenceInfo.conferenceStatus;
+            var conferenceInfo = m_rxLibVM5.ConferenceFeature.Status.Value;
 
             //録画
             if (m_videoRecordingVM != null)

@@ -101,6 +101,11 @@ namespace V5Lite
 			TranslationTabShowing += () => TranslationArea.Visibility = Visibility.Visible;
 		}
 
+		private void TranslationAreaClose_Click( object sender, RoutedEventArgs e )
+		{
+			TranslationArea.Visibility = Visibility.Collapsed;
+		}
+
 		#endregion
 
 		#region screens-sharing: menu drawer (share, invite, settings, recording)
