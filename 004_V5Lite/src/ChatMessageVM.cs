@@ -35,6 +35,11 @@ namespace V5Lite
             set { SetProperty(ref unreadMessage, value); }
         }
 
+        /// <summary>
+        /// 送信文字数の超過
+        /// </summary>
+        public event Action TextChatSoManyCharactersError;
+
         public ChatMessageVM(RXLibVM5 rxLibVM5)
         {
             this.rxLibVM5 = rxLibVM5;

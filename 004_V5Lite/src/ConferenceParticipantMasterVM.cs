@@ -38,6 +38,11 @@ namespace V5Lite
 
         public string LegacySipAddress { get; private set; }
 
+        /// <summary>
+        /// 参加者一覧が置き換わった
+        /// </summary>
+        public event Action OnParticipantsEvent;
+
         public ConferenceParticipantMasterVM(RXLibVM5 rxLibVM5)
         {
             this.rxLibVM5 = rxLibVM5;
@@ -50,6 +55,7 @@ namespace V5Lite
                 {
                     participants = x;
                     ParticipantNumber = x.Length;
+                    OnParticipantsEvent?.Invoke();
                 });
             rxLibVM5.ConferenceFeature.Status.Subscribe(_ => Reset());
         }

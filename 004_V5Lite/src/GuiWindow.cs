@@ -22,6 +22,7 @@ using V5Lite.Questionnaire.Question;
 using V5Lite.Questionnaire.Answer;
 using V5Lite.Questionnaire.Make;
 using V5Lite.Models;
+using System.Reactive.Linq;
 
 
 namespace V5Lite
@@ -44,7 +45,7 @@ namespace V5Lite
         private ChangeMuteOnOffCommandVM m_changeMuteOnOffCommandVM;
         private ConferenceParticipantMasterVM m_conferenceParticipantMasterVM;
         private VideoRecordingVM m_videoRecordingVM; //ビデオ録画VM
-        private ParticipantVM m_participantVM;
+        private ParticipantListGridVM m_participantVM;
         private PcWindowShareController m_pcWindowShareController;
         private ChangeLayoutMode m_changeLayoutMode;
         private libv5liteWrapper.FeatureFlags m_permissions;
@@ -194,7 +195,7 @@ namespace V5Lite
             m_conferenceParticipantMasterVM = new ConferenceParticipantMasterVM(m_rxLibVM5);
 
             // 参加者情報の操作を行うクラスのインスタンス化
-            m_participantVM = new ParticipantVM(m_conferenceParticipantMasterVM, m_permissions);
+            m_participantVM = new ParticipantListGridVM(m_rxLibVM5);
 
             // 参加者リストボタンとの紐付け
             ParticipantListButton.DataContext = m_conferenceParticipantMasterVM;
@@ -235,7 +236,8 @@ namespace V5Lite
             m_questionQuestionnaireManager = new QuestionQuestionnaireManager(m_libV5Lite, this, m_permissions, m_answerQuestionnaireManager, m_conferenceParticipantMasterVM);
             m_questionQuestionnaireManager.OnQuestionnaireErrorOccuredEvent += OnQuestionnaireErrorOccured;
 
-            m_rxLibVM5.QuestionnaireFeature.QuestionnaireAnswerAggregateForQuestioner.Subscribe(a => m_questionQuestionnaireManager.OnEnqueteAnswerAggregateForQuestioner(a.QuestionType, a.AnswerList, a.UnAnswerList, a.MismatchVer));
+            // 1回の集計通知が2つのストリームに順に流れるので、Zipで組にして全引数を渡す
+            m_rxLibVM5.QuestionnaireFeature.QuestionnaireAnswerAggregate.Zip(m_rxLibVM5.QuestionnaireFeature.QuestionnaireAnswerAggregateForQuestioner, (a, q) => new { a, q }).Subscribe(x => m_questionQuestionnaireManager.OnEnqueteAnswerAggregateForQuestioner(x.a.EnqueteID, x.a.EnqueteInfo, x.a.NumAnswers, x.a.AggregateList, x.a.AttrCount, x.q.AnswerList, x.q.UnAnswerList, x.q.MismatchVer));
             // The questioner side receives the participant list from the master VM.
             m_conferenceParticipantMasterVM.OnParticipantsEvent += m_questionQuestionnaireManager.OnParticipants;
 
@@ -615,7 +617,7 @@ namespace V5Lite
             UnreadMessageBadge.Visibility = Visibility.Hidden;
             // From here on, the unread badge follows the chat VM's property changes.
             m_chatMessageVM.PropertyChanged += RaisePropertyChanged;
-            m_changeMuteOnOffCommandVM.Initialize();
+            // ミュート状態は SettingsFeature に追従するので、ここでの初期化は不要
             // The elapsed time display starts at zero and waits for onPastTimeStart.
             ConferenceTime = "00:00:00";
 
@@ -1021,8 +1023,7 @@ namespace V5Lite
                 m_participantListGrid.DataContext = this.m_participantVM;
             }
 
-            // 参加者リストを最新の状態にする
-            m_participantVM.Update();
+            // 参加者リストは ParticipantFeature に追従して常に最新の状態
 
             ParticipantListPopup.Child = m_participantListGrid;
             ParticipantListPopup.IsOpen = true;

@@ -77,12 +77,13 @@ namespace V5Lite
             private set { SetProperty(ref isOn, value); }
         }
 
-        public ICommand Command { get; private set; }
+        private DelegateCommand command;
+        public ICommand Command { get { return command; } }
 
         public ChangeVideoLayoutCommandVM(LayoutManager layoutManager)
         {
             // チャットを表示していないときは切り替えない
-            Command = new DelegateCommand(
+            command = new DelegateCommand(
                 _ => layoutManager.ChangeLayout(layoutManager.isLayout == LayoutManager.Layout.VideoAndChat ? LayoutManager.Layout.ChatOnly : LayoutManager.Layout.VideoAndChat),
                 _ => layoutManager.isLayout != LayoutManager.Layout.VideoOnly);
         }
@@ -90,6 +91,7 @@ namespace V5Lite
         public void Update(LayoutManager.Layout layout)
         {
             IsOn = layout == LayoutManager.Layout.ChatOnly;
+            command.RaiseCanExecuteChanged();
         }
     }
 
