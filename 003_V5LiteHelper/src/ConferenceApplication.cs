@@ -192,7 +192,7 @@ namespace V5LiteHelper
                 case V5LiteConnection.Messages.MessageTypes.ConferenceConnectionInfoRequest:
                     lock (lockObj)
                     {
-                        // The first response only marks the app as started; a response that
+                        // The first request only marks the app as started; a request that
                         // arrives in Sending instead releases the queued message.
                         if (Mode == ConferenceApplicationMode.Starting)
                         {

@@ -1201,7 +1201,7 @@ namespace V5Lite
 
         protected void RaisePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Only the "UnreadMessages" change notice drives the badge. All other property changes
+            // Only the "UnreadMessage" change notice drives the badge. All other property changes
             // from the chat VM are ignored.
             if (e.PropertyName == "UnreadMessage")
             {

@@ -162,8 +162,6 @@ namespace V5Lite
     {
         private ILibV5Lite libV5Lite;
 
-        public bool IsFlat { get; private set; }
-
         public ChangeLayoutMode(ILibV5Lite libV5Lite)
         {
             this.libV5Lite = libV5Lite;
@@ -171,7 +169,6 @@ namespace V5Lite
 
         public void SetLayoutMode(bool isFlat)
         {
-            IsFlat = isFlat;
             libV5Lite.SetVideoLayout(isFlat ? VM5VideoLayoutMode_tag.VM5_VIDEO_LAYOUT_MODE_FLAT : VM5VideoLayoutMode_tag.VM5_VIDEO_LAYOUT_MODE_ACTIVE_SPREAKER);
         }
     }

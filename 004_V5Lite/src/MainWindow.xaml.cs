@@ -98,7 +98,6 @@ namespace V5Lite
 			translationMenuTab.SetBinding( IsEnabledProperty, new System.Windows.Data.Binding( "IsEnabled.Value" ) { Source = new TranslationMenuVM( rxLibVM5 ) } );
 			menuDrawerGrid.MenuTabControl.Items.Add( translationMenuTab );
 			TranslationContent.DataContext = new TranslationResultVM( rxLibVM5, translationLanguageCodeMaster );
-			TranslationTabShowing += () => TranslationArea.Visibility = Visibility.Visible;
 		}
 
 		private void TranslationAreaClose_Click( object sender, RoutedEventArgs e )
@@ -266,19 +265,12 @@ namespace V5Lite
 		public event Action MenuClosing;
 
 		/// <summary>
-		/// 文字起こしタブを表示する（文字起こし画面が登録する）
+		/// 文字起こしタブを表示する
 		/// </summary>
 		public void ShowTranslationTab()
 		{
-			if( TranslationTabShowing != null ) {
-				TranslationTabShowing();
-			}
+			TranslationArea.Visibility = Visibility.Visible;
 		}
-
-		/// <summary>
-		/// Raised by ShowTranslationTab; the translation screen shows its tab.
-		/// </summary>
-		public event Action TranslationTabShowing;
 
 		public void EnableMouseLeftButtonDown()
 		{
@@ -301,13 +293,12 @@ namespace V5Lite
 		}
 
 		/// <summary>
-		/// A click on the window outside a popup closes the open menu, unless a popup of the app
-		/// bar has disabled it.
+		/// A press on the window starts a window drag, unless a popup of the app bar has disabled it.
 		/// </summary>
 		private void MainWindow_MouseLeftButtonDown( object sender, MouseButtonEventArgs e )
 		{
 			if( isMouseLeftButtonDownEnabled ) {
-				CloseMenu();
+				DragMove();
 			}
 		}
 

@@ -14,18 +14,15 @@ namespace V5Lite
         private const double MENU_WIDTH = 240;
         private const double MENU_WIDTH_A_LITTLE = 16;
 
-        private ConferenceParticipantMasterVM m_conferenceParticipantMasterVM;
         private ChangeQuestionnaireOnOffCommandVM m_changeQuestionnaireOnOffCommandVM;
         private GuiWindow m_guiWindow;
 
         public MenuGrid(ConferenceParticipantMasterVM conferenceParticipantMasterVM, ParticipantListGridVM participantVM, VideoRecordingVM videoRecordingVM, ChangeQuestionnaireOnOffCommandVM changeQuestionnaireOnOffCommandVM, GuiWindow guiWindow, LibV5Lite libV5Lite, EventSinkClis eventSinkClis, FeatureFlags permissions)
         {
             InitializeComponent();
-            m_conferenceParticipantMasterVM = conferenceParticipantMasterVM;
             m_changeQuestionnaireOnOffCommandVM = changeQuestionnaireOnOffCommandVM;
             m_guiWindow = guiWindow;
 
-            ConferenceNameText.Text = conferenceParticipantMasterVM.ConferenceName;
             QuestionnaireButton.Content = Properties.Resources.QUESTIONNAIRE_LABEL;
             ExitButton.Content = Properties.Resources.LABEL_MENU_EXIT;
         }

@@ -1,11 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 
 namespace V5Lite
 {
     /// <summary>
-    /// 通知領域(最新の通知を、次の通知かクリックまで表示する)
+    /// 通知領域(最新の通知を表示する)
     /// </summary>
     public partial class NotificationGrid : Grid
     {
@@ -25,11 +24,6 @@ namespace V5Lite
         {
             Visibility = Visibility.Collapsed;
             NotificationText.Text = "";
-        }
-
-        private void Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            HideNotification();
         }
     }
 }

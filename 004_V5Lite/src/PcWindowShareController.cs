@@ -21,7 +21,7 @@ namespace V5Lite
         private VisualCloseManagerWhenClickOutside visualCloseManager;
         private FeatureFlags permissions;
         private ChangePointingOnOffCommandVM changePointingOnOffCommandVM;
-        private ListBox shareList;
+        private PcWindowShareGrid shareGrid;
 
         public bool IsSharing { get; private set; }
 
@@ -41,7 +41,9 @@ namespace V5Lite
         {
             CloseVisual();
             var targets = libV5Lite.GetWindowsAndDesktops();
-            shareList = new ListBox { DisplayMemberPath = "Name", HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Bottom };
+            shareGrid = new PcWindowShareGrid { HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Bottom };
+            var shareList = shareGrid.PcWindowListBox;
+            shareList.DisplayMemberPath = "Name";
             if (permissions[V5DesktopSharePermissionIndex.V5_PERMISSION_BIT_IDX_SHARING_DESKTOP])
             {
                 foreach (var desktop in targets.desktops ?? new V5DesktopCli[0])
@@ -56,9 +58,9 @@ namespace V5Lite
                     shareList.Items.Add(new PcWindowForShare(window));
                 }
             }
-            shareList.SelectionChanged += (sender, e) => Share(shareList.SelectedItem as PcWindowForShare);
-            shareListArea.Children.Add(shareList);
-            visualCloseManager.SetCloseVisual(VisualCloseManageArea.PcWindowShare, shareList, CloseVisual);
+            shareGrid.ShareButton.Click += (sender, e) => Share(shareList.SelectedItem as PcWindowForShare);
+            shareListArea.Children.Add(shareGrid);
+            visualCloseManager.SetCloseVisual(VisualCloseManageArea.PcWindowShare, shareGrid, CloseVisual);
         }
 
         /// <summary>
@@ -66,13 +68,13 @@ namespace V5Lite
         /// </summary>
         public void CloseVisual()
         {
-            if (shareList == null)
+            if (shareGrid == null)
             {
                 return;
             }
             visualCloseManager.RemoveCloseVisual(VisualCloseManageArea.PcWindowShare);
-            shareListArea.Children.Remove(shareList);
-            shareList = null;
+            shareListArea.Children.Remove(shareGrid);
+            shareGrid = null;
         }
 
         /// <summary>

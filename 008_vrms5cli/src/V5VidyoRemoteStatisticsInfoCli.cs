@@ -16,9 +16,6 @@ public class V5VidyoRemoteVideoSourceStatisticsInfoCli
     internal unsafe V5VidyoRemoteVideoSourceStatisticsInfoCli(V5DalmevelRemoteVideoSourceStatisticsInfo* src)
     {
     }
-    public V5VidyoRemoteVideoSourceStatisticsInfoCli()
-    {
-    }
 }
 
 public class V5VidyoRemoteMicrophoneStatisticsInfoCli
@@ -34,9 +31,6 @@ public class V5VidyoRemoteMicrophoneStatisticsInfoCli
     internal unsafe V5VidyoRemoteMicrophoneStatisticsInfoCli(V5DalmevelRemoteMicrophoneStatisticsInfo* src)
     {
     }
-    public V5VidyoRemoteMicrophoneStatisticsInfoCli()
-    {
-    }
 }
 
 public class V5VidyoMediaConnectionTransportStatisticsInfoCli
@@ -47,9 +41,6 @@ public class V5VidyoMediaConnectionTransportStatisticsInfoCli
     public string interfaceType;
     public string transportPlugIn;
     internal unsafe V5VidyoMediaConnectionTransportStatisticsInfoCli(V5DalmevelMediaConnectionTransportStatisticsInfo* src)
-    {
-    }
-    public V5VidyoMediaConnectionTransportStatisticsInfoCli()
     {
     }
 }

@@ -104,7 +104,6 @@ namespace libv5litehttpdwrapper
             }
             var bytes = Encoding.UTF8.GetBytes(body);
             context.Response.ContentType = "text/plain; charset=utf-8";
-            context.Response.AddHeader("Access-Control-Allow-Origin", "*");
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();

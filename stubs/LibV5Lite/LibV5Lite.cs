@@ -13,29 +13,11 @@ namespace libv5liteWrapper
 {
     public class LibV5Lite : ILibV5Lite, IDisposable
     {
-        // Initialize の設定 (プロセスで一つ)
-        public static string LogFolder { get; private set; }
-        public static V5LogLevel LogLevel { get; private set; }
-        public static string ConfLogLevel { get; private set; }
-        public static uint RotateConfCount { get; private set; }
-        public static uint RotateFileCount { get; private set; }
-        public static uint RotateFileSizeKB { get; private set; }
-        public static bool CrashReport { get; private set; }
-        public static string DumpFolder { get; private set; }
-        public static string ReportUrl { get; private set; }
-        public static string LogBaseFileName { get; private set; }
-
+        /// <summary>
+        /// エンジン自身のログとクラッシュレポートの設定。この代替にはエンジンのログもダンプもない
+        /// </summary>
         public static void Initialize(string logFolder, V5LogLevel level, string confLogLevel, uint rotateConfCount, uint rotateFileCount, uint rotateFileSizeKB, bool crashReport, string dumpFolder, string reportUrl)
         {
-            LogFolder = logFolder;
-            LogLevel = level;
-            ConfLogLevel = confLogLevel;
-            RotateConfCount = rotateConfCount;
-            RotateFileCount = rotateFileCount;
-            RotateFileSizeKB = rotateFileSizeKB;
-            CrashReport = crashReport;
-            DumpFolder = dumpFolder;
-            ReportUrl = reportUrl;
         }
 
         private readonly EventISinkClis sinks;
@@ -59,7 +41,6 @@ namespace libv5liteWrapper
         private readonly Dictionary<V5DeviceType_tag, string> selectedDevices = new Dictionary<V5DeviceType_tag, string>();
         private readonly Dictionary<string, uint> microphoneVolumes = new Dictionary<string, uint>();
         private readonly Dictionary<string, bool> microphoneVoiceProcessing = new Dictionary<string, bool>();
-        private V5SharingType_tag sharingType = V5SharingType_tag.V5_SHARING_TYPE_NON_SHARE;
         private readonly Dictionary<string, Enquete> enquetes = new Dictionary<string, Enquete>();
         private readonly Dictionary<string, EnqueteAttribute[]> enqueteAttributes = new Dictionary<string, EnqueteAttribute[]>();
         private readonly List<string> savedEnquetes = new List<string>();
@@ -79,19 +60,7 @@ namespace libv5liteWrapper
         public bool ProxyForce { get; private set; }
         public uint MaxParticipants { get; private set; }
         public int SendMaxKBPS { get; private set; }
-        public int RecvMaxKBPS { get; private set; }
-        public V5VideoPreferences_tag VideoPreferences { get; private set; }
-        public VM5VideoLayoutMode_tag VideoLayout { get; private set; }
-        public V5JoinConferenceExtention_tag JoinConferenceExtention { get; private set; }
         public bool IsStatisticsStarted { get; private set; }
-        public bool IsRemotePointing { get; private set; }
-        public bool IsVoiceTranslating { get; private set; }
-        public VM5TranslatorLanguageCli TranslationFrom { get; private set; }
-        public VM5TranslatorLanguageCli TranslationTo { get; private set; }
-        public string UserAgentOsName { get; private set; }
-        public string UserAgentOsVersion { get; private set; }
-        public string UserAgentAppVersion { get; private set; }
-        public string UserAgentDeviceName { get; private set; }
 
         /// <summary>
         /// エンジンのスレッドから通知するのと同じく、通知は呼び出し元へ戻った後に順に行う
@@ -117,7 +86,7 @@ namespace libv5liteWrapper
 
         private static V5ErrorInfoCli Error(V5Component_tag category, V5ErrorReason_tag reason, string description)
         {
-            return new V5ErrorInfoCli { category = category, reason = reason, status = reason.ToString(), description = description };
+            return new V5ErrorInfoCli { category = category, reason = reason, status = string.Empty, description = description };
         }
 
         private static long Now()
@@ -130,7 +99,6 @@ namespace libv5liteWrapper
 
         public void LogBaseFileNameChange(string fileName)
         {
-            LogBaseFileName = fileName;
         }
         #endregion
 
@@ -260,7 +228,6 @@ namespace libv5liteWrapper
                 inConference = false;
                 inLobby = false;
                 participants.Clear();
-                sharingType = V5SharingType_tag.V5_SHARING_TYPE_NON_SHARE;
             }
             return true;
         }
@@ -449,11 +416,8 @@ namespace libv5liteWrapper
             }
         }
 
-        public Rect VideoWindowRect { get; private set; }
-
         public void V5WindowResize(Rect rect)
         {
-            VideoWindowRect = rect;
         }
 
         public bool UnselectDevice(V5DeviceType_tag type)
@@ -552,7 +516,6 @@ namespace libv5liteWrapper
         #region View API
         public void SetVideoLayout(VM5VideoLayoutMode_tag mode)
         {
-            VideoLayout = mode;
         }
 
         public unsafe void putShareImage(byte* data, int width, int height, int size)
@@ -586,7 +549,6 @@ namespace libv5liteWrapper
             {
                 return;
             }
-            sharingType = type;
             var state = new SharingStateCli { type = type, selfRenderingState = type != V5SharingType_tag.V5_SHARING_TYPE_NON_SHARE };
             PostConference(s => s.OnSelfSharingState(state));
         }
@@ -617,9 +579,9 @@ namespace libv5liteWrapper
         public void StartStatisticsInfo(int millisecs) { IsStatisticsStarted = true; }
         public void StopStatisticsInfo() { IsStatisticsStarted = false; }
         public void SetSendMaxKBPS(int kbps) { SendMaxKBPS = kbps; }
-        public void SetRecvMaxKBPS(int kbps) { RecvMaxKBPS = kbps; }
+        public void SetRecvMaxKBPS(int kbps) { }
         public void SetSendBandWidth(V5SLayer_tag layer, V5SendBandWidth_tag bandWidth) { }
-        public void SetVideoPreferences(V5VideoPreferences_tag preferences) { VideoPreferences = preferences; }
+        public void SetVideoPreferences(V5VideoPreferences_tag preferences) { }
         #endregion
 
         #region Record API
@@ -655,10 +617,7 @@ namespace libv5liteWrapper
         #region Remote Control API
         public void RequestRemotePointing(RequestRemotePointingObject request)
         {
-            if (Acked(request.ack, request.nack))
-            {
-                IsRemotePointing = true;
-            }
+            Acked(request.ack, request.nack);
         }
 
         public void RemotePointing(RemotePointingObject request, Position pos, Dimension remoteDesktopSize)
@@ -668,10 +627,7 @@ namespace libv5liteWrapper
 
         public void ReleaseRemotePointing(ReleaseRemotePointingObject request)
         {
-            if (Acked(request.ack, request.nack))
-            {
-                IsRemotePointing = false;
-            }
+            Acked(request.ack, request.nack);
         }
 
         /// <summary>
@@ -846,36 +802,25 @@ namespace libv5liteWrapper
         }
 
         /// <summary>
-        /// 集計を通知する。集計は選択肢ごとの回答数 (回答番号は 1 から)
+        /// 集計を通知する
         /// </summary>
         public bool NoticeAnswerEnquete(NoticeAnswerEnqueteRequest request, string enqueteID)
         {
-            Enquete enquete;
-            EnqueteAnswerAggregate[] answers;
-            EnqueteAnswerUnanswered[] unanswered;
-            int[] aggregate;
+            bool started;
             lock (gate)
             {
-                List<EnqueteAnswerAggregate> list;
-                enquetes.TryGetValue(enqueteID, out enquete);
-                if (enquete == null || !enqueteAnswers.TryGetValue(enqueteID, out list))
-                {
-                    Post(request.nack);
-                    return false;
-                }
-                answers = list.ToArray();
-                aggregate = new int[enquete.AttributeCount];
-                foreach (var a in answers)
-                {
-                    if (a.AnswerNumber >= 1 && a.AnswerNumber <= aggregate.Length)
-                    {
-                        aggregate[a.AnswerNumber - 1]++;
-                    }
-                }
-                unanswered = participants.Where(p => !answers.Any(a => a.ParticipantID == p.id)).Select(p => new EnqueteAnswerUnanswered(p.id, p.displayName)).ToArray();
+                started = enqueteAnswers.ContainsKey(enqueteID);
             }
-            Post(request.ack);
-            PostConference(s => s.OnEnqueteAnswerAggregate(enqueteID, enquete.Info, answers.Length, aggregate, enquete.AttributeCount, answers, unanswered, false));
+            if (!started)
+            {
+                Post(request.nack);
+                return false;
+            }
+            if (!Acked(request.ack, request.nack))
+            {
+                return false;
+            }
+            PostAnswerAggregate(enqueteID);
             return true;
         }
 
@@ -912,7 +857,7 @@ namespace libv5liteWrapper
         private VM5SelfViewRenderingType_tag selfViewRendering;
         private uint microphoneVolume, speakerVolume;
 
-        public void SetJoinConferenceExtention(V5JoinConferenceExtention_tag extention) { JoinConferenceExtention = extention; }
+        public void SetJoinConferenceExtention(V5JoinConferenceExtention_tag extention) { }
         public void SetSelfViewRenderingRawFrame(VM5SelfViewRenderingType_tag type) { selfViewRendering = type; }
         public VM5SelfViewRenderingType_tag GetSelfViewRenderingRawFrame() { return selfViewRendering; }
 
@@ -993,43 +938,20 @@ namespace libv5liteWrapper
             return GetCurrentDeviceName(V5DeviceType_tag.V5_DEVICE_TYPE_AUDIO_IN);
         }
 
-        public void StartVoiceTranslation(VM5TranslatorLanguageCli fromLang, VM5TranslatorLanguageCli toLang, string micDeviceName, string micDeviceId, bool micMute)
-        {
-            TranslationFrom = fromLang;
-            TranslationTo = toLang;
-            IsVoiceTranslating = true;
-        }
-
-        public void StopVoiceTranslation(bool orderStopMyself)
-        {
-            IsVoiceTranslating = false;
-        }
+        public void StartVoiceTranslation(VM5TranslatorLanguageCli fromLang, VM5TranslatorLanguageCli toLang, string micDeviceName, string micDeviceId, bool micMute) { }
+        public void StopVoiceTranslation(bool orderStopMyself) { }
 
         public void ChangeMicrophoneInVoiceTranslation(string micDeviceName, string micDeviceId) { }
         public void MuteMicrophoneInVoiceTranslation(bool mute) { }
         #endregion
 
         #region transcribe
-        // The speech languages that the engine offers: label, evsator code, MS API code, written right to left.
-        private static readonly Tuple<string, string, string, bool>[] SpeechLanguages =
-        {
-            Tuple.Create("日本語", "ja", "ja-JP", false),
-            Tuple.Create("English", "en", "en-US", false),
-            Tuple.Create("العربية", "ar", "ar-EG", true),
-        };
-
-        private static V5TransSpeechLangCli[] SpeechLangs(bool wanted)
-        {
-            return SpeechLanguages.Where(_ => wanted)
-                .Select(l => new V5TransSpeechLangCli { label = l.Item1, evsatorCode = l.Item2, msApiCode = l.Item3, isWritingDirectionRightToLeft = l.Item4 })
-                .ToArray();
-        }
-
+        /// <summary>
+        /// 音声翻訳の言語一覧はサーバが持つ。ここで返せる言語はない
+        /// </summary>
         public bool SpeechLangGetRequest(VM5SpeechLanguageType_tag type)
         {
-            var source = SpeechLangs(type != VM5SpeechLanguageType_tag.VM5_SPEECH_LANGUAGE_TYPE_TRANS);
-            var trans = SpeechLangs(type != VM5SpeechLanguageType_tag.VM5_SPEECH_LANGUAGE_TYPE_SOURCE);
-            PostConference(s => s.OnTranscribeSpeachLangUpdate(type, source, trans));
+            PostConference(s => s.OnTranscribeSpeachLangUpdate(type, new V5TransSpeechLangCli[0], new V5TransSpeechLangCli[0]));
             return true;
         }
 
@@ -1120,10 +1042,10 @@ namespace libv5liteWrapper
         #endregion
 
         #region set user agent information
-        public bool SetOsName(string osName) { UserAgentOsName = osName; return true; }
-        public bool SetOsVersion(string osVersion) { UserAgentOsVersion = osVersion; return true; }
-        public bool SetAppVersion(string appVersion) { UserAgentAppVersion = appVersion; return true; }
-        public bool SetDeviceName(string deviceName) { UserAgentDeviceName = deviceName; return true; }
+        public bool SetOsName(string osName) { return true; }
+        public bool SetOsVersion(string osVersion) { return true; }
+        public bool SetAppVersion(string appVersion) { return true; }
+        public bool SetDeviceName(string deviceName) { return true; }
         #endregion
 
         #region overlay cursor
@@ -1154,19 +1076,11 @@ namespace libv5liteWrapper
         #endregion
 
         #region performance setting
-        public bool IsLocalCameraQualityCpuUsageAutomaticLimitterEnabled { get; private set; }
-        public uint MaxLocalCameraWidth { get; private set; }
-        public uint MaxLocalCameraHeight { get; private set; }
-        public uint MaxLocalCameraFrameRate { get; private set; }
-        public uint MaxRemoteCameraViewInputWidth { get; private set; }
-        public uint MaxRemoteCameraViewInputHeight { get; private set; }
-        public bool IsSelfMicrophoneAudioEnergyEnabled { get; private set; }
-
-        public void ChangeIsLocalCameraQualityCpuUsageAutomaticLimitterEnabled(bool isEnabled) { IsLocalCameraQualityCpuUsageAutomaticLimitterEnabled = isEnabled; }
-        public void ChangeMaxLocalCameraResolution(uint width, uint height) { MaxLocalCameraWidth = width; MaxLocalCameraHeight = height; }
-        public void ChangeMaxLocalCameraFrameRate(uint fps) { MaxLocalCameraFrameRate = fps; }
-        public void ChangeMaxRemoteCameraViewInputFrameResolution(uint width, uint height) { MaxRemoteCameraViewInputWidth = width; MaxRemoteCameraViewInputHeight = height; }
-        public bool ChangeIsSelfMicrophoneAudioEnergyEnabled(bool isEnabled) { IsSelfMicrophoneAudioEnergyEnabled = isEnabled; return true; }
+        public void ChangeIsLocalCameraQualityCpuUsageAutomaticLimitterEnabled(bool isEnabled) { }
+        public void ChangeMaxLocalCameraResolution(uint width, uint height) { }
+        public void ChangeMaxLocalCameraFrameRate(uint fps) { }
+        public void ChangeMaxRemoteCameraViewInputFrameResolution(uint width, uint height) { }
+        public bool ChangeIsSelfMicrophoneAudioEnergyEnabled(bool isEnabled) { return true; }
         #endregion
 
         #region voice prosessing

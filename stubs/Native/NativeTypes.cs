@@ -52,7 +52,6 @@ namespace vrms5 {
     }
 }
 public unsafe struct HDC__ {  }
-public unsafe struct HWND__ {  }
 public unsafe struct V5AdjusterInformation {  }
 public unsafe struct V5AppCPUWarning_tag {  }
 public unsafe struct V5AppParticipantLimit_tag {  }
@@ -61,7 +60,6 @@ public unsafe struct V5CPUWarningInfo_tag {  }
 public unsafe struct V5ClientUserData_tag {  }
 public unsafe struct V5ConferenceStatisticsAllInfo_tag {  }
 public unsafe struct V5ConferenceStatisticsInfo {  }
-public unsafe struct V5DalmevelBandwidthStatisticsInfo {  }
 public unsafe struct V5DalmevelDynamicParticipantOrderInfo {  }
 public unsafe struct V5DalmevelLocalMicrophoneStatisticsInfo {  }
 public unsafe struct V5DalmevelLocalSpeakerStatisticsInfo {  }

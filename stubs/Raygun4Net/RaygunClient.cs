@@ -10,13 +10,12 @@ namespace Mindscape.Raygun4Net
 {
     public class RaygunClient
     {
-        public const string DefaultEndpoint = "https://api.raygun.io/entries";
+        private const string Endpoint = "https://api.raygun.io/entries";
 
         private readonly string apiKey;
 
         public string User { get; set; }
         public string ApplicationVersion { get; set; }
-        public Uri Endpoint { get; set; } = new Uri(DefaultEndpoint);
 
         public RaygunClient(string apiKey)
         {

@@ -22,5 +22,5 @@ internal static unsafe class Module1
 	public static void DuplicateGcHandleB(msclr.qi* target, msclr.qi* source) { *(int*)target = *(int*)source; }
 	public static void FreeGcHandle(msclr.qi* handle) { *(int*)handle = 0; }
 
-	public static void UninitLibVM5WBCli() { libvm5wbWrapper.WhiteboardEngine.Uninitialize(); }
+	public static void UninitLibVM5WBCli() { }
 }

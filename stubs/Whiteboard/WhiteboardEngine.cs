@@ -16,18 +16,9 @@ namespace libvm5wbWrapper
 		// Page size of a converted document or a blank page, in page units.
 		private static readonly Size PageSize = new Size(1280, 720);
 
-		private static bool s_Initialized;
-		private static string s_LogDirectory;
-
+		// The engine's own log settings; this stand-in writes no engine log.
 		public static void Initialize(string logDirectory, uint rotateFileSize, uint rotateFileCount, WhiteboardLogLevel_tag logLevel)
 		{
-			s_LogDirectory = logDirectory;
-			s_Initialized = true;
-		}
-
-		public static void Uninitialize()
-		{
-			s_Initialized = false;
 		}
 
 		private sealed class Document

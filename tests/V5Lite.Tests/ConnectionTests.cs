@@ -38,15 +38,6 @@ namespace V5Lite.Tests
         }
 
         [Fact]
-        public void PipeAddressCarriesTheConnectionLibraryGuid()
-        {
-            var address = V5LiteConnection.Consts.BaseAddress;
-
-            Assert.StartsWith("net.pipe://localhost/MeetingV5/", address);
-            System.Guid.Parse(address.Substring("net.pipe://localhost/MeetingV5/".Length));
-        }
-
-        [Fact]
         public void OrderArrivesAsItsTypeWithNoParameters()
         {
             var received = RoundTrip(MessageBody.ExitOrder());

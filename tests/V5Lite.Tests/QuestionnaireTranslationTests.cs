@@ -63,6 +63,16 @@ namespace V5Lite.Tests
             Assert.Equal("2", userAnswers.UserAnswers[0].Answer);
         }
 
+        private static V5TransSpeechLangCli Lang(string label, string evsatorCode, string msApiCode, bool rightToLeft)
+        {
+            var lang = (V5TransSpeechLangCli)FormatterServices.GetUninitializedObject(typeof(V5TransSpeechLangCli));
+            lang.label = label;
+            lang.evsatorCode = evsatorCode;
+            lang.msApiCode = msApiCode;
+            lang.isWritingDirectionRightToLeft = rightToLeft;
+            return lang;
+        }
+
         [Fact]
         public void LanguageListIsBuiltFromTheEngineLanguagesAndAnOrderIsAckedAndLogged()
         {
@@ -74,7 +84,8 @@ namespace V5Lite.Tests
             object[] log = null;
             sink.TranscribeLogUpdate.Subscribe(x => log = x);
 
-            lib.SpeechLangGetRequest(VM5SpeechLanguageType_tag.VM5SpeechLanguageType_Normal);
+            var langs = new[] { Lang("日本語", "ja", "ja-JP", false), Lang("English", "en", "en-US", false), Lang("العربية", "ar", "ar-EG", true) };
+            sink.OnTranscribeSpeachLangUpdate(VM5SpeechLanguageType_tag.VM5SpeechLanguageType_Normal, langs, langs);
             ConferenceTests.PumpUntil(() => master.GetToLang() != null);
             Assert.Equal(TranslationLanguageCodeMaster.ToLangSelectVCode, master.GetToLang()[0].VCode);
             Assert.Equal(new[] { "ja", "en", "ar" }, master.GetToLang().Skip(1).Select(l => l.VCode));

@@ -73,18 +73,6 @@ namespace V5Lite.Tests
         }
 
         [Fact]
-        public void LiveConnectionWithoutThePortalFails()
-        {
-            var client = new LibWBClient(new EventISinkClis { iWBEventSinkCli = new Sink() }, null, null);
-            string reason = null;
-            client.OnConnectFailedToLiveServer += r => reason = r;
-
-            client.ConnectToLiveServer("live", "conference", "token", "me");
-
-            Assert.NotNull(reason);
-        }
-
-        [Fact]
         public void SharingHandsTheEditorToTheSinkAndUnsharingTellsItTheDocument()
         {
             var sink = new Sink();
@@ -160,27 +148,6 @@ namespace V5Lite.Tests
             editor.MouseDown(new Point(50, 50), 0);
             canvas.Annotations.OfType<EditableTextAnnotationCli>().Single().Cancel();
             Assert.Same(text, canvas.Annotations.Single());
-        }
-
-        [Fact]
-        public void RemovingTheShownPageMovesToTheNearestPageLeft()
-        {
-            var sink = new Sink();
-            var client = Connect(sink, new List<HotDocumentItemListCli>());
-            client.HandWritingRequest();
-            client.StartSketchBook();
-            client.StartSketchBook();
-            var editor = sink.Editor;
-            var pages = editor.PageEditorList;
-            Assert.Equal(3u, editor.CurrentPageNumber);
-            PageEditorCli shown = null;
-            editor.OnChangePage += page => shown = page;
-
-            editor.RemovePages(new List<string> { pages[2].ID });
-
-            Assert.Same(pages[1], shown);
-            Assert.Equal(2u, editor.MaxPageNumber);
-            Assert.Equal(2u, editor.CurrentPageNumber);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.CodeDom.Compiler;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
 using System.Runtime.Serialization;
 using System.Security;
 using System.Threading;
@@ -72,6 +73,7 @@ namespace d
             AppDomain.CurrentDomain.ProcessExit += value;
         }
 
+        [PrePrepareMethod]
         [SecurityCritical]
         private void SingletonDomainUnload(object source, EventArgs arguments)
         {

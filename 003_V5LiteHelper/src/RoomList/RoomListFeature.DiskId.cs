@@ -1,13 +1,13 @@
 using System;
-using System.Management;
 using V5LiteCommon;
+using V5LiteCommon.Util;
 
 namespace V5LiteHelper.RoomList
 {
     public partial class RoomListFeature
     {
         /// <summary>
-        /// システムドライブのボリュームシリアル番号（保存する認証情報の暗号鍵の一部）。
+        /// システムドライブのディスクのシリアル番号（保存する認証情報の暗号鍵の一部）。
         /// WMI が使えない環境ではシステムドライブ名を返す。
         /// </summary>
         private static string GetSystemDriveDiskId()
@@ -15,10 +15,7 @@ namespace V5LiteHelper.RoomList
             string systemDrive = Environment.GetEnvironmentVariable("SystemDrive") ?? string.Empty;
             try
             {
-                using (var disk = new ManagementObject($"Win32_LogicalDisk.DeviceID=\"{systemDrive}\""))
-                {
-                    return disk["VolumeSerialNumber"]?.ToString() ?? systemDrive;
-                }
+                return new SystemDriveDiskInfo().SerialNumber ?? systemDrive;
             }
             catch (Exception e)
             {

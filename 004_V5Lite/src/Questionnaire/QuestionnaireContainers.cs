@@ -127,14 +127,12 @@ namespace V5Lite
         public Action OnCloseEvent;
 
         public string Title { get; private set; }
-        public string BackgroundResourceKey { get; private set; }
         public Visibility CloseVisibility { get; private set; }
         public ICommand CloseCommand { get; private set; }
 
         public MovableUiContainerVM(bool closable, string title, string backgroundResourceKey)
         {
             Title = title;
-            BackgroundResourceKey = backgroundResourceKey;
             CloseVisibility = closable ? Visibility.Visible : Visibility.Collapsed;
             CloseCommand = new DelegateCommand(_ => OnCloseEvent?.Invoke());
         }
@@ -153,8 +151,6 @@ namespace V5Lite
         /// <summary>ポップアップの外が押された</summary>
         public Action DoQuestionnaireOutsidePopupEvent;
 
-        private libv5liteWrapper.FeatureFlags permissions;
-
         private bool isOn;
         public bool IsOn
         {
@@ -171,13 +167,10 @@ namespace V5Lite
         }
 
         public ICommand Command { get; private set; }
-        public ICommand OutsidePopupCommand { get; private set; }
 
         public ChangeQuestionnaireOnOffCommandVM(libv5liteWrapper.FeatureFlags permissions)
         {
-            this.permissions = permissions;
             Command = new DelegateCommand(_ => IsPopupOpen = DoQuestionnaireEvent != null && DoQuestionnaireEvent());
-            OutsidePopupCommand = new DelegateCommand(_ => { IsPopupOpen = false; DoQuestionnaireOutsidePopupEvent?.Invoke(); });
         }
 
         public void ChangeOnOff(bool on)

@@ -9,23 +9,23 @@ namespace V5LiteCommon
     /// </summary>
     public class BooleanConverter<T> : IValueConverter
     {
-        public T True { get; set; }
-        public T False { get; set; }
+        private readonly T trueValue;
+        private readonly T falseValue;
 
         public BooleanConverter(T trueValue, T falseValue)
         {
-            True = trueValue;
-            False = falseValue;
+            this.trueValue = trueValue;
+            this.falseValue = falseValue;
         }
 
-        public virtual object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is bool && (bool)value ? True : False;
+            return value is bool && (bool)value ? trueValue : falseValue;
         }
 
-        public virtual object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is T && Equals((T)value, True);
+            return value is T && Equals((T)value, trueValue);
         }
     }
 }

@@ -187,8 +187,8 @@ namespace V5LiteCommon
             Unknown = 0,
             Pin,
             Token,
-            EncryptedPin = Pin, PinCode = Pin,
-            VolatileToken = Token, JOIN_CONFERENCE_2 = Token, RX005 = Token,
+            EncryptedPin = Pin,
+            VolatileToken = Token, JOIN_CONFERENCE_2 = Token,
         }
 
         /// <summary>

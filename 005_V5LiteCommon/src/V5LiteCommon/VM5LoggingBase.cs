@@ -1,5 +1,4 @@
 using System;
-using V5Lite;
 using V5LiteCommon.Logging;
 
 namespace V5LiteCommon
@@ -69,22 +68,6 @@ namespace V5LiteCommon
                 default:
                     break;
             }
-        }
-
-        /// <summary>
-        /// 会議ライブラリのログ出力先フォルダ(末尾\付き)
-        /// </summary>
-        public string GetLibLogDir()
-        {
-            return PathTool.AppendBackSlashIfNotEndWith(new LogSettingManager().LIB_LOG_FILE_DIR);
-        }
-
-        /// <summary>
-        /// 会議ライブラリのログレベル
-        /// </summary>
-        public string GetLibLogLevel()
-        {
-            return new LogSettingManager().LIB_CONF_LOG_LEVEL_FOR_EVSATOR;
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Microsoft.Win32.SafeHandles;
 
 namespace V5LiteCommon
 {
@@ -11,23 +10,8 @@ namespace V5LiteCommon
     {
         #region kernel32
 
-        [DllImport("kernel32.dll", EntryPoint = "GetCurrentThreadId")]
-        private static extern uint NativeGetCurrentThreadId();
-
-        /// <summary>
-        /// OSのスレッドIDを返す。kernel32 が無い環境(Mono)ではマネージドスレッドIDを返す。
-        /// </summary>
-        public static uint GetCurrentThreadId()
-        {
-            try
-            {
-                return NativeGetCurrentThreadId();
-            }
-            catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
-            {
-                return (uint)System.Threading.Thread.CurrentThread.ManagedThreadId;
-            }
-        }
+        [DllImport("kernel32.dll")]
+        public static extern uint GetCurrentThreadId();
 
         #endregion
 
@@ -97,8 +81,6 @@ namespace V5LiteCommon
 
         public enum MonitorDefaultTo : uint
         {
-            MONITOR_DEFAULTTONULL = 0,
-            MONITOR_DEFAULTTOPRIMARY = 1,
             MONITOR_DEFAULTTONEAREST = 2,
         }
 
@@ -155,8 +137,6 @@ namespace V5LiteCommon
         public enum MonitorDpiType
         {
             EffectiveDpi = 0,
-            AngularDpi = 1,
-            RawDpi = 2,
         }
 
         [DllImport("shcore.dll")]

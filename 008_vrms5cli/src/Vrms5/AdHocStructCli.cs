@@ -15,9 +15,6 @@ namespace Vrms5
         public UInt32 AnswerNumber;					///< 回答番号
         public String InputData;						///< 回答
 
-        /// <summary>
-        /// Each std::string field takes 24 bytes, so the members begin at offsets 0, 24, 48 and 72.
-        /// </summary>
         public EnqueteAnswerAggregate(String participantID, String displayName, UInt32 answerNumber, String inputData)
         {
             ParticipantID = participantID;
@@ -26,6 +23,9 @@ namespace Vrms5
             InputData = inputData;
         }
 
+        /// <summary>
+        /// Each std::string field takes 24 bytes, so the members begin at offsets 0, 24, 48 and 72.
+        /// </summary>
         unsafe public EnqueteAnswerAggregate(V5EnqueteAnswerAggregate_tag* answer)
         {
             byte* ptr = (byte*)answer;
@@ -47,16 +47,16 @@ namespace Vrms5
         public String ParticipantID;				///< 未回答者の参加者ID
         public String DisplayName;					///< 未回答者の表示名
 
-        /// <summary>
-        /// This reads the same first two string slots, at offsets 0 and 24, as the
-        /// answered-respondent layout.
-        /// </summary>
         public EnqueteAnswerUnanswered(String participantID, String displayName)
         {
             ParticipantID = participantID;
             DisplayName = displayName;
         }
 
+        /// <summary>
+        /// This reads the same first two string slots, at offsets 0 and 24, as the
+        /// answered-respondent layout.
+        /// </summary>
         unsafe public EnqueteAnswerUnanswered(V5EnqueteAnswerUnanswered_tag* unAnswer)
         {
             byte* ptr = (byte*)unAnswer;
@@ -415,7 +415,6 @@ namespace Vrms5
     /// </summary>
     public class V5TransSpeechLangCli
     {
-        public V5TransSpeechLangCli() { } // filled by the engine stand-in
         unsafe public V5TransSpeechLangCli(VM5SpeechLang_tag* lang)
         {
             label = Utf8UnicodeConverter.ToUnicode(NativeStdString.CStr(lang));

@@ -3,24 +3,15 @@ using System.Runtime.InteropServices;
 namespace vrms5cli {
     // IVideoSubscriber の残りの実装 (自画面ラベル・レイアウト領域・占有者・共有機能スイッチ)
     public partial class VideoSubscriber {
-        private string selfDisplayLabel;
-        private V5VideoRectCli layoutArea;
         private IVideoRenderer occupant;
-        private bool sharingFunctionSwitch;
 
         public VideoSubscriber() {
             videoRendererAddedSignalConnection = new vrms5cli.signals.Connection();
         }
-        public string SelfDisplayLabel { get { return selfDisplayLabel; } }
-        public V5VideoRectCli LayoutArea { get { return layoutArea; } }
-        public IVideoRenderer Occupant { get { return occupant; } }
-        public bool SharingFunctionSwitch { get { return sharingFunctionSwitch; } }
 
         public virtual void setSelfDisplayLabel(string labelText) {
-            selfDisplayLabel = labelText;
         }
         public virtual void setLayoutArea(V5VideoRectCli rect) {
-            layoutArea = rect;
         }
         /// <summary>
         /// 占有者を切り替える。前の占有者と新しい占有者に占有状態の変化を通知する
@@ -36,13 +27,6 @@ namespace vrms5cli {
             }
         }
         public virtual void changeSharingFunctionSwitch([MarshalAs(UnmanagedType.U1)] bool value) {
-            sharingFunctionSwitch = value;
-        }
-        /// <summary>
-        /// レンダラが追加された時に呼ぶ。追加通知を出す
-        /// </summary>
-        internal void AddRenderer(IVideoRenderer renderer) {
-            raise_VideoRendererAddedEvent(renderer);
         }
     }
 }

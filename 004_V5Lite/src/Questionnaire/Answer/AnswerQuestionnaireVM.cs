@@ -14,7 +14,6 @@ namespace V5Lite.Questionnaire.Answer
         /// </summary>
         public Action<string> AnswerOptionEvent;
 
-        public QuestionnaireKindEnum Kind { get; private set; }
         public string Question { get; private set; }
         public bool IsPreview { get; private set; }
         public List<AnswerQuestionnaireOptionVM> Options { get; private set; }
@@ -36,7 +35,6 @@ namespace V5Lite.Questionnaire.Answer
 
         public AnswerQuestionnaireVM(QuestionnaireKindEnum kind, string question, List<QuestionnaireOptionElement> questionnaireElement, bool isPreview)
         {
-            Kind = kind;
             Question = question;
             IsPreview = isPreview;
             Options = questionnaireElement

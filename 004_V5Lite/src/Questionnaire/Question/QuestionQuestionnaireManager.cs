@@ -18,7 +18,6 @@ namespace V5Lite.Questionnaire.Question
 
         private LibV5Lite m_libV5Lite;
         private IUIContainer m_uiContainer;
-        private FeatureFlags m_permissions;
         private AnswerQuestionnaireManager m_answerQuestionnaireManager;
         private ConferenceParticipantMasterVM m_conferenceParticipantMasterVM;
 
@@ -34,7 +33,6 @@ namespace V5Lite.Questionnaire.Question
         {
             m_libV5Lite = libV5Lite;
             m_uiContainer = uiContainer;
-            m_permissions = permissions;
             m_answerQuestionnaireManager = answerQuestionnaireManager;
             m_conferenceParticipantMasterVM = conferenceParticipantMasterVM;
         }
