@@ -56,7 +56,7 @@ namespace V5Lite
 			SetRXToWhiteboardAndTranslation( rxLibVM5 );
 		}
 
-		#region wbqt: whiteboard confirmations and print results, voice translation
+		#region whiteboard confirmations and print results, voice translation
 
 		/// <summary>
 		/// The whiteboard's all-clear and print ask here, and print results are told here. Voice translation:
@@ -107,7 +107,7 @@ namespace V5Lite
 
 		#endregion
 
-		#region screens-sharing: menu drawer (share, invite, settings, recording)
+		#region menu drawer (share, invite, settings, recording)
 
 		private MenuDrawerGrid menuDrawerGrid;
 
@@ -125,7 +125,7 @@ namespace V5Lite
 
 		#endregion
 
-		#region screens-video: video tiles, mass video layout, application bar, chat, notices, participant confirmations
+		#region video tiles, mass video layout, application bar, chat, notices, participant confirmations
 
 		private VideoSubscribeView videoSubscribeView;
 		private ConferencePastTimeVM conferencePastTimeVM;

@@ -842,13 +842,16 @@ namespace libv5liteWrapper
         #endregion
 
         #region Callout API
+        /// <summary>
+        /// 発信はサーバが行う。サーバに届かないので発信失敗を通知する
+        /// </summary>
         public bool CalloutLegacyDevice(string address, string type, string sipID)
         {
             if (!inConference)
             {
                 return false;
             }
-            PostConference(s => s.OnCalloutLegacyDeviceResult(true, address));
+            PostConference(s => s.OnCalloutLegacyDeviceResult(false, address));
             return true;
         }
         #endregion
