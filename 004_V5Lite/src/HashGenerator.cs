@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 
 namespace V5Lite
 {
-    class HashGenerator
+    public class HashGenerator
     {
         private const int MIN_LENGTH = 20;
         private const int MAX_LENGTH = 22;
