@@ -265,8 +265,10 @@ namespace V5Lite.Controllers
                     .Subscribe(OnRemotePointerObjectAdded);
 
                 // When the user's own sharing ends, for whatever reason, the UI falls back to
-                // target selection rather than leaving.
+                // target selection rather than leaving. Skip(1) drops the current value that the
+                // property hands at once, before the windows exist.
                 sharingFeature.IsShareSomethingSelf
+                    .Skip(1)
                     .Where(x => !x)
                     .Subscribe(_ =>
                     {

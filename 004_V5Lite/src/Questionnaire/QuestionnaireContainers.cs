@@ -44,6 +44,8 @@ namespace V5Lite
         public MovableUiContainer(IUIContainer uiContainer)
         {
             this.uiContainer = uiContainer;
+            // Opaque, as it lies over the meeting's video.
+            Background = System.Windows.Media.Brushes.White;
 
             RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             RowDefinitions.Add(new RowDefinition());
@@ -57,7 +59,8 @@ namespace V5Lite
             var title = new TextBlock();
             title.SetBinding(TextBlock.TextProperty, new Binding("Title"));
             titleBar.Children.Add(title);
-            titleBar.MouseLeftButtonDown += (s, e) => { dragStart = e.GetPosition(Parent as IInputElement); titleBar.CaptureMouse(); };
+            // Handled, so that the window under it (MainWindow drags itself on a press) does not move instead.
+            titleBar.MouseLeftButtonDown += (s, e) => { dragStart = e.GetPosition(Parent as IInputElement); titleBar.CaptureMouse(); e.Handled = true; };
             titleBar.MouseLeftButtonUp += (s, e) => { dragStart = null; titleBar.ReleaseMouseCapture(); };
             titleBar.MouseMove += (s, e) =>
             {

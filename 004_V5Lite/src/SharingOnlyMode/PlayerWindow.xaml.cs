@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using V5LiteCommon.View;
-using System.Windows.Interop;
 using System.ComponentModel;
 using V5Lite.Controls.Popups;
 using V5LiteCommon;
@@ -27,14 +26,6 @@ namespace V5Lite.SharingOnlyMode
             this.DataContext = this.vm;
             this.vm.SharingStopError += this.OnSharingStopError;
             this.InitializeComponent();
-        }
-
-        /// <summary>
-        /// 映像描画先としてエンジンに渡すウィンドウハンドル(未表示でも作成する)
-        /// </summary>
-        public IntPtr GetWindowHandleForVidyo()
-        {
-            return new WindowInteropHelper(this).EnsureHandle();
         }
 
         private void OnSharingStopError()
