@@ -29,6 +29,11 @@ namespace V5Lite
 
 		public ReactiveCommand AddDocumentButtonCommand { get; private set; }
 
+		/// <summary>
+		/// How to add a document, chosen after the add button (DocumentAddMethodSelectorGrid).
+		/// </summary>
+		public ReactiveProperty<WhiteboardFeature.RequestResultType> AddDocumentRequestResult { get; private set; }
+
 		public ReactiveCommand WhiteboardShareButtonCommand { get; private set; }
 
 		public ReadOnlyReactiveProperty<bool> IsWhiteboardShareButtonEnabled { get; private set; }
@@ -96,6 +101,7 @@ namespace V5Lite
 
 			this.BeginToBlankButtonCommand = this.rxLibVM5.WhiteboardFeature.BeginToBlankRequestCommand;
 			this.AddDocumentButtonCommand = this.rxLibVM5.WhiteboardFeature.HotListAddDocumentRequestCommand;
+			this.AddDocumentRequestResult = this.rxLibVM5.WhiteboardFeature.AddDocumentRequestResult;
 			this.WhiteboardShareButtonCommand = new ReactiveCommand();
 
 			BeginToBlankButtonCommand.Subscribe(_ =>

@@ -149,10 +149,13 @@ namespace libvm5wbWrapper
 			page.ShowAnnotation(page.OverlayCanvas, m_Pointer);
 		}
 
+		/// <summary>The point (in page units) moves the pointer, or extends the freehand stroke being drawn.</summary>
 		public void MouseMove(Point point)
 		{
 			if (m_Pointer != null)
 				m_Pointer.Push(point);
+			if (m_Drawing is FreehandAnnotationCli)
+				m_Drawing.Push(point);
 		}
 
 		public void MouseExit(Point point)

@@ -1,6 +1,7 @@
 // Stand-in for the native page editor (vrms5::core::whiteboard::IPageEditor) behind PageEditorCli:
 // the page's canvases, its undo history, scale, position and background.
 using System.Collections.Generic;
+using System.IO;
 using System.Windows;
 
 namespace libvm5wbWrapper
@@ -88,7 +89,7 @@ namespace libvm5wbWrapper
 
 		/// <summary>
 		/// Fetches the page's content through the conference program's downloader; the file it reports becomes the
-		/// background (an empty path means the download failed and the page stays blank).
+		/// background, a PDF or else a bitmap by its first bytes (an empty path means the download failed and the page stays blank).
 		/// </summary>
 		internal void LoadBackground(IDownloaderCli downloader, string documentID)
 		{
@@ -100,7 +101,11 @@ namespace libvm5wbWrapper
 					return;
 				foreach (IAnnotationCli old in m_BackgroundCanvas.Annotations)
 					m_BackgroundCanvas.AnnotationRemoved.OnCallback(old);
-				m_BackgroundCanvas.AnnotationAdded.OnCallback(new BackgroundAnnotationCli(ContentID, localPath, WBBackgroundType_tag.WBBackgroundType_PDF));
+				char[] head = new char[4];
+				using (StreamReader reader = new StreamReader(localPath))
+					reader.Read(head, 0, head.Length);
+				WBBackgroundType_tag type = new string(head) == "%PDF" ? WBBackgroundType_tag.WBBackgroundType_PDF : WBBackgroundType_tag.WBBackgroundType_BMP;
+				m_BackgroundCanvas.AnnotationAdded.OnCallback(new BackgroundAnnotationCli(ContentID, localPath, type));
 			});
 		}
 	}

@@ -106,6 +106,17 @@ namespace V5Lite.Tests
             return sink.Editor;
         }
 
+        /// <summary>Uploads the file and shares it: the editor reaches the sink as the conference program gets it.</summary>
+        internal static DocumentEditorCli SharedDocument(string content)
+        {
+            var sink = new Sink();
+            var hotLists = new List<HotDocumentItemListCli>();
+            var client = Connect(sink, hotLists);
+            client.DocumentUploadRequest("doc.pdf", TempFile(content), (i, t) => { }, (r, t) => { });
+            Assert.True(client.StartShareDocumentRequest(hotLists.Last().Single().DocumentID));
+            return sink.Editor;
+        }
+
         [Fact]
         public void StrokesStayOnThePageThroughClearAndUndo()
         {

@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Windows;
 using libvm5wbWrapper;
+using Reactive.Bindings;
 using V5Lite.Whiteboard.Body;
 using Xunit;
 
@@ -7,6 +11,68 @@ namespace V5Lite.Tests
 {
     public class WhiteboardScreensTests
     {
+        /// <summary>
+        /// The whiteboard model over a shared document, its page kept as its OnChangePage keeps it
+        /// (that handler posts to the WPF dispatcher, which Mono lacks).
+        /// </summary>
+        private static WhiteboardModel ModelOf(DocumentEditorCli editor)
+        {
+            var model = (WhiteboardModel)FormatterServices.GetUninitializedObject(typeof(WhiteboardModel));
+            GC.SuppressFinalize(model);
+            var values = new Dictionary<string, object>
+            {
+                { "DocumentEditorCli", new ReactiveProperty<DocumentEditorCli>(editor) },
+                { "CurrentPageEditorCli", new ReactiveProperty<PageEditorCli>() },
+                { "CurrentPageNo", new ReactiveProperty<int>() },
+                { "PageNum", new ReactiveProperty<uint>(editor.MaxPageNumber) },
+                { "ToolSetting", new WhiteboardToolSetting(new ScaleSetting()) },
+            };
+            foreach (var value in values)
+            {
+                typeof(WhiteboardModel).GetProperty(value.Key).SetValue(model, value.Value);
+            }
+            editor.OnChangePage += page =>
+            {
+                model.CurrentPageEditorCli.Value = page;
+                model.CurrentPageNo.Value = (int)editor.CurrentPageNumber;
+            };
+            editor.Subscribe();
+            return model;
+        }
+
+        [Fact]
+        public void PagingToTheLastOfThreePagesAndBackCountsFromZeroWithPrevAndNextEnabledInBetween()
+        {
+            var model = ModelOf(WhiteboardLibTests.SharedDocument("%PDF /Type /Page /Type /Page /Type /Page"));
+            var prev = new PrevPageButtonVM(model);
+            var next = new NextPageButtonVM(model);
+            var seen = new List<string>();
+            Action look = () => seen.Add($"{model.CurrentPageNo.Value} {prev.IsEnabled.Value} {next.IsEnabled.Value}");
+
+            look();
+            foreach (var button in new ToolBarNormalButtonVM[] { next, next, prev, prev })
+            {
+                button.Command.Execute();
+                look();
+            }
+            Assert.Equal(new[] { "0 False True", "1 True True", "2 True False", "1 True True", "0 False True" }, seen);
+        }
+
+        [Fact]
+        public void PenStrokeSentAsThePageViewSendsItStandsOnThePageWithItsPoints()
+        {
+            var model = ModelOf(WhiteboardLibTests.SharedDocument("text"));
+            model.ChangeToEditMode();
+
+            model.PageMouseDown(new Point(10, 10), 0);
+            model.PageMouseMove(new Point(20, 15));
+            model.PageMouseMove(new Point(30, 25));
+            model.PageMouseUp(new Point(30, 25), 0);
+
+            var stroke = (FreehandAnnotationCli)Assert.Single(model.CurrentPageEditorCli.Value.Canvas.Annotations);
+            Assert.Equal(new[] { new Point(10, 10), new Point(20, 15), new Point(30, 25) }, stroke.Points);
+        }
+
         [Fact]
         public void DragDeltaIsTheMoveSinceThePreviousPointAndRestartsAtInit()
         {

@@ -31,8 +31,8 @@ namespace libvm5wbWrapper
 
         public uint MaxPageNumber { get { lock (m_PageEditorList) { return (uint)m_PageEditorList.Count; } } }
 
-        /// <summary>1 から始まる現在ページ番号（ページがなければ 0）。</summary>
-        public uint CurrentPageNumber { get { lock (m_PageEditorList) { return (uint)(m_PageEditorList.IndexOf(m_CurrentPage) + 1); } } }
+        /// <summary>0 から始まる現在ページ番号（ページがなければ 0）。</summary>
+        public uint CurrentPageNumber { get { lock (m_PageEditorList) { return (uint)Math.Max(m_PageEditorList.IndexOf(m_CurrentPage), 0); } } }
 
         /// <summary>ページ一覧のコピー。</summary>
         public IList<PageEditorCli> PageEditorList { get { lock (m_PageEditorList) { return new List<PageEditorCli>(m_PageEditorList); } } }

@@ -127,6 +127,8 @@ namespace V5Lite.Whiteboard.Body
             capturedPage = page;
             page.CaptureMouse();
             DocumentVM?.EventCaptureVM.MouseDown(e.GetPosition(page), default(WhiteboardMouseModifierFlag_tag));
+            // The page takes its own presses, so the window does not start a drag (and lose the release).
+            e.Handled = true;
         }
 
         private void Page_MouseUp(object sender, MouseButtonEventArgs e)
@@ -135,6 +137,40 @@ namespace V5Lite.Whiteboard.Body
             capturedPage = null;
             page.ReleaseMouseCapture();
             DocumentVM?.EventCaptureVM.MouseUp(e.GetPosition(page), default(WhiteboardMouseModifierFlag_tag));
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// A scroll bar moves the page by the distance from the part shown now to where the bar was moved.
+        /// </summary>
+        private void ScrollBar_Scroll(object sender, System.Windows.Controls.Primitives.ScrollEventArgs e)
+        {
+            var bar = (System.Windows.Controls.Primitives.ScrollBar)sender;
+            var scrollBarVM = bar.DataContext as UniformPageScrollBarVM;
+            var vm = DocumentVM;
+            if (vm == null || scrollBarVM == null)
+            {
+                return;
+            }
+            var delta = e.NewValue - scrollBarVM.Value.Value;
+            if (bar.Orientation == Orientation.Horizontal)
+            {
+                vm.EventCaptureVM.ScrollDeltaHorizontally(delta);
+            }
+            else
+            {
+                vm.EventCaptureVM.ScrollDeltaVertically(delta);
+            }
+        }
+
+        private void ScrollBar_MouseEnter(object sender, MouseEventArgs e)
+        {
+            DocumentVM?.EventCaptureVM.OverScrollbar();
+        }
+
+        private void ScrollBar_MouseLeave(object sender, MouseEventArgs e)
+        {
+            DocumentVM?.EventCaptureVM.OutScrollbar();
         }
 
         private void Page_MouseEnter(object sender, MouseEventArgs e)
