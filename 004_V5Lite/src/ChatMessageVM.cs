@@ -14,6 +14,7 @@ namespace V5Lite
     {
         private RXLibVM5 rxLibVM5;
         private int unreadMessage;
+        private bool isChatVisible;
 
         public ObservableCollection<ChatMessageItem> ChatMessages { get; } = new ObservableCollection<ChatMessageItem>();
 
@@ -27,12 +28,21 @@ namespace V5Lite
         public ICommand ScrollUpCompletelyCommand { get; set; }
 
         /// <summary>
-        /// 未読メッセージ数(チャット欄を表示したら0にする)
+        /// 未読メッセージ数(チャット欄を表示したら0にする)。変更は "UnreadMessages" で通知する
         /// </summary>
         public int UnreadMessage
         {
             get { return unreadMessage; }
-            set { SetProperty(ref unreadMessage, value); }
+            set { SetProperty(ref unreadMessage, value, "UnreadMessages"); }
+        }
+
+        /// <summary>
+        /// チャット欄の表示中は未読を数えない(表示したら0にする)
+        /// </summary>
+        public bool IsChatVisible
+        {
+            get { return isChatVisible; }
+            set { isChatVisible = value; if (value) { UnreadMessage = 0; } }
         }
 
         /// <summary>
@@ -57,7 +67,7 @@ namespace V5Lite
         private void OnChatMessageAdded(V5ChatMessageCli message)
         {
             ChatMessages.Add(new ChatMessageItem(message));
-            if (!message.isSelfMessage)
+            if (!message.isSelfMessage && !IsChatVisible)
             {
                 UnreadMessage++;
             }

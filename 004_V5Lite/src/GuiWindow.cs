@@ -1095,7 +1095,7 @@ namespace V5Lite
 
                 if (m_settingDeviceGrid == null)
                 {
-                    m_settingDeviceGrid = new SettingDeviceGrid(m_libV5Lite, m_eventSinkClis);
+                    m_settingDeviceGrid = new SettingDeviceGrid(new SettingDeviceGridVM(m_rxLibVM5));
                 }
 
                 // Settings grid goes into the holder, and the holder becomes the popup's child.
@@ -1201,9 +1201,9 @@ namespace V5Lite
 
         protected void RaisePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Only the "UnreadMessage" change notice drives the badge. All other property changes
+            // Only the "UnreadMessages" change notice drives the badge. All other property changes
             // from the chat VM are ignored.
-            if (e.PropertyName == "UnreadMessage")
+            if (e.PropertyName == "UnreadMessages")
             {
                 // A zero count leaves the badge unchanged, so resetting the counter elsewhere does
                 // not redraw it.

@@ -39,6 +39,7 @@ namespace V5Lite
                 .Subscribe(x => UploadDocumentSelectContent.Visibility = x ? Visibility.Visible : Visibility.Collapsed);
 
             PersonalSettingContent.Content = new PersonalSettingGrid(new PersonalSettingGridVM(rxLibVM5, persistenceManager, mainWindow.CloseMenu));
+            DeviceSettingContent.Content = new SettingDeviceGrid(new SettingDeviceGridVM(rxLibVM5));
             // 管理者が帯域を指定した会議では帯域を、大人数レイアウトとコンタクトセンターでは映像数を変更できない
             var bandWidthSettingIsEnabled = rxLibVM5.ConferenceFeature.IsBandWidthSpecifiedByAdmin.Select(x => !x).ToReactiveProperty();
             var maxNumberOfVideoIsEnabled = rxLibVM5.PermissionFeature.IsMassVideoLayoutAvailabled

@@ -54,6 +54,11 @@ namespace V5Lite
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		/// <summary>
+		/// ビューモデル：経過時間のみの表示(お客様サポート画面)
+		/// </summary>
+		public MinApplicationBarGridVM MinApplicationBarGridVM { get; private set; }
+
+		/// <summary>
 		/// ディスパッチタイマー
 		/// </summary>
 		private DispatcherTimer resizeTimer = new DispatcherTimer
@@ -70,6 +75,7 @@ namespace V5Lite
 			this.rxLibVM5 = rxLibVM5;
 			this.mainWindow = mainWindow;
 			this.conferencePastTimeVM = conferencePastTimeVM;
+			this.MinApplicationBarGridVM = new MinApplicationBarGridVM(rxLibVM5);
 
 			InitializeComponent();
 			this.DataContext = this;
@@ -133,6 +139,7 @@ namespace V5Lite
 				{
 					changeMuteOnOffCommandVM.Dispose();
 				}
+				MinApplicationBarGridVM.Dispose();
 			}
 		}
 

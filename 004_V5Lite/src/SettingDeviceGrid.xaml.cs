@@ -38,6 +38,15 @@ namespace V5Lite
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// The device choice of the newest engine model: the XAML binds SettingDeviceGridVM.
+        /// </summary>
+        public SettingDeviceGrid(SettingDeviceGridVM settingDeviceGridVM)
+        {
+            InitializeComponent();
+            this.DataContext = settingDeviceGridVM;
+        }
+
         public SettingDeviceGrid(LibV5Lite libV5Lite, EventSinkClis eventSinkClis)
         {
             InitializeComponent();

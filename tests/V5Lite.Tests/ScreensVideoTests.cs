@@ -201,6 +201,28 @@ namespace V5Lite.Tests
             Assert.Equal(3, targets.Count.Value);
         }
 
+        [Fact]
+        public void UnreadChatCountsOthersMessagesOnlyWhileTheChatIsHiddenUnderTheNameGuiWindowReads()
+        {
+            var added = new Subject<V5ChatMessageCli>();
+            var chat = new ChatMessageVM(Uninitialized<RXLibVM5>("ChatFeature", Uninitialized<ChatFeature>("ChatMessageAdded", added)));
+            var raised = new System.Collections.Generic.List<string>();
+            chat.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            added.OnNext(new V5ChatMessageCli { displayName = "Bob", text = "hi" });
+            added.OnNext(new V5ChatMessageCli { displayName = "me", text = "own", isSelfMessage = true });
+            Assert.Equal(1, chat.UnreadMessage);
+            Assert.Equal(new[] { "UnreadMessages" }, raised);
+
+            // shown: everything is read and nothing counts until it is hidden again
+            chat.IsChatVisible = true;
+            added.OnNext(new V5ChatMessageCli { displayName = "Bob", text = "seen" });
+            Assert.Equal(0, chat.UnreadMessage);
+            chat.IsChatVisible = false;
+            added.OnNext(new V5ChatMessageCli { displayName = "Bob", text = "unseen" });
+            Assert.Equal(1, chat.UnreadMessage);
+        }
+
         private static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
