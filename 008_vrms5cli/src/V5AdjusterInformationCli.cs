@@ -9,6 +9,7 @@ using libv5liteWrapper;
   {
     public V5InternalSettingCli mamualSetting;
     public V5InternalSettingCli adjustedSetting;
+    public V5AdjusterInformationCli() { } // filled by the engine stand-in
 
     /// <summary>
     /// Two 24-byte blocks sit back to back, the hand-set limits at 0 and the adjusted limits at 24.

@@ -3,8 +3,10 @@
 // devices are reachable here: it keeps the state that the calls set and answers through the event
 // sinks that the caller registered, one answer after another on a worker thread, as the engine does.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Vrms5;
 using vrms5cli;
@@ -33,6 +35,7 @@ namespace libv5liteWrapper
         private string portalUrl;
         private string token;
         private string conferenceId;
+        private string sessionName;
         private V5PasswdInfoCli passwdInfo;
         private V5ParticipantCli self;
         private readonly List<V5ParticipantCli> participants = new List<V5ParticipantCli>();
@@ -45,7 +48,23 @@ namespace libv5liteWrapper
         private readonly Dictionary<string, EnqueteAttribute[]> enqueteAttributes = new Dictionary<string, EnqueteAttribute[]>();
         private readonly List<string> savedEnquetes = new List<string>();
         private readonly Dictionary<string, List<EnqueteAnswerAggregate>> enqueteAnswers = new Dictionary<string, List<EnqueteAnswerAggregate>>();
+        private readonly HashSet<string> pausedEnquetes = new HashSet<string>();
+        private readonly HashSet<string> finishedEnquetes = new HashSet<string>();
         private int enqueteSeq;
+        private readonly List<string> askedWindows = new List<string>();
+        private Timer statisticsTimer;
+        private uint maxCameraWidth, maxCameraHeight, maxCameraFrameRate;
+
+        // The stand-in's own devices: one camera, one microphone and one speaker.
+        private static readonly Dictionary<V5DeviceType_tag, string> deviceNames = new Dictionary<V5DeviceType_tag, string>
+        {
+            { V5DeviceType_tag.V5_DEVICE_TYPE_VIDEO, "Stand-in Camera" },
+            { V5DeviceType_tag.V5_DEVICE_TYPE_AUDIO_IN, "Stand-in Microphone" },
+            { V5DeviceType_tag.V5_DEVICE_TYPE_AUDIO_OUT, "Stand-in Speaker" },
+        };
+
+        // The whiteboard's live server and content store are the whiteboard stand-in (stubs/Whiteboard), on this machine.
+        private const string WhiteboardServerURL = "http://localhost/whiteboard/";
 
         public LibV5Lite(EventISinkClis eventSinkClis)
         {
@@ -60,6 +79,7 @@ namespace libv5liteWrapper
         public bool ProxyForce { get; private set; }
         public uint MaxParticipants { get; private set; }
         public int SendMaxKBPS { get; private set; }
+        public int RecvMaxKBPS { get; private set; }
         public bool IsStatisticsStarted { get; private set; }
 
         /// <summary>
@@ -74,6 +94,7 @@ namespace libv5liteWrapper
         }
 
         private IV5ConferenceEventSinkCli Conference { get { return sinks == null ? null : sinks.iV5ConferenceEventSinkCli; } }
+        private IV5DeviceEventSinkCli Devices { get { return sinks == null ? null : sinks.iV5DeviceEventSinkCli; } }
 
         private void PostConference(Action<IV5ConferenceEventSinkCli> action)
         {
@@ -113,6 +134,13 @@ namespace libv5liteWrapper
                 }
                 logicStarted = true;
             }
+            var sink = Devices;
+            if (sink != null)
+            {
+                Post(sink.OnVideoDeviceListChanged);
+                Post(sink.OnAudioInDeviceListChanged);
+                Post(sink.OnAudioOutDeviceListChanged);
+            }
             return V5CODE_tag.V5OK;
         }
 
@@ -130,28 +158,31 @@ namespace libv5liteWrapper
         }
 
         /// <summary>
-        /// セッションを結ぶ。トークンが空ならポータルに拒否されたものとして失敗を通知する
+        /// セッションを結ぶ。トークンが空ならポータルに拒否されたものとして失敗を通知する。
+        /// ユーザー名はこのエンジンで最後に入室した名前で、名前のないセッションは名前の入力を求める
         /// </summary>
         public V5CODE_tag BeginSession(string evsatorUrl, string token, string appVersion, string clientUUID)
         {
+            string name;
             lock (gate)
             {
                 if (!logicStarted)
                 {
                     return V5CODE_tag.V5Error;
                 }
+                portalUrl = evsatorUrl;
+                this.token = token;
                 if (string.IsNullOrEmpty(token))
                 {
                     sessionLinked = false;
                     PostConference(s => s.OnBeginSessionFailed(Error(V5Component_tag.V5_COMPONENT_EVSATOR_PORTAL, V5ErrorReason_tag.V5_PORTAL_START_CONFERENCE_SESSION_HTTP_RESPONSE_RESULT_NG, "token is empty")));
                     return V5CODE_tag.V5OK;
                 }
-                portalUrl = evsatorUrl;
-                this.token = token;
                 conferenceId = Guid.NewGuid().ToString();
                 sessionLinked = true;
+                name = sessionName;
             }
-            var userInfo = new V5WebAPIUserDataCli { displayName = string.Empty, role = VM5UserRole_tag.VM5_USER_ROLE_USER, deviceMuteConfig = new VM5DeviceMuteConfigurationCli(), anonymousLabel = new VM5AnonymousLabelCli() };
+            var userInfo = new V5WebAPIUserDataCli { displayName = name ?? string.Empty, requireNameInput = string.IsNullOrEmpty(name), role = VM5UserRole_tag.VM5_USER_ROLE_USER, deviceMuteConfig = new VM5DeviceMuteConfigurationCli(), anonymousLabel = new VM5AnonymousLabelCli() };
             var appInfo = new V5WebAPIAppDataCli { logoURL = new Dictionary<string, object>(), applicationName = string.Empty, enableWhiteboardExtensions = new string[0] };
             PostConference(s => s.OnSessionLinked(userInfo, appInfo));
             return V5CODE_tag.V5OK;
@@ -173,22 +204,29 @@ namespace libv5liteWrapper
         }
 
         /// <summary>
-        /// 会議に入る。会議の参加者は自分一人
+        /// 会議に入る。会議の参加者は自分一人。セッションがないとき、名前が空でポータルが拒否したときは失敗を通知する
         /// </summary>
         public V5CODE_tag JoinConference(string displayName, V5PasswdInfoCli passwdInfo)
         {
             V5ConferenceInfoCli info;
             lock (gate)
             {
-                if (!sessionLinked)
-                {
-                    return V5CODE_tag.V5Error;
-                }
                 if (inConference)
                 {
                     return V5CODE_tag.V5Busy;
                 }
+                if (!sessionLinked)
+                {
+                    PostConference(s => s.OnJoinConferenceFailed(Error(V5Component_tag.V5_COMPONENT_EVSATOR_PORTAL, V5ErrorReason_tag.V5_PORTAL_JOIN_CONF_HTTP_REQUEST_SEND_NG, "no session")));
+                    return V5CODE_tag.V5Error;
+                }
+                if (string.IsNullOrWhiteSpace(displayName))
+                {
+                    PostConference(s => s.OnJoinConferenceFailed(Error(V5Component_tag.V5_COMPONENT_EVSATOR_PORTAL, V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_REQUIRED_DISPLAY_NAME, "display name required")));
+                    return V5CODE_tag.V5OK;
+                }
                 this.passwdInfo = passwdInfo;
+                sessionName = displayName;
                 self = new V5ParticipantCli
                 {
                     id = Guid.NewGuid().ToString(),
@@ -199,13 +237,33 @@ namespace libv5liteWrapper
                 };
                 participants.Clear();
                 participants.Add(self);
-                conferenceStatus = new V5ConferenceStatusCli { ConferenceStartTime = Now(), RecordStartStatus = new V5RecordStatusCli(), RecordStopStatus = new V5RecordStatusCli(), SpecifiedBandwidthInfo = new V5SpecifiedBandwidthCli() };
+                conferenceStatus = new V5ConferenceStatusCli
+                {
+                    ConferenceName = "Conference " + conferenceId.Substring(0, 8),
+                    ConferenceURL = portalUrl.TrimEnd('/') + "/" + conferenceId,
+                    ConferencePinCode = (BitConverter.ToUInt32(Guid.Parse(conferenceId).ToByteArray(), 0) % 1000000000).ToString("D9"),
+                    ConferenceStartTime = Now(), RecordStartStatus = new V5RecordStatusCli(), RecordStopStatus = new V5RecordStatusCli(), SpecifiedBandwidthInfo = new V5SpecifiedBandwidthCli()
+                };
                 inLobby = false;
                 inConference = true;
                 info = new V5ConferenceInfoCli { conferenceStatus = conferenceStatus, participants = participants.ToArray(), participantNumber = (uint)participants.Count, selfParticipant = self };
             }
+            Post(GrantPermissions);
             PostConference(s => s.OnJoinedConference(info));
             return V5CODE_tag.V5OK;
+        }
+
+        /// <summary>
+        /// この代替の会議はすべての権限グループを与える。エンジンと同じく、各グループの観測者の変更通知で知らせる
+        /// </summary>
+        private void GrantPermissions()
+        {
+            var all = new BitArray(32, true);
+            var p = featurePermissions;
+            foreach (var group in new[] { p.ConferenceOperation, p.QuickEnquete, p.Sharing, p.CameraDevice, p.MicrophoneDevice, p.SpeakerDevice, p.RoomSetting, p.Whiteboard, p.Feature })
+            {
+                ((BitArrayObserver)group).Update(all);
+            }
         }
 
         private V5ParticipantStatusCli CurrentStatus()
@@ -260,7 +318,7 @@ namespace libv5liteWrapper
         }
 
         /// <summary>
-        /// 招待メールはポータルが送る。ポータルに届かないので送信失敗を通知する
+        /// 招待メールはポータルが送る。宛先が空なら拒否され、それ以外は送信される
         /// </summary>
         public V5CODE_tag SendInviteMail(string mailAddress)
         {
@@ -268,7 +326,10 @@ namespace libv5liteWrapper
             {
                 return V5CODE_tag.V5Error;
             }
-            PostConference(s => s.OnInviteMailIsSent(Error(V5Component_tag.V5_COMPONENT_EVSATOR_PORTAL, V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_HTTP_REQUEST_SEND_NG, "portal not reachable"), "NG", mailAddress));
+            bool sent = !string.IsNullOrWhiteSpace(mailAddress);
+            var result = sent ? Error(V5Component_tag.V5_COMPONENT_EVSATOR_PORTAL, V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_EMAIL_SEND_SUCCESS, "sent")
+                : Error(V5Component_tag.V5_COMPONENT_EVSATOR_PORTAL, V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_HTTP_RESPONSE_EMAIL_ADDRESS_EMPTY, "mail address is empty");
+            PostConference(s => s.OnInviteMailIsSent(result, sent ? "OK" : "NG", mailAddress));
             return V5CODE_tag.V5OK;
         }
 
@@ -337,19 +398,23 @@ namespace libv5liteWrapper
 
         #region Device API
         /// <summary>
-        /// この環境のデバイス。カメラ・マイク・スピーカーは見つからない
+        /// この代替のデバイス。種類ごとに一つ
         /// </summary>
         public V5DeviceCli[] GetDeviceList(V5DeviceType_tag type)
         {
-            return new V5DeviceCli[0];
+            string name;
+            return deviceNames.TryGetValue(type, out name) ? new[] { new V5DeviceCli { id = name, name = name } } : new V5DeviceCli[0];
         }
 
+        /// <summary>
+        /// 選ばれていなければ null
+        /// </summary>
         public string GetCurrentDeviceId(V5DeviceType_tag type)
         {
             lock (gate)
             {
                 string id;
-                return selectedDevices.TryGetValue(type, out id) ? id : string.Empty;
+                return selectedDevices.TryGetValue(type, out id) ? id : null;
             }
         }
 
@@ -357,16 +422,20 @@ namespace libv5liteWrapper
         {
             string id = GetCurrentDeviceId(type);
             var device = GetDeviceList(type).FirstOrDefault(d => d.id == id);
-            return device != null ? device.name : id;
+            return device != null ? device.name : null;
         }
 
         public bool SelectDevice(V5DeviceType_tag type, string id)
         {
+            if (!GetDeviceList(type).Any(d => d.id == id))
+            {
+                return false;
+            }
             lock (gate)
             {
                 selectedDevices[type] = id;
             }
-            var sink = sinks == null ? null : sinks.iV5DeviceEventSinkCli;
+            var sink = Devices;
             if (sink != null)
             {
                 switch (type)
@@ -429,7 +498,7 @@ namespace libv5liteWrapper
                     return false;
                 }
             }
-            var sink = sinks == null ? null : sinks.iV5DeviceEventSinkCli;
+            var sink = Devices;
             if (sink != null)
             {
                 switch (type)
@@ -522,14 +591,25 @@ namespace libv5liteWrapper
         {
         }
 
+        /// <summary>
+        /// 画像の共有 (ホワイトボードなど) を始める。共有状態はアプリケーション共有として届く
+        /// </summary>
         public void ShareImageData(int width, int height)
         {
+            SetSharing(V5SharingType_tag.V5_SHARING_TYPE_APPLICATION);
         }
         #endregion
 
         #region Share API
         public void ShareAppWindow(string windowId)
         {
+            lock (gate)
+            {
+                if (!askedWindows.Contains(windowId))
+                {
+                    askedWindows.Add(windowId);
+                }
+            }
             SetSharing(V5SharingType_tag.V5_SHARING_TYPE_APPLICATION);
         }
 
@@ -554,11 +634,18 @@ namespace libv5liteWrapper
         }
 
         /// <summary>
-        /// 共有できるウィンドウとデスクトップ。この環境では列挙できるものはない
+        /// 共有できるウィンドウとデスクトップ。この代替のデスクトップ一つと、共有を求められたウィンドウ
         /// </summary>
         public V5WindowsAndDesktopsCli GetWindowsAndDesktops()
         {
-            return new V5WindowsAndDesktopsCli { windows = new V5WindowCli[0], desktops = new V5DesktopCli[0] };
+            lock (gate)
+            {
+                return new V5WindowsAndDesktopsCli
+                {
+                    windows = askedWindows.Select(id => new V5WindowCli { appWindowId = id, appWindowName = id, appWindowAppName = id }).ToArray(),
+                    desktops = new[] { new V5DesktopCli { sysDesktopId = "desktop", sysDesktopName = "Stand-in Desktop", sysDesktopRect = new V5VideoRectCli { width = 1920, height = 1080 } } },
+                };
+            }
         }
         #endregion
 
@@ -576,34 +663,123 @@ namespace libv5liteWrapper
 
         public void SetProxyForce(bool force) { ProxyForce = force; }
         public void StartStatisticsInfo() { IsStatisticsStarted = true; }
-        public void StartStatisticsInfo(int millisecs) { IsStatisticsStarted = true; }
-        public void StopStatisticsInfo() { IsStatisticsStarted = false; }
+
+        /// <summary>
+        /// 止めるまで、間隔ごとに統計情報を通知する
+        /// </summary>
+        public void StartStatisticsInfo(int millisecs)
+        {
+            StopStatisticsInfo();
+            IsStatisticsStarted = true;
+            statisticsTimer = new Timer(_ => PostConference(s => s.OnConferenceStatisticsNotice(Statistics())), null, millisecs, millisecs);
+        }
+
+        public void StopStatisticsInfo()
+        {
+            IsStatisticsStarted = false;
+            if (statisticsTimer != null)
+            {
+                statisticsTimer.Dispose();
+                statisticsTimer = null;
+            }
+        }
+
+        // Bit rates are reported in bit/s and shown divided by 1024, so a cap of n kbps reads back as n.
+        private V5ConferenceStatisticsInfoCli Statistics()
+        {
+            lock (gate)
+            {
+                string camera = GetCurrentDeviceId(V5DeviceType_tag.V5_DEVICE_TYPE_VIDEO);
+                string microphone = GetCurrentDeviceId(V5DeviceType_tag.V5_DEVICE_TYPE_AUDIO_IN);
+                string speaker = GetCurrentDeviceId(V5DeviceType_tag.V5_DEVICE_TYPE_AUDIO_OUT);
+                var room = new V5VidyoRoomStatisticsInfoCli
+                {
+                    id = conferenceId,
+                    conferenceId = conferenceId,
+                    bandwidthVideo = new V5VidyoBandwidthStatisticsInfoCli { availableBandwidth = (ulong)Math.Max(0, SendMaxKBPS) * 1024 },
+                    bandwidthAudio = new V5VidyoBandwidthStatisticsInfoCli(),
+                    bandwidthApp = new V5VidyoBandwidthStatisticsInfoCli(),
+                    sendBitRateAvailable = (ulong)Math.Max(0, SendMaxKBPS) * 1024,
+                    receiveBitRateAvailable = (ulong)Math.Max(0, RecvMaxKBPS) * 1024,
+                    participantStats = participants.Where(p => p != self).Select(p => new V5VidyoParticipantStatisticsInfoCli
+                    {
+                        id = p.id, userId = p.id, name = p.displayName, displayName = p.displayName,
+                        remoteCameraStats = new V5VidyoRemoteVideoSourceStatisticsInfoCli[0],
+                        remoteMicrophoneStats = new V5VidyoRemoteMicrophoneStatisticsInfoCli[0],
+                        remoteWindowShareStats = new V5VidyoRemoteVideoSourceStatisticsInfoCli[0],
+                    }).ToArray(),
+                    transportInformation = new V5VidyoMediaConnectionTransportStatisticsInfoCli[0],
+                };
+                var setting = new V5InternalSettingCli
+                {
+                    maxLocalCameraWidth = maxCameraWidth, maxLocalCameraHeight = maxCameraHeight, maxLocalCameraFrameRate = maxCameraFrameRate,
+                    maxCameraViewCount = MaxParticipants, maxSendBitRate = (uint)Math.Max(0, SendMaxKBPS), maxReceiveBitRate = (uint)Math.Max(0, RecvMaxKBPS),
+                };
+                return new V5ConferenceStatisticsInfoCli
+                {
+                    vidyoStatisticsInfo = new V5VidyoStatisticsInfoCli
+                    {
+                        id = conferenceId,
+                        timeStamp = DateTime.Now.ToString("s"),
+                        osName = Environment.OSVersion.Platform.ToString(),
+                        osVersion = Environment.OSVersion.Version.ToString(),
+                        processorLogicalCores = (uint)Environment.ProcessorCount,
+                        localCameraStats = camera == null ? new V5VidyoLocalVideoSourceStatisticsInfoCli[0]
+                            : new[] { new V5VidyoLocalVideoSourceStatisticsInfoCli { id = camera, name = camera, localRendererStreams = new V5VidyoLocalRendererStreamStatisticsInfoCli[0], remoteRendererStreams = new V5VidyoRemoteRendererStreamStatisticsInfoCli[0] } },
+                        localMicrophoneStats = microphone == null ? new V5VidyoLocalMicrophoneStatisticsInfoCli[0]
+                            : new[] { new V5VidyoLocalMicrophoneStatisticsInfoCli { id = microphone, name = microphone, remoteSpeakerStreams = new V5VidyoRemoteSpeakerStreamStatisticsInfoCli[0] } },
+                        localSpeakerStats = speaker == null ? new V5VidyoLocalSpeakerStatisticsInfoCli[0] : new[] { new V5VidyoLocalSpeakerStatisticsInfoCli { id = speaker, name = speaker } },
+                        localMonitorStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[0],
+                        localWindowShareStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[0],
+                        virtualVideoSourceStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[0],
+                        userStats = !sessionLinked ? new V5VidyoUserStatisticsInfoCli[0] : new[]
+                        {
+                            new V5VidyoUserStatisticsInfoCli { id = self == null ? null : self.id, host = portalUrl, roomStats = inConference ? new[] { room } : new V5VidyoRoomStatisticsInfoCli[0] }
+                        },
+                    },
+                    vidyoDynamicParitipantOrderInfo = new V5VidyoDynamicParticipantOrderInfoCli { orderedDisplayNames = participants.Select(p => p.displayName).ToArray() },
+                    adjusterInformation = new V5AdjusterInformationCli { mamualSetting = setting, adjustedSetting = setting },
+                };
+            }
+        }
+
         public void SetSendMaxKBPS(int kbps) { SendMaxKBPS = kbps; }
-        public void SetRecvMaxKBPS(int kbps) { }
+        public void SetRecvMaxKBPS(int kbps) { RecvMaxKBPS = kbps; }
         public void SetSendBandWidth(V5SLayer_tag layer, V5SendBandWidth_tag bandWidth) { }
         public void SetVideoPreferences(V5VideoPreferences_tag preferences) { }
         #endregion
 
         #region Record API
+        /// <summary>
+        /// 録画中の開始は拒否される
+        /// </summary>
         public bool RequestStartRecord(StartRecordRequest request)
         {
-            return Record(request.ack, V5ResultRecordStatus_tag.V5_RESULT_RECORD_STATUS_RECORDING, true);
+            return Record(request.ack, () => request.nack(V5ErrorReason_tag.V5_ERR_START_RECORD_FAILED_ALREADY_RECORDING), V5ResultRecordStatus_tag.V5_RESULT_RECORD_STATUS_RECORDING, true);
         }
 
+        /// <summary>
+        /// 録画していないときの停止は拒否される
+        /// </summary>
         public bool StopRecord(StopRecordRequest request)
         {
-            return Record(request.ack, V5ResultRecordStatus_tag.V5_RESULT_RECORD_STATUS_IDLE, false);
+            return Record(request.ack, () => request.nack(V5ErrorReason_tag.V5_ERR_STOP_RECORD_FAILED_NOT_RECORDING), V5ResultRecordStatus_tag.V5_RESULT_RECORD_STATUS_IDLE, false);
         }
 
         public bool CancelRecord(CancelRecordRequest request)
         {
-            return Record(request.ack, V5ResultRecordStatus_tag.V5_RESULT_RECORD_STATUS_CANCELED, false);
+            return Record(request.ack, null, V5ResultRecordStatus_tag.V5_RESULT_RECORD_STATUS_CANCELED, false);
         }
 
-        private bool Record(Action ack, V5ResultRecordStatus_tag result, bool recording)
+        private bool Record(Action ack, Action refuse, V5ResultRecordStatus_tag result, bool recording)
         {
             if (!inConference)
             {
+                return false;
+            }
+            if (refuse != null && conferenceStatus.isRecoading == recording)
+            {
+                Post(refuse);
                 return false;
             }
             Post(ack);
@@ -709,20 +885,27 @@ namespace libv5liteWrapper
                 enquetes[enqueteID] = new Enquete { EnqueteID = enqueteID, Info = enqueteInfo, AttributeCount = attributeCount };
                 enqueteAttributes[enqueteID] = attrList;
                 enqueteAnswers[enqueteID] = new List<EnqueteAnswerAggregate>();
+                pausedEnquetes.Remove(enqueteID);
+                finishedEnquetes.Remove(enqueteID);
             }
             var labels = Labels(attrList);
             PostConference(s => s.OnEnqueteQuestionStart(enqueteID, enqueteInfo, attributeCount, labels, false));
             return true;
         }
 
+        /// <summary>
+        /// 一時停止中・終了したアンケートへの回答は拒否される
+        /// </summary>
         public bool AnswerEnquete(AnswerEnqueteRequest request, string enqueteID, EnqueteAnswerRequest answerEnquete)
         {
             List<EnqueteAnswerAggregate> answers;
+            bool closed;
             lock (gate)
             {
                 enqueteAnswers.TryGetValue(enqueteID, out answers);
+                closed = pausedEnquetes.Contains(enqueteID) || finishedEnquetes.Contains(enqueteID);
             }
-            if (!inConference || answers == null)
+            if (!inConference || answers == null || closed)
             {
                 Post(request.nack);
                 return false;
@@ -762,6 +945,10 @@ namespace libv5liteWrapper
             {
                 return false;
             }
+            lock (gate)
+            {
+                pausedEnquetes.Add(enqueteID);
+            }
             PostConference(s => s.OnEnqueteAnswerPause(enqueteID));
             return true;
         }
@@ -779,6 +966,10 @@ namespace libv5liteWrapper
             {
                 return false;
             }
+            lock (gate)
+            {
+                pausedEnquetes.Remove(enqueteID);
+            }
             var labels = Labels(attributes);
             PostConference(s => s.OnEnqueteAnswerResume(enqueteID, enquete.Info, enquete.AttributeCount, labels));
             return true;
@@ -792,6 +983,7 @@ namespace libv5liteWrapper
             }
             lock (gate)
             {
+                finishedEnquetes.Add(enqueteID);
                 if (save && enquetes.ContainsKey(enqueteID) && !savedEnquetes.Contains(enqueteID))
                 {
                     savedEnquetes.Add(enqueteID);
@@ -958,22 +1150,32 @@ namespace libv5liteWrapper
             return true;
         }
 
-        private V5TransStateLogCli StateLog(V5TransOperateRequestCli side)
+        private string NameOf(string participantID)
         {
             lock (gate)
             {
-                var participant = participants.FirstOrDefault(p => p.id == side.participantID);
-                return new V5TransStateLogCli
-                {
-                    displayName = participant != null ? participant.displayName : side.participantID,
-                    evsatorCode = side.evsatorCode,
-                    msApiCode = side.msApiCode,
-                    isWritingDirectionRightToLeft = side.isWritingDirectionRightToLeft
-                };
+                var participant = participants.FirstOrDefault(p => p.id == participantID);
+                return participant != null ? participant.displayName : participantID;
             }
         }
 
-        // An accepted order (start, stop or change of a participant's translation) goes into the conference's translation log.
+        private V5TransStateLogCli StateLog(V5TransOperateRequestCli side)
+        {
+            return new V5TransStateLogCli { displayName = NameOf(side.participantID), evsatorCode = side.evsatorCode, msApiCode = side.msApiCode, isWritingDirectionRightToLeft = side.isWritingDirectionRightToLeft };
+        }
+
+        private V5TransStateCli State(V5TransOperateRequestCli side)
+        {
+            return new V5TransStateCli { displayName = NameOf(side.participantID), participantID = side.participantID, evsatorCode = side.evsatorCode, msApiCode = side.msApiCode, isWritingDirectionRightToLeft = side.isWritingDirectionRightToLeft };
+        }
+
+        private V5TransOperateCli Operate(V5TransOperateRequestCli side)
+        {
+            return new V5TransOperateCli { displayName = NameOf(side.participantID), participantID = side.participantID, evsatorCode = side.evsatorCode, msApiCode = side.msApiCode, isWritingDirectionRightToLeft = side.isWritingDirectionRightToLeft };
+        }
+
+        // An accepted order (start, stop or change of a participant's translation) goes into the conference's translation log and
+        // is announced to everyone as the target's new state; the target (to) is ordered to act when it is this user.
         public bool TranscribeOperateRequest(TranscribeOperateRequestObject request, V5TransOperateRequestInfoCli opReqInfo)
         {
             if (!Acked(request.ack, request.nack))
@@ -982,12 +1184,19 @@ namespace libv5liteWrapper
             }
             var log = new V5TransStateLogInfoCli
             {
-                timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                timestamp = Now(),
                 type = opReqInfo.type,
                 from = StateLog(opReqInfo.from),
                 to = StateLog(opReqInfo.to)
             };
             PostConference(s => s.OnTranscribeLogUpdate(new object[] { log }));
+            var info = new V5TransOperateInfoCli { type = opReqInfo.type, timestamp = log.timestamp, from = State(opReqInfo.from), to = State(opReqInfo.to) };
+            PostConference(s => s.OnTranscribeOperateInfo(info));
+            if (opReqInfo.to.participantID == self.id)
+            {
+                var order = new V5TransOperateReceivedCli { type = opReqInfo.type, fromOperate = Operate(opReqInfo.from), toOperate = Operate(opReqInfo.to) };
+                PostConference(s => s.OnTranscribeOperateReceived(order));
+            }
             return true;
         }
 
@@ -1072,6 +1281,8 @@ namespace libv5liteWrapper
                     ConferenceID = conferenceId,
                     Token = token,
                     PaticipantID = self == null ? null : self.id,
+                    WBLiveServerURL = conferenceId == null ? null : WhiteboardServerURL + "live",
+                    WBContentBaseURL = conferenceId == null ? null : WhiteboardServerURL + "contents?",
                     PasswordInfo = passwdInfo,
                 };
             }
@@ -1080,8 +1291,8 @@ namespace libv5liteWrapper
 
         #region performance setting
         public void ChangeIsLocalCameraQualityCpuUsageAutomaticLimitterEnabled(bool isEnabled) { }
-        public void ChangeMaxLocalCameraResolution(uint width, uint height) { }
-        public void ChangeMaxLocalCameraFrameRate(uint fps) { }
+        public void ChangeMaxLocalCameraResolution(uint width, uint height) { maxCameraWidth = width; maxCameraHeight = height; }
+        public void ChangeMaxLocalCameraFrameRate(uint fps) { maxCameraFrameRate = fps; }
         public void ChangeMaxRemoteCameraViewInputFrameResolution(uint width, uint height) { }
         public bool ChangeIsSelfMicrophoneAudioEnergyEnabled(bool isEnabled) { return true; }
         #endregion
@@ -1107,6 +1318,7 @@ namespace libv5liteWrapper
 
         public void Dispose()
         {
+            StopStatisticsInfo();
             videoSubscriber.Dispose();
         }
     }

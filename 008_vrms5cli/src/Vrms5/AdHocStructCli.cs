@@ -441,6 +441,7 @@ namespace Vrms5
         public String evsatorCode;							///< ベースサーバ利用時の言語コード
         public String msApiCode;							///< Microsoft Translator API利用時の言語コード
         public bool isWritingDirectionRightToLeft;		///< 表示文章を右から左に表示するか
+        public V5TransOperateCli() { } // filled by the engine stand-in
 		unsafe public V5TransOperateCli(VM5TransOperate_tag* operate)
 		{
 			// This struct holds plain 4-byte char pointers rather than std::string, so fields step
@@ -458,6 +459,7 @@ namespace Vrms5
     /// </summary>
     public class V5TransOperateReceivedCli
     {
+        public V5TransOperateReceivedCli() { } // filled by the engine stand-in
         unsafe public V5TransOperateReceivedCli(VM5TransOperateReceived_tag* operate)
         {
             type = (VM5TransOperationType_tag)(*(int*)operate);
@@ -482,6 +484,7 @@ namespace Vrms5
         public String evsatorCode;							///< ベースサーバ利用時の言語コード
         public String msApiCode;							///< Microsoft Translator API利用時の言語コード
         public bool isWritingDirectionRightToLeft;		///< 表示文章を右から左に表示するか
+        public V5TransStateCli() { } // filled by the engine stand-in
         unsafe public V5TransStateCli(VM5TransState_tag* state)
         {
             displayName = Utf8UnicodeConverter.ToUnicode(*(sbyte**)state);
@@ -593,6 +596,7 @@ namespace Vrms5
     /// </summary>
     public class V5TransOperateInfoCli
     {
+        public V5TransOperateInfoCli() { } // filled by the engine stand-in
         unsafe public V5TransOperateInfoCli(VM5TransOperateInfo_tag* stateInfo)
         {
             // Each state block here is 20 bytes, so after 12 bytes of header the blocks begin at
