@@ -262,8 +262,8 @@ namespace V5LiteHelper
                 .Subscribe(x =>
                 {
                     // Each start of a conference application raises this counter, and
-                    // OnConferenceApplicationExited lowers it. Rejoin, sharing, connection check
-                    // and HTTP or helper-server joins all follow this pairing.
+                    // OnConferenceApplicationExited lowers it. Rejoin, sharing, connection check,
+                    // custom-scheme starts and HTTP or helper-server joins all follow this pairing.
                     ++EntryRoomSeqenceCounter.Value;  // OnConferenceApplicationExitedで減らす
                     this.conferenceApplicationManager.RejoinConference(x);
                 })
@@ -274,7 +274,6 @@ namespace V5LiteHelper
             conferenceApplicationStarter.SetRX(this.EntryRoomSeqenceCounter);
 
             this.connectionCheckFeature = new V5LiteHelper.ConnectionCheck.ConnectionCheckFeature(this.persistenceManager);
-            AmplitudeEventSenderManager.SetAmplitudeManager(amplitudeManager); // 004's RXLibVM5 (in the check) sets its own; the helper's buttons report through the helper's
             this.pinCodeLoginFeature = new V5LiteHelper.PinCodeJoin.PinCodeJoinFeature(this.persistenceManager, conferenceApplicationStarter, ROOM_INFO_UPDATE_INTERVAL, this.drAwareFeature);
             this.roomListFeature = new V5LiteHelper.RoomList.RoomListFeature(this.persistenceManager, conferenceApplicationStarter, ROOM_LIST_UPDATE_INTERVAL, this.drAwareFeature, this.amplitudeManager);
             this.roomListFeature.CurrentUserName.Subscribe(x => this.pinCodeLoginFeature.SetCurrentUserName(x))

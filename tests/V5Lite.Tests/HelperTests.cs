@@ -5,16 +5,23 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Threading;
+using System.Xml.Linq;
 using V5LiteHelper;
 using V5LiteHelper.CustomScheme;
 using V5LiteHelper.PinCodeJoin;
+using V5LiteHelper.Preferences;
 using V5LiteHelper.Portal.API;
 using V5LiteHelper.RejoinConference;
 using V5LiteHelper.RoomList;
 using libv5litehttpdwrapper;
+using libv5liteWrapper;
 using V5Lite;
 using V5Lite.Preferences;
 using V5LiteConnection.Messages;
@@ -260,6 +267,124 @@ namespace V5Lite.Tests
                 Until(() => feature.Status.Value == RejoinConferenceFeature.RejoiningState.Aborted);
                 Assert.Null(feature.StartConferenceApplicationRequest.Value);
             }
+        }
+
+        [Fact]
+        public async Task AutoLoginWhileLoggedInGivesAlreadyLoggedIn()
+        {
+            using (var portal = new FakePortal())
+            {
+                await WithServerUrl(portal.Url, async pm =>
+                {
+                    var feature = new RoomListFeature(pm, new RecordingStarter(), TimeSpan.FromSeconds(15), null, null);
+                    try
+                    {
+                        feature.Start();
+                        Assert.Equal(LoginResult.Success, await feature.Login("id1", "secret", false));
+                        Assert.Equal(TryAutoLoginResult.AlreadyLoggedIn, await feature.TryAutoLogin());
+                        Assert.Equal(LoginState.IsLoggedIn, feature.LoginStatus.Value);
+                    }
+                    finally
+                    {
+                        feature.Stop();
+                        feature.Dispose();
+                    }
+                });
+            }
+        }
+
+        static string SourceFolder([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
+
+        /// <summary>Reads a {Binding Path} markup value.</summary>
+        static string BindingPath(XElement element, string attribute)
+        {
+            var value = (string)element.Attribute(attribute);
+            return value == null ? null : value.Substring("{Binding ".Length).Split(',', '}')[0].Trim();
+        }
+
+        [Fact]
+        public void NetworkPreferenceIsSavedThroughTheCommandThePreferencesWindowBinds()
+        {
+            // the Apply button of the network tab, and the view model path its Command binding takes
+            var xaml = XDocument.Load(Path.Combine(SourceFolder(), "..", "..", "003_V5LiteHelper", "src", "Preferences", "PreferencesWindow.xaml"));
+            var apply = xaml.Descendants().Single(e => e.Name.LocalName == "Button" && (string)e.Attribute("Click") == "SettingButton_Click");
+            var path = apply.Ancestors().Reverse().Select(e => BindingPath(e, "DataContext")).Where(p => p != null)
+                .Concat(new[] { BindingPath(apply, "Command") });
+
+            var pm = new PersistenceManager();
+            var old = new NetworkPreference(pm);
+            old.Load();
+            try
+            {
+                var roomList = new RoomListFeature(pm, new RecordingStarter(), TimeSpan.FromSeconds(15), null, null);
+                var network = new NetworkPreferenceVM(pm);
+                var vm = new PreferencesWindowVM(new ServerPreferenceVM(pm), network, new BandWidthPreferenceTabVM(pm), new AccountInfoVM(roomList, new Reactive.Bindings.ReactiveCommand()));
+                var changed = 0;
+                vm.NetworkPreferenceChanged += () => changed++;
+                network.UseProxySetting.Value = true;
+                network.UseSystemProxy.Value = false;
+                network.ServerName.Value = "proxy.test";
+                network.PortNumber.Value = "8080";
+
+                object bound = vm;
+                foreach (var name in path)
+                {
+                    bound = bound.GetType().GetProperty(name).GetValue(bound);
+                }
+                ((System.Windows.Input.ICommand)bound).Execute(null);
+
+                var saved = new NetworkPreference(pm);
+                saved.Load();
+                Assert.Equal((true, false, "proxy.test", "8080"), (saved.UseProxySetting, saved.UseSystemProxy, saved.ServerName, saved.PortNumber));
+                Assert.Equal(1, changed);
+            }
+            finally
+            {
+                old.Save();
+            }
+        }
+
+        static void Set(object target, string member, object value)
+        {
+            var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var property = target.GetType().GetProperty(member, flags);
+            if (property != null) property.SetValue(target, value);
+            else target.GetType().GetField(member, flags).SetValue(target, value);
+        }
+
+        /// <summary>
+        /// The check's session on the helper's own engine model. RXLibVM5's constructor reads
+        /// Application.Current and ConferenceFeature's hands the sink's streams to the dispatcher,
+        /// neither of which Mono has: their parts are put together here, the streams left unmoved.
+        /// </summary>
+        [Fact]
+        public void ConnectionCheckSessionRunsOnTheHelpersOwnEngineModel()
+        {
+            var sink = new V5LiteHelper.Models.V5ConferenceEventSinkCli(Dispatcher.CurrentDispatcher);
+            var rx = (V5LiteHelper.Models.RXLibVM5)FormatterServices.GetUninitializedObject(typeof(V5LiteHelper.Models.RXLibVM5));
+            var conference = (V5LiteHelper.Models.ConferenceFeature)FormatterServices.GetUninitializedObject(typeof(V5LiteHelper.Models.ConferenceFeature));
+            Set(rx, "V5Library", new LibV5Lite(new EventISinkClis { iV5ConferenceEventSinkCli = sink }));
+            Set(rx, "persistenceManager", new PersistenceManager());
+            Set(rx, "v5ConferenceEventSinkCli", sink);
+            Set(rx, "ConferenceFeature", conference);
+            Set(conference, "RXLibVM5", rx);
+            Set(conference, "PortalURL", new Reactive.Bindings.ReactiveProperty<string>());
+            Set(conference, "AppVersion", new Reactive.Bindings.ReactiveProperty<string>());
+
+            // as ConnectionCheckFeature: join once the session links, leave once joined
+            var steps = new ConcurrentQueue<string>();
+            sink.SessionLinked.Subscribe(_ => { steps.Enqueue("linked"); rx.ConferenceFeature.JoinConference("Win Connection Test", new HashGenerator(200, 500).Generate(string.Empty)); });
+            sink.JoinedConference.Subscribe(_ => { steps.Enqueue("joined"); rx.V5Library.LeaveConferenceAsync(); });
+            sink.LeavedConference.Subscribe(_ => steps.Enqueue("left"));
+            rx.V5Library.StartLogic(IntPtr.Zero, default(Rect), null, null, null);
+            Assert.Equal(vrms5cli.V5CODE_tag.V5OK, rx.ConferenceFeature.BeginSession("https://portal.invalid/", "CT", "1.0"));
+            Until(() => steps.Count == 3);
+            Assert.Equal(new[] { "linked", "joined", "left" }, steps);
+            Assert.Equal("https://portal.invalid/", rx.ConferenceFeature.PortalURL.Value);
+
+            // the check's Dispose releases the helper's sink through its RXLibVM5
+            rx.Dispose();
+            Assert.Throws<ObjectDisposedException>(() => sink.SessionLinked.Subscribe(_ => { }));
         }
     }
 }

@@ -11,7 +11,7 @@ using Reactive.Bindings.Extensions;
 using V5Lite;
 using V5Lite.Preferences;
 using V5LiteCommon;
-using V5Lite.Models;
+using V5LiteHelper.Models;
 using V5LiteHelper.Portal.API;
 
 namespace V5LiteHelper.ConnectionCheck
@@ -73,7 +73,6 @@ namespace V5LiteHelper.ConnectionCheck
 				VM5LoggingBase.Level.DEBUG, "[In] ConnectionCheckFeature" );
 			this.persistenceManager = persistenceManager;
 			this.rxLibVM5 = new RXLibVM5( this.persistenceManager );
-			this.rxLibVM5.V5Library.LogBaseFileNameChange( "V5LiteHelper_" );	// Vidyo ログファイルのプレフィックス
 
 			this.IsChecking = new ReactiveProperty<bool>( false, ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe );
 			this.LinkURL = new ReactiveProperty<Uri>();
@@ -95,7 +94,7 @@ namespace V5LiteHelper.ConnectionCheck
 					VM5LoggingBase.Level.DEBUG, "  ConnectionCheckWindowVM SessionLinked" );
 				// The display name is fixed and the join key is generated per check, so every run
 				// joins with a fresh value.
-				this.rxLibVM5.ConferenceFeature.JoinConference( "Win Connection Test", new HashGenerator( 200, 500 ).Generate( string.Empty ), SharingFeatureBase.SharingAPIType.Auto );
+				this.rxLibVM5.ConferenceFeature.JoinConference( "Win Connection Test", new HashGenerator( 200, 500 ).Generate( string.Empty ) );
 			}).AddTo( this.Disposable );
 			
 			// 入室失敗時の処理
@@ -184,7 +183,7 @@ namespace V5LiteHelper.ConnectionCheck
 				{
 					// The library wrapper is released before the subscriptions, so no further
 					// events arrive during teardown.
-					this.rxLibVM5.EventSinkClis.V5ConferenceEventSinkCli.Dispose();
+					this.rxLibVM5.Dispose();
 				}
 				this.Disposable.Dispose();
 			}

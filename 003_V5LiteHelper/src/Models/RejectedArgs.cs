@@ -1,4 +1,5 @@
 using Reactive.Bindings;
+using V5LiteConferenceCommon.Models;
 
 namespace V5LiteHelper.Models
 {

@@ -223,6 +223,8 @@ namespace V5LiteHelper.RoomList
                     case LoginState.IsLoggingIn:
                     case LoginState.IsLoggingOut:
                         return TryAutoLoginResult.Skipped;
+                    case LoginState.IsLoggedIn:
+                        return TryAutoLoginResult.AlreadyLoggedIn;
                     default:
                         string saltAndHash = GetUserCredentialsCryptPassword();
                         var userCredentials = this.roomListUserCredentialsManager.LoadUserCredentials(saltAndHash);
