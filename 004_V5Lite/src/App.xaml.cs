@@ -97,8 +97,9 @@ namespace V5Lite
 
 		/// <summary>
 		/// Wires the controller to the helper: what the controller raises is sent to the helper,
-		/// and its exit ends the app. The engine is created in the background; the meeting starts
-		/// once the controller reports that it is initialized.
+		/// and its exit ends the app. The engine is created on the UI thread once the controller's
+		/// first windows are shown (a failure reaches the unhandled-exception handlers); the meeting
+		/// starts once the controller reports that it is initialized.
 		/// </summary>
 		private void StartController(Controller controller)
 		{

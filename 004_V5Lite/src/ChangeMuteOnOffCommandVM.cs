@@ -53,13 +53,16 @@ namespace V5Lite
                     !has ? Resources.NO_SPEAKER_WARNING_TOOL_TIP_TEXT : (mute ? Resources.SPEAKER_ON_TOOL_TIP_TEXT : Resources.SPEAKER_OFF_TOOL_TIP_TEXT))
                 .ToReadOnlyReactiveProperty().AddTo(Disposable);
 
-            // ミュート状態を反転する(SettingsFeature がライブラリへ反映する)
-            ChangeCameraMuteOnOffCommand = HasCamera.ToReactiveCommand().AddTo(Disposable);
-            ChangeCameraMuteOnOffCommand.Subscribe(_ => IsCameraMute.Value = !IsCameraMute.Value);
-            ChangeMicrophoneMuteOnOffCommand = HasMic.ToReactiveCommand().AddTo(Disposable);
-            ChangeMicrophoneMuteOnOffCommand.Subscribe(_ => IsMicMute.Value = !IsMicMute.Value);
-            ChangeSpeakerMuteOnOffCommand = HasSpeaker.ToReactiveCommand().AddTo(Disposable);
-            ChangeSpeakerMuteOnOffCommand.Subscribe(_ => IsSpeakerMute.Value = !IsSpeakerMute.Value);
+            // ミュート状態を反転する: SettingsFeature がレジストリ側の値を保存し、ライブラリへ反映する
+            // (セッションの既定値やリモートミュートで決まった状態からも反転できるよう、実際の値にも書く)
+            // デバイスがあり、権限がミュートの操作を許すときだけ使える
+            var permissions = rxLibVM5.PermissionFeature;
+            ChangeCameraMuteOnOffCommand = HasCamera.CombineLatest(permissions.IsCameraDeviceMuteEnabled, (has, allowed) => has && allowed).ToReactiveCommand().AddTo(Disposable);
+            ChangeCameraMuteOnOffCommand.Subscribe(_ => IsCameraMute.Value = settings.IsCameraMuteOnRegistory.Value = !IsCameraMute.Value);
+            ChangeMicrophoneMuteOnOffCommand = HasMic.CombineLatest(permissions.IsMicrophoneDeviceMuteEnabled, (has, allowed) => has && allowed).ToReactiveCommand().AddTo(Disposable);
+            ChangeMicrophoneMuteOnOffCommand.Subscribe(_ => IsMicMute.Value = settings.IsMicMuteOnRegistory.Value = !IsMicMute.Value);
+            ChangeSpeakerMuteOnOffCommand = HasSpeaker.CombineLatest(permissions.IsSpeakerDeviceMuteEnabled, (has, allowed) => has && allowed).ToReactiveCommand().AddTo(Disposable);
+            ChangeSpeakerMuteOnOffCommand.Subscribe(_ => IsSpeakerMute.Value = settings.IsSpeakerMuteOnRegistory.Value = !IsSpeakerMute.Value);
         }
 
         public void Dispose()

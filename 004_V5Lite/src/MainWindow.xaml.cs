@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Input;
 using V5LiteCommon.View;
@@ -7,16 +8,16 @@ using V5Lite.Controls;
 using V5Lite.Controls.Popups.Common;
 using V5Lite.Layout;
 using V5Lite.Models;
+using V5Lite.Questionnaire.Answer;
 using V5Lite.Translation;
 
 namespace V5Lite
 {
 	/// <summary>
-	/// The main meeting window. It is shown (transparent and out of the task bar) before the engine
-	/// exists, so that its handle can be kept out of screen sharing, and comes up for real once the
-	/// meeting is joined.
+	/// The main meeting window. Its handle is made before the join, so that it can be kept out of
+	/// screen sharing; the window is seen only once the meeting is joined (ShowSpecially).
 	/// </summary>
-	public partial class MainWindow : WindowBase, IDisposable
+	public partial class MainWindow : WindowBase, IDisposable, IUIContainer
 	{
 		private Coordinator layoutCoordinator;
 		private PersistenceManager persistenceManager;
@@ -54,13 +55,15 @@ namespace V5Lite
 			SetRXToVideoAndApplicationBarAreas( rxLibVM5 );
 			SetRXToMenuDrawer( rxLibVM5 );
 			SetRXToWhiteboardAndTranslation( rxLibVM5 );
+			SetRXToQuestionnaire( rxLibVM5 );
 		}
 
 		#region whiteboard confirmations and print results, voice translation
 
 		/// <summary>
 		/// The whiteboard's all-clear and print ask here, and print results are told here. Voice translation:
-		/// the executant carries out orders for this participant, the board (a tab of the menu, enabled by the
+		/// the executant carries out orders for this participant and moves a running translation to the chosen
+		/// microphone, the board (a tab of the menu, shown when the system offers translation and enabled by the
 		/// translation permissions) orders translation for others and the log shows the results (the language
 		/// master is set by the controller before SetRX).
 		/// </summary>
@@ -90,12 +93,19 @@ namespace V5Lite
 				}
 			} );
 
+			// Participants on older versions get the shared whiteboard as an application share of its legacy page.
+			new Whiteboard.Body.SampleCapturer( rxLibVM5, WBPage.LegacyWBPage, 1000, ( (MainWindowVM)DataContext ).WBDocumentVM );
+
 			var translationLibExecutant = new TranslationLibExecutant( rxLibVM5, this );
+			rxLibVM5.EventSinkClis.V5DeviceEventSinkCli.OnAudioInDeviceSelectedEvent += translationLibExecutant.OnAudioInDeviceSelected;
+			rxLibVM5.EventSinkClis.V5DeviceEventSinkCli.OnAudioInDeviceUnselectedEvent += translationLibExecutant.OnAudioInDeviceUnselected;
 			var translationBoard = new ParticipantTranslationBoardView {
 				DataContext = new ParticipantTranslationBoardVM( rxLibVM5, translationLibExecutant, new ConferenceParticipantMasterVM( rxLibVM5 ), this, translationLanguageCodeMaster )
 			};
 			var translationMenuTab = new System.Windows.Controls.TabItem { Header = V5LiteCommon.Properties.Resources.TRANSLATION_MENU, Content = translationBoard };
-			translationMenuTab.SetBinding( IsEnabledProperty, new System.Windows.Data.Binding( "IsEnabled.Value" ) { Source = new TranslationMenuVM( rxLibVM5 ) } );
+			var translationMenuVM = new TranslationMenuVM( rxLibVM5 );
+			translationMenuTab.SetBinding( IsEnabledProperty, new System.Windows.Data.Binding( "IsEnabled.Value" ) { Source = translationMenuVM } );
+			translationMenuTab.SetBinding( VisibilityProperty, new System.Windows.Data.Binding( "IsSystemAvailable.Value" ) { Source = translationMenuVM, Converter = new System.Windows.Controls.BooleanToVisibilityConverter() } );
 			menuDrawerGrid.MenuTabControl.Items.Add( translationMenuTab );
 			TranslationContent.DataContext = new TranslationResultVM( rxLibVM5, translationLanguageCodeMaster );
 		}
@@ -103,6 +113,56 @@ namespace V5Lite
 		private void TranslationAreaClose_Click( object sender, RoutedEventArgs e )
 		{
 			TranslationArea.Visibility = Visibility.Collapsed;
+		}
+
+		#endregion
+
+		#region polls answered in the meeting
+
+		private AnswerQuestionnaireManager answerQuestionnaireManager;
+		private MovableUiContainer questionnaireUi;
+
+		/// <summary>
+		/// A poll that another participant starts is shown over the popup area, answered there and its counts
+		/// shown, as GuiWindow joins the answer side (making, list, preview and the questioner's view have no menu here).
+		/// </summary>
+		private void SetRXToQuestionnaire( RXLibVM5 rxLibVM5 )
+		{
+			var questionnaire = rxLibVM5.QuestionnaireFeature;
+			answerQuestionnaireManager = new AnswerQuestionnaireManager( (libv5liteWrapper.LibV5Lite)rxLibVM5.V5Library, this, (libv5liteWrapper.FeatureFlags)rxLibVM5.V5Library.FeaturePermissions );
+			answerQuestionnaireManager.OnQuestionnaireErrorOccuredEvent += message => ShowMessageBox( message, Properties.Resources.QUESTIONNAIRE_LABEL );
+			questionnaire.QuestionnaireQuestionStart.Subscribe( a => answerQuestionnaireManager.OnEnqueteQuestionStart( a.EnqueteID, a.EnqueteInfo, a.AttrCount, a.AttrLabelList, a.PauseAnswerEnquete ) );
+			questionnaire.QuestionnaireAnswerFinish.Subscribe( answerQuestionnaireManager.OnEnqueteAnswerFinish );
+			questionnaire.QuestionnaireAnswerAggregate.Subscribe( a => answerQuestionnaireManager.OnEnqueteAnswerAggregate( a.EnqueteID, a.EnqueteInfo, a.NumAnswers, a.AggregateList, a.AttrCount, a.AnswerList ) );
+			questionnaire.QuestionnaireAggregateEnd.Subscribe( _ => answerQuestionnaireManager.OnEnqueteAnswerAggregateEnd() );
+			questionnaire.QuestionnaireAnswerPause.Subscribe( answerQuestionnaireManager.OnEnqueteAnswerPause );
+			questionnaire.QuestionnaireAnswerResume.Subscribe( a => answerQuestionnaireManager.OnEnqueteAnswerResume( a.EnqueteID, a.EnqueteInfo, a.AttrCount, a.AttrLabelList ) );
+		}
+
+		/// <summary>
+		/// Shows the poll centred in the popup area, under its message boxes; one poll at a time.
+		/// </summary>
+		public void AddCenter( MovableUiContainer ui )
+		{
+			Remove();
+			ui.HorizontalAlignment = HorizontalAlignment.Left;
+			ui.VerticalAlignment = VerticalAlignment.Top;
+			ui.Loaded += ( s, e ) => ui.Margin = new Thickness( Math.Max( 0, ( PopupArea.ActualWidth - ui.ActualWidth ) / 2 ), Math.Max( 0, ( PopupArea.ActualHeight - ui.ActualHeight ) / 2 ), 0, 0 );
+			PopupArea.Children.Insert( 0, ui );
+			questionnaireUi = ui;
+		}
+
+		public void FitMeVertically()
+		{
+			questionnaireUi?.FitVerticalQuestionnaireUi( PopupArea.ActualHeight, false );
+		}
+
+		public void Remove()
+		{
+			if( questionnaireUi != null ) {
+				PopupArea.Children.Remove( questionnaireUi );
+				questionnaireUi = null;
+			}
 		}
 
 		#endregion
@@ -147,6 +207,9 @@ namespace V5Lite
 				videoSubscribeView.VideoAreaSizeChanged( (uint)e.NewSize.Width, (uint)e.NewSize.Height );
 				vm.UpdateVideoAreaSize( e.NewSize );
 			};
+			// 映像・ホワイトボード領域が縦長なら上下に並べ、ウィンドウが狭ければチャットに場所を割かない(アプリケーションバーの最小幅 364)
+			VisualContentArea.SizeChanged += ( s, e ) => vm.SetVisualContentAreaIsHorizontallyLong( e.NewSize.Width >= e.NewSize.Height );
+			SizeChanged += ( s, e ) => layoutCoordinator.SetWindowSize( e.NewSize.Width < 364 ? Coordinator.WindowSize.Narrow : Coordinator.WindowSize.Normal );
 
 			// アプリケーションバー
 			conferencePastTimeVM = new ConferencePastTimeVM( rxLibVM5 );
@@ -166,12 +229,32 @@ namespace V5Lite
 			vm.HideReconnectionToConferenceServerInfo.Subscribe( _ => informationBarGridVM.RemoveInformationBarItem( InformationBarGridVM.InformationBarType.RECONNECTING_TO_CONFERENCE_SERVER ) );
 			vm.CloseAllUI.Subscribe( _ => CloseAllUiWindow() );
 			SourcesReducedArea.DataContext = new SourcesReducedVM( rxLibVM5 );
+			NotificationArea.DataContext = new NotificationGridVM( rxLibVM5 );
+			rxLibVM5.ConferenceFeature.ParticipantJoined.Where( p => !string.IsNullOrEmpty( p.displayName ) ).Subscribe( p =>
+				NotificationContent.ShowNotification( string.Format( V5LiteCommon.Properties.Resources.NOTICE_PARTICIPANT_JOINED_MESSAGE, p.displayName ), true ) );
+			rxLibVM5.ConferenceFeature.ParticipantLeft.Where( p => !string.IsNullOrEmpty( p.displayName ) ).Subscribe( p =>
+				NotificationContent.ShowNotification( string.Format( V5LiteCommon.Properties.Resources.NOTICE_PARTICIPANT_LEAVED_MESSAGE, p.displayName ), true ) );
+
+			// 共有の開始・終了が拒まれたとき(共有のみモードと同じ表示)
+			rxLibVM5.SharingFeature.ShareSysDesktopStartError += () => ShowMessageBox( V5LiteCommon.Properties.Resources.ERROR_COULD_NOT_START_SHARING );
+			rxLibVM5.SharingFeature.ShareAppWindowStartError += () => ShowMessageBox( V5LiteCommon.Properties.Resources.ERROR_COULD_NOT_START_SHARING );
+			rxLibVM5.SharingFeature.UnshareError += type => {
+				if( type == SharingFeatureBase.SharingType.Desktop || type == SharingFeatureBase.SharingType.Application ) {
+					ShowMessageBox( V5LiteCommon.Properties.Resources.ERROR_COULD_NOT_STOP_SHARING );
+				}
+			};
 
 			// チャット
 			var chatMessageVM = new ChatMessageVM( rxLibVM5 );
 			chatMessageVM.ScrollUpCompletelyCommand = ChatArea.ScrollUpCompletelyCommand;
 			ChatArea.DataContext = chatMessageVM;
-			ChatArea.IsVisibleChanged += ( s, e ) => chatMessageVM.UnreadMessage = 0;
+			ChatArea.IsVisibleChanged += ( s, e ) => chatMessageVM.IsChatVisible = (bool)e.NewValue;
+			// 未読数はチャットのオン・オフボタンに出す
+			chatMessageVM.PropertyChanged += ( s, e ) => {
+				if( e.PropertyName == "UnreadMessages" ) {
+					UnreadMessageText.Text = chatMessageVM.UnreadMessage > 0 ? chatMessageVM.UnreadMessage.ToString() : string.Empty;
+				}
+			};
 
 			// 参加者の強制退出と一斉ミュートの確認
 			var participantFeature = rxLibVM5.ParticipantFeature;
@@ -225,13 +308,14 @@ namespace V5Lite
 		{
 			isJoinedConference = false;
 			PopupView.CloseAll( true );
+			answerQuestionnaireManager?.Clear();
 			if( conferencePastTimeVM != null ) {
 				conferencePastTimeVM.LeavedConference();
 			}
 		}
 
 		/// <summary>
-		/// Brings the window, shown transparent since start, up as the meeting window.
+		/// Brings the window, unseen since start, up as the meeting window.
 		/// </summary>
 		public void ShowSpecially()
 		{

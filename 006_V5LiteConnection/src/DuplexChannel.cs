@@ -42,7 +42,8 @@ namespace V5LiteConnection
         public event Action<MessageBody> OnMessageSent;
 
         /// <summary>
-        /// Raised when the send times out, whether BeginSend or EndSend reports it.
+        /// Raised only when channel.BeginSend itself throws a TimeoutException. A timeout reported
+        /// when the send completes is not observed, because SendCallback never calls EndSend.
         /// </summary>
         public event Action<MessageBody> OnSendMessageTimeout;
 
@@ -382,33 +383,11 @@ namespace V5LiteConnection
         void SendCallback(IAsyncResult ar)
         {
             Logger.Debug("DuplexChannel#SendCallback");
-            var messageBody = ar.AsyncState as MessageBody;
-            try
-            {
-                var sendingChannel = channel;
-                if (sendingChannel != null)
-                {
-                    sendingChannel.EndSend(ar);
-                }
-            }
-            catch (TimeoutException)
-            {
-                Logger.Warning("DuplexChannel#SendCallback Timeout");
-                if (OnSendMessageTimeout != null)
-                {
-                    OnSendMessageTimeout(messageBody);
-                }
-                return;
-            }
-            catch (CommunicationException ce)
-            {
-                Logger.Warning("DuplexChannel#SendCallback CommunicationException error: {0}", ce.Message);
-                RaiseSendErrorEvent(ce, messageBody);
-                return;
-            }
+            // EndSend is not called here, so errors from the completed send never reach
+            // OnSendError.
             if (OnMessageSent != null)
             {
-                OnMessageSent(messageBody);
+                OnMessageSent(ar.AsyncState as MessageBody);
             }
         }
 

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using libv5liteWrapper;
+using Reactive.Bindings;
 using V5Lite.Messages;
 using V5Lite.Models;
 using V5LiteConnection.Messages;
@@ -193,6 +194,50 @@ namespace V5Lite.Tests
             Assert.Null(sharingInfo.PasswordInfo);
             // a connection info without a token is refused
             Assert.Throws<System.ServiceModel.CommunicationException>(() => proxy.OnClientConnectionMessageReceived(MessageBody.ConferenceConnectionInfoResponce(null, "https://portal.invalid/", "", "", "", "")));
+        }
+
+        /// <summary>
+        /// The pre-join window's and the meeting's mute buttons (SettingsFeature's own ctor observes
+        /// on the UI dispatcher, which Mono lacks: it carries only the values that the buttons use).
+        /// </summary>
+        [Fact]
+        public void MuteButtonWritesTheStoredMuteAndIsEnabledByDeviceAndPermission()
+        {
+            T Uninitialized<T>(params object[] propertyValues)
+            {
+                var obj = (T)FormatterServices.GetUninitializedObject(typeof(T));
+                GC.SuppressFinalize(obj);
+                for (int i = 0; i < propertyValues.Length; i += 2)
+                {
+                    typeof(T).GetProperty((string)propertyValues[i]).SetValue(obj, propertyValues[i + 1]);
+                }
+                return obj;
+            }
+            var noDevice = new ReactiveProperty<List<SettingsFeature.DeviceListItem>>(new List<SettingsFeature.DeviceListItem>());
+            var settings = Uninitialized<SettingsFeature>(
+                "IsCameraMute", new ReactiveProperty<bool>(false), "IsMicMute", new ReactiveProperty<bool>(false), "IsSpeakerMute", new ReactiveProperty<bool>(false),
+                "IsCameraMuteOnRegistory", new ReactiveProperty<bool>(false), "IsMicMuteOnRegistory", new ReactiveProperty<bool>(false), "IsSpeakerMuteOnRegistory", new ReactiveProperty<bool>(false),
+                "CameraDeviceList", new ReactiveProperty<List<SettingsFeature.DeviceListItem>>(new List<SettingsFeature.DeviceListItem> { new SettingsFeature.DeviceListItem("cam1", "Camera") }),
+                "MicDeviceList", noDevice, "SpeakerDeviceList", noDevice);
+            var lib = new LibV5Lite(null);
+            var rx = Uninitialized<RXLibVM5>("SettingsFeature", settings, "PermissionFeature", new PermissionFeature(new EngineOnly(lib)));
+            var buttons = new ChangeMuteOnOffCommandVM(rx);
+
+            // a camera, but the engine has not allowed its mute yet (CanExecute follows on the UI scheduler)
+            PumpUntil(() => !buttons.ChangeCameraMuteOnOffCommand.CanExecute());
+            var bits = new System.Collections.BitArray(32);
+            bits.Set((int)V5CameraDevicePermissionIndex.V5_PERMISSION_BIT_IDX_CAMERA_MUTE, true);
+            ((BitArrayObserver)lib.FeaturePermissions.CameraDevice).Update(bits);
+            PumpUntil(() => buttons.ChangeCameraMuteOnOffCommand.CanExecute());
+
+            // the press writes the input that SettingsFeature stores and applies to the engine
+            buttons.ChangeCameraMuteOnOffCommand.Execute();
+            Assert.True(settings.IsCameraMuteOnRegistory.Value);
+            Assert.True(buttons.IsCameraMute.Value);
+            // a mute the meeting imposed (remote mute) is lifted by one press
+            settings.IsMicMute.Value = true;
+            buttons.ChangeMicrophoneMuteOnOffCommand.Execute();
+            Assert.False(settings.IsMicMute.Value);
         }
     }
 }

@@ -141,8 +141,8 @@ namespace V5Lite.Controllers
                 .RXLibVM5CreateTask
                 .ContinueWith(createTask =>
             {
-                // Result throws an AggregateException here if creation faulted or was cancelled.
-                // In that case OnRXLibVM5Created is never called.
+                // A failed creation never completes the task: it reaches the app's unhandled-
+                // exception handler instead (RxLibVM5Creater), so this runs only with an engine.
                 RXLibVM5 = createTask.Result;
 
                 OnRXLibVM5Created();

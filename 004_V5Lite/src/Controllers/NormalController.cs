@@ -54,8 +54,8 @@ internal class NormalController : Controller
 	private CancellationTokenSource noticeStatusWaitCancellationTokenSource = new CancellationTokenSource();
 
 	/// <summary>
-	/// The engine is created asynchronously. Both windows are shown before it is ready and get
-	/// their engine bindings later in OnRXLibVM5Created.
+	/// The engine is created asynchronously. The entry window is shown before it is ready; both
+	/// windows get their engine bindings later in OnRXLibVM5Created.
 	/// </summary>
 	public NormalController(PersistenceManager persistenceManager, RxLibVM5Creater rxLibVM5Creater, ConferenceConnectionInfo info)
 		: base(persistenceManager, rxLibVM5Creater)
@@ -66,7 +66,6 @@ internal class NormalController : Controller
 		mainWindowVM = new MainWindowVM(layoutCoordinator);
 		mainWindow = new MainWindow(layoutCoordinator, base.PersistenceManager);
 		mainWindow.OnClosingAfterForcedToLeaveConferenceEvent += OnClosingAfterForcedToLeaveConference;
-		mainWindow.Show();
 		conferenceRoomEnterWindowVM = new ConferenceRoomEnterWindowVM();
 		conferenceRoomEnterWindow = new ConferenceRoomEnterWindow(base.PersistenceManager);
 		conferenceRoomEnterWindow.DataContext = conferenceRoomEnterWindowVM;
@@ -95,6 +94,8 @@ internal class NormalController : Controller
 			}
 			if (conferenceRoomEnterWindow != null)
 			{
+				// The exit has run: closing the windows at shutdown neither stops nor leaves again.
+				conferenceRoomEnterWindow.Closed -= ConferenceRoomEnterWindow_Closed;
 				conferenceRoomEnterWindow.Dispose();
 			}
 			if (layoutCoordinator != null)
@@ -107,6 +108,7 @@ internal class NormalController : Controller
 			}
 			if (mainWindow != null)
 			{
+				mainWindow.OnClosingAfterForcedToLeaveConferenceEvent -= OnClosingAfterForcedToLeaveConference;
 				mainWindow.Dispose();
 			}
 			noticeStatusWaitCancellationTokenSource.Dispose();
@@ -176,9 +178,9 @@ internal class NormalController : Controller
 			mainWindow.SetRX(base.RXLibVM5);
 			conferenceRoomEnterWindowVM.SetRX(base.RXLibVM5);
 			conferenceRoomEnterWindow.SetRX(base.RXLibVM5);
-			// Keeps the main window out of screen sharing. This needs the window handle, which is
-			// why the main window is shown in the constructor before the engine is ready.
-			base.RXLibVM5.SharingFeature.AddSharingExclude(new WindowInteropHelper(mainWindow).Handle);
+			// Keeps the main window out of screen sharing. Its handle is made here; the window is
+			// not seen until the join shows it (ShowSpecially).
+			base.RXLibVM5.SharingFeature.AddSharingExclude(new WindowInteropHelper(mainWindow).EnsureHandle());
 			base.RXLibVM5.WhiteboardFeature.WhiteboardModel.SetLayoutCoordinator(layoutCoordinator);
 			// Saves the device choices the engine starts with right away, so closing the entry
 			// window early still leaves a stored state.
