@@ -184,6 +184,8 @@ namespace libv5liteWrapper
             }
             var userInfo = new V5WebAPIUserDataCli { displayName = name ?? string.Empty, requireNameInput = string.IsNullOrEmpty(name), role = VM5UserRole_tag.VM5_USER_ROLE_USER, deviceMuteConfig = new VM5DeviceMuteConfigurationCli(), anonymousLabel = new VM5AnonymousLabelCli() };
             var appInfo = new V5WebAPIAppDataCli { logoURL = new Dictionary<string, object>(), applicationName = string.Empty, enableWhiteboardExtensions = new string[0] };
+            // the room's permissions hold from the linked session on, so that the pre-join window's device mutes can be used
+            Post(GrantPermissions);
             PostConference(s => s.OnSessionLinked(userInfo, appInfo));
             return V5CODE_tag.V5OK;
         }
