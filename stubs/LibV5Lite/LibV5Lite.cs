@@ -182,8 +182,11 @@ namespace libv5liteWrapper
                 sessionLinked = true;
                 name = sessionName;
             }
-            var userInfo = new V5WebAPIUserDataCli { displayName = name ?? string.Empty, requireNameInput = string.IsNullOrEmpty(name), role = VM5UserRole_tag.VM5_USER_ROLE_USER, deviceMuteConfig = new VM5DeviceMuteConfigurationCli(), anonymousLabel = new VM5AnonymousLabelCli() };
-            var appInfo = new V5WebAPIAppDataCli { logoURL = new Dictionary<string, object>(), applicationName = string.Empty, enableWhiteboardExtensions = new string[0] };
+            // the room imposes no device default: each device's mute is the user's choice
+            var assign = VM5DeviceDefaultControlType_tag.VM5DeviceDefaultControlTypeAssign;
+            var userMuteChoice = new VM5DeviceMuteConfigurationCli { camera = assign, microphone = assign, speaker = assign };
+            var userInfo = new V5WebAPIUserDataCli { displayName = name ?? string.Empty, requireNameInput = string.IsNullOrEmpty(name), role = VM5UserRole_tag.VM5_USER_ROLE_USER, deviceMuteConfig = userMuteChoice, anonymousLabel = new VM5AnonymousLabelCli() };
+            var appInfo = new V5WebAPIAppDataCli { logoURL = new Dictionary<string, object>(), applicationName = string.Empty, enableWhiteboardExtensions = new[] { "pdf", "png", "jpg", "jpeg", "bmp" } };
             // the room's permissions hold from the linked session on, so that the pre-join window's device mutes can be used
             Post(GrantPermissions);
             PostConference(s => s.OnSessionLinked(userInfo, appInfo));
@@ -1037,7 +1040,7 @@ namespace libv5liteWrapper
 
         #region Callout API
         /// <summary>
-        /// 発信はサーバが行う。サーバに届かないので発信失敗を通知する
+        /// 発信の結果は入力に従う。アドレス（SIP はユーザー名も）があれば発信し、空なら失敗を通知する
         /// </summary>
         public bool CalloutLegacyDevice(string address, string type, string sipID)
         {
@@ -1045,7 +1048,8 @@ namespace libv5liteWrapper
             {
                 return false;
             }
-            PostConference(s => s.OnCalloutLegacyDeviceResult(false, address));
+            bool called = !string.IsNullOrEmpty(address) && (type != "sip" || !string.IsNullOrEmpty(sipID));
+            PostConference(s => s.OnCalloutLegacyDeviceResult(called, address));
             return true;
         }
         #endregion
@@ -1112,17 +1116,35 @@ namespace libv5liteWrapper
 
         #region その他
         /// <summary>
-        /// ビデオ通信地点と国番号の一覧はポータルが持つ。ここで返せる地点・国番号はない
+        /// ビデオ通信地点と国番号の一覧はポータルが持つ。このポータルの地点はこのマシン上の H.323 と SIP の一台ずつで、
+        /// 名前・プロトコル・地点 ID のいずれかで並べる（"desc" は降順）
         /// </summary>
         public bool getVideoAddressListRequest(string sortKey, string sortType)
         {
-            PostConference(s => s.OnVideoAddressListUpdate(new V5VideoAddressCli[0]));
+            var addresses = new[]
+            {
+                new V5VideoAddressCli { AddressId = "1", Protocol = "H323", Name = "TV system (H.323)", SipUserName = string.Empty, IpAddress = "localhost" },
+                new V5VideoAddressCli { AddressId = "2", Protocol = "SIP", Name = "TV system (SIP)", SipUserName = "tvsystem", IpAddress = "localhost" },
+            };
+            Func<V5VideoAddressCli, string> key = a => sortKey == "name" ? a.Name : sortKey == "protocol" ? a.Protocol : a.AddressId;
+            var sorted = (sortType == "desc" ? addresses.OrderByDescending(key, StringComparer.Ordinal) : addresses.OrderBy(key, StringComparer.Ordinal)).ToArray();
+            PostConference(s => s.OnVideoAddressListUpdate(sorted));
             return true;
         }
 
+        /// <summary>
+        /// 国番号の一覧。先頭の日本を既定として返す
+        /// </summary>
         public bool GetCountryCodesListRequest(string language)
         {
-            PostConference(s => s.OnCountryCodesListUpdate(new V5CountryCodeCli[0], -1));
+            var codes = new[]
+            {
+                new V5CountryCodeCli { CountryId = "JP", Region = "Asia", Name = "Japan", Code = "81" },
+                new V5CountryCodeCli { CountryId = "US", Region = "North America", Name = "United States", Code = "1" },
+                new V5CountryCodeCli { CountryId = "GB", Region = "Europe", Name = "United Kingdom", Code = "44" },
+                new V5CountryCodeCli { CountryId = "CN", Region = "Asia", Name = "China", Code = "86" },
+            };
+            PostConference(s => s.OnCountryCodesListUpdate(codes, 0));
             return true;
         }
 

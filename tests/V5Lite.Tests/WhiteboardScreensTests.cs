@@ -126,6 +126,13 @@ namespace V5Lite.Tests
             Assert.True(tools.CurrentEditModeToolProperty.Value.HasFontSize);
             Assert.False(tools.CurrentEditModeToolProperty.Value.HasWeight);
 
+            // Every shape of the toolbar's combo offers colour and weight.
+            for (var shape = WhiteboardShapeToolType_tag.WHITEBOARD_SHAPE_TOOL_TYPE_ELIPSE_FILL; shape <= WhiteboardShapeToolType_tag.WHITEBOARD_SHAPE_TOOL_TYPE_CROSS; shape++)
+            {
+                tools.SetEditModeTool(shape);
+                Assert.True(tools.CurrentEditModeToolProperty.Value.HasColor && tools.CurrentEditModeToolProperty.Value.HasWeight, shape.ToString());
+            }
+
             // Move chosen in edit mode stays on in view mode.
             tools.SetEditModeTool(WhiteboardToolType_tag.kTOOL_MOVE);
             Assert.Equal(WhiteboardToolType_tag.kTOOL_MOVE, tools.ChangeToViewMode());

@@ -65,7 +65,6 @@ internal class NormalController : Controller
 		layoutCoordinator = new Coordinator();
 		mainWindowVM = new MainWindowVM(layoutCoordinator);
 		mainWindow = new MainWindow(layoutCoordinator, base.PersistenceManager);
-		mainWindow.OnClosingAfterForcedToLeaveConferenceEvent += OnClosingAfterForcedToLeaveConference;
 		conferenceRoomEnterWindowVM = new ConferenceRoomEnterWindowVM();
 		conferenceRoomEnterWindow = new ConferenceRoomEnterWindow(base.PersistenceManager);
 		conferenceRoomEnterWindow.DataContext = conferenceRoomEnterWindowVM;
@@ -176,6 +175,9 @@ internal class NormalController : Controller
 			mainWindowVM.SetRx(base.RXLibVM5);
 			mainWindow.DataContext = mainWindowVM;
 			mainWindow.SetRX(base.RXLibVM5);
+			// The leave on closing is joined once there is an engine to leave: a failed engine
+			// creation ends through the crash handler's shutdown, which closes this window.
+			mainWindow.OnClosingAfterForcedToLeaveConferenceEvent += OnClosingAfterForcedToLeaveConference;
 			conferenceRoomEnterWindowVM.SetRX(base.RXLibVM5);
 			conferenceRoomEnterWindow.SetRX(base.RXLibVM5);
 			// Keeps the main window out of screen sharing. Its handle is made here; the window is

@@ -270,6 +270,7 @@ namespace V5Lite.Controllers
                 sharingFeature.IsShareSomethingSelf
                     .Skip(1)
                     .Where(x => !x)
+                    .ObserveOnUIDispatcher()
                     .Subscribe(_ =>
                     {
                         this.SelfSharingStopped();

@@ -333,6 +333,7 @@ namespace V5Lite.Models
             this.ColdListAddDocumentRequestCommand.Subscribe(_ =>
             {
                 Logging.Instance.Log(VM5LoggingBase.Level.Info, "WhiteboardFeature ColdListAddDocumentRequestCommand");
+                this.AddColdListToHotListRequestCommand.Execute();
             });
             
             this.WhiteboardBeginShareRequestCommand = new ReactiveCommand();

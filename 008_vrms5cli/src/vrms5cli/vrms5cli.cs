@@ -490,7 +490,7 @@ namespace vrms5cli
         /// </summary>
         VM5_WILL_SHARING_TYPE_EX_APPLICATION,
         // Spellings read by V5Lite/V5LiteHelper.
-        V5WillSharingTypeDocumentShare = VM5_WILL_SHARING_TYPE_APPLICATION,
+        V5WillSharingTypeDocumentShare = VM5_WILL_SHARING_TYPE_EX_APPLICATION,
         VM5WillSharingType_Application = VM5_WILL_SHARING_TYPE_APPLICATION, VM5WillSharingType_Desktop = VM5_WILL_SHARING_TYPE_DESKTOP, VM5WillSharingType_ExApplication = VM5_WILL_SHARING_TYPE_EX_APPLICATION,
     };
 

@@ -271,7 +271,13 @@ namespace V5Lite.Whiteboard.Body
             { WhiteboardShapeToolType_tag.kSHAPETOOL_RECT, new WhiteboardToolProperty(true, true, true, false) },
             { WhiteboardShapeToolType_tag.kSHAPETOOL_ELLIPSE, new WhiteboardToolProperty(true, true, true, false) },
             { WhiteboardShapeToolType_tag.kSHAPETOOL_PASTE, new WhiteboardToolProperty(true, true, true, false) },
-            { WhiteboardShapeToolType_tag.kSHAPETOOL_TRIANGLE, new WhiteboardToolProperty(true, true, true, false) }
+            { WhiteboardShapeToolType_tag.kSHAPETOOL_TRIANGLE, new WhiteboardToolProperty(true, true, true, false) },
+            { WhiteboardShapeToolType_tag.WBShapeToolCircle, new WhiteboardToolProperty(true, true, true, false) },
+            { WhiteboardShapeToolType_tag.WBShapeToolSquare, new WhiteboardToolProperty(true, true, true, false) },
+            { WhiteboardShapeToolType_tag.WBShapeToolTriangle, new WhiteboardToolProperty(true, true, true, false) },
+            { WhiteboardShapeToolType_tag.WBShapeToolStar, new WhiteboardToolProperty(true, true, true, false) },
+            { WhiteboardShapeToolType_tag.WBShapeToolStarWire, new WhiteboardToolProperty(true, true, true, false) },
+            { WhiteboardShapeToolType_tag.WBShapeToolXWire, new WhiteboardToolProperty(true, true, true, false) }
         };
         #endregion Private Variable
 
