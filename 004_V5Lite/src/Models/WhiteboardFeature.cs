@@ -536,8 +536,9 @@ namespace V5Lite.Models
             this.StartPrintCommand = new ReactiveCommand<bool>().AddTo(Disposable);
             this.StartPrintCommand.Subscribe(withBackgroundDataDownloadedCheck => this.WhiteboardModel.StartPrint(withBackgroundDataDownloadedCheck)).AddTo(Disposable);
 
-            // When a sharing type other than document sharing starts, this client stops publishing
-            // its whiteboard document. Non-publishers are left alone.
+            // When a sharing type other than document sharing (the whiteboard's own share, of the
+            // extended-application type) starts, this client stops publishing its whiteboard
+            // document. Non-publishers are left alone.
             this.rxLibVM5.EventSinkClis.V5ConferenceEventSinkCli.StartSharing
                 .Where(x => x.type != vrms5cli.VM5WillSharingType_tag.V5WillSharingTypeDocumentShare)
                 .Subscribe(x =>
