@@ -154,10 +154,11 @@ namespace V5LiteHelper
                 System.IO.Directory.CreateDirectory(tempFileDir);
                 foreach (string logfileName in System.IO.Directory.EnumerateFiles(mtgLogFileDir, "*", System.IO.SearchOption.AllDirectories))
                 {
-                    // Files are copied flat by file name only; two files with the same name in
-                    // different subfolders make Copy throw, and the whole run ends in the failure
-                    // message.
-                    System.IO.File.Copy(logfileName, tempFileDir + System.IO.Path.GetFileName(logfileName));
+                    // Files are copied keeping their folder path below the log folder, so files
+                    // with the same name in different subfolders do not collide.
+                    string destFileName = tempFileDir + logfileName.Substring(mtgLogFileDir.Length).TrimStart('\\', '/');
+                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(destFileName));
+                    System.IO.File.Copy(logfileName, destFileName);
                 }
 
                 // ログzip出力先の掃除
