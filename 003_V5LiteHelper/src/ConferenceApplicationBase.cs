@@ -285,15 +285,18 @@ namespace V5LiteHelper
 
             SendMessage(MessageBody.ExitOrder());
 
-            // Fallback if the process ignores the exit order: after 30 seconds it is killed and
-            // Exited is raised. A normal exit disposes the timer in OnProcessExited first. The
+            // Fallback if the process ignores the exit order: after 30 seconds it is killed, and
+            // Exited is raised here only when Kill fails; on success the Process.Exited handler
+            // raises it. A normal exit disposes the timer in OnProcessExited first. The
             // timer fires once because the period is infinite.
             this.exitTimer = new System.Threading.Timer((state) =>
                 {
                     Logging.Instance.Log(VM5LoggingBase.Level.Error, "Conference Application Exit Timeout.");
                     DisposeExitTimer();
-                    Kill();
-                    RaiseExited();
+                    if (!Kill())
+                    {
+                        RaiseExited();
+                    }
                 }, null, TimeSpan.FromSeconds(30), Timeout.InfiniteTimeSpan);
 		}
 
