@@ -248,6 +248,11 @@ namespace V5LiteHelper.ConnectionCheck
 						this.ConnectionFailed.Execute();
 					}
 
+					if ( !this.PortalResultSuccess.Value )
+					{
+						this.IsChecking.Value = false;
+					}
+
 					// The FAQ link is exposed only when it is an absolute http or https address;
 					// other schemes are dropped without a log.
 					Uri uri;
@@ -272,6 +277,7 @@ namespace V5LiteHelper.ConnectionCheck
 					Logging.Instance.Log (
 						VM5LoggingBase.Level.WARN, "  ConnectionCheckFeature Execute Exception {0}", e );
 					this.NetworkError.Execute();
+					this.IsChecking.Value = false;
 				}
 			} );
 			feature.Start ();
