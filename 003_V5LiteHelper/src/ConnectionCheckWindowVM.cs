@@ -21,6 +21,8 @@ namespace V5LiteHelper
 
         private ConnectionCheckFeature connectionCheckFeature;
 
+        private IDisposable retrySubscription;
+
         public ReactiveCommand CheckCommand { get; set; }
         public ReactiveCommand CloseCommand { get; set; }
 
@@ -310,7 +312,12 @@ namespace V5LiteHelper
 
             Button2Label.Value = Resources.LABEL_CONNECTION_CHECK_RETRY;
 
-            Button2Command.Subscribe(_ =>
+            if (retrySubscription != null)
+            {
+                retrySubscription.Dispose();
+            }
+
+            retrySubscription = Button2Command.Subscribe(_ =>
             {
                 // リトライ処理を行う
                 CheckCommand.Execute();
