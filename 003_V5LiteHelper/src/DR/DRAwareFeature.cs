@@ -404,11 +404,16 @@ namespace V5LiteHelper.DR
         public async Task<bool> CheckServiceStatusAsync()
         {
             await checkServiceStatusAsyncSemaphore.WaitAsync();
-            var ret = await CheckServiceStatusAsyncInternal();
-            // Not in a finally block: an exception from the check leaves the semaphore taken, and
-            // later calls then wait forever.
-            checkServiceStatusAsyncSemaphore.Release();
-            return ret;
+            try
+            {
+                var ret = await CheckServiceStatusAsyncInternal();
+                return ret;
+            }
+            finally
+            {
+                // Released in a finally block, so later calls can proceed even when the check throws.
+                checkServiceStatusAsyncSemaphore.Release();
+            }
         }
 
         /// <summary>
