@@ -252,7 +252,7 @@ namespace V5LiteHelper
                 {
                     Directory.CreateDirectory( OutputDirectoryTextBox.Text );
                 }
-                catch ( UnauthorizedAccessException )
+                catch ( Exception )
                 {
                     return false;
                 }
