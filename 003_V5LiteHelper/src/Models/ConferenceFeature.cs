@@ -365,7 +365,7 @@ namespace V5LiteHelper.Models
             // Like the other session-derived values below, this has no initial value until the
             // first SessionLinked.
             this.IsContactCenterMode = this.SessionLinked
-                .Select(x=> x.UserData.Value.role != vrms5cli.VM5UserRole_tag.VM5UserRoleContactPerson)
+                .Select(x=> x.UserData.Value.role == vrms5cli.VM5UserRole_tag.VM5UserRoleContactPerson)
                 .Do(x => Logging.Instance.Log(VM5LoggingBase.Level.Trace, "  ConferenceFeature IsContactCenterMode x : {0}", x))
                 .ToReadOnlyReactiveProperty();
             this.AnonymouseLabel = this.SessionLinked
