@@ -551,6 +551,7 @@ namespace V5LiteHelper.PinCodeJoin
         public void Dispose()
         {
             Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         /// <summary>
