@@ -185,8 +185,17 @@ namespace V5LiteHelper.Portal.API
                         rs.participants = new GetRoomStatusResult.GetRoomStatusResultParticipants();
                         rs.participants.participant = new List<GetRoomStatusResult.GetRoomStatusResultParticipant>();
                     }
-                    // reservations is deserialized without a type check, unlike participants.
-                    rs.reservations = jo["reservations"].ToObject<GetRoomStatusResult.GetRoomStatusResultReservations>();
+                    // Only a JSON object is deserialized; any other shape yields an empty
+                    // reservation list, as for participants.
+                    if (jo["reservations"].Type == JTokenType.Object)
+                    {
+                        rs.reservations = jo["reservations"].ToObject<GetRoomStatusResult.GetRoomStatusResultReservations>();
+                    }
+                    else
+                    {
+                        rs.reservations = new GetRoomStatusResult.GetRoomStatusResultReservations();
+                        rs.reservations.reservation = new List<GetRoomStatusResult.GetRoomStatusResultReservation>();
+                    }
 
                     result.data.room_status.Add(rs);
                 }
