@@ -167,6 +167,10 @@ namespace V5LiteHelper.RejoinConference
         /// </summary>
         public void Start()
         {
+            if (this.regenerateCancellationTokenSource != null)
+            {
+                this.regenerateCancellationTokenSource.Cancel();
+            }
             this.Status.Value = RejoiningState.Initial;
             this.isPreviousConferenceApplicationExited.Value = false;
             this.StartConferenceApplicationRequest.Value = null;
@@ -176,11 +180,15 @@ namespace V5LiteHelper.RejoinConference
         }
 
         /// <summary>
-        /// A regeneration still running may set the token later. With currentRequest null, the
-        /// start request cannot fire from it.
+        /// A regeneration still running is cancelled. With currentRequest null, the start request
+        /// cannot fire from it.
         /// </summary>
         public void Stop()
         {
+            if (this.regenerateCancellationTokenSource != null)
+            {
+                this.regenerateCancellationTokenSource.Cancel();
+            }
             this.Status.Value = RejoiningState.Initial;
             this.isPreviousConferenceApplicationExited.Value = false;
             this.StartConferenceApplicationRequest.Value = null;
@@ -330,6 +338,10 @@ namespace V5LiteHelper.RejoinConference
 
                 // Regenerate token
                 Client.RegenerateTokenResult result = await this.CreateClient(request.PortalUrl, networkPreference).RegenerateToken(request.Token, REGENERATE_TOKEN_TIMEOUT, cancellationToken);
+                if (cancellationToken.IsCancellationRequested)
+                {
+                    return;
+                }
 
                 // Next operation is determined from the regeneration result
                 string volatileToken;
@@ -360,7 +372,11 @@ namespace V5LiteHelper.RejoinConference
             catch (WebAPICommunicationException e)
             {
                 if (e.InnerException is TaskCanceledException)
-                {// Accepted (WebAPI communication over 5 (REGENERATE_TOKEN_TIMEOUT) seconds is determined a time out)
+                {// Accepted when cancelled; otherwise a time out (WebAPI communication over 5 (REGENERATE_TOKEN_TIMEOUT) seconds) is retried
+                    if (!cancellationToken.IsCancellationRequested)
+                    {
+                        await this.RegenerateToken(request, networkPreference, regenerateTokenMaxCount - 1, REGENERATE_TOKEN_MAX_INTERVAL, cancellationToken);
+                    }
                 }
                 else if (e.InnerException is System.Net.Http.HttpRequestException)
                 {// Retry (WebAPI communication fails, for example, because the PortalServer appliation is down)
