@@ -947,8 +947,7 @@ namespace V5LiteHelper.PinCodeJoin
         /// 基準日時 = 1970年1月1日
         /// TimeSpan の値 = sec 秒
         /// 参照先 = epoch（UTC） + sec（UTC） = 現在日時（UTC）
-        /// 上記から得た現在日時（UTC）を、現在の OS のタイムゾーンから見た現在の日時に変換し、
-        /// その上でさらに 9 時間足している。
+        /// 上記から得た現在日時（UTC）を、現在の OS のタイムゾーンから見た現在の日時に変換している。
         /// </remarks>
         private DateTime ConvertReservationTimestamp(long timestamp)
         {
@@ -959,14 +958,10 @@ namespace V5LiteHelper.PinCodeJoin
             // with DateTimeKind.Utc. Adding a TimeSpan keeps that kind.
             var dividedDateTime = TimeZoneInfo.ConvertTimeFromUtc(baseUtcTime + dt, TimeZoneInfo.Local);
 
-            // 時差を足し込んで返す
-            var timezoneShift = TimeSpan.FromHours(9);
-            // The result is the server timestamp converted to the machine's local zone plus a
-            // further fixed nine hours. For example, timestamp 3600 is 01:00 UTC on 1 January
-            // 1970; on a machine set to UTC it becomes 01:00 local, and the method returns 10:00.
-            // On a machine set to UTC+2 the same input becomes 03:00 local, and the method returns
-            // 12:00.
-            return dividedDateTime + timezoneShift;
+            // The result is the server timestamp converted to the machine's local zone. For
+            // example, timestamp 3600 is 01:00 UTC on 1 January 1970; on a machine set to UTC the
+            // method returns 01:00, and on a machine set to UTC+2 it returns 03:00.
+            return dividedDateTime;
         }
 
         /// <summary>

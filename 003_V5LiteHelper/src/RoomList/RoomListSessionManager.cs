@@ -767,14 +767,13 @@ namespace V5LiteHelper.RoomList
         private DateTime ConvertReservationTimestamp(long timestamp)
         {
             // The timestamp is taken as seconds since 1970-01-01 UTC and converted to the
-            // machine's local zone. A further nine hours are then added. For example, 0 on a UTC+9
-            // machine becomes 1970-01-01 18:00.
+            // machine's local zone. For example, 0 on a UTC+9
+            // machine becomes 1970-01-01 09:00.
             var timespan = TimeSpan.FromSeconds(timestamp);
 
             var dt2 = TimeZoneInfo.ConvertTimeFromUtc(baseUtcTime + timespan, TimeZoneInfo.Local);
 
-            var t = TimeSpan.FromHours(9);
-            return dt2 + t; //Windowsの時間帯の設定
+            return dt2; //Windowsの時間帯の設定
         } // private DateTime ConvertReservationTimestamp(long timestamp)
 
         /// <summary>
