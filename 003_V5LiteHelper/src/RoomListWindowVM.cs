@@ -316,6 +316,7 @@ namespace V5LiteHelper
 		public void Dispose()
 		{
 			this.Dispose(true);
+			GC.SuppressFinalize(this);
 		}
 
 		/// <summary>
