@@ -39,7 +39,7 @@ namespace V5LiteHelper
 
             // The monitor containing the taskbar's bottom-right corner is chosen, so the window
             // opens on the screen that shows the taskbar.
-            screen = Screen.FromPoint(new Point(taskbar.Right, taskbar.Bottom));
+            screen = Screen.FromPoint(new Point(taskbar.Right - 1, taskbar.Bottom - 1));
 
             return screen;
         }
