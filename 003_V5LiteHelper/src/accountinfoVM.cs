@@ -72,9 +72,10 @@ namespace V5LiteHelper
                                     .ToReadOnlyReactiveProperty()
                                     .AddTo(Disposable);
 
-            // The feature's property is added to this instance's disposables, so disposing this
-            // view model also disposes that shared property.
+            // A local property follows the feature's property, so disposing this view model only
+            // ends its own subscription and leaves the shared property alive.
             this.LoginId = roomListFeature.CurrentUserId
+                                    .ToReadOnlyReactiveProperty()
                                     .AddTo(Disposable);
 
             // Starts with the generic login request text; the setting change logout swaps it and
