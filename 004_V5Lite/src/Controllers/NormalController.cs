@@ -51,6 +51,8 @@ internal class NormalController : Controller
 
 	private ConnectionStatusWindow connectionStatusWindow;
 
+	private string lastRejecterName;
+
 	private CancellationTokenSource noticeStatusWaitCancellationTokenSource = new CancellationTokenSource();
 
 	/// <summary>
@@ -144,6 +146,10 @@ internal class NormalController : Controller
 			base.RXLibVM5.ConferenceFeature.LibFatalError.ObserveOnUIDispatcher().Subscribe(OnLibFatalError);
 			base.RXLibVM5.ConferenceFeature.AsyncError.ObserveOnUIDispatcher().Subscribe(OnAsyncError);
 			base.RXLibVM5.SharingFeature.RemotePointerObjectAdded.ObserveOnUIDispatcher().Subscribe(OnRemotePointerObjectAdded);
+			base.RXLibVM5.EventSinkClis.V5ConferenceEventSinkCli.RejecterReceived.Subscribe(delegate(V5ParticipantCli x)
+			{
+				lastRejecterName = x.displayName;
+			});
 			ConferenceFeature conferenceFeature = base.RXLibVM5.ConferenceFeature;
 			conferenceFeature.SessionLinked.ObserveOnUIDispatcher().Subscribe(delegate(SessionLinkedArgs args)
 			{
@@ -184,9 +190,13 @@ internal class NormalController : Controller
 			// not seen until the join shows it (ShowSpecially).
 			base.RXLibVM5.SharingFeature.AddSharingExclude(new WindowInteropHelper(mainWindow).EnsureHandle());
 			base.RXLibVM5.WhiteboardFeature.WhiteboardModel.SetLayoutCoordinator(layoutCoordinator);
-			// Saves the device choices the engine starts with right away, so closing the entry
-			// window early still leaves a stored state.
-			DeviceSettingWriteRegistory();
+			// Saves the device choices the engine starts with right away when the entry window is
+			// skipped, so closing it early still leaves a stored state. Otherwise the stored
+			// choices are kept so that the join can restore them.
+			if (conferenceConnectionInfo.EntryMethod == ConferenceEntryMethod.SkipConferenceRoomEnterWindow)
+			{
+				DeviceSettingWriteRegistory();
+			}
 			// Signals readiness only after every subscription is in place, so no event from the
 			// engine is missed.
 			RaiseControllerInitialized();
@@ -845,9 +855,8 @@ internal class NormalController : Controller
 			else
 			{
 				string caption2 = Resources.LABEL_FORCE_EXIT;
-				// The rejecter names come from an event stream, not from a list of strings. The
-				// format therefore receives the sequence object, not the names themselves.
-				string message2 = string.Format(Resources.LABEL_REJECTED_FORCE_EXIT, base.RXLibVM5.EventSinkClis.V5ConferenceEventSinkCli.RejecterReceived.Select((V5ParticipantCli x) => x.displayName));
+				// The rejecter name is the latest one received from the event stream.
+				string message2 = string.Format(Resources.LABEL_REJECTED_FORCE_EXIT, lastRejecterName);
 				mainWindow.ShowMessageBox(message2, caption2, MessageBoxButtons.OK).OnOkClick += delegate
 				{
 					ExecuteWhenLeftConference();
@@ -1295,11 +1304,15 @@ internal class NormalController : Controller
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[In] NoticeStatus");
 		// Posts the event to the portal in the background and, once the post ends or the timeout
 		// below fires, tells the resident application it may rejoin. The token source is shared
-		// and never replaced, so after the first call's timeout has fired, later calls get a token
-		// that is already cancelled, and their continuations are skipped.
+		// until its timeout has fired, and is then replaced, so later calls get a fresh token.
 		Task<Client.NoticeStatusResult> task = new Client(base.RXLibVM5.V5Library.GetConnectionParam().PotalURL, new NetworkPreference(base.PersistenceManager)).NoticeStatus(base.RXLibVM5.V5Library.GetConnectionParam().Token, eventType, errorInfo, base.PersistenceManager.GetUUID(), isConnectionChecker: false);
 		if (task != null)
 		{
+			if (noticeStatusWaitCancellationTokenSource.IsCancellationRequested)
+			{
+				noticeStatusWaitCancellationTokenSource.Dispose();
+				noticeStatusWaitCancellationTokenSource = new CancellationTokenSource();
+			}
 			CancellationToken ct = noticeStatusWaitCancellationTokenSource.Token;
 			task.ContinueWith(delegate
 			{
