@@ -376,7 +376,10 @@ namespace V5Lite.Controllers
         /// </summary>
         protected override void StopForRejoining()
         {
-            this.ChangeState(ApplicationStates.LEAVING);
+            if (this.entryWindow != null && this.sharingTargetSelectorWindow != null && this.playerWindow != null)
+            {
+                this.ChangeState(ApplicationStates.LEAVING);
+            }
             
             if (RXLibVM5 != null)
             {
