@@ -193,8 +193,12 @@ namespace V5Lite
 		/// </summary>
 		private void ExcuteCallOut(object obj)
 		{
-			// A country code must already be selected; it stays null until an update arrives with
-			// a non-negative Index.
+			// Nothing is dialled until a country code is selected; it stays null until an update
+			// arrives with a non-negative Index.
+			if (CountryCodeSelectedItem == null)
+			{
+				return;
+			}
 			if (!callOutPhoneDevice.ExecuteCallOut(SelectedAddressItem.Name, CountryCodeSelectedItem.Number, PhoneNumber))
 			{
 				// A failed call tints the field light red and shows the error text until the
