@@ -524,16 +524,18 @@ namespace V5Lite
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             int APPLICATION_BAR_MIN_WIDTH = 364;
+            double windowWidth = this.Width;
 
             PresentationSource presentationSource = PresentationSource.FromVisual(this);
             if (presentationSource != null && presentationSource.CompositionTarget != null)
             {
                 APPLICATION_BAR_MIN_WIDTH = (int)(APPLICATION_BAR_MIN_WIDTH * presentationSource.CompositionTarget.TransformToDevice.M11);
+                windowWidth = this.Width * presentationSource.CompositionTarget.TransformToDevice.M11;
             }
 
             // The application bar needs at least 364 DIP, multiplied by the horizontal DPI scale
             // (546 at 150%). It is toggled only when this result changes.
-            Visibility applicationBarVisiblity = this.Width >= APPLICATION_BAR_MIN_WIDTH ?
+            Visibility applicationBarVisiblity = windowWidth >= APPLICATION_BAR_MIN_WIDTH ?
                                                                 Visibility.Visible : Visibility.Hidden;
             if (ApplicationBarVisiblity != applicationBarVisiblity)
             {
