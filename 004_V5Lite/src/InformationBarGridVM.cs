@@ -51,8 +51,14 @@ namespace V5Lite
             // item, so one click can clear several notices.
             this.CloseButtonCommand.Subscribe(_ =>
             {
-                // Information.Value is null until an item has been added, so this line throws if
-                // the command runs before that.
+                // Information.Value is null until an item has been added; closing then only hides
+                // the bar.
+                if (this.Information.Value == null)
+                {
+                    this.IsShow.Value = false;
+                    return;
+                }
+
                 InformationBarLevel level = this.Information.Value.Level;
                 for (int i = this.informationList.Count - 1; i >= 0; i--)
                 {
