@@ -283,6 +283,10 @@ namespace V5Lite
         private void ExecuteCallOut(object obj)
         {
             rxLibVM5.AmplitudeManager.SetEventType("Invite - Call Phone [Drawer]");
+            if (this.CountryCodeSelectedItem == null)
+            {
+                return;
+            }
             // 国際電話情報
             if (this.callOutPhoneDevice.ExecuteCallOut("", this.CountryCodeSelectedItem.Number, this.PhoneNumber) == false)
             {
