@@ -504,8 +504,13 @@ namespace V5Lite
 			// Amplitude イベント追加
 			rxLibVM5.AmplitudeManager.SetEventType("Invite - Invite TV Meeting Device [Drawer]");
 
-			// The first argument is always passed as an empty string here; ValidateParameters is
-			// not called on this path, so empty fields are passed through as they are.
+			if (this.ValidateParameters())
+			{
+				return;
+			}
+
+			// The first argument is always passed as an empty string here; ValidateParameters
+			// stops the call when a required field is empty.
 			callOutLegacyDevice.ExecuteCallOut(
 				string.Empty,
 				this.Address,
