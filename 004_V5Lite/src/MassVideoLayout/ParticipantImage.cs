@@ -171,8 +171,16 @@ namespace V5Lite.MassVideoLayout
             if (diposing)
             {
                 // Detaching first unhooks OnUpdate so that no static image can set LastImage
-                // during or after disposal. Renderer handlers are not removed here.
+                // during or after disposal. Renderer handlers are removed as well.
                 DetachStaticImageHandle();
+                lock (lockObj)
+                {
+                    if (VideoRenderer != null)
+                    {
+                        RemoveVideoRendererEventHandlers(VideoRenderer);
+                        VideoRenderer = null;
+                    }
+                }
                 // ReactiveProperty(IsCameraMuted)の解放
                 Disposable.Dispose();
             }
@@ -318,14 +326,18 @@ namespace V5Lite.MassVideoLayout
         /// </summary>
         private void VideoRenderer_DisposeEvent()
         {
+            IVideoRenderer disposedRenderer;
+            lock (lockObj)
+            {
+                disposedRenderer = VideoRenderer;
+            }
             Application.Current.Dispatcher.BeginInvoke((Action)(() =>
             {
                 lock (lockObj)
                 {
-                    // Clears only whatever renderer is current when the queued call runs. If a new
-                    // renderer was attached in the meantime, that new one is the one detached
-                    // here.
-                    if (VideoRenderer != null)
+                    // Clears the renderer only if it is still the one that was current when the
+                    // dispose event fired. A renderer attached in the meantime is left in place.
+                    if (VideoRenderer != null && VideoRenderer == disposedRenderer)
                     {
                         RemoveVideoRendererEventHandlers(VideoRenderer);
                         VideoRenderer = null;
