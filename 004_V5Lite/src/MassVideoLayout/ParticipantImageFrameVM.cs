@@ -180,22 +180,25 @@ namespace V5Lite.MassVideoLayout
             .CombineLatest(Model.IsCameraMuted, HasImage, (isFlipSelfView, isCameraMuted, hasImage) =>
             {
                 return CalcImageScaleX(Model.IsSelf, isFlipSelfView, isCameraMuted, hasImage);
-            }).ToReadOnlyReactiveProperty(mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
-            ImageScaleY = new ReactiveProperty<double>(1).ToReadOnlyReactiveProperty(mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+            }).ToReadOnlyReactiveProperty(mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+            .AddTo(Disposable);
+            ImageScaleY = new ReactiveProperty<double>(1).ToReadOnlyReactiveProperty(mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+                .AddTo(Disposable);
             // Swaps to the camera-off icon as soon as muting is reported, without waiting for the
             // next render notification. Forced centering is needed because the icon's size differs
             // from the video's.
             Model.IsCameraMuted.Where(muted => muted == true).Subscribe(_ =>
             {
                 Render(NoVideoImage, true);
-            });
+            }).AddTo(Disposable);
             // Render notifications may arrive off the UI thread; OnRender marshals the work to the
             // dispatcher.
             Model.Render += OnRender;
             // The mask applies only to the local participant's own tile, driven by the local
             // camera-mute setting.
             IsCamMuteMaskVisible = RXLibVM5.SettingsFeature.IsCameraMute.Select(x => x && Model.IsSelf)
-                .ToReadOnlyReactiveProperty(mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+                .ToReadOnlyReactiveProperty(mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+                .AddTo(Disposable);
 
             IsContextMenuEnabled = new ReactiveProperty<bool>().AddTo(Disposable);
             IsContextMenuOpen = new ReactiveProperty<bool>().AddTo(Disposable);
@@ -252,7 +255,10 @@ namespace V5Lite.MassVideoLayout
         protected override void Dispose(bool diposing)
         {
             if (diposing)
+            {
                 Disposable.Dispose();
+                Model.Render -= OnRender;
+            }
             base.Dispose(diposing);
         }
 

@@ -209,6 +209,10 @@ namespace V5Lite.MassVideoLayout
                     , participants.Count());
 
                 ParticipantImageFrameTable.Clear();
+                foreach (ParticipantImageFrameVM frame in ParticipantImageFrames)
+                {
+                    frame.Dispose();
+                }
                 ParticipantImageFrames.Clear();
 
                 // Updateで戻ってくるRenderingTargetsには自分が末尾に入っているので
@@ -340,6 +344,7 @@ namespace V5Lite.MassVideoLayout
                 foreach (ParticipantImageFrameVM removeItem in ParticipantImageFrames.Where(frame => { return frame.DisplayName.Value == removedName; }).ToList())
                 {
                     ParticipantImageFrames.Remove(removeItem);
+                    removeItem.Dispose();
                 }
 
                 Logging.Instance.Log(VM5LoggingBase.Level.Info, "VideoAreaVM#RemoveParticipantImageFrame {0} was removed.", removedName);
