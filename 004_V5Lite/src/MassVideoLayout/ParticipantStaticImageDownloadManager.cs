@@ -133,6 +133,8 @@ namespace V5Lite.MassVideoLayout
                     cancelEvent.Set();
                     downloadMainTask = null;
                 }
+
+                isStarrted = false;
             }
         }
 
@@ -331,11 +333,17 @@ namespace V5Lite.MassVideoLayout
                         // reset and returned to the pool.
                         downloadTask.Download(participant, now, (task, result, requestTime, completeTime, bitmap) =>
                         {
+                            // Updated outside the lock: its listeners take their own lock, which
+                            // they also hold while calling into this manager.
+                            if (!task.IsCanceled)
+                            {
+                                task.StaticImageHandler.Update(bitmap, requestTime, completeTime);
+                            }
+
                             lock (lockObj)
                             {
                                 if (!task.IsCanceled)
                                 {
-                                    task.StaticImageHandler.Update(bitmap, requestTime, completeTime);
                                     waitingList.Add(task.StaticImageHandler);
                                 }
 
@@ -577,10 +585,7 @@ namespace V5Lite.MassVideoLayout
 
             public void Dispose()
             {
-                lock (lockObj)
-                {
-                    downloadManager.UnregisterParticipant(this);
-                }
+                downloadManager.UnregisterParticipant(this);
             }
 
             /// <summary>
