@@ -52,18 +52,6 @@ namespace V5Lite.MassVideoLayout
                 {
                     Logging.Instance.Log(VM5LoggingBase.Level.Debug, "RenderingTargets#Count was Updated : {0}",c);
                 });
-            // Seeds Count before the subscriptions exist, so it is already right before any
-            // participant or setting change arrives.
-            UpdateRenderingTargetsCount();
-
-            // Participant事象監視
-            RXLibVM5.ParticipantFeature.Participants.CollectionChangedAsObservable()
-                .Subscribe(_ => UpdateRenderingTargetInfo());
-
-            // ParticipantのCAM ON/OFF状態監視
-            RXLibVM5.ParticipantFeature.Participants.ObserveElementObservableProperty(p => p.IsCamMute)
-                .Subscribe(_ => UpdateRenderingTargetInfo());
-
             // 自分自身の映像がレンダリング対象であるかどうかの監視
             IsSelfViewTarget = RXLibVM5.SettingsFeature.IsSetShowSelfView.CombineLatest(RXLibVM5.SettingsFeature.IsSetAlwaysShowSelfView,
                                                                                         RXLibVM5.SettingsFeature.IsCameraMute,
@@ -77,9 +65,24 @@ namespace V5Lite.MassVideoLayout
             .ToReadOnlyReactiveProperty()
             .AddTo(Disposable);
 
+            // The self-view state exists before the participant subscriptions, which report the
+            // current camera states at once. Count is seeded before any change arrives.
+            UpdateRenderingTargetsCount();
+
+            // Participant事象監視
+            RXLibVM5.ParticipantFeature.Participants.CollectionChangedAsObservable()
+                .Subscribe(_ => UpdateRenderingTargetInfo())
+                .AddTo(Disposable);
+
+            // ParticipantのCAM ON/OFF状態監視
+            RXLibVM5.ParticipantFeature.Participants.ObserveElementObservableProperty(p => p.IsCamMute)
+                .Subscribe(_ => UpdateRenderingTargetInfo())
+                .AddTo(Disposable);
+
             // Optionball & Multistreaming監視
             IsSelfViewTarget.CombineLatest(RXLibVM5.PermissionFeature.IsMassVideoLayoutViewAllParticipants, (x, y) => Unit.Default)
-                .Subscribe(_ => UpdateRenderingTargetInfo());
+                .Subscribe(_ => UpdateRenderingTargetInfo())
+                .AddTo(Disposable);
         }
 
         ~RenderingTargets()
@@ -93,8 +96,8 @@ namespace V5Lite.MassVideoLayout
         }
 
         /// <summary>
-        /// Only the self-view property is in Disposable; the subscriptions made in the constructor
-        /// are not added to it, so they stay attached to the participant collection.
+        /// The self-view property and the subscriptions made in the constructor are in Disposable,
+        /// so they are detached from the participant collection here.
         /// </summary>
         protected virtual void Dispose(bool diposing)
         {
