@@ -117,6 +117,7 @@ namespace V5Lite.MassVideoLayout
         private void Renderer_DisposeEvent()
         {
             Logging.Instance.Log( V5LiteCommon.VM5LoggingBase.Level.Debug, "SelfImageUploader#Renderer_DisposeEvent" );
+            var disposedRenderer = Renderer;
 
             // RenderEventとDisposeEventはバックグラウンドで発生するので、メインスレッドに切り替え
             // UIThreadから呼び出すとデッドロックになる可能性があるので注意
@@ -126,7 +127,7 @@ namespace V5Lite.MassVideoLayout
                 // replaced or cleared it before this queued action runs.
                 lock( rendererLock )
                 {
-                    if( Renderer != null )
+                    if( Renderer != null && Renderer == disposedRenderer )
                     {
                         RemoveRendererEventHandler( Renderer );
                         Renderer = null;
@@ -185,20 +186,31 @@ namespace V5Lite.MassVideoLayout
                 {
                     // Only the network call is moved off the UI thread. The bitmap work above must
                     // stay on the thread that owns the renderer's image.
-                    await Task.Run( new Action( async () =>
+                    await Task.Run( async () =>
                     {
-                        var response = await UploadAPI.SetImage(
-                            ConferenceId,
-                            ParticipantId,
-                            Token,
-                            imageData
-                        );
-                        Logging.Instance.Log(
-                            V5LiteCommon.VM5LoggingBase.Level.Verbose,
-                            "SelfImageUploader#UploadSelfImage UploadAPI response : {0}",
-                            response.ToString()
-                        );
-                    } ) );
+                        try
+                        {
+                            var response = await UploadAPI.SetImage(
+                                ConferenceId,
+                                ParticipantId,
+                                Token,
+                                imageData
+                            );
+                            Logging.Instance.Log(
+                                V5LiteCommon.VM5LoggingBase.Level.Verbose,
+                                "SelfImageUploader#UploadSelfImage UploadAPI response : {0}",
+                                response.ToString()
+                            );
+                        }
+                        catch( Exception ex )
+                        {
+                            Logging.Instance.Log(
+                                V5LiteCommon.VM5LoggingBase.Level.Debug,
+                                "SelfImageUploader#UploadSelfImage UploadAPI failed : {0}",
+                                ex.Message
+                            );
+                        }
+                    } );
                 }
             }
         }
