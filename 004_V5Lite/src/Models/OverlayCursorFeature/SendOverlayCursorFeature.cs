@@ -96,21 +96,23 @@ namespace V5Lite.Models.OverlayCursorFeature
             // 共有が停止された場合
             this.rxLibVM5.SharingFeature.Unshared += x =>
             {
-                // Setting null does not stop a running generator by itself; the generators are
-                // stopped only when the approval stream turns false.
+                // Setting null stops a running generator through the combined subscription below.
                 this.ShareTarget.Value = null;
             };
 
             // 共有中でオーバーレイカーソル送信の権限がある場合のみ座標生成開始
             this.rxLibVM5.PermissionFeature.IsSharingOverlayCursorSendAvailable
                 .CombineLatest(this.rxLibVM5.EventSinkClis.V5ConferenceEventSinkCli.SendOverlayCursorApproval, this.ShareTarget, (a, b, c) => new { IsAvailable = a && b, ShareTarget = c })
-                .Where(x => x.IsAvailable)
                 .ObserveOnUIDispatcher()
                 .Subscribe(x =>
                 {
-                    // Reached when sharing stops while permission is still granted; nothing is
-                    // started in that case.
-                    if (x.ShareTarget == null)
+                    // Any running generator is stopped before a new one is started.
+                    this.desktopMouseRatePositionGenerator.Stop();
+                    this.appWindowMouseRatePositionGenerator.Stop();
+
+                    // Reached when permission is lost or sharing stops; nothing is started in
+                    // that case.
+                    if (!x.IsAvailable || x.ShareTarget == null)
                     {
                         return;
                     }
