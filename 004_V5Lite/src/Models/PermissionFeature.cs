@@ -260,7 +260,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5WhiteboardPermissionIndex.V5_PERMISSION_BIT_IDX_WHITEBOARD_AVAILABILITY])
 				.Do(wbAvailability =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "WHITEBOARD_SYSTEM_AVAILABILITY changed to {0}.", wbAvailability))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsWhiteboardAvailabled =
 				Observable
@@ -271,7 +272,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5WhiteboardPermissionIndex.V5_PERMISSION_BIT_IDX_WHITEBOARD_DRAWING_AVAILABILITY])
 				.Do(wbAvailability =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "WHITEBOARD_AVAILABILITY changed to {0}.", wbAvailability))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsWhiteboardDocumentConvertEnabled =
 				Observable
@@ -282,7 +284,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5WhiteboardPermissionIndex.V5_PERMISSION_BIT_IDX_WHITEBOARD_DOCUMENT_CONVERT_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "WHITEBOARD_DOCUMENT_CONVERT changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 
 			this.IsWhiteboardPortalStorageUsable =
@@ -294,7 +297,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5WhiteboardPermissionIndex.V5_PERMISSION_BIT_IDX_WHITEBOARD_PORTAL_STORAGE_USABLE])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "WHITEBOARD_PORTAL_STORAGE_USABLE changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsMassVideoLayoutSystemAvailabled = this
 				.ConferenceFeatureFlagObservable(V5ConferencePermissionIndex.V5_PERMISSION_BIT_IDX_MULTIPOINT_IMAGE_SYSTEM_AVAILABILITY)
@@ -344,7 +348,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5CameraDevicePermissionIndex.V5_PERMISSION_BIT_IDX_CAMERA_REMOTE_MUTE_SEND_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_CAMERA_REMOTE_MUTE_SEND_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsRemoteCamMuteReceiveAvailabled =
 				Observable
@@ -355,7 +360,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5CameraDevicePermissionIndex.V5_PERMISSION_BIT_IDX_CAMERA_REMOTE_MUTE_RECEIVE_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_CAMERA_REMOTE_MUTE_RECEIVE_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsRemoteCamMuteSystemAvailabled =
 				Observable
@@ -366,7 +372,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5CameraDevicePermissionIndex.V5_PERMISSION_BIT_IDX_CAMERA_REMOTE_MUTE_SYSTEM_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_CAMERA_REMOTE_MUTE_SYSTEM_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsRemoteCamMuteUserAvailabled =
 				Observable
@@ -377,7 +384,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5CameraDevicePermissionIndex.V5_PERMISSION_BIT_IDX_CAMERA_REMOTE_MUTE_USER_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_CAMERA_REMOTE_MUTE_USER_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsRemoteMicMuteSendAvailabled =
 				Observable
@@ -388,7 +396,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5MicrophoneDevicePermissionIndex.V5_PERMISSION_BIT_IDX_MICROPHONE_REMOTE_MUTE_SEND_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_MICROPHONE_REMOTE_MUTE_SEND_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsRemoteMicMuteReceiveAvailabled =
 				Observable
@@ -399,7 +408,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5MicrophoneDevicePermissionIndex.V5_PERMISSION_BIT_IDX_MICROPHONE_REMOTE_MUTE_RECEIVE_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_MICROPHONE_REMOTE_MUTE_RECEIVE_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsRemoteMicMuteSystemAvailabled =
 				Observable
@@ -410,7 +420,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5MicrophoneDevicePermissionIndex.V5_PERMISSION_BIT_IDX_MICROPHONE_REMOTE_MUTE_SYSTEM_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_MICROPHONE_REMOTE_MUTE_SYSTEM_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsRemoteMicMuteUserAvailabled =
 				Observable
@@ -421,7 +432,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5MicrophoneDevicePermissionIndex.V5_PERMISSION_BIT_IDX_MICROPHONE_REMOTE_MUTE_USER_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_MICROPHONE_REMOTE_MUTE_USER_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			// The overlay-cursor and pop-out bits are read by pipelines, while the desktop-share
 			// bits of the same Sharing group are set by Sharing_OnChange.
@@ -434,7 +446,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5DesktopSharePermissionIndex.V5_PERMISSION_BIT_IDX_SHARING_OVERLAY_CURSOR_SEND])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_SHARING_OVERLAY_CURSOR_SEND changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsSharingOverlayCursorReceiveAvailable =
 				Observable
@@ -445,7 +458,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5DesktopSharePermissionIndex.V5_PERMISSION_BIT_IDX_SHARING_OVERLAY_CURSOR_RECEIVE])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_SHARING_OVERLAY_CURSOR_RECEIVE changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			// This raw Sharing-group bit is kept private because callers are meant to use
 			// IsSharingFramePopOutAvailable, which also applies the Feature-group system bit.
@@ -458,7 +472,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5DesktopSharePermissionIndex.V5_PERMISSION_BIT_IDX_SHARING_FRAME_POP_OUT_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_SHARING_FRAME_POP_OUT_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			// The Feature group has no handler in AddFeatureFlagsDelegates; its bits reach the
 			// class only through this and the two pipelines that follow.
@@ -471,7 +486,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5FeaturePermissionIndex.V5_PERMISSION_BIT_IDX_FEATURE_RIGHT_CLICK_SYSTEM_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_FEATURE_RIGHT_CLICK_SYSTEM_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			// When the system-level bit from the Feature group is false, image-frame right-click
 			// is allowed whatever the conference bit says; only when it is true does the
@@ -483,7 +499,8 @@ namespace V5Lite.Models
 				.CombineLatest(this.IsRightClickProhibitionOverridden, this.IsImageFrameRightClickAvailableUnderPermissionExtension, (a, b) => a ? b : true)
 				.Do(x => Logging.Instance.Log(VM5LoggingBase.Level.Info,
 					"IsImageFrameRightClickAvailable changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			this.IsSharingFramePopOutProhibitionOverridden =
 				Observable
@@ -494,7 +511,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5FeaturePermissionIndex.V5_PERMISSION_BIT_IDX_FEATURE_SHARING_FRAMEPOP_OUT_SYSTEM_AVAILABILITY])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_FEATURE_SHARING_FRAMEPOP_OUT_SYSTEM_AVAILABILITY changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			// Same rule as right-click: the Feature-group bit being false forces pop-out to true,
 			// and only a true Feature-group bit lets the Sharing-group bit decide. Both inputs
@@ -506,7 +524,8 @@ namespace V5Lite.Models
 					(a, b) => a ? b : true)
 				.Do(x => Logging.Instance.Log(VM5LoggingBase.Level.Info,
 					"IsSharingFramePopOutAvailable changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			// Starts false and becomes true only after the Feature group reports a change with
 			// this bit set.
@@ -519,7 +538,8 @@ namespace V5Lite.Models
 					.Select(_ => this.permissions[V5FeaturePermissionIndex.V5_PERMISSION_BIT_IDX_FEATURE_SUPPORTED_API_REGENERATE_TOKEN])
 				.Do(x =>
 					Logging.Instance.Log(VM5LoggingBase.Level.Info, "V5_PERMISSION_BIT_IDX_FEATURE_SUPPORTED_API_REGENERATE_TOKEN changed to {0}.", x))
-				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+				.ToReactiveProperty(initialValue: false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+				.AddTo(this.Disposable);
 
 			Logging.Instance.Log(VM5LoggingBase.Level.In, "[Out] PermissionFeature");
 		}
@@ -559,7 +579,10 @@ namespace V5Lite.Models
 		protected virtual void Dispose(bool diposing)
 		{
 			if (diposing)
+			{
+				this.RemoveFeatureFlagsDelegates();
 				Disposable.Dispose();
+			}
 		}
 
 		/// <summary>
