@@ -222,8 +222,8 @@ namespace V5Lite.Models
 
             ShowSelfViewWantWriteRegistry = new ReactiveProperty<bool>(false, mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe).AddTo(Disposable);
 
-            // ForceAlwaysShow maps to false here, although it maps to true for IsSetShowSelfView.
-            // Combined below, this yields the Off rendering type for that setting.
+            // ForceAlwaysShow maps to true here, as it does for IsSetShowSelfView.
+            // Combined below, this yields the AlwaysOn rendering type for that setting.
             IsSetAlwaysShowSelfView = SessionLinked.Select(x =>
             {
                 switch (x.UserData.Value.selfViewConfig)
@@ -235,7 +235,7 @@ namespace V5Lite.Models
                         return false;
 
                     case vrms5cli.VM5SelfViewConfigration_tag.VM5SelfViewConfigrationForceAlwaysShow:
-                        return false;
+                        return true;
 
                     default:
                         return this.persistenceManager.GetAlwaysShowSelfView();
