@@ -271,9 +271,12 @@ namespace V5Lite.Models
 				// Registration, the field and the flag change together under the lock so the
 				// dispose handler never sees a half-updated state.
 				lock( LockObj ) {
+					if( pcWindowVideoRenderer != null ) {
+						pcWindowVideoRenderer.DisposeEvent -= VideoRenderer_DisposeEvent;
+					}
 					renderer.DisposeEvent += VideoRenderer_DisposeEvent;
 					// Only one renderer is held; a second sharing renderer replaces the first,
-					// whose dispose handler stays attached.
+					// whose dispose handler is detached.
 					pcWindowVideoRenderer = renderer;
 					IsSharingApplicationOrDesktop.Value = true;
 				}
