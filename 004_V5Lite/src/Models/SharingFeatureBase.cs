@@ -203,15 +203,15 @@ namespace V5Lite.Models
 
 
         /// <summary>
-        /// Modes may call this from library callback threads; the synchronous Invoke runs the
-        /// public events on the UI thread and blocks the caller until they finish.
+        /// Modes may call this from library callback threads; BeginInvoke queues the public
+        /// events on the UI thread and returns without waiting for them.
         /// </summary>
         private void OnWillStartSharingResponsed(VrWillSharingType sharingType, Mode.WillSharingResponseType responseType, PcWindowForShare shareTarget)
         {
             Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[In] SharingFeature#OnWillStartSharingResponsed");
-            // Invoke blocks; if this is called on a non-UI thread that holds the mode lock while
-            // the UI thread waits on that lock, the two can deadlock.
-            this.dispatcher.Invoke(() =>
+            // BeginInvoke does not block, so a non-UI caller holding the mode lock never waits
+            // on the UI thread.
+            this.dispatcher.BeginInvoke((Action)(() =>
             {
                 switch (sharingType)
                 {
@@ -272,15 +272,15 @@ namespace V5Lite.Models
                         return;
                 }
             }
-            );
+            ));
             Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[Out] SharingFeature#OnWillStartSharingResponsed");
         }
         
         private void OnWillStopSharingResponsed(VrWillSharingType sharingType, Mode.WillSharingResponseType responseType, PcWindowForShare shareTarget)
         {
             Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[In] SharingFeature#OnWillStopSharingResponsed");
-            // Marshals to the UI thread the same way the start response does, so subscribers
-            // always run on the dispatcher.
+            // Marshals to the UI thread, as the start response does, so subscribers always run
+            // on the dispatcher.
             this.dispatcher.Invoke(() =>
             {
                 SharingType type;
@@ -912,6 +912,11 @@ namespace V5Lite.Models
                             },
                             () =>
                             {
+                                lock (this.LockObj)
+                                {
+                                    this.Status = beforeTask;
+                                    this.Request = null;
+                                }
                                 this.RaiseOnWillStartSharingResponsed(req.ShareType, WillSharingResponseType.Nack, req.ShareTarget);
                             }))
                         {
