@@ -229,6 +229,7 @@ namespace V5Lite.Models
         private ReadOnlyReactiveProperty<bool> IsWhiteboardSharingReserved { get; set; }
 
         private object lockObj;
+        private bool liveServerHandlersAdded;
         private Dictionary<HotDocumentItemCli, SimpleWBPageVM> pageDict;
 
         private CompositeDisposable Disposable { get; } = new CompositeDisposable();
@@ -286,16 +287,20 @@ namespace V5Lite.Models
 
                     // A dropped live connection is retried at once. A failed connect instead tears
                     // down the portal connection.
-                    this.rxLibVM5.V5WBLibrary.OnDisconnectToLiveServer += (string reason) => {
-                        Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Call] ReconnectToLiveServer");
-                        this.rxLibVM5.V5WBLibrary.ReconnectToLiveServer();
-                        Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Return] ReconnectToLiveServer");
-                    };
-                    this.rxLibVM5.V5WBLibrary.OnConnectFailedToLiveServer += (string reason) => {
-                        Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Call] DisconnectToPortalServer");
-                        this.rxLibVM5.V5WBLibrary.DisconnectToPortalServer();
-                        Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Return] DisconnectToPortalServer");
-                    };
+                    if (!this.liveServerHandlersAdded)
+                    {
+                        this.liveServerHandlersAdded = true;
+                        this.rxLibVM5.V5WBLibrary.OnDisconnectToLiveServer += (string reason) => {
+                            Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Call] ReconnectToLiveServer");
+                            this.rxLibVM5.V5WBLibrary.ReconnectToLiveServer();
+                            Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Return] ReconnectToLiveServer");
+                        };
+                        this.rxLibVM5.V5WBLibrary.OnConnectFailedToLiveServer += (string reason) => {
+                            Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Call] DisconnectToPortalServer");
+                            this.rxLibVM5.V5WBLibrary.DisconnectToPortalServer();
+                            Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Return] DisconnectToPortalServer");
+                        };
+                    }
                 });
 
             this.rxLibVM5.ConferenceFeature.LeavedConference
@@ -638,6 +643,7 @@ namespace V5Lite.Models
                 {
                     this.WhiteBoardList.Clear();
 
+                    this.CurrentPreview.Value = null;
                     foreach (var page in this.pageDict.Values)
                     {
                         page.Dispose();
