@@ -60,6 +60,7 @@ namespace V5Lite
         bool m_isJoinedConference = false;
         ResidentApplicationProxy.ConferenceConnectionInfo m_conferenceConnectionInfo;
         ConnectionStatusWindow m_connectionStatusWindow;
+        string m_lastRejecterDisplayName;
 
         /// <summary>
         /// InitializeRXLibVM5 has to run first because every subscription and window below reads
@@ -77,6 +78,8 @@ namespace V5Lite
                 .Subscribe(OnLibFatalError);
             RXLibVM5.ConferenceFeature.AsyncError.ObserveOnUIDispatcher()
                 .Subscribe(OnAsyncError);
+            RXLibVM5.EventSinkClis.V5ConferenceEventSinkCli.RejecterReceived.ObserveOnUIDispatcher()
+                .Subscribe(x => m_lastRejecterDisplayName = x.displayName);
             {
                 var sharingFeature = RXLibVM5.SharingFeature;
                 sharingFeature.RemotePointerObjectAdded.ObserveOnUIDispatcher()
@@ -1039,7 +1042,7 @@ namespace V5Lite
                         else
                         {
                             title = V5LiteCommon.Properties.Resources.LABEL_FORCE_EXIT;
-                            message = string.Format(V5LiteCommon.Properties.Resources.LABEL_REJECTED_FORCE_EXIT, RXLibVM5.EventSinkClis.V5ConferenceEventSinkCli.RejecterReceived.Select(x => x.displayName));
+                            message = string.Format(V5LiteCommon.Properties.Resources.LABEL_REJECTED_FORCE_EXIT, m_lastRejecterDisplayName);
                         }
                         var messageBox = m_mainWindow.ShowMessageBox(message, title, MessageBoxButtons.OK);
                         messageBox.OnOkClick += () => ExecuteWhenLeftConference();
