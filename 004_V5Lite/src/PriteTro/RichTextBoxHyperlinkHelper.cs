@@ -48,6 +48,7 @@ namespace V5Lite
             {
                 // A new data context can bring a new document, so links are rewired each time it
                 // changes.
+                rtb.DataContextChanged -= new DependencyPropertyChangedEventHandler(rtb_DataContextChanged);
                 rtb.DataContextChanged += new DependencyPropertyChangedEventHandler(rtb_DataContextChanged);
 
                 Queue<Block> blocks = new Queue<Block>();
