@@ -299,7 +299,10 @@ namespace V5Lite.Whiteboard.Print
             if (diposing)
             {
                 this.printData.Dispose();
-                this.printTargets.Clear();
+                if (this.printTargets != null)
+                {
+                    this.printTargets.Clear();
+                }
             }
         }
 
@@ -695,16 +698,16 @@ namespace V5Lite.Whiteboard.Print
             encoder.Frames.Clear();
             printable = null;
             // Image.FromStream normally needs its stream kept open while the image is in use; here
-            // the stream is disposed before drawing.
+            // the stream is disposed after drawing.
             using (Image bitmap = Image.FromStream(ms))
             {
-                ms.Dispose();
                 g.DrawImage(bitmap,
                         marginBounds.X,
                         marginBounds.Y,
                         ConvertLengthFromWpf(pageWidth),
                         ConvertLengthFromWpf(pageHeight));
             }
+            ms.Dispose();
         }
 
         /// <summary>
