@@ -97,7 +97,7 @@ namespace V5Lite.Questionnaire.Answer
             double width = m_width - AnswerNumberRestBar.Width.Value;
             m_updateAnswerNumberAnimation = new UpdateAnswerNumberAnimation(AnswerNumberBar, width, AnswerNumberLabel, AnswerNumberPanel, m_beginAfterMsec, m_msec);
 
-            // The flag is set only when an update arrived after opening but before Loaded created
+            // The flag is set when opening, or an update after opening, happened before Loaded created
             // the animation. Opening again here replays that open now that the animation exists.
             if (m_vm != null && m_openedWhenEnterRoom)
             {
@@ -155,6 +155,10 @@ namespace V5Lite.Questionnaire.Answer
             if (m_updateAnswerNumberAnimation != null)
             {
                 m_updateAnswerNumberAnimation.Change(m_vm.AnswerNumber, m_vm.AnswerSum, true);
+            }
+            else
+            {
+                m_openedWhenEnterRoom = true;
             }
 
             Logging.Instance.Log(Logging.Level.DEBUG, "[Out] AnswerNumberGrid.OpenAnswerNumberUi()");
