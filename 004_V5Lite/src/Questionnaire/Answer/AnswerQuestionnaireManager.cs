@@ -363,7 +363,7 @@ namespace V5Lite.Questionnaire.Answer
             {
                 // 「会議中断時アンケート回答中の会議の状況」の表示権限なし
                 // →常に「会議中断なし」の表示とする
-                this.m_questionnaireVM.CloseQuestionnaire(true);
+                this.m_questionnaireVM.CloseQuestionnaire(false);
             }
             else
             {
