@@ -27,6 +27,7 @@ namespace V5Lite.Questionnaire.Question
         private int m_questionType;
         private Vrms5.EnqueteAnswerAggregate[] m_answerList;
         private Vrms5.EnqueteAnswerUnanswered[] m_unAnswerList;
+        private bool m_mismatchVer;
 
         private int answeredNumber;
         public int AnsweredNumber
@@ -73,10 +74,17 @@ namespace V5Lite.Questionnaire.Question
         {
             Logging.Instance.Log(Logging.Level.DEBUG, "[In] QuestionnaireUserAnswerVM.OnParticipants()");
 
-            // This always takes the list-driven path, even if the last aggregate asked for the
-            // roster-driven one. It reuses the lists stored by the last aggregate call, so before
-            // any aggregate arrives it yields an empty list and zero counts.
-            UpdateUserAnswers();
+            // This takes the same path as the last aggregate asked for. It reuses the lists stored
+            // by the last aggregate call, so before any aggregate arrives it yields an empty list
+            // and zero counts.
+            if (m_mismatchVer)
+            {
+                UpdateUserAnswersOldVersion();
+            }
+            else
+            {
+                UpdateUserAnswers();
+            }
 
             Logging.Instance.Log(Logging.Level.DEBUG, "[Out] QuestionnaireUserAnswerVM.OnParticipants()");
         }
@@ -96,6 +104,7 @@ namespace V5Lite.Questionnaire.Question
             m_questionType = questionType;
             m_answerList = answerList;
             m_unAnswerList = unAnswerList;
+            m_mismatchVer = mismatchVer;
 
             // A version mismatch switches to rebuilding the list from the current participant
             // roster, because the answer data then cannot be relied on to list who has not
