@@ -166,7 +166,7 @@ namespace V5Lite
         {
             // Message handlers are detached first, so nothing received during or after the close
             // reaches the UI events.
-            RemoveClientConnectionMessageDelegates();
+            if (m_clientConnection != null) RemoveClientConnectionMessageDelegates();
 
             if (m_clientConnection != null)
             {
