@@ -74,19 +74,28 @@ namespace V5Lite
         private void onVideoDeviceListChanged(int index)
         {
             this.initCameraDeviceList();
-            CameraSelectedIndex = index;
+            CameraSelectedIndex = ToPosition(CameraList, index);
         }
 
         private void onAudioInDeviceListChanged(int index)
         {
             this.initMicrophoneDeviceList();
-            MicrophoneSelectedIndex = index;
+            MicrophoneSelectedIndex = ToPosition(MicrophoneList, index);
         }
 
         private void onAudioOutDeviceListChanged(int index)
         {
             this.initSpeakerDeviceList();
-            SpeakerSelectedIndex = index;
+            SpeakerSelectedIndex = ToPosition(SpeakerList, index);
+        }
+
+        /// <summary>
+        /// The ComboBox position of the entry with the given library index, or -1 when it is not
+        /// listed: null items are left out, so positions and library indexes can differ.
+        /// </summary>
+        private static int ToPosition(List<Device> list, int deviceNum)
+        {
+            return list.FindIndex(d => d.DeviceNum == deviceNum);
         }
 
         private void initDevices()
@@ -99,21 +108,21 @@ namespace V5Lite
             Logging.Instance.Log(Logging.Level.DEBUG, "[Call] m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_VIDEO)");
             // Set after initCameraDeviceList so the index points into the freshly loaded items;
             // the same order holds for microphone and speaker below.
-            CameraSelectedIndex = m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_VIDEO);
+            CameraSelectedIndex = ToPosition(CameraList, m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_VIDEO));
             Logging.Instance.Log(Logging.Level.DEBUG, "[Return] m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_VIDEO)");
 
             // マイク設定の初期化
             initMicrophoneDeviceList();
 
             Logging.Instance.Log(Logging.Level.DEBUG, "[Call] m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_IN)");
-            MicrophoneSelectedIndex = m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_IN);
+            MicrophoneSelectedIndex = ToPosition(MicrophoneList, m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_IN));
             Logging.Instance.Log(Logging.Level.DEBUG, "[Return] m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_IN)");
 
             // スピーカー設定の初期化
             initSpeakerDeviceList();
 
             Logging.Instance.Log(Logging.Level.DEBUG, "[Call] m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_OUT)");
-            SpeakerSelectedIndex = m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_OUT);
+            SpeakerSelectedIndex = ToPosition(SpeakerList, m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_OUT));
             Logging.Instance.Log(Logging.Level.DEBUG, "[Return] m_libV5Lite.GetCurrentDeviceNo(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_OUT)");
 
             Logging.Instance.Log(Logging.Level.DEBUG, "[Out] initDevices()");
@@ -278,15 +287,16 @@ namespace V5Lite
 
         /// <summary>
         /// Runs on every SelectionChanged, not only user picks: setting CameraSelectedIndex or
-        /// replacing CameraList also lands here, so SetConf can receive the index the library just
-        /// reported, or -1 when nothing is selected. The value is the ComboBox position, not
-        /// Device.DeviceNum.
+        /// replacing CameraList also lands here, so SetConf can receive the entry of the index the
+        /// library just reported, or -1 when nothing is selected. The value is the selected
+        /// Device.DeviceNum, not the ComboBox position.
         /// </summary>
         private void setCameraDevice(object sender, System.EventArgs e)
         {
             Logging.Instance.Log(Logging.Level.DEBUG, "[In] setCameraDevice()");
 
-            int index = ((ComboBox)sender).SelectedIndex;
+            Device selected = ((ComboBox)sender).SelectedItem as Device;
+            int index = selected != null ? selected.DeviceNum : -1;
             Logging.Instance.Log(Logging.Level.DEBUG, "[Call] m_libV5Lite.SetConf(V5DeviceTypeCli.V5_DEVICE_TYPE_VIDEO, index)");
             m_libV5Lite.SetConf(V5DeviceTypeCli.V5_DEVICE_TYPE_VIDEO, index);
             Logging.Instance.Log(Logging.Level.DEBUG, "[Return] m_libV5Lite.SetConf(V5DeviceTypeCli.V5_DEVICE_TYPE_VIDEO, index)");
@@ -298,7 +308,8 @@ namespace V5Lite
         {
             Logging.Instance.Log(Logging.Level.DEBUG, "[In] setMicrophoneDevice()");
 
-            int index = ((ComboBox)sender).SelectedIndex;
+            Device selected = ((ComboBox)sender).SelectedItem as Device;
+            int index = selected != null ? selected.DeviceNum : -1;
             Logging.Instance.Log(Logging.Level.DEBUG, "[Call] m_libV5Lite.SetConf(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_IN, index)");
             m_libV5Lite.SetConf(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_IN, index);
             Logging.Instance.Log(Logging.Level.DEBUG, "[Return] m_libV5Lite.SetConf(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_IN, index)");
@@ -310,7 +321,8 @@ namespace V5Lite
         {
             Logging.Instance.Log(Logging.Level.DEBUG, "[In] setSpeakerDevice()");
 
-            int index = ((ComboBox)sender).SelectedIndex;
+            Device selected = ((ComboBox)sender).SelectedItem as Device;
+            int index = selected != null ? selected.DeviceNum : -1;
             Logging.Instance.Log(Logging.Level.DEBUG, "[Call] m_libV5Lite.SetConf(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_OUT, index)");
             m_libV5Lite.SetConf(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_OUT, index);
             Logging.Instance.Log(Logging.Level.DEBUG, "[Return] m_libV5Lite.SetConf(V5DeviceTypeCli.V5_DEVICE_TYPE_AUDIO_OUT, index)");
