@@ -118,7 +118,7 @@ namespace V5Lite
 			//　ツールバーボタンの表示文字切替
 			IsWhiteboardBeginShare = IsShareWhiteboard
 				.CombineLatest(
-					SelectedItem,(isShare, selected) => (isShare == false) || ((selected != null) && (selected.Status.Value == WBHotDocumentState_tag.DOCUMENT_STATE_UPLOADED)))
+					WithStatus(SelectedItem),(isShare, selected) => (isShare == false) || ((selected != null) && (selected.Status.Value == WBHotDocumentState_tag.DOCUMENT_STATE_UPLOADED)))
 				.ToReadOnlyReactiveProperty(mode: ReactivePropertyMode.Default);
 			// Text follows IsWhiteboardBeginShare: begin when nothing is shared or the selection
 			// is uploaded and ready, otherwise end. For example, while sharing with a document
@@ -156,7 +156,7 @@ namespace V5Lite
 			// ツールバーボタンの有効無効
 			IsWhiteboardShareButtonEnabled = IsShareWhiteboard
 				.CombineLatest(
-					SelectedItem,
+					WithStatus(SelectedItem),
 					(isShare, selected) => (isShare == true) && (selected == null) || (selected != null) && (selected.Status.Value == WBHotDocumentState_tag.DOCUMENT_STATE_UPLOADED) || ((selected != null) && (selected.Status.Value == WBHotDocumentState_tag.DOCUMENT_STATE_PUBLISHING))
 				).ToReadOnlyReactiveProperty(mode: ReactivePropertyMode.Default);
 
@@ -192,6 +192,11 @@ namespace V5Lite
 			PreviewIsVisible = this.SelectedItem.Select(x => x != null).ToReadOnlyReactiveProperty(mode: ReactivePropertyMode.Default);
 
 			Logging.Instance.Log(VM5LoggingBase.Level.Trace, "[Out] ShareWhiteBoardGridVM");
+		}
+
+		private static IObservable<WhiteboardFeature.WhiteBoardListItem> WithStatus(IObservable<WhiteboardFeature.WhiteBoardListItem> source)
+		{
+			return source.Select(s => s == null ? Observable.Return(s) : s.Status.Select(_ => s)).Switch();
 		}
 
 		~ShareWhiteBoardGridVM()
