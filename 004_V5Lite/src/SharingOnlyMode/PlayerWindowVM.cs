@@ -148,13 +148,16 @@ namespace V5Lite.SharingOnlyMode
         }
 
         /// <summary>
-        /// Only the managed subscriptions in Disposable are released, and only through Dispose().
-        /// The finalizer path does nothing.
+        /// The managed subscriptions in Disposable and the library event handlers are released,
+        /// and only through Dispose(). The finalizer path does nothing.
         /// </summary>
         protected virtual void Dispose(bool diposing)
         {
             if (diposing)
             {
+                RXLibVM5.V5Library.VideoSubscriber.VideoRendererAddedEvent -= VideoRendererAdded;
+                RXLibVM5.SharingFeature.Unshared -= SharingFeature_Unshared;
+                RXLibVM5.SharingFeature.UnshareError -= SharingFeature_UnshareError;
                 this.Disposable.Dispose();
             }
         }
