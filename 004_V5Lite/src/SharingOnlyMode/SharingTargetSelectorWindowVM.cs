@@ -91,6 +91,10 @@ namespace V5Lite.SharingOnlyMode
             if (diposing)
             {
                 Disposable.Dispose();
+                RXLibVM5.SharingFeature.ShareAppWindowStarted -= SharingFeature_ShareAppWindowStarted;
+                RXLibVM5.SharingFeature.ShareAppWindowStartError -= SharingFeature_ShareAppWindowStartError;
+                RXLibVM5.SharingFeature.ShareSysDesktopStarted -= SharingFeature_ShareSysDesktopStarted;
+                RXLibVM5.SharingFeature.ShareSysDesktopStartError -= SharingFeature_ShareSysDesktopStartError;
             }
 
             base.Dispose(diposing);
