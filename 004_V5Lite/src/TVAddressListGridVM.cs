@@ -50,9 +50,10 @@ namespace V5Lite
                      var filtered = from x in AddressItemsAll
                                    where x.Contains(value)
                                     select x;
-                    // Filtering builds a new collection, so later Clear and Add on AddressItemsAll
-                    // do not reach the filtered view.
-                    AddressItems = new ObservableCollection<AddressItem>(filtered.ToList());
+                    // Filtering builds a new collection, so OnVideoAddressListUpdate filters
+                    // again after it rebuilds AddressItemsAll; an empty text shows the full list
+                    // itself.
+                    AddressItems = value == string.Empty ? AddressItemsAll : new ObservableCollection<AddressItem>(filtered.ToList());
                 }
             }
         }
@@ -188,8 +189,8 @@ namespace V5Lite
                 "[In] OnVideoAddressListUpdate()");
 
             // The list is rebuilt in place. The separator test below depends on this Clear,
-            // because it uses Count to spot the first entry. A filtered AddressItems keeps its old
-            // contents until SearchText is set again.
+            // because it uses Count to spot the first entry. A filtered AddressItems is filtered
+            // again at the end.
             AddressItemsAll.Clear();
 
             for (int i = 0; i < address.Count(); i++)
@@ -244,6 +245,7 @@ namespace V5Lite
                 // アドレス情報登録
                 AddressItemsAll.Add(new AddressItem(icon, iconSelected, address[i].Name, address[i].IpAddress, sipUserName, type));
             }
+            SearchText = searchText;
             RaisePropertyChanged("addressList");
             Logging.Instance.Log(VM5LoggingBase.Level.Information,
                 "[Out] OnVideoAddressListUpdate()");
