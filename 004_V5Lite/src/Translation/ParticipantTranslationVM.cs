@@ -88,16 +88,16 @@ namespace V5Lite.Translation
             // Whole state snapshots and single operate notices both feed the same rows through
             // UpdateParticipantTranslateList. They are handled on the UI dispatcher because they
             // change a collection bound to the view.
-            this.TranslationFeature.TranscribeStateInfo.ObserveOnUIDispatcher().Subscribe(OnTranscribeStateInfo);
+            this.TranslationFeature.TranscribeStateInfo.ObserveOnUIDispatcher().Subscribe(OnTranscribeStateInfo).AddTo(Disposable);
 
-            this.TranslationFeature.TranscribeOperateInfo.ObserveOnUIDispatcher().Subscribe(OnTranscribeOperateInfo);
+            this.TranslationFeature.TranscribeOperateInfo.ObserveOnUIDispatcher().Subscribe(OnTranscribeOperateInfo).AddTo(Disposable);
 
             this.participants = this.rxLibVM5.ConferenceFeature.Participants.ToReadOnlyReactiveProperty().AddTo(Disposable);
             // The rows are rebuilt whenever the participant collection property produces a value.
             this.participants.ObserveOnUIDispatcher().Subscribe(x =>
             {
                 OnParticipants();
-            });
+            }).AddTo(Disposable);
 
             // A change of self also rebuilds, because self is added from the participant master
             // and not from the participant collection.
@@ -108,7 +108,7 @@ namespace V5Lite.Translation
                 }).Subscribe(_ =>
                 {
                     OnParticipants();
-                });
+                }).AddTo(Disposable);
 
             // Sets the index to -1. No handler can be attached before the constructor returns, so
             // the event raised here reaches nobody.
@@ -176,7 +176,7 @@ namespace V5Lite.Translation
         }
 
         /// <summary>
-        /// Both from and to are dereferenced, so neither may be null. An empty code in from is
+        /// A null from or to is shown as no selection. An empty code in from is
         /// passed to GetName unchanged.
         /// </summary>
         private void UpdateParticipantTranslateList(string participantId, string name, bool isTranslating, V5TransStateCli from, V5TransStateCli to)
@@ -186,7 +186,7 @@ namespace V5Lite.Translation
             // toがnullだったら(参加者がWeb版から転記を削除したケース)選択なしに変更する
             // VM5 からは toが null になったり、from も to も null な状態が通知されるかもしれないので
             // この場合は「選択なし」としてUIに反映する
-            if (string.IsNullOrEmpty(to.evsatorCode))
+            if (to != null && string.IsNullOrEmpty(to.evsatorCode))
             {
                 // The replacement is written into the passed object itself, so anything holding
                 // the same to instance sees "select" afterwards.
@@ -194,10 +194,10 @@ namespace V5Lite.Translation
                 to.displayName = this.translationLanguageCodeMaster.GetName(to.evsatorCode);
             }
 
-            string fromLangVCode = from.evsatorCode;
-            string fromLangName = this.translationLanguageCodeMaster.GetName(from.evsatorCode);
-            string toLangVCode = to.evsatorCode;
-            string toLangName = this.translationLanguageCodeMaster.GetName(to.evsatorCode);
+            string fromLangVCode = from != null ? from.evsatorCode : "select";
+            string fromLangName = this.translationLanguageCodeMaster.GetName(fromLangVCode);
+            string toLangVCode = to != null ? to.evsatorCode : "select";
+            string toLangName = this.translationLanguageCodeMaster.GetName(toLangVCode);
 
             var participantTranslationListHelper = new ParticipantTranslationListHelper(this.participantTranslateList);
             // A notice for an ID not yet listed appends a row, even for a participant outside the
@@ -211,9 +211,10 @@ namespace V5Lite.Translation
         {
             Logging.Instance.Log(VM5LoggingBase.Level.InfoHigh, "[In] ParticipantTranslationVM.OnTranscribeOperateInfo()");
 
-            // ID and display name come from the target side, so to must be non-null here.
-            string participantId = operateInfo.to.participantID;
-            string name = operateInfo.to.displayName;
+            // ID and display name come from the target side, or from the source side when to is null.
+            var target = operateInfo.to ?? operateInfo.from;
+            string participantId = target?.participantID;
+            string name = target?.displayName;
             // Only the Translation and Message types count as translating. Any other type gives
             // the name a two-row span.
             var isTranslating = ParticipantTranslationHelper.IsTranslating(operateInfo.type);
@@ -228,7 +229,10 @@ namespace V5Lite.Translation
                 Logging.Instance.Log(VM5LoggingBase.Level.InfoHigh, "[In] ParticipantTranslationVM.OnTranscribeOperateInfo() To:{0}:{1}", operateInfo.to.evsatorCode, operateInfo.to.msApiCode);
             }
 
-            UpdateParticipantTranslateList(participantId, name, isTranslating, operateInfo.from, operateInfo.to);
+            if (target != null)
+            {
+                UpdateParticipantTranslateList(participantId, name, isTranslating, operateInfo.from, operateInfo.to);
+            }
 
             Logging.Instance.Log(VM5LoggingBase.Level.InfoHigh, "[Out] ParticipantTranslationVM.OnTranscribeOperateInfo()");
         }
@@ -240,8 +244,14 @@ namespace V5Lite.Translation
             // stateInfo must be non-null; an empty array leaves the rows unchanged.
             for (int i = 0; i < stateInfo.Length; i++)
             {
-                string participantId = stateInfo[i].to.participantID;
-                string name = stateInfo[i].to.displayName;
+                // ID and display name come from the target side, or from the source side when to is null.
+                var target = stateInfo[i].to ?? stateInfo[i].from;
+                if (target == null)
+                {
+                    continue;
+                }
+                string participantId = target.participantID;
+                string name = target.displayName;
                 // The type is fixed to Translation, so every state entry is treated as
                 // translating.
                 var isTranslating = ParticipantTranslationHelper.IsTranslating(vrms5cli.VM5TransOperationType_tag.VM5TransOperationType_tag_Translation);
