@@ -52,7 +52,7 @@ namespace V5Lite.Translation
             translationResult = new ObservableCollection<TranslationResultItem>();
 
             // ライブラリから翻訳ログが飛んでくるのを購読
-            RXLibVM5.TranslationFeature.TranscribeLogUpdate.Subscribe(OnTranscribeLogUpdate);
+            RXLibVM5.TranslationFeature.TranscribeLogUpdate.Subscribe(OnTranscribeLogUpdate).AddTo(Disposable);
 
             OnRefreshCommand = new ReactiveCommand().AddTo(Disposable);
             OnRefreshRequestFromViewCommand = new ReactiveCommand().AddTo(Disposable);
