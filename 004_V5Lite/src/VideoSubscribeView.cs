@@ -69,6 +69,28 @@ namespace V5Lite
 			}
 
 			/// <summary>
+			/// ウィンドウ。
+			/// </summary>
+			public OutsideParticipantVideoWindow Window
+			{
+				get
+				{
+					return this.window;
+				}
+			}
+
+			/// <summary>
+			/// ウィンドウのVM。
+			/// </summary>
+			public OutsideParticipantVideoWindowVM ViewModel
+			{
+				get
+				{
+					return this.vm;
+				}
+			}
+
+			/// <summary>
 			/// アクセス可能かどうか。
 			/// </summary>
 			public bool IsAvailable
@@ -462,6 +484,14 @@ namespace V5Lite
 				outsideWindowVM.VideoRendererDisposed += this.OutSideWindowDisposed;
 				outsideWindow.Show();
 
+				if (this.currentOutsideWindowContext.IsAvailable)
+				{
+					this.currentOutsideWindowContext.ViewModel.Closed -= this.OutsideWindowClosed;
+					this.currentOutsideWindowContext.ViewModel.VideoRendererDisposed -= this.OutSideWindowDisposed;
+					this.rxLibVM5.SharingFeature.RemoveSharingExclude(this.outsideWindowHandle);
+					this.currentOutsideWindowContext.Window.Close();
+				}
+
 				// The handle exists only after Show, so it has to be read after the window is
 				// shown.
 				this.outsideWindowHandle = new WindowInteropHelper(outsideWindow).Handle;
@@ -590,6 +620,8 @@ namespace V5Lite
 				{
 					vm.Renderer.OccupantChangedEvent -= this.Renderer_OccupantChangedEvent;
 					this.inWindowVideoRenderers.Remove(vm);
+					this.HasOccupant.Value =
+						this.inWindowVideoRenderers.Values.Any(renderer => renderer.IsOccupant());
 					this.RaiseVideoRegistrationChanged();
 				}
 			}
