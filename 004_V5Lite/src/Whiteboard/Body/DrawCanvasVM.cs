@@ -75,6 +75,10 @@ namespace V5Lite.Whiteboard.Body
             for (int i = 0; i < this.canvasCli.Annotations.Count; i++)
             {
                 Logging.Instance.Log(Logging.Level.Info, " DrawCanvasVM.DrawCanvasVM() is null:{0}", i, this.canvasCli.Annotations[i] == null);
+                if (this.canvasCli.Annotations[i] == null)
+                {
+                    continue;
+                }
                 Logging.Instance.Log(Logging.Level.Info, " DrawCanvasVM.DrawCanvasVM() no:{0}, ID:{1}, hash:{2}", i, this.canvasCli.Annotations[i].ID, this.canvasCli.Annotations[i].GetHashCode());
                 // Only logs a duplicate; OnAddAnnotationCore itself skips it.
                 if (dict.ContainsKey(this.canvasCli.Annotations[i]))
