@@ -100,9 +100,11 @@ namespace V5Lite.Whiteboard.Body
             // Sharing false with visible false gives false, which hides at once with no animation.
             var isHide = editModeToolBarVM.InWBSharing
                             .CombineLatest(
-                                editModeToolBarVM.EditToolBarIsVisible.Where(x => x == false),
-                                (a, b) => a && !b
-                            );
+                                editModeToolBarVM.EditToolBarIsVisible,
+                                (a, b) => new { Sharing = a, Visible = b }
+                            )
+                            .Where(x => x.Visible == false)
+                            .Select(x => x.Sharing && !x.Visible);
 
             // Only this animated path reaches HideEditToolBar_Completed, which switches the model
             // to view mode; the instant hide never does.
