@@ -147,7 +147,11 @@ namespace V5Lite.Whiteboard.Body
                         new Uri(MouseCursorInfos[k].ImageUri,
                         UriKind.Relative)).Stream;
 
-                Bitmap bmp = new Bitmap(stream);
+                Bitmap bmp;
+                using (Bitmap src = new Bitmap(stream))
+                {
+                    bmp = new Bitmap(src);
+                }
                 stream.Dispose();
 
                 //スケールを調整
