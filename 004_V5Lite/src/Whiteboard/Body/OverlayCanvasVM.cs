@@ -65,11 +65,11 @@ namespace V5Lite.Whiteboard.Body
 			// page's clip point, scale and fit ratio.
 			Action initializer = () =>
 			{
-				// These properties belong to wbPageVM, yet they are added to this Disposable, so
-				// disposing the overlay also disposes the page's properties.
-				this.OriginalClipPoint = wbPageVM.OriginalClipPoint.AddTo(this.Disposable);
-				this.OriginalScale = wbPageVM.OriginalScale.AddTo(this.Disposable);
-				this.RatioOfUniformFitSizeToOriginalSize = wbPageVM.RatioOfUniformFitSizeToOriginalSize.AddTo(this.Disposable);
+				// These properties belong to wbPageVM, so they are not added to this Disposable and
+				// disposing the overlay leaves the page's properties alive.
+				this.OriginalClipPoint = wbPageVM.OriginalClipPoint;
+				this.OriginalScale = wbPageVM.OriginalScale;
+				this.RatioOfUniformFitSizeToOriginalSize = wbPageVM.RatioOfUniformFitSizeToOriginalSize;
 			};
 
 			OverlayCanvasVMCore(canvasCli, initializer);
