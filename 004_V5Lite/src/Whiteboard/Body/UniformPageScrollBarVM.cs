@@ -139,8 +139,8 @@ namespace V5Lite.Whiteboard.Body
 			this.Maximum.Value = Math.Ceiling(max);
 			this.SmallChange.Value = max / 100.0;
 			this.LargeChange.Value = max / 10.0;
-			// For a 1000 wide page at rate 2, max is 500, ratio is 0.5 and ViewportSize is 250.
-			this.ViewportSize.Value = (this.Maximum.Value - this.Minimum.Value) * (1 - ratio);
+			// For a 1000 wide page at rate 2, max is 500, ratio is 0.5 and ViewportSize is 500.
+			this.ViewportSize.Value = (ratio == 1.0) ? 0.0 : (this.Maximum.Value - this.Minimum.Value) * ratio / (1 - ratio);
 			// Value is set last so the new range is already in place when it applies.
 			this.Value.Value = value;
 
