@@ -12,10 +12,11 @@ namespace V5Lite.Whiteboard.Body
     public partial class EditModeToolBarGrid : Grid, IDisposable
     {
         /// <summary>
-        /// Subscriptions made in Grid_DataContextChanged are collected here and released by
-        /// Dispose(true); the finalizer path does not release them.
+        /// Subscriptions made in Grid_DataContextChanged are held for the current view model in
+        /// VMSubscription and released by Dispose(true); the finalizer path does not release them.
         /// </summary>
         private CompositeDisposable Disposable { get; } = new CompositeDisposable();
+        private SerialDisposable VMSubscription { get; } = new SerialDisposable();
         private EditModeToolBarVM editModeToolBarVM;
         private ThumbnailListView thumbnailListView;
         private ColorSelectVM colorSelectVM;
@@ -43,6 +44,7 @@ namespace V5Lite.Whiteboard.Body
         {
             if (diposing == true)
             {
+                VMSubscription.Dispose();
                 Disposable.Dispose();
             }
         }
@@ -59,6 +61,11 @@ namespace V5Lite.Whiteboard.Body
             {
                 return;
             }
+
+            // Each new view model gets its own CompositeDisposable, which replaces and releases
+            // the subscriptions of the previous one.
+            var subscriptions = new CompositeDisposable();
+            VMSubscription.Disposable = subscriptions;
 
             ThumbnailButton.DataContext = editModeToolBarVM.ThumbnailListButtonVM;
             ZoomInButton.DataContext = editModeToolBarVM.ZoomInButtonVM;
@@ -79,20 +86,17 @@ namespace V5Lite.Whiteboard.Body
             // The colour picker and its view model mirror each other: IsOpen pushes into
             // ColorPicker.IsOpen, and the picker's Opened/Closed events write it back.
             colorSelectVM = editModeToolBarVM.ColorSelectVM;
-            // This subscription is not added to Disposable, so it stays alive after Dispose.
-            colorSelectVM.IsOpen.Subscribe(x => OpenClose(x));
+            colorSelectVM.IsOpen.Subscribe(x => OpenClose(x)).AddTo(subscriptions);
             ColorSelect.DataContext = colorSelectVM;
             WeightComboBox.DataContext = editModeToolBarVM.WeightComboBoxVM;
             FontSizeComboBox.DataContext = editModeToolBarVM.FontSizeComboBoxVM;
 
             CloseButton.DataContext = editModeToolBarVM.CloseButtonVM;
 
-            // Every subscription below is added again each time a new view model arrives as
-            // DataContext; earlier ones are released only when the grid is disposed.
             editModeToolBarVM.EditToolBarIsVisible
                              .Where(x => x == true)
                              .Subscribe(_ => ShowEditToolBar())
-                             .AddTo(Disposable);
+                             .AddTo(subscriptions);
 
             // The Where filter means isHide emits only when the toolbar becomes hidden, never when
             // it becomes visible. It also waits until both sources have produced a value. For
@@ -110,21 +114,21 @@ namespace V5Lite.Whiteboard.Body
             // to view mode; the instant hide never does.
             isHide.Where(x => x == true)
                   .Subscribe(_ => HideEditToolBar())
-                  .AddTo(Disposable);
+                  .AddTo(subscriptions);
 
             isHide.Where(x => x == false)
                   .Subscribe(_ => HideEditToolBarForce())
-                  .AddTo(Disposable);
+                  .AddTo(subscriptions);
 
             editModeToolBarVM.ThumbnailListButtonVM.IsOn
                 .Where(x => x == true)
                 .Subscribe(_ => ShowThumbnailPopup())
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
 
             editModeToolBarVM.ThumbnailListButtonVM.IsOn
                 .Where(x => x == false)
                 .Subscribe(_ => HideThumbnailPopup())
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
 
             Logging.Instance.Log(VM5LoggingBase.Level.Debug, "[Out] EditModeToolBarGrid.Grid_DataContextChanged()");
         }

@@ -17,6 +17,8 @@ namespace V5Lite.Whiteboard.Body
     {
         private CompositeDisposable Disposable { get; } = new CompositeDisposable();
 
+        private SerialDisposable VMSubscription { get; } = new SerialDisposable();
+
         #region Contractor
 
         public WBNotificationGrid()
@@ -38,6 +40,7 @@ namespace V5Lite.Whiteboard.Body
         {
             if (diposing == true)
             {
+                VMSubscription.Dispose();
                 Disposable.Dispose();
             }
         }
@@ -48,24 +51,27 @@ namespace V5Lite.Whiteboard.Body
         {
             Logging.Instance.Log(VM5LoggingBase.Level.Debug, "[In] WBNotificationGrid.Grid_DataContextChanged()");
             var vm = e.NewValue as WBNotificationVM;
+            VMSubscription.Disposable = null;
             if (vm == null)
             {
                 return;
             }
 
-            // Each new WBNotificationVM adds two more subscriptions to the same
-            // CompositeDisposable. Older view models stay subscribed until the grid is disposed.
+            // Each new WBNotificationVM gets its own CompositeDisposable, which replaces and
+            // releases the subscriptions of the previous view model.
+            var subscriptions = new CompositeDisposable();
             vm.NotificationIsVisible.Where(x => x == true).Subscribe(_ =>
             {
                 Show("ShowNotificationAnimation");
-            }).AddTo(Disposable);
+            }).AddTo(subscriptions);
 
             // Hide stops the show storyboard before the hide storyboard begins, so the two never
             // run at once on the same targets.
             vm.NotificationIsVisible.Where(x => x == false).Subscribe(_ =>
             {
                 Hide("ShowNotificationAnimation", "HideNotificationAnimation");
-            }).AddTo(Disposable);
+            }).AddTo(subscriptions);
+            VMSubscription.Disposable = subscriptions;
             Logging.Instance.Log(VM5LoggingBase.Level.Debug, "[Out] WBNotificationGrid.Grid_DataContextChanged()");
         }
         #endregion Event

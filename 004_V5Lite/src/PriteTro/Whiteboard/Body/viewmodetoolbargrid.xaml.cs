@@ -34,6 +34,8 @@ namespace V5Lite.Whiteboard.Body
 
         private CompositeDisposable Disposable { get; } = new CompositeDisposable();
 
+        private SerialDisposable VMSubscription { get; } = new SerialDisposable();
+
         public void Dispose()
         {
             Dispose(true);
@@ -43,6 +45,7 @@ namespace V5Lite.Whiteboard.Body
         {
             if (diposing)
             {
+                VMSubscription.Dispose();
                 Disposable.Dispose();
             }
         }
@@ -64,15 +67,17 @@ namespace V5Lite.Whiteboard.Body
             ZoomInButton.DataContext = vm.ZoomInButtonVM;
             ZoomOutButton.DataContext = vm.ZoomOutButtonVM;
             PointingButton.DataContext = vm.PointingInViewModeButtonVM;
-            // Subscriptions are added to Disposable and never removed here, so setting a new
-            // context again stacks a second set on top of the first.
+            // Each new view model gets its own CompositeDisposable, which replaces and releases
+            // the subscriptions of the previous one.
+            var subscriptions = new CompositeDisposable();
+            VMSubscription.Disposable = subscriptions;
             vm.PageLocIsVisible
                 .Where((x) => x)
                 .Subscribe((_) =>
                 {
                     Show("ShowPageLocAnimation");
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             vm.PageLocIsVisible
                 .Where((x) => !x)
                 .Subscribe((_) =>
@@ -81,63 +86,63 @@ namespace V5Lite.Whiteboard.Body
                     // values do not pin the element over the fading hide storyboard.
                     Hide("ShowPageLocAnimation", "HidePageLocAnimation");
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             vm.PageChangesIsVisible
                 .Where((x) => x)
                 .Subscribe((_) =>
                 {
                     Show("ShowPageChangesAnimation");
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             vm.PageChangesIsVisible
                 .Where((x) => !x)
                 .Subscribe((_) =>
                 {
                     Hide("ShowPageChangesAnimation", "HidePageChangesAnimation");
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             vm.RightMenuWithoutPointingIsVisible
                 .Where((x) => x)
                 .Subscribe((_) =>
                 {
                     Show("ShowRightMenuWithoutPointingAnimation");
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             vm.RightMenuWithoutPointingIsVisible
                 .Where((x) => !x)
                 .Subscribe((_) =>
                 {
                     Hide("ShowRightMenuWithoutPointingAnimation", "HideRightMenuWithoutPointingAnimation");
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             vm.PointingIsVisible
                 .Where((x) => x)
                 .Subscribe((_) =>
                 {
                     Show("ShowPointingAnimation");
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             vm.PointingIsVisible
                 .Where((x) => !x)
                 .Subscribe((_) =>
                 {
                     Hide("ShowPointingAnimation", "HidePointingAnimation");
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             vm.PageLocButtonVM.IsOn
                 .Where((x) => x)
                 .Subscribe((_) =>
                 {
                     ShowThumbnailPopup();
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             vm.PageLocButtonVM.IsOn
                 .Where((x) => !x)
                 .Subscribe((_) =>
                 {
                     HideThumbnailPopup();
                 })
-                .AddTo(Disposable);
+                .AddTo(subscriptions);
             Logging.Instance.Log(VM5LoggingBase.Level.Debug, "[Out] ViewModeToolBarGrid.Grid_DataContextChanged()");
         }
 
