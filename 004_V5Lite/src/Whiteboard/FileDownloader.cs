@@ -73,6 +73,7 @@ namespace V5Lite.Whiteboard
         public void Dispose()
         {
             this.Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         /// <summary>
