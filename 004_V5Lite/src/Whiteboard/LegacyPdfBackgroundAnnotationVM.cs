@@ -17,6 +17,7 @@ namespace V5Lite.Whiteboard
     {
         private Size imageSize;
         private PdfDocument pdfDocument = null;
+        private bool sizeSubscribed = false;
         private ReadOnlyReactiveProperty<bool> NeedsToPrepare { get; set; }
         private ReadOnlyReactiveProperty<Size> UniformPageViewSize { get; set; }
         private System.Reactive.Disposables.CompositeDisposable Disposable { get; } = new System.Reactive.Disposables.CompositeDisposable();
@@ -74,6 +75,14 @@ namespace V5Lite.Whiteboard
                 return;
             }
 
+            // A new path releases the loaded document and its image so the new PDF is loaded.
+            if (this.pdfDocument != null)
+            {
+                this.pdfDocument.Dispose();
+                this.pdfDocument = null;
+                this.BackgroundImage = null;
+            }
+
             // A path change renders only when preparation is already needed; otherwise rendering
             // waits for NeedsToPrepare to turn true.
             if (this.NeedsToPrepare.Value)
@@ -96,11 +105,13 @@ namespace V5Lite.Whiteboard
                 if (this.Prepare())
                 {
                     // Rendering is queued on the UI dispatcher, so BackgroundImage is set on the
-                    // UI thread and disposal between queueing and running is checked again.
+                    // UI thread and disposal between queueing and running is checked again. The
+                    // document is taken now, as a path change may release it before this runs.
+                    var document = this.pdfDocument;
                     Application.Current.Dispatcher.BeginInvoke((Action)(async () =>
                     {
                         if (IsDisposed) { return; }
-                        this.BackgroundImage = await this.pdfDocument.GetBitmapSourceAsync(this.imageSize);
+                        this.BackgroundImage = await document.GetBitmapSourceAsync(this.imageSize);
                     }));
                 }
             }
@@ -118,7 +129,7 @@ namespace V5Lite.Whiteboard
         }
 
         /// <summary>
-        /// Loads the PDF once and reuses it on later calls; returns false for an empty path, a
+        /// Loads the PDF once per path and reuses it on later calls; returns false for an empty path, a
         /// failed load or a disposed instance, leaving pdfDocument null so a later call can try
         /// again.
         /// </summary>
@@ -143,12 +154,16 @@ namespace V5Lite.Whiteboard
 
             // The subscription also fires at once with the current size, so the first render after
             // loading uses it and later size changes force a new render.
-            this.UniformPageViewSize.Subscribe(x =>
+            if (!this.sizeSubscribed)
             {
-                this.imageSize = x;
-                this.Refresh(true);
+                this.sizeSubscribed = true;
+                this.UniformPageViewSize.Subscribe(x =>
+                {
+                    this.imageSize = x;
+                    this.Refresh(true);
 
-            }).AddTo(this.Disposable);
+                }).AddTo(this.Disposable);
+            }
 
             return true;
         }

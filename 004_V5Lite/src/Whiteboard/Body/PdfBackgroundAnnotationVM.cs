@@ -46,6 +46,7 @@ namespace V5Lite.Whiteboard.Body
         private ChangingInfo changingInfo;
         private WBViewHelper wbViewHelper;
         private ImageFromPdfGenerator imageGenerator;
+        private bool displayScaleSubscribed = false;
         #endregion
 
         #region Public properties
@@ -149,6 +150,16 @@ namespace V5Lite.Whiteboard.Body
                 return;
             }
 
+            // A new path releases the generator of the previous PDF and its image, so the new
+            // PDF is loaded.
+            if (this.imageGenerator != null)
+            {
+                this.imageGenerator.OnGenerated -= OnGenerated;
+                this.imageGenerator.Dispose();
+                this.imageGenerator = null;
+                this.BackgroundImage = null;
+            }
+
             // A new path is rendered right away only for the page that needs preparing; other
             // pages wait for a view change or for NeedsToPrepare.
             if (this.NeedsToPrepare.Value)
@@ -222,7 +233,7 @@ namespace V5Lite.Whiteboard.Body
         }
 
         /// <summary>
-        /// Creates the generator lazily, only once, when a path is set. It returns false while
+        /// Creates the generator lazily, once per path, when a path is set. It returns false while
         /// there is no path or the generator cannot be created.
         /// </summary>
         private bool Prepare()
@@ -254,18 +265,23 @@ namespace V5Lite.Whiteboard.Body
             }
 
             // キャプチャ共有開始した時は、モニタサイズに合わせた背景に更新する
-            ConvertWBPDFToMonitorScaledBMPForMyself.Subscribe((convertWBPDFToMonitorScaledBMPForMyself) =>
+            // Subscribed once; a generator made again for a new path is served by the same one.
+            if (!this.displayScaleSubscribed)
             {
-                if (this.imageGenerator == null)
+                this.displayScaleSubscribed = true;
+                ConvertWBPDFToMonitorScaledBMPForMyself.Subscribe((convertWBPDFToMonitorScaledBMPForMyself) =>
                 {
-                    return;
+                    if (this.imageGenerator == null)
+                    {
+                        return;
+                    }
+
+                    this.imageGenerator.SetDisplayScale(convertWBPDFToMonitorScaledBMPForMyself ? WBViewHelper.GetDisplayScaleWithMax() : 1);
+
+                    RefreshByMyself();
                 }
-
-                this.imageGenerator.SetDisplayScale(convertWBPDFToMonitorScaledBMPForMyself ? WBViewHelper.GetDisplayScaleWithMax() : 1);
-
-                RefreshByMyself();
+                ).AddTo(this.Disposable);
             }
-            ).AddTo(this.Disposable);
 
             if (this.imageGenerator == null)
             {
