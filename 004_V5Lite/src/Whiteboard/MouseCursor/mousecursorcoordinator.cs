@@ -88,19 +88,19 @@ namespace V5Lite.Whiteboard.MouseCursor
     public void Dispose()
     {
       this.Dispose(true);
+      GC.SuppressFinalize(this);
     }
 
     /// <summary>
-    /// The window is closed on both the Dispose and the finalizer path. Only the managed
+    /// The window is closed only on the Dispose path, since it belongs to the UI thread. Only the managed
     /// subscriptions are released when disposing is true.
     /// </summary>
     protected virtual void Dispose(bool diposing)
     {
       // ウィンドウを閉じないと残り続けてしまうので閉じる
-      this.mouseCursorWindow.Close();
-
       if (diposing)
       {
+        this.mouseCursorWindow.Close();
         this.Disposable.Dispose();
       }
     }
