@@ -883,6 +883,15 @@ namespace V5Lite
                                     }
                                 }
                             }
+                            // A single "protocol=host:port" entry is stored under its protocol only.
+                            else if (proxyServer.ToString().Contains("="))
+                            {
+                                String[] proxy = proxyServer.ToString().Split('=');
+                                if (proxy[0] != String.Empty && proxy[1] != String.Empty)
+                                {
+                                    proxies.Add(proxy[0], proxy[1]);
+                                }
+                            }
                             // 変数の中にセミコロンがない場合、httpとhttpsの値はどちらも同じなので取得し、辞書型に格納する
                             else
                             {
