@@ -53,7 +53,15 @@ namespace V5LiteCommon.Amplitude
             {
                 foreach (var target in postQueue.GetConsumingEnumerable())
                 {
-                    Upload(target);
+                    try
+                    {
+                        Upload(target);
+                    }
+                    catch (Exception ex)
+                    {
+                        logging.Log(VM5LoggingBase.Level.WARNING, "AmplitudeManager postData failed.");
+                        logging.Log(VM5LoggingBase.Level.WARNING, ex.ToString());
+                    }
                 }
             });
             uploadTask.Start();
@@ -78,7 +86,10 @@ namespace V5LiteCommon.Amplitude
         {
             if (diposing && uploadTask != null)
             {
-                uploadTask.Dispose();
+                if (uploadTask.IsCompleted)
+                {
+                    uploadTask.Dispose();
+                }
                 uploadTask = null;
             }
         }
