@@ -17,6 +17,7 @@ namespace V5LiteCommon.Extensions
             {
                 var encoder = new BmpBitmapEncoder { Frames = { BitmapFrame.Create(renderTargetBitmap) } };
                 encoder.Save(ms);
+                ms.Position = 0;
 
                 using (var gc = Graphics.FromImage(bitmap))
                 {

@@ -695,6 +695,7 @@ namespace V5Lite.Whiteboard.Print
             PngBitmapEncoder encoder = new PngBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(printable));
             encoder.Save(ms);
+            ms.Position = 0;
             encoder.Frames.Clear();
             printable = null;
             // Image.FromStream normally needs its stream kept open while the image is in use; here
