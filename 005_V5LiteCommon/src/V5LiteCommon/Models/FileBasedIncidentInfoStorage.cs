@@ -91,9 +91,10 @@ namespace V5LiteCommon.Models
             }
             // A missing file and invalid JSON both end as null, so callers cannot tell the two
             // apart.
-            string incidentFileFullPath = ToIncidentFileFullPath(id);
+            string incidentFileFullPath = id;
             try
             {
+                incidentFileFullPath = ToIncidentFileFullPath(id);
                 return DeserializeFromJson(incidentFileFullPath);
             }
             catch (Exception e)
@@ -165,9 +166,10 @@ namespace V5LiteCommon.Models
                 this.Logger.Log(VM5LoggingBase.Level.WARNING, "FileBasedIncidentInfoStorage#Delete {0} is not exists or it is not directory.", this.StorageDirFullPath);
                 return false;
             }
-            string incidentFileFullPath = ToIncidentFileFullPath(id);
+            string incidentFileFullPath = id;
             try
             {
+                incidentFileFullPath = ToIncidentFileFullPath(id);
                 // File.Delete does not throw for an absent file, so an unknown id still returns
                 // true.
                 File.Delete(incidentFileFullPath);
@@ -186,6 +188,10 @@ namespace V5LiteCommon.Models
         /// </summary>
         private string ToIncidentFileFullPath(string id)
         {
+            if (id != Path.GetFileName(id))
+            {
+                throw new ArgumentException(string.Format("{0} is not a valid incident id.", id), "id");
+            }
             return Path.Combine(this.StorageDirFullPath, string.Format("{0}.json", id));
         }
     }
