@@ -50,7 +50,7 @@ namespace V5LiteCommon.PerMonitorDPI
                 // MONITOR_DEFAULTTONEAREST always yields a monitor handle, even for a window lying
                 // fully off-screen.
                 return PerMonitorDPIService.GetMonitorDPI(
-                    Win32.MonitorFromWindow(hwndSource.Handle, Win32.MonitorDefaultTo.MONITOR_DEFAULTTONEAREST));
+                    Win32.MonitorFromWindow(hwndSource.Handle, Win32.MonitorDefaultTo.MONITOR_DEFAULTTONEAREST), dpiType);
             }
             else
             {
