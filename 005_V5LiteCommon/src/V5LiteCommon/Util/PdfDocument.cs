@@ -147,6 +147,10 @@ namespace V5LiteCommon.Util
             // thread while the render is running.
             if (disposed)
             {
+                if (bitmap != null)
+                {
+                    bitmap.Dispose();
+                }
                 return null;
             }
 
@@ -162,6 +166,13 @@ namespace V5LiteCommon.Util
                 bitmapSource = null;
                 logging.Log(VM5LoggingBase.Level.ERROR, "  PdfDocument.GetBitmapSource() exception:{0}  width:{1} height:{2}", e.GetType(), outputSize.Width, outputSize.Height);
                 logging.Log(VM5LoggingBase.Level.ERROR, "  {0}", e.StackTrace);
+            }
+            finally
+            {
+                if (bitmap != null)
+                {
+                    bitmap.Dispose();
+                }
             }
             return bitmapSource;
         }
