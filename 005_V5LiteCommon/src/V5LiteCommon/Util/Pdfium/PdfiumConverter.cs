@@ -115,7 +115,12 @@ namespace V5LiteCommon.Util.Pdfium
                 return false;
             }
 
-            // Releases the previous file's stream before opening a new one.
+            // Closes the previous document and releases its stream before opening a new one.
+            if (document != IntPtr.Zero)
+            {
+                Pdfium.FPDF_CloseDocument(document);
+                document = IntPtr.Zero;
+            }
             ClearStream();
 
             if (!SetStream(path))
