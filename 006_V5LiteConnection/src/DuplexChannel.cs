@@ -42,8 +42,8 @@ namespace V5LiteConnection
         public event Action<MessageBody> OnMessageSent;
 
         /// <summary>
-        /// Raised only when channel.BeginSend itself throws a TimeoutException. A timeout reported
-        /// when the send completes is not observed, because SendCallback never calls EndSend.
+        /// Raised when channel.BeginSend throws a TimeoutException, or when the send times out as it
+        /// completes in SendCallback.
         /// </summary>
         public event Action<MessageBody> OnSendMessageTimeout;
 
@@ -383,11 +383,34 @@ namespace V5LiteConnection
         void SendCallback(IAsyncResult ar)
         {
             Logger.Debug("DuplexChannel#SendCallback");
-            // EndSend is not called here, so errors from the completed send never reach
-            // OnSendError.
+            var messageBody = ar.AsyncState as MessageBody;
+            var sendChannel = channel;
+            try
+            {
+                if (sendChannel != null)
+                {
+                    sendChannel.EndSend(ar);
+                }
+            }
+            catch (TimeoutException)
+            {
+                Logger.Warning("DuplexChannel#SendCallback Timeout");
+                if (OnSendMessageTimeout != null)
+                {
+                    OnSendMessageTimeout(messageBody);
+                }
+                return;
+            }
+            catch (CommunicationException ce)
+            {
+                Logger.Warning("DuplexChannel#SendCallback CommunicationException error: {0}", ce.Message);
+                RaiseSendErrorEvent(ce, messageBody);
+                return;
+            }
+
             if (OnMessageSent != null)
             {
-                OnMessageSent(ar.AsyncState as MessageBody);
+                OnMessageSent(messageBody);
             }
         }
 
@@ -429,14 +452,15 @@ namespace V5LiteConnection
                     MessageBody messageBody;
                     try
                     {
-                        // A body that does not deserialize as MessageBody is dropped. Returning
-                        // here also ends the receive loop, because no further receive is posted.
+                        // A body that does not deserialize as MessageBody is dropped, and the
+                        // next receive is posted so the receive loop continues.
                         messageBody = message.GetBody<MessageBody>();
 
                     }
                     catch (SerializationException e)
                     {
                         Logger.Warning("DuplexChannel#ReceiveCallback invalid message. error: {0}", e.Message);
+                        channel.BeginReceive(ReceiveCallback, null);
                         return;
                     }
 
@@ -454,6 +478,11 @@ namespace V5LiteConnection
                 {
                     Logger.Error("DuplexChannel#ReceiveCallback CommunicationException error: {0}", ce.Message);
                     RaiseReceiveErrorEvent(ce);
+                }
+                catch (TimeoutException te)
+                {
+                    Logger.Error("DuplexChannel#ReceiveCallback Timeout");
+                    RaiseReceiveErrorEvent(te);
                 }
             }
         }
