@@ -203,6 +203,13 @@ namespace V5LiteConnection
                 // The open handlers are detached first so a late duplicate notification cannot
                 // start a second accept.
                 RemoveListenerDelegatesOnOpen(channelListener);
+
+                if (State != CommunicationState.Opening || channelListener == null)
+                {
+                    Logger.Debug("ServerConnection#OnListenerOpened state is not [Opening]");
+                    return;
+                }
+
                 channelListener.OnAccepted += OnAccepted;
                 channelListener.OnAcceptTimeout += OnAcceptTimeout;
                 // Accept is chained only after the listener has opened, since accepting on an
