@@ -608,9 +608,9 @@ namespace VidyoRoomSDKLibV4
         /// </summary>
         internal unsafe V5StatisticsParticipantDataCli(V5StatisticsParticipantData_tag* src)
         {
-            // Both strings are read from offset 0 of the entry.
+            // The URI is read from offset 0 of the entry, and the name follows its 257-byte field.
             uri = ToUnicode((sbyte*)src);
-            name = ToUnicode((sbyte*)src);
+            name = ToUnicode((sbyte*)src + 257);
             // The rectangle is four ints (16 bytes) at offset 388, so the ints that follow start
             // at 404.
             videoResolution = new V5VRectCli((V5VRect_tag*)((byte*)src + 388));
