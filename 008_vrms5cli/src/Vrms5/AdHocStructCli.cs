@@ -314,9 +314,10 @@ namespace Vrms5
         }
         unsafe public PublishSharingStateCli(VM5PublishSharingState_tag* state)
         {
-            // Only the display name at offset 0 is read; the string slot at 24 is not read here,
-            // so pid stays null. The enum field starts after the two 24-byte strings, at 48.
+            // The display name is at offset 0 and the participant ID string at 24.
+            // The enum field starts after the two 24-byte strings, at 48.
             displayName = Utf8UnicodeConverter.ToUnicode(NativeStdString.CStr(state));
+            pid = Utf8UnicodeConverter.ToUnicode(NativeStdString.CStr((byte*)state + 24));
             type = (VM5WillSharingType_tag)(*(int*)((byte*)state + 48));
             isSelfShare = (*((byte*)state + 52)) != 0;
         }
@@ -445,8 +446,9 @@ namespace Vrms5
 		unsafe public V5TransOperateCli(VM5TransOperate_tag* operate)
 		{
 			// This struct holds plain 4-byte char pointers rather than std::string, so fields step
-			// by 4. The pointer at offset 4 is not read, so participantID stays null.
+			// by 4. The participant ID pointer is at offset 4.
 			displayName   = Utf8UnicodeConverter.ToUnicode(*(sbyte**)operate);
+			participantID = Utf8UnicodeConverter.ToUnicode(*(sbyte**)((byte*)operate + 4));
 			evsatorCode     = Utf8UnicodeConverter.ToUnicode(*(sbyte**)((byte*)operate + 8));
 			msApiCode     = Utf8UnicodeConverter.ToUnicode(*(sbyte**)((byte*)operate + 12));
 			isWritingDirectionRightToLeft = *((byte*)operate + 16) != 0;
