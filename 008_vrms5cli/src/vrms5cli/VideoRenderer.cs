@@ -177,6 +177,8 @@ namespace vrms5cli {
         // Releaseの処理は二重の処理が実行されても問題ないので
         // そもそも呼ばれてもいないdisposeを確認する必要もない。
         public virtual void Release() {
+            System.Windows.Media.Imaging.WriteableBitmap videoBmp;
+            System.Windows.Media.Imaging.WriteableBitmap staticBmp;
             lock (lockObj) {
                 // Set first and under the lock so getVideoFrame and getStaticImageBitmap return
                 // null from here on, even while the disconnects and freezes below run.
@@ -189,15 +191,17 @@ namespace vrms5cli {
                 isOccupantChangedConnection.Disconnect();
                 frameFixedChangedConnection.Disconnect();
 
-                // wpf描画スレッドがまだ存在している場合、WriteableBitmapの所有権はwpf描画スレッドが解放するようにする
-                FreezeWriteableBitmap(wBitmap);
                 // Dropping the references makes later getBmp calls start fresh, and the UI thread
                 // keeps sole ownership of the frozen bitmaps.
+                videoBmp = wBitmap;
                 wBitmap = null;
 
-                FreezeWriteableBitmap(staticImageBitmap);
+                staticBmp = staticImageBitmap;
                 staticImageBitmap = null;
             }
+            // wpf描画スレッドがまだ存在している場合、WriteableBitmapの所有権はwpf描画スレッドが解放するようにする
+            FreezeWriteableBitmap(videoBmp);
+            FreezeWriteableBitmap(staticBmp);
         }
 
         private void dispose() {
