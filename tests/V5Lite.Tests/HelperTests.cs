@@ -386,5 +386,130 @@ namespace V5Lite.Tests
             rx.Dispose();
             Assert.Throws<ObjectDisposedException>(() => sink.SessionLinked.Subscribe(_ => { }));
         }
+
+        /// <summary>A status site whose first headline fetch fails; later fetches find no headline.</summary>
+        sealed class FailingOnceStatusSite : V5LiteCommon.Models.IServiceStatusFeature
+        {
+            int calls;
+            public bool IsStatusSiteAvailabled => true;
+            public Task<V5LiteCommon.Models.Headline> GetHeadline() => Interlocked.Increment(ref calls) == 1
+                ? throw new InvalidOperationException("status site down") : Task.FromResult<V5LiteCommon.Models.Headline>(null);
+            public Task<V5LiteCommon.Models.IncidentInfo> GetIncidentInfo(string incidentId) => Task.FromResult<V5LiteCommon.Models.IncidentInfo>(null);
+            public IEnumerable<V5LiteCommon.Models.IncidentInfo> GetAllLocalIncidents() => new V5LiteCommon.Models.IncidentInfo[0];
+            public V5LiteCommon.Models.IncidentInfo GetLoacalIncident(string incidentId) => null;
+            public V5LiteCommon.Models.IncidentInfo GetResolvedLocalIncident() => null;
+            public Task<IEnumerable<V5LiteCommon.Models.IncidentInfo>> UpdateLocalIncidents(V5LiteCommon.Models.Headline headline) => Task.FromResult(GetAllLocalIncidents());
+            public void CleanupLocalIncidents(IEnumerable<V5LiteCommon.Models.IncidentInfo> localIncidents) { }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public async Task ServiceStatusCheckRunsAgainAfterAFailedCheck()
+        {
+            using (var dr = new V5LiteHelper.DR.DRAwareFeature(new PersistenceManager(), new FailingOnceStatusSite()))
+            {
+                await Assert.ThrowsAsync<InvalidOperationException>(() => dr.CheckServiceStatusAsync());
+                var second = dr.CheckServiceStatusAsync();
+                Assert.Same(second, await Task.WhenAny(second, Task.Delay(5000)));
+                Assert.True(await second);
+            }
+        }
+
+        [Fact]
+        public async Task RoomStatusWithAnEmptyReservationArrayGivesNoReservations()
+        {
+            using (var portal = new FakePortal())
+            {
+                portal.Answers["action_get_room_status"] = portal.Answers["action_get_room_status"].Replace("{\"reservation\":[]}", "[]");
+                var status = await new User(portal.Url, new NetworkPreference(new PersistenceManager())).GetRoomStatus("S1", new[] { "R1" });
+                Assert.Empty(status.data.room_status[0].reservations.reservation);
+            }
+        }
+
+        /// <summary>Hands out one portal client whose first token request times out, as WebAPIBase2 reports a timeout.</summary>
+        sealed class TimingOutOnceRejoin : RejoinConferenceFeature
+        {
+            sealed class TimingOutOnceClient : Client
+            {
+                int calls;
+                public TimingOutOnceClient() : base("http://127.0.0.1:1/", new NetworkPreference(new PersistenceManager())) { }
+                public override Task<RegenerateTokenResult> RegenerateToken(string sessionToken, ulong timeout = 5000, CancellationToken? cancellationToken = null) => Interlocked.Increment(ref calls) == 1
+                    ? throw new V5LiteCommon.Network.WebAPICommunicationException("timeout", new TaskCanceledException())
+                    : Task.FromResult(new RegenerateTokenResult { result = "OK", token = "VT" });
+            }
+
+            readonly Client client = new TimingOutOnceClient();
+            public TimingOutOnceRejoin() : base(new PersistenceManager()) { }
+            protected override Client CreateClient(string serverUrl, NetworkPreference networkPreference) => client;
+        }
+
+        [Fact]
+        public void RejoinRetriesATimedOutTokenRequest()
+        {
+            using (var feature = new TimingOutOnceRejoin())
+            {
+                feature.Start();
+                Assert.True(feature.StartRejoining(new RejoinConferenceRequestInfo(MessageBody.RejoinConferenceRequest("normal", "http://127.0.0.1:1/", "OLD", "pw", "raw", "", 0))));
+                Assert.True(feature.ReceiveConferenceApplicationExited());
+                Until(() => feature.Status.Value == RejoinConferenceFeature.RejoiningState.Completed);
+                Assert.Equal("VT", feature.StartConferenceApplicationRequest.Value.Token);
+            }
+        }
+
+        /// <summary>
+        /// The connection check against a portal that refuses it. The constructor's engine model
+        /// reads Application.Current (see above), so the parts that the portal step uses are set here.
+        /// </summary>
+        [Fact]
+        public async Task ConnectionCheckEndsWhenThePortalRefusesIt()
+        {
+            using (var portal = new FakePortal())
+            {
+                portal.Answers["action_connection_checker"] = "{\"status\":1,\"result\":\"ERROR\",\"detail\":{\"status\":\"3\"}}";
+                await WithServerUrl(portal.Url, pm =>
+                {
+                    var check = (V5LiteHelper.ConnectionCheck.ConnectionCheckFeature)FormatterServices.GetUninitializedObject(typeof(V5LiteHelper.ConnectionCheck.ConnectionCheckFeature));
+                    Set(check, "persistenceManager", pm);
+                    Set(check, "IsChecking", new Reactive.Bindings.ReactiveProperty<bool>());
+                    Set(check, "PortalResultSuccess", new Reactive.Bindings.ReactiveProperty<bool>());
+                    Set(check, "ErrorCode", new Reactive.Bindings.ReactiveProperty<string>());
+                    Set(check, "LinkURL", new Reactive.Bindings.ReactiveProperty<Uri>());
+                    foreach (var command in new[] { "ConnectionFailed", "NetworkError", "ServerBusy" })
+                    {
+                        Set(check, command, new Reactive.Bindings.ReactiveCommand());
+                    }
+                    var failed = 0;
+                    check.ConnectionFailed.Subscribe(_ => failed++);
+
+                    check.Execute();
+                    Until(() => failed == 1 && !check.IsChecking.Value);
+                    return Task.CompletedTask;
+                });
+            }
+        }
+
+        sealed class CountingFinalizerPinSession : PinCodeJoinSession
+        {
+            public static int FinalizerDisposes;
+            public CountingFinalizerPinSession()
+                : base(null, new PersistenceManager(), null, TimeSpan.FromSeconds(15), TimeSpan.FromHours(1), DateTime.Now, "1234", "http://127.0.0.1:1/", null, "R1", "M1", null) { }
+            protected override void Dispose(bool diposing)
+            {
+                if (diposing) base.Dispose(true);
+                else Interlocked.Increment(ref FinalizerDisposes);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void DisposeAPinSession() => new CountingFinalizerPinSession().Dispose();
+
+        [Fact]
+        public void ADisposedPinSessionIsNotDisposedAgainByItsFinalizer()
+        {
+            DisposeAPinSession();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.Equal(0, CountingFinalizerPinSession.FinalizerDisposes);
+        }
     }
 }
