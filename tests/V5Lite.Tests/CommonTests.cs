@@ -63,5 +63,29 @@ namespace V5Lite.Tests
                 before.Save();
             }
         }
+
+        [Fact]
+        public void SystemProxySetForHttpOnlyGivesItsHostAndPortForHttpAndNoneForHttps()
+        {
+            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings"))
+            {
+                var enable = key.GetValue("ProxyEnable");
+                var server = key.GetValue("ProxyServer");
+                try
+                {
+                    key.SetValue("ProxyEnable", 1);
+                    key.SetValue("ProxyServer", "http=proxy.test:8080");
+                    var manager = new PersistenceManager();
+
+                    Assert.Equal(("proxy.test", "8080"), (manager.GetSystemProxyServerName(false), manager.GetSystemProxyPortNum(false)));
+                    Assert.Equal("", manager.GetSystemProxyServerName(true));
+                }
+                finally
+                {
+                    if (enable == null) { key.DeleteValue("ProxyEnable", false); } else { key.SetValue("ProxyEnable", enable); }
+                    if (server == null) { key.DeleteValue("ProxyServer", false); } else { key.SetValue("ProxyServer", server); }
+                }
+            }
+        }
     }
 }
