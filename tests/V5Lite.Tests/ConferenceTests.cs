@@ -196,6 +196,12 @@ namespace V5Lite.Tests
             Assert.Throws<System.ServiceModel.CommunicationException>(() => proxy.OnClientConnectionMessageReceived(MessageBody.ConferenceConnectionInfoResponce(null, "https://portal.invalid/", "", "", "", "")));
         }
 
+        [Fact]
+        public void ProxyCloseWithoutAConnectionDoesNothing()
+        {
+            new ResidentApplicationProxy().Close();
+        }
+
         /// <summary>
         /// The pre-join window's and the meeting's mute buttons (SettingsFeature's own ctor observes
         /// on the UI dispatcher, which Mono lacks: it carries only the values that the buttons use).
