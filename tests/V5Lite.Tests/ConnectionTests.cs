@@ -1,5 +1,13 @@
+using System;
 using System.IO;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Threading.Tasks;
+using V5LiteCommon.Logging;
+using V5LiteConnection;
 using V5LiteConnection.Messages;
 using Xunit;
 
@@ -44,6 +52,49 @@ namespace V5Lite.Tests
 
             Assert.Equal(MessageTypes.ExitOrder, received.Type);
             Assert.Empty(received.Parameters);
+        }
+
+        /// <summary>A new pipe channel whose sends complete at once and fail as they end.</summary>
+        private class SendFailingChannel : RealProxy
+        {
+            public SendFailingChannel() : base(typeof(IDuplexSessionChannel)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object result = null;
+                if (call.MethodName == "get_State")
+                {
+                    result = CommunicationState.Created;
+                }
+                else if (call.MethodName == "BeginSend")
+                {
+                    var completion = new TaskCompletionSource<object>(call.Args[3]);
+                    completion.SetResult(null);
+                    ((AsyncCallback)call.Args[2])(completion.Task);
+                    result = completion.Task;
+                }
+                else if (call.MethodName == "EndSend")
+                {
+                    return new ReturnMessage(new CommunicationException("pipe closed"), call);
+                }
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void SendThatFailsAsItCompletesIsReportedAsAnErrorAndNotAsSent()
+        {
+            var channel = new DuplexChannel((IDuplexSessionChannel)new SendFailingChannel().GetTransparentProxy(), new NullLogger());
+            Exception error = null;
+            MessageBody sent = null;
+            channel.OnSendError += (e, body) => error = e;
+            channel.OnMessageSent += body => sent = body;
+
+            channel.BeginSend(TimeSpan.FromSeconds(1), MessageVersion.Soap12WSAddressing10, MessageBody.ExitOrder());
+
+            Assert.IsType<CommunicationException>(error);
+            Assert.Null(sent);
         }
     }
 }
