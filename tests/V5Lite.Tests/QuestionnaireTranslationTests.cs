@@ -63,6 +63,22 @@ namespace V5Lite.Tests
             Assert.Equal("2", userAnswers.UserAnswers[0].Answer);
         }
 
+        [Fact]
+        public void OldVersionAnswerListFollowsTheRosterWhenTheParticipantsChange()
+        {
+            var master = (ConferenceParticipantMasterVM)FormatterServices.GetUninitializedObject(typeof(ConferenceParticipantMasterVM));
+            var roster = typeof(ConferenceParticipantMasterVM).GetField("participants", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            roster.SetValue(master, new[] { new V5ParticipantCli { id = "p1", displayName = "me" } });
+            var userAnswers = new QuestionnaireUserAnswerVM(master);
+            userAnswers.OnEnqueteAnswerAggregateForQuestioner(2, new[] { new EnqueteAnswerAggregate("p1", "me", 1, "") }, new EnqueteAnswerUnanswered[0], true);
+
+            // Bob joins: he is listed as not answered, as the roster-driven path gives.
+            roster.SetValue(master, new[] { new V5ParticipantCli { id = "p1", displayName = "me" }, new V5ParticipantCli { id = "p2", displayName = "Bob" } });
+            userAnswers.OnParticipants();
+            Assert.Equal(2, userAnswers.UserNumber);
+            Assert.Equal(1, userAnswers.AnsweredNumber);
+        }
+
         private static V5TransSpeechLangCli Lang(string label, string evsatorCode, string msApiCode, bool rightToLeft)
         {
             var lang = (V5TransSpeechLangCli)FormatterServices.GetUninitializedObject(typeof(V5TransSpeechLangCli));
