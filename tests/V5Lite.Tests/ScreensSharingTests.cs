@@ -170,5 +170,44 @@ namespace V5Lite.Tests
             vm.Dispose();
             Assert.False(engine.IsStatisticsStarted);
         }
+
+        /// <summary>An object whose ctor needs the WPF application or UI dispatcher, carrying only the given properties.</summary>
+        private static T Uninitialized<T>(params object[] propertyValues)
+        {
+            var obj = (T)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(T));
+            GC.SuppressFinalize(obj);
+            for (int i = 0; i < propertyValues.Length; i += 2)
+            {
+                typeof(T).GetProperty((string)propertyValues[i]).SetValue(obj, propertyValues[i + 1]);
+            }
+            return obj;
+        }
+
+        [Fact]
+        public void WhiteboardShareButtonIsEnabledWhenTheSelectedDocumentFinishesUploading()
+        {
+            var selected = new Reactive.Bindings.ReactiveProperty<WhiteboardFeature.WhiteBoardListItem>();
+            var whiteboard = Uninitialized<WhiteboardFeature>(
+                "IsShareWhiteboard", new Reactive.Bindings.ReactiveProperty<bool>(false),
+                "BeginToBlankRequestCommand", new Reactive.Bindings.ReactiveCommand(),
+                "SelectedItem", selected);
+            var rx = Uninitialized<RXLibVM5>(
+                "PermissionFeature", Uninitialized<PermissionFeature>(
+                    "IsWhiteboardDocumentConvertEnabled", new Reactive.Bindings.ReactiveProperty<bool>(true),
+                    "IsWhiteboardPortalStorageUsable", new Reactive.Bindings.ReactiveProperty<bool>(true)),
+                "V5WBLibrary", new libvm5wbWrapper.LibWBClient(new libvm5wbWrapper.EventISinkClis(), null, null),
+                "WhiteboardFeature", whiteboard);
+            var vm = new ShareWhiteBoardGridVM(rx);
+
+            var status = new Reactive.Bindings.ReactiveProperty<libvm5wbWrapper.WBHotDocumentState_tag>(libvm5wbWrapper.WBHotDocumentState_tag.WBHotDocumentState_UPLOAD_UPLOADING);
+            selected.Value = Uninitialized<WhiteboardFeature.WhiteBoardListItem>("Status", status);
+            // the selection reaches the view model on the UI scheduler
+            ConferenceTests.PumpUntil(() => vm.SelectedItem.Value != null);
+            Assert.False(vm.IsWhiteboardShareButtonEnabled.Value);
+
+            status.Value = libvm5wbWrapper.WBHotDocumentState_tag.WBHotDocumentState_UP_UPLOADED;
+            ConferenceTests.PumpUntil(() => vm.IsWhiteboardShareButtonEnabled.Value);
+            Assert.Equal("BlueButton", vm.WhiteboardShareButtonStyleName.Value);
+        }
     }
 }
