@@ -202,6 +202,26 @@ namespace V5Lite.Tests
         }
 
         [Fact]
+        public void RenderingTargetsAreBuiltWhenSelfIsAlreadyListed()
+        {
+            var participants = new ParticipantFeature(new EngineOnly(null) { ConferenceFeature = Uninitialized<ConferenceFeature>(
+                "JoinedConference", new Subject<V5ConferenceInfoCli>(), "ParticipantListUpdated", new Subject<V5ParticipantCli[]>(),
+                "ReconnectConference", new Subject<V5ConferenceInfoCli>(), "ParticipantStatusUpdated", new Subject<V5ParticipantCli>()) });
+            participants.Participants.Add(new ParticipantItem(null, "p1", "me"));
+            var rx = Uninitialized<RXLibVM5>(
+                "ParticipantFeature", participants,
+                "SettingsFeature", Uninitialized<SettingsFeature>(
+                    "IsSetShowSelfView", new ReactiveProperty<bool>(true),
+                    "IsSetAlwaysShowSelfView", new ReactiveProperty<bool>(false),
+                    "IsCameraMute", new ReactiveProperty<bool>(false)),
+                "PermissionFeature", Uninitialized<PermissionFeature>("IsMassVideoLayoutViewAllParticipants", new ReactiveProperty<bool>(false)));
+
+            var targets = new RenderingTargets(rx);
+
+            Assert.Equal(1, targets.Count.Value);
+        }
+
+        [Fact]
         public void UnreadChatCountsOthersMessagesOnlyWhileTheChatIsHiddenUnderTheNameGuiWindowReads()
         {
             var added = new Subject<V5ChatMessageCli>();
