@@ -111,6 +111,22 @@ namespace V5Lite.Tests
         }
 
         [Fact]
+        public void ScrollBarThumbOfAPageZoomedTwiceCoversHalfOfTheTrack()
+        {
+            var page = (WBPageVM)FormatterServices.GetUninitializedObject(typeof(WBPageVM));
+            GC.SuppressFinalize(page);
+            typeof(WBPageVM).GetProperty("OriginalClipPoint").SetValue(page, new ReactiveProperty<Point>(new Point(0, 0)));
+            typeof(WBPageVM).GetProperty("OriginalScale").SetValue(page, new ReactiveProperty<double>(2));
+            typeof(WBPageVM).GetProperty("OriginalSize").SetValue(page, new ReactiveProperty<Size>(new Size(1000, 800)));
+
+            var bar = new UniformPageScrollBarVM(page, p => p.X);
+
+            // 1000 wide at rate 2: the clip moves 0..500 and shows 500, so the thumb is half the track.
+            Assert.Equal(500, bar.Maximum.Value);
+            Assert.Equal(500, bar.ViewportSize.Value);
+        }
+
+        [Fact]
         public void ToolSettingCarriesMoveAcrossModesAndTogglesTheViewTool()
         {
             var tools = new WhiteboardToolSetting(new ScaleSetting());
