@@ -8,7 +8,7 @@ using System.Runtime.Serialization;
 using System.Security;
 using System.Threading;
 
-namespace d
+namespace CrtImplementationDetails
 {
     [Serializable]
     internal class OpenMPWithMultipleAppdomainsException : Exception
