@@ -380,10 +380,10 @@ internal class NormalController : Controller
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[In] OnSessionLinked()");
 		// Prefers the name from the portal and falls back to the default from the connection info.
 		// The result is null when both are blank.
-		string text = PrepareDisplayName(userData.displayName, conferenceConnectionInfo.DefaultDisplayName);
+		string displayName = PrepareDisplayName(userData.displayName, conferenceConnectionInfo.DefaultDisplayName);
 		if (conferenceConnectionInfo.EntryMethod == ConferenceEntryMethod.SkipConferenceRoomEnterWindow)
 		{
-			if (string.IsNullOrWhiteSpace(text))
+			if (string.IsNullOrWhiteSpace(displayName))
 			{
 				ShowEnterRoomErrorMessageBoxAndShutdown(Resources.LABEL_ENTER_USER_NAME, Resources.LABEL_ERROR);
 			}
@@ -392,14 +392,14 @@ internal class NormalController : Controller
 				Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Call] rxLibVM5.ConferenceFeature.JoinConference");
 				// On a direct entry the raw password is hashed here before the join. On a rejoin
 				// the already prepared PasswordInfo is passed through unchanged.
-				base.RXLibVM5.ConferenceFeature.JoinConference(text, new HashGenerator(200, 500).Generate(conferenceConnectionInfo.Password), Models.SharingFeatureBase.SharingAPIType.Auto);
+				base.RXLibVM5.ConferenceFeature.JoinConference(displayName, new HashGenerator(200, 500).Generate(conferenceConnectionInfo.Password), Models.SharingFeatureBase.SharingAPIType.Auto);
 				Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Return] rxLibVM5.ConferenceFeature.JoinConference");
 				mainWindow.OnSessionLinked(userData, appData);
 			}
 		}
 		else if (conferenceConnectionInfo.EntryMethod == ConferenceEntryMethod.Rejoin)
 		{
-			if (string.IsNullOrWhiteSpace(text))
+			if (string.IsNullOrWhiteSpace(displayName))
 			{
 				conferenceRoomEnterWindow.ShowMessageBox(Resources.LABEL_ENTER_USER_NAME, Resources.LABEL_ERROR, MessageBoxButtons.OK).OnClosed += delegate
 				{
@@ -409,7 +409,7 @@ internal class NormalController : Controller
 			else
 			{
 				Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Call] rxLibVM5.ConferenceFeature.JoinConference");
-				base.RXLibVM5.ConferenceFeature.JoinConference(text, conferenceConnectionInfo.PasswordInfo, Models.SharingFeatureBase.SharingAPIType.Auto);
+				base.RXLibVM5.ConferenceFeature.JoinConference(displayName, conferenceConnectionInfo.PasswordInfo, Models.SharingFeatureBase.SharingAPIType.Auto);
 				Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Return] rxLibVM5.ConferenceFeature.JoinConference");
 				mainWindow.OnSessionLinked(userData, appData);
 			}
@@ -418,7 +418,7 @@ internal class NormalController : Controller
 		{
 			// When the entry window is used, the join waits for the user. The name is only filled
 			// in as a proposal.
-			conferenceRoomEnterWindowVM.DisplayName.Value = text;
+			conferenceRoomEnterWindowVM.DisplayName.Value = displayName;
 			conferenceRoomEnterWindow.OnSessionLinked(userData, appData);
 			mainWindow.OnSessionLinked(userData, appData);
 			Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Out] OnSessionLinked()");
@@ -455,15 +455,15 @@ internal class NormalController : Controller
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[In] OnBeginSessionFailed()");
 		Logging.Instance.Log(VM5LoggingBase.Level.Debug, "OnBeginSessionFailed() category={0} reason={1}", errorInfo.category, errorInfo.reason);
 		NoticeStatus("onBeginSessionFailed", errorInfo);
-		string text = string.Empty;
+		string statusCodeText = string.Empty;
 		if (!string.IsNullOrEmpty(errorInfo.status))
 		{
-			text = string.Format(Resources.LABEL_STATUS_CODE, errorInfo.status);
+			statusCodeText = string.Format(Resources.LABEL_STATUS_CODE, errorInfo.status);
 		}
 		// The reason is shown as its integer value. The status label is added only when the
 		// library supplied a status string.
-		string text2 = string.Format(Resources.LABEL_ERROR_CODE, (int)errorInfo.reason);
-		string arg = string.Format("{0} {1}", text2, text);
+		string errorCodeText = string.Format(Resources.LABEL_ERROR_CODE, (int)errorInfo.reason);
+		string codesText = string.Format("{0} {1}", errorCodeText, statusCodeText);
 		string message = string.Empty;
 		switch (errorInfo.reason)
 		{
@@ -474,11 +474,11 @@ internal class NormalController : Controller
 		case V5ErrorReason_tag.V5_ERROR_REASON_140100u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_140200u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_140300u:
-			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, arg);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, codesText);
 			break;
 		default:
 			message = string.Format(Resources.LABEL_FAILED_ENTER_ROOM, (int)errorInfo.reason);
-			message = string.Format("{0} {1}", message, text);
+			message = string.Format("{0} {1}", message, statusCodeText);
 			break;
 		}
 		string caption = Resources.LABEL_ERROR;
@@ -571,45 +571,45 @@ internal class NormalController : Controller
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[In] OnJoinConferenceFailed()");
 		Logging.Instance.Log(VM5LoggingBase.Level.Debug, "OnJoinConferenceFailed() category={0} reason={1}", errorInfo.category, errorInfo.reason);
 		NoticeStatus("onJoinConferenceFailed", errorInfo);
-		string text = string.Empty;
+		string statusCodeText = string.Empty;
 		if (!string.IsNullOrEmpty(errorInfo.status))
 		{
-			text = string.Format(Resources.LABEL_STATUS_CODE, errorInfo.status);
+			statusCodeText = string.Format(Resources.LABEL_STATUS_CODE, errorInfo.status);
 		}
-		string text2 = string.Format(Resources.LABEL_ERROR_CODE, (int)errorInfo.reason);
-		string text3 = string.Format("{0} {1}", text2, text);
-		string text4 = string.Empty;
-		string text5 = null;
+		string errorCodeText = string.Format(Resources.LABEL_ERROR_CODE, (int)errorInfo.reason);
+		string codesText = string.Format("{0} {1}", errorCodeText, statusCodeText);
+		string message = string.Empty;
+		string reasonMessage = null;
 		switch (errorInfo.reason)
 		{
 		case V5ErrorReason_tag.V5_ERROR_REASON_401u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_403u:
-			text4 = string.Format("{0}\n{1}", Resources.LABEL_CONFERENCE_LOCK, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.LABEL_CONFERENCE_LOCK, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_404u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_410u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_486u:
-			text4 = string.Format("{0}\n{1}", Resources.LABEL_NO_VACANCY, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.LABEL_NO_VACANCY, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_500u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CONF_SVR_INTERNAL, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CONF_SVR_INTERNAL, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_600u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_603u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CONF_ENDED_ALREADY, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CONF_ENDED_ALREADY, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_111000u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_111100u:
@@ -619,8 +619,8 @@ internal class NormalController : Controller
 		case V5ErrorReason_tag.V5_ERROR_REASON_130000u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_130100u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_130200u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CANT_COMMUNICATE_CONF_SVR, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_COMMUNICATE_CONF_SVR, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_130300u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_191300u:
@@ -679,23 +679,23 @@ internal class NormalController : Controller
 			// directly, with no message box.
 			return;
 		case V5ErrorReason_tag.V5_ERROR_REASON_130900u:
-			text5 = Resources.ERROR_CANT_COMMUNICATE_CONF_SVR;
+			reasonMessage = Resources.ERROR_CANT_COMMUNICATE_CONF_SVR;
 			// For this reason the status string picks the message: a vacancy or lock status gets
 			// its own text, and any other status gets the general communication error.
 			if ("486".Equals(errorInfo.status))
 			{
-				text5 = Resources.LABEL_NO_VACANCY;
+				reasonMessage = Resources.LABEL_NO_VACANCY;
 			}
 			else if ("403".Equals(errorInfo.status))
 			{
-				text5 = Resources.LABEL_CONFERENCE_LOCK;
+				reasonMessage = Resources.LABEL_CONFERENCE_LOCK;
 			}
-			text4 = string.Format("{0}\n{1}", text5, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", reasonMessage, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_131000u:
-			text4 = Resources.LABEL_ERROR_PORT_LIMIT_OVER;
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = Resources.LABEL_ERROR_PORT_LIMIT_OVER;
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_1100000u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1100100u:
@@ -717,41 +717,41 @@ internal class NormalController : Controller
 		case V5ErrorReason_tag.V5_ERROR_REASON_1101700u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1101800u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1101900u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CANT_COMMUNICATE_STREAM_SVR, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_COMMUNICATE_STREAM_SVR, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_310000u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_310100u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_310200u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CANT_CONNECT_CONF_SVR, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_CONNECT_CONF_SVR, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_310300u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_INVALID_CONF_ADDRESS, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_INVALID_CONF_ADDRESS, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_310400u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_INVALID_PROXY_INFO, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_INVALID_PROXY_INFO, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_310500u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_310600u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_311100u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CANT_CONNECT_CONF_SVR, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_CONNECT_CONF_SVR, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_311300u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_311600u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_TIMEOUT_SVR, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_TIMEOUT_SVR, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_311800u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CANT_COMMUNICATE_CONF_SVR, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_COMMUNICATE_CONF_SVR, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_410000u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_TIMEOUT_SVR, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_TIMEOUT_SVR, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_510000u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_510100u:
@@ -759,13 +759,13 @@ internal class NormalController : Controller
 		case V5ErrorReason_tag.V5_ERROR_REASON_510300u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_510400u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_510500u:
-			text4 = string.Format("{0}\n{1}", Resources.ERROR_CANT_INIT_LIB, text3);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_INIT_LIB, codesText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		default:
-			text4 = string.Format(Resources.LABEL_FAILED_ENTER_ROOM, (int)errorInfo.reason);
-			text4 = string.Format("{0} {1}", text4, text);
-			ShowErrorOnjoinconferenceFailed(text4, Resources.LABEL_ERROR);
+			message = string.Format(Resources.LABEL_FAILED_ENTER_ROOM, (int)errorInfo.reason);
+			message = string.Format("{0} {1}", message, statusCodeText);
+			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		// For this reason nothing is shown, and the flow waits in place.
 		case V5ErrorReason_tag.V5_ERROR_REASON_600000u:
@@ -829,13 +829,13 @@ internal class NormalController : Controller
 
 	private void OnLeftAbnormally(V5ErrorInfoCli leaveInfo)
 	{
-		string text = string.Empty;
+		string statusCodeText = string.Empty;
 		if (!string.IsNullOrEmpty(leaveInfo.status))
 		{
-			text = string.Format(Resources.LABEL_STATUS_CODE, leaveInfo.status);
+			statusCodeText = string.Format(Resources.LABEL_STATUS_CODE, leaveInfo.status);
 		}
-		string text2 = string.Format(Resources.LABEL_ERROR_CODE, (int)leaveInfo.reason);
-		string arg = string.Format("{0} {1}", text2, text);
+		string errorCodeText = string.Format(Resources.LABEL_ERROR_CODE, (int)leaveInfo.reason);
+		string codesText = string.Format("{0} {1}", errorCodeText, statusCodeText);
 		switch (leaveInfo.reason)
 		{
 		case V5ErrorReason_tag.V5_ERROR_REASON_604u:
@@ -905,7 +905,7 @@ internal class NormalController : Controller
 		{
 			mainWindow.CloseAllUiWindow();
 			string caption4 = Resources.LABEL_ILLEGAL_EXIT_ALERT_TITLE;
-			string message4 = string.Format("{0}\n{1}", Resources.ERROR_DISCONNECTED_CONF_SVR, arg);
+			string message4 = string.Format("{0}\n{1}", Resources.ERROR_DISCONNECTED_CONF_SVR, codesText);
 			mainWindow.ShowMessageBox(message4, caption4, MessageBoxButtons.OK).OnOkClick += delegate
 			{
 				ExecuteWhenLeftConference();
@@ -924,7 +924,7 @@ internal class NormalController : Controller
 		{
 			mainWindow.CloseAllUiWindow();
 			string caption3 = Resources.LABEL_ILLEGAL_EXIT_ALERT_TITLE;
-			string message3 = string.Format("{0}\n{1}", Resources.ERROR_DISCONNECTED_STREAM_SVR, arg);
+			string message3 = string.Format("{0}\n{1}", Resources.ERROR_DISCONNECTED_STREAM_SVR, codesText);
 			mainWindow.ShowMessageBox(message3, caption3, MessageBoxButtons.OK).OnOkClick += delegate
 			{
 				ExecuteWhenLeftConference();
@@ -945,7 +945,7 @@ internal class NormalController : Controller
 		{
 			mainWindow.CloseAllUiWindow();
 			string caption2 = Resources.LABEL_ILLEGAL_EXIT_ALERT_TITLE;
-			string message2 = string.Format("{0}\n{1}", Resources.ERROR_DISCONNECTED_CONF_SVR, arg);
+			string message2 = string.Format("{0}\n{1}", Resources.ERROR_DISCONNECTED_CONF_SVR, codesText);
 			mainWindow.ShowMessageBox(message2, caption2, MessageBoxButtons.OK).OnOkClick += delegate
 			{
 				ExecuteWhenLeftConference();
@@ -957,7 +957,7 @@ internal class NormalController : Controller
 			mainWindow.CloseAllUiWindow();
 			string caption = Resources.LABEL_ILLEGAL_EXIT_ALERT_TITLE;
 			string message = string.Format(Resources.LABEL_ILLEGAL_EXIT_ALERT_MESSAGE, (int)leaveInfo.reason);
-			message = string.Format("{0} {1}", message, text);
+			message = string.Format("{0} {1}", message, statusCodeText);
 			mainWindow.ShowMessageBox(message, caption, MessageBoxButtons.OK).OnOkClick += delegate
 			{
 				ExecuteWhenLeftConference();
@@ -1002,29 +1002,29 @@ internal class NormalController : Controller
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[In] OnLibFatalError()");
 		Logging.Instance.Log(VM5LoggingBase.Level.Debug, "OnLibFatalError() category={0} reason={1}", errorInfo.category, errorInfo.reason);
 		NoticeStatus("onLibFatalError", errorInfo);
-		string text = string.Empty;
+		string statusCodeText = string.Empty;
 		if (!string.IsNullOrEmpty(errorInfo.status))
 		{
-			text = string.Format(Resources.LABEL_STATUS_CODE, errorInfo.status);
+			statusCodeText = string.Format(Resources.LABEL_STATUS_CODE, errorInfo.status);
 		}
-		string text2 = string.Format(Resources.LABEL_ERROR_CODE, (int)errorInfo.reason);
-		string text3 = string.Format("{0} {1}", text2, text);
-		string text4 = string.Empty;
+		string errorCodeText = string.Format(Resources.LABEL_ERROR_CODE, (int)errorInfo.reason);
+		string codesText = string.Format("{0} {1}", errorCodeText, statusCodeText);
+		string message = string.Empty;
 		switch (errorInfo.reason)
 		{
 		case V5ErrorReason_tag.V5_ERROR_REASON_710000u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_720000u:
-			text4 = string.Format("{0} {1}", Resources.ERROR_APP_INTERNAL, text3);
+			message = string.Format("{0} {1}", Resources.ERROR_APP_INTERNAL, codesText);
 			break;
 		default:
-			text4 = string.Format(Resources.LABEL_ILLEGAL_EXIT_ALERT_MESSAGE, (int)errorInfo.reason);
-			text4 = string.Format("{0} {1}", text4, text);
+			message = string.Format(Resources.LABEL_ILLEGAL_EXIT_ALERT_MESSAGE, (int)errorInfo.reason);
+			message = string.Format("{0} {1}", message, statusCodeText);
 			break;
 		}
 		// Fatal and asynchronous library errors are only logged, with a prefix, and no message is
 		// shown to the user.
-		text4 = string.Format("OnLibFatalError:{0}", text4);
-		Logging.Instance.Log(VM5LoggingBase.Level.Error, text4);
+		message = string.Format("OnLibFatalError:{0}", message);
+		Logging.Instance.Log(VM5LoggingBase.Level.Error, message);
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Out] OnLibFatalError()");
 	}
 
@@ -1032,32 +1032,32 @@ internal class NormalController : Controller
 	{
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[In] OnAsyncError()");
 		Logging.Instance.Log(VM5LoggingBase.Level.Debug, "OnAsyncError() category={0} reason={1}", errorInfo.category, errorInfo.reason);
-		string text = string.Empty;
+		string statusCodeText = string.Empty;
 		if (!string.IsNullOrEmpty(errorInfo.status))
 		{
-			text = string.Format(Resources.LABEL_STATUS_CODE, errorInfo.status);
+			statusCodeText = string.Format(Resources.LABEL_STATUS_CODE, errorInfo.status);
 		}
-		string text2 = string.Format(Resources.LABEL_ERROR_CODE, (int)errorInfo.reason);
-		string text3 = string.Format("{0} {1}", text2, text);
-		string text4 = string.Empty;
+		string errorCodeText = string.Format(Resources.LABEL_ERROR_CODE, (int)errorInfo.reason);
+		string codesText = string.Format("{0} {1}", errorCodeText, statusCodeText);
+		string message = string.Empty;
 		switch (errorInfo.reason)
 		{
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120200u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120210u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120220u:
-			text4 = string.Format("{0} {1}", Resources.ERROR_DEV_SELECT_INTERNAL, text3);
+			message = string.Format("{0} {1}", Resources.ERROR_DEV_SELECT_INTERNAL, codesText);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120100u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120110u:
-			text4 = string.Format("{0} {1}", Resources.ERROR_CANT_MUTE_CAMERA, text3);
+			message = string.Format("{0} {1}", Resources.ERROR_CANT_MUTE_CAMERA, codesText);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120120u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120130u:
-			text4 = string.Format("{0} {1}", Resources.ERROR_CANT_MUTE_MIC, text3);
+			message = string.Format("{0} {1}", Resources.ERROR_CANT_MUTE_MIC, codesText);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120140u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120150u:
-			text4 = string.Format("{0} {1}", Resources.ERROR_CANT_MUTE_SPEAKER, text3);
+			message = string.Format("{0} {1}", Resources.ERROR_CANT_MUTE_SPEAKER, codesText);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120300u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120310u:
@@ -1069,26 +1069,26 @@ internal class NormalController : Controller
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120370u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120380u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120390u:
-			text4 = string.Format("{0} {1}", Resources.ERROR_CHANGE_VIDEO_INTERNAL, text3);
+			message = string.Format("{0} {1}", Resources.ERROR_CHANGE_VIDEO_INTERNAL, codesText);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120230u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120240u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_1120250u:
-			text4 = string.Format("{0} {1}", Resources.ERROR_CANT_SHARE, text3);
+			message = string.Format("{0} {1}", Resources.ERROR_CANT_SHARE, codesText);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_310700u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_310800u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_310900u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_311000u:
-			text4 = string.Format("{0} {1}", Resources.ERROR_NOT_ALLOWED, text3);
+			message = string.Format("{0} {1}", Resources.ERROR_NOT_ALLOWED, codesText);
 			break;
 		default:
-			text4 = string.Format(Resources.LABEL_ILLEGAL_EXIT_ALERT_MESSAGE, (int)errorInfo.reason);
-			text4 = string.Format("{0} {1}", text4, text);
+			message = string.Format(Resources.LABEL_ILLEGAL_EXIT_ALERT_MESSAGE, (int)errorInfo.reason);
+			message = string.Format("{0} {1}", message, statusCodeText);
 			break;
 		}
-		text4 = string.Format("OnAsyncError:{0}", text4);
-		Logging.Instance.Log(VM5LoggingBase.Level.Error, text4);
+		message = string.Format("OnAsyncError:{0}", message);
+		Logging.Instance.Log(VM5LoggingBase.Level.Error, message);
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Out] OnAsyncError()");
 	}
 
@@ -1105,41 +1105,41 @@ internal class NormalController : Controller
 		V5ErrorInfoCli result = sentResult.Result;
 		_ = sentResult.Status;
 		string mailAddress = sentResult.MailAddress;
-		string text = string.Empty;
+		string statusCodeText = string.Empty;
 		if (!string.IsNullOrEmpty(result.status))
 		{
-			text = string.Format(Resources.LABEL_STATUS_CODE, result.status);
+			statusCodeText = string.Format(Resources.LABEL_STATUS_CODE, result.status);
 		}
-		string text2 = string.Format(Resources.LABEL_ERROR_CODE, (int)result.reason);
-		string text3 = string.Format("{0} {1}", text2, text);
+		string errorCodeText = string.Format(Resources.LABEL_ERROR_CODE, (int)result.reason);
+		string codesText = string.Format("{0} {1}", errorCodeText, statusCodeText);
 		string caption = string.Empty;
-		string text4 = string.Empty;
+		string message = string.Empty;
 		switch (result.reason)
 		{
 		case V5ErrorReason_tag.V5_ERROR_REASON_120000u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_120300u:
 			caption = Resources.INVITE_ERROR_TITLE;
-			text4 = string.Format("{0}\n{1}", Resources.INVITE_EMAIL_ADDRESS_IS_INVALID, text3);
+			message = string.Format("{0}\n{1}", Resources.INVITE_EMAIL_ADDRESS_IS_INVALID, codesText);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_120100u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_120200u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_120400u:
 		case V5ErrorReason_tag.V5_ERROR_REASON_120500u:
 			caption = Resources.INVITE_ERROR_TITLE;
-			text4 = string.Format("{0}\n{1}", Resources.INVITE_INTERNAL_SERVER_ERRORS, text3);
+			message = string.Format("{0}\n{1}", Resources.INVITE_INTERNAL_SERVER_ERRORS, codesText);
 			break;
 		case V5ErrorReason_tag.V5_ERROR_REASON_120600u:
 			caption = Resources.INVITE_SUCCESS_TITLE;
 			// Comma-separated addresses are listed one per line. For example, "a,b" is shown as
 			// "a", then a new line, then "b".
-			text4 = string.Format(Resources.INVITE_SUCCESS, mailAddress.Replace(",", "\n"));
+			message = string.Format(Resources.INVITE_SUCCESS, mailAddress.Replace(",", "\n"));
 			break;
 		default:
-			text4 = string.Format(Resources.LABEL_ILLEGAL_EXIT_ALERT_MESSAGE, (int)result.reason);
-			text4 = string.Format("{0} {1}", text4, text);
+			message = string.Format(Resources.LABEL_ILLEGAL_EXIT_ALERT_MESSAGE, (int)result.reason);
+			message = string.Format("{0} {1}", message, statusCodeText);
 			break;
 		}
-		mainWindow.ShowMessageBox(text4, caption, MessageBoxButtons.OK);
+		mainWindow.ShowMessageBox(message, caption, MessageBoxButtons.OK);
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Out] OnInviteMailIsSent()");
 	}
 
