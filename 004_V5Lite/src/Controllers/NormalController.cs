@@ -467,13 +467,13 @@ internal class NormalController : Controller
 		string message = string.Empty;
 		switch (errorInfo.reason)
 		{
-		case V5ErrorReason_tag.V5_ERROR_REASON_131000u:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_MAXIMUM_NUMBER_OF_CONTRACT_EXCESS:
 			message = Resources.LABEL_ERROR_PORT_LIMIT_OVER;
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_140000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_140100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_140200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_140300u:
+		case V5ErrorReason_tag.V5_PORTAL_START_CONFERENCE_SESSION_HTTP_REQUEST_SEND_NG:
+		case V5ErrorReason_tag.V5_PORTAL_START_CONFERENCE_SESSION_HTTP_RESPONSE_DATA_PARSE_NG:
+		case V5ErrorReason_tag.V5_PORTAL_START_CONFERENCE_SESSION_HTTP_RESPONSE_NOT_FILLED_WITH_DATA:
+		case V5ErrorReason_tag.V5_PORTAL_START_CONFERENCE_SESSION_HTTP_RESPONSE_RESULT_NG:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, codesText);
 			break;
 		default:
@@ -582,48 +582,48 @@ internal class NormalController : Controller
 		string reasonMessage = null;
 		switch (errorInfo.reason)
 		{
-		case V5ErrorReason_tag.V5_ERROR_REASON_401u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_TOKEN_ERROR:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_403u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_CONFERENCE_LOCKED:
 			message = string.Format("{0}\n{1}", Resources.LABEL_CONFERENCE_LOCK, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_404u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_NON_CONFERENCE_ID:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_410u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_PONG_TIMEOUT:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_GET_CONF_INFO, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_486u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_NO_VACANCY:
 			message = string.Format("{0}\n{1}", Resources.LABEL_NO_VACANCY, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_500u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_SERVER_ERROR:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CONF_SVR_INTERNAL, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_600u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_603u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_RESERVE_CONFERENCE_END:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_FORCED_TERMINATION_CONFERENCE:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CONF_ENDED_ALREADY, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_111000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_111100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_111200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_111300u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_111400u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_130000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_130100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_130200u:
+		case V5ErrorReason_tag.V5_PORTAL_JOIN_CONF_HTTP_REQUEST_SEND_NG:
+		case V5ErrorReason_tag.V5_PORTAL_JOIN_CONF_HTTP_RESPONSE_DATA_PARSE_NG:
+		case V5ErrorReason_tag.V5_PORTAL_JOIN_CONF_HTTP_RESPONSE_NOT_FILLED_WITH_DATA:
+		case V5ErrorReason_tag.V5_PORTAL_JOIN_CONF_HTTP_RESPONSE_RESULT_NG:
+		case V5ErrorReason_tag.V5_PORTAL_JOIN_CONF_HTTP_SENDASYNC_FUNCCALL_NG:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_REQUEST_SEND_NG:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_PARSE_NG:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_NOT_FILLED_WITH_DATA:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_COMMUNICATE_CONF_SVR, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_130300u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_191300u:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_REQUIRED_DISPLAY_NAME:
+		case V5ErrorReason_tag.V5_PORTAL_JOIN_TO_LOBBY_HTTP_RESPONSE_REQUIRED_DISPLAY_NAME:
 			// Name and password errors do not end the flow when the entry window is used. The user
 			// is sent back to correct the input instead of leaving.
 			if (conferenceConnectionInfo.EntryMethod == ConferenceEntryMethod.SkipConferenceRoomEnterWindow)
@@ -638,7 +638,7 @@ internal class NormalController : Controller
 				};
 			}
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_130600u:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_INVALID_DISPLAY_NAME:
 			if (conferenceConnectionInfo.EntryMethod == ConferenceEntryMethod.SkipConferenceRoomEnterWindow)
 			{
 				ShowEnterRoomErrorMessageBoxAndShutdown(Resources.LABEL_JOIN_FAILED_ALERT_MESSAGE_REASON_INVALID_SCREEN_NAME_PROVIDED, Resources.LABEL_ERROR);
@@ -651,8 +651,8 @@ internal class NormalController : Controller
 				};
 			}
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_130700u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_130800u:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_INVALID_CONFERENCE_PW:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_INVALID_DISPLAY_NAME_AND_CONFERENCE_PW:
 			if (conferenceConnectionInfo.EntryMethod == ConferenceEntryMethod.SkipConferenceRoomEnterWindow)
 			{
 				ShowEnterRoomErrorMessageBoxAndShutdown(Resources.LABEL_INVALID_PASSWORD, Resources.LABEL_ERROR);
@@ -665,8 +665,8 @@ internal class NormalController : Controller
 				};
 			}
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_130400u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_130500u:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_REQUIRED_CONFERENCE_PW:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_REQUIRED_DISPLAY_NAME_AND_CONFERENCE_PW:
 			if (conferenceConnectionInfo.EntryMethod == ConferenceEntryMethod.SkipConferenceRoomEnterWindow)
 			{
 				ShowEnterRoomErrorMessageBoxAndShutdown(Resources.LABEL_INVALID_PASSWORD, Resources.LABEL_ERROR);
@@ -678,7 +678,7 @@ internal class NormalController : Controller
 			// Returns before the closing log line. These reasons reopen the password popup
 			// directly, with no message box.
 			return;
-		case V5ErrorReason_tag.V5_ERROR_REASON_130900u:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_HTTP_RESPONSE_RESULT_NG:
 			reasonMessage = Resources.ERROR_CANT_COMMUNICATE_CONF_SVR;
 			// For this reason the status string picks the message: a vacancy or lock status gets
 			// its own text, and any other status gets the general communication error.
@@ -693,72 +693,72 @@ internal class NormalController : Controller
 			message = string.Format("{0}\n{1}", reasonMessage, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_131000u:
+		case V5ErrorReason_tag.V5_PORTAL_PREPARE_JOIN_CONF_MAXIMUM_NUMBER_OF_CONTRACT_EXCESS:
 			message = Resources.LABEL_ERROR_PORT_LIMIT_OVER;
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100300u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100400u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100500u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100600u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100700u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100800u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1100900u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101300u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101400u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101500u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101600u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101700u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101800u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1101900u:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_GENERAL_ERROR:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_CONNECTION_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_CONNECTION_LOST:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_CONNECTION_TIMEOUT:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_NO_RESPONSE:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_TERMINATED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_INVALID_TOKEN:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_UNABLE_TO_CREATE_RESOURCE:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_NO_RESPONSE_FROM_RESOURCE:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_INVALID_RESOURCE_ID:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_RESOURCE_FULL:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_NOT_MEMBER:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_BANNED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_NOT_ENABLED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_MEDIA_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_MISC_LOCAL_ERROR:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_MISC_REMOTE_ERROR:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_REASON_MISC_ERROR:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_VIDYO_CONNECT_API_ERROR:
+		case V5ErrorReason_tag.V5_VIDYO_IO_CONNECT_FAILED_VIDYO_CONNECT_API_ERROR_BY_LOBBY:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_COMMUNICATE_STREAM_SVR, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_310000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_310100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_310200u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_CONNECT_PARAMETER_ERROR:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_SOCKET_CONNECTION_NG:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_TO_CONFERENCE_SERVER_ALREADY_CONNECTED:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_CONNECT_CONF_SVR, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_310300u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_SPECIFIED_CONNECTION_WORDS_NOT_WS_AND_NOT_WSS:
 			message = string.Format("{0}\n{1}", Resources.ERROR_INVALID_CONF_ADDRESS, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_310400u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_PROXY_DATA_SET_FAILED:
 			message = string.Format("{0}\n{1}", Resources.ERROR_INVALID_PROXY_INFO, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_310500u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_310600u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_311100u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_CONNECT_UNKNOWN_ERR:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_CONNECT_FAILED:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_CONNECTING_CLOSE_FAILED:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_CONNECT_CONF_SVR, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_311300u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_311600u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_ESTABLISHED_TIMEOUT_CONNECTION_CLOSE_FAILED:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_CLOSE_CONNECTION_TO_ESTABLISHED_TIMEOUT:
 			message = string.Format("{0}\n{1}", Resources.ERROR_TIMEOUT_SVR, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_311800u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_CLOSE_FROM_SERVER_REASON_UNKNOWN:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_COMMUNICATE_CONF_SVR, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_410000u:
+		case V5ErrorReason_tag.V5_TIMER_EVENT_TYPE_JOIN_CONFERENCE_SEQUENCE_TIMER_TIMEOUT:
 			message = string.Format("{0}\n{1}", Resources.ERROR_TIMEOUT_SVR, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_510000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_510100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_510200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_510300u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_510400u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_510500u:
+		case V5ErrorReason_tag.V5_INTERNAL_STATUS_CHANGE_FAILED_CLIENT_LINKED_SESSION:
+		case V5ErrorReason_tag.V5_INTERNAL_STATUS_CHANGE_FAILED_SIGNIN_TO_MEDIA_SERVER:
+		case V5ErrorReason_tag.V5_INTERNAL_STATUS_CHANGE_FAILED_CONNECTING_TO_MEDIA_SERVER:
+		case V5ErrorReason_tag.V5_INTERNAL_STATUS_CHANGE_FAILED_CONNECTING_TO_CONFERENCE_SERVER:
+		case V5ErrorReason_tag.V5_INTERNAL_STATUS_CHANGE_FAILED_IN_CONFERENCE:
+		case V5ErrorReason_tag.V5_INTERNAL_STATUS_CHANGE_FAILED_CLIENT_LINKED_SESSION_IN_REJECT_PREPARE_JOIN_CONFERENCE:
 			message = string.Format("{0}\n{1}", Resources.ERROR_CANT_INIT_LIB, codesText);
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
@@ -768,7 +768,7 @@ internal class NormalController : Controller
 			ShowErrorOnjoinconferenceFailed(message, Resources.LABEL_ERROR);
 			break;
 		// For this reason nothing is shown, and the flow waits in place.
-		case V5ErrorReason_tag.V5_ERROR_REASON_600000u:
+		case V5ErrorReason_tag.V5_APP_LEAVE_CONFERENCE_REASON_SUCCESS:
 			break;
 		}
 		Logging.Instance.Log(VM5LoggingBase.Level.Info, "[Out] OnJoinConferenceFailed()");
@@ -838,7 +838,7 @@ internal class NormalController : Controller
 		string codesText = string.Format("{0} {1}", errorCodeText, statusCodeText);
 		switch (leaveInfo.reason)
 		{
-		case V5ErrorReason_tag.V5_ERROR_REASON_604u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_CONFERENCE_SYSTEM_REJECT:
 		{
 			// Every abnormal-leave branch closes the open UI windows first, so the message box is
 			// not hidden behind them. Exit happens only when OK is clicked.
@@ -864,7 +864,7 @@ internal class NormalController : Controller
 			}
 			break;
 		}
-		case V5ErrorReason_tag.V5_ERROR_REASON_605u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_SUPERVISOR_REJECT:
 		{
 			mainWindow.CloseAllUiWindow();
 			string caption5 = string.Empty;
@@ -875,7 +875,7 @@ internal class NormalController : Controller
 			};
 			break;
 		}
-		case V5ErrorReason_tag.V5_ERROR_REASON_600u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_RESERVE_CONFERENCE_END:
 		{
 			mainWindow.CloseAllUiWindow();
 			string caption6 = Resources.LABEL_CONFERENCE_END_ALERT_TITLE;
@@ -886,7 +886,7 @@ internal class NormalController : Controller
 			};
 			break;
 		}
-		case V5ErrorReason_tag.V5_ERROR_REASON_603u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_FORCED_TERMINATION_CONFERENCE:
 		{
 			mainWindow.CloseAllUiWindow();
 			string caption7 = Resources.LABEL_CONFERENCE_END_ALERT_TITLE;
@@ -897,11 +897,11 @@ internal class NormalController : Controller
 			};
 			break;
 		}
-		case V5ErrorReason_tag.V5_ERROR_REASON_401u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_403u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_404u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_486u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_500u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_TOKEN_ERROR:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_CONFERENCE_LOCKED:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_NON_CONFERENCE_ID:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_NO_VACANCY:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLOSE_FROM_SERVER_CLOSE_REASON_SERVER_ERROR:
 		{
 			mainWindow.CloseAllUiWindow();
 			string caption4 = Resources.LABEL_ILLEGAL_EXIT_ALERT_TITLE;
@@ -912,15 +912,15 @@ internal class NormalController : Controller
 			};
 			break;
 		}
-		case V5ErrorReason_tag.V5_ERROR_REASON_1110000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1110100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1110200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1110300u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1110400u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1110500u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1110600u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1110700u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1110800u:
+		case V5ErrorReason_tag.V5_VIDYO_IO_DISCONNECT_REASON_GENERAL_ERROR:
+		case V5ErrorReason_tag.V5_VIDYO_IO_DISCONNECT_REASON_DISCONNECTED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_DISCONNECT_REASON_CONNECTION_LOST:
+		case V5ErrorReason_tag.V5_VIDYO_IO_DISCONNECT_REASON_CONNECTION_TIMEOUT:
+		case V5ErrorReason_tag.V5_VIDYO_IO_DISCONNECT_REASON_NO_RESPONSE:
+		case V5ErrorReason_tag.V5_VIDYO_IO_DISCONNECT_REASON_TERMINATED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_DISCONNECT_REASON_MISC_LOCAL_ERROR:
+		case V5ErrorReason_tag.V5_VIDYO_IO_DISCONNECT_REASON_MISC_REMOTE_ERROR:
+		case V5ErrorReason_tag.V5_VIDYO_IO_DISCONNECT_REASON_MISC_ERROR:
 		{
 			mainWindow.CloseAllUiWindow();
 			string caption3 = Resources.LABEL_ILLEGAL_EXIT_ALERT_TITLE;
@@ -931,17 +931,17 @@ internal class NormalController : Controller
 			};
 			break;
 		}
-		case V5ErrorReason_tag.V5_ERROR_REASON_311200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_311400u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_311500u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_311700u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_311800u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_311900u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_312000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_312100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_312200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_312300u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_312400u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_RECONNECTING_CLOSE_FAILED:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_ESTABLISHED_TIMEOUT_CONNECTION_CLOSE_FAILED_STATUS_RECONNECTING:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_CLOSE_FROM_SERVER_TIMEOUT:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_CLOSE_CONNECTION_TO_ESTABLISHED_TIMEOUT_RECONNECT:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_CLOSE_FROM_SERVER_REASON_UNKNOWN:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_EVENT_TYPE_SEND_MESSAGE_SENDING_ERROR:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_EVENT_TYPE_REMOVE_FROM_CONFERENCE_SEND_ERROR:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_EVENT_TYPE_REJECT_PARTICIPANT_SEND_ERROR:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_EVENT_TYPE_LOCK_CONFERENCE_SENDING_ERROR:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_EVENT_TYPE_UPDATE_CONFERENCE_NAME_SENDING_ERROR:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_RECONNECT_FAILED:
 		{
 			mainWindow.CloseAllUiWindow();
 			string caption2 = Resources.LABEL_ILLEGAL_EXIT_ALERT_TITLE;
@@ -1012,8 +1012,8 @@ internal class NormalController : Controller
 		string message = string.Empty;
 		switch (errorInfo.reason)
 		{
-		case V5ErrorReason_tag.V5_ERROR_REASON_710000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_720000u:
+		case V5ErrorReason_tag.V5_FATAL_STATUS_CHANGE_FAILED_REJECT_BEGIN_SESSION:
+		case V5ErrorReason_tag.V5_FATAL_STATUS_CHANGE_FAILED_VERSION_UNMUCHED:
 			message = string.Format("{0} {1}", Resources.ERROR_APP_INTERNAL, codesText);
 			break;
 		default:
@@ -1042,44 +1042,44 @@ internal class NormalController : Controller
 		string message = string.Empty;
 		switch (errorInfo.reason)
 		{
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120210u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120220u:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_CAMERA_SELECT_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_MICROPHONE_SELECT_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_SPEAKER_SELECT_FAILED:
 			message = string.Format("{0} {1}", Resources.ERROR_DEV_SELECT_INTERNAL, codesText);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120110u:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_CAMERA_MUTE_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_CAMERA_UNMUTE_FAILED:
 			message = string.Format("{0} {1}", Resources.ERROR_CANT_MUTE_CAMERA, codesText);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120120u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120130u:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_MICROPHONE_MUTE_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_MICROPHONE_UNMUTE_FAILED:
 			message = string.Format("{0} {1}", Resources.ERROR_CANT_MUTE_MIC, codesText);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120140u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120150u:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_SPEAKER_MUTE_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_SPEAKER_UNMUTE_FAILED:
 			message = string.Format("{0} {1}", Resources.ERROR_CANT_MUTE_SPEAKER, codesText);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120300u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120310u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120320u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120330u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120340u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120350u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120360u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120370u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120380u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120390u:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_CAMERA_RAW_FRAME_LISTEN_START_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_CAMERA_RAW_FRAME_LISTEN_STOP_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_MONITOR_RAW_FRAME_LISTEN_START_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_MONITOR_RAW_FRAME_LISTEN_STOP_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_WINDOW_SHARE_RAW_FRAME_LISTEN_START_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_WINDOW_SHARE_RAW_FRAME_LISTEN_STOP_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_REMOTE_CAMERA_RAW_FRAME_LISTEN_START_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_REMOTE_CAMERA_RAW_FRAME_LISTEN_STOP_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_REMOTE_WINDOW_SHARE_RAW_FRAME_LISTEN_START_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_REMOTE_WINDOW_SHARE_RAW_FRAME_LISTEN_STOP_FAILED:
 			message = string.Format("{0} {1}", Resources.ERROR_CHANGE_VIDEO_INTERNAL, codesText);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120230u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120240u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_1120250u:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_MONITOR_SELECT_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_LOCAL_WINDOW_SHARE_SELECT_FAILED:
+		case V5ErrorReason_tag.V5_VIDYO_IO_VIRTUAL_WINDOW_SHARE_SELECT_FAILED:
 			message = string.Format("{0} {1}", Resources.ERROR_CANT_SHARE, codesText);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_310700u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_310800u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_310900u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_311000u:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_METHOD_NOT_ALLOWED_TO_REJECT_PARTICIPANT:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_METHOD_NOT_ALLOWED_TO_LOCK_CONFERENCE:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_METHOD_NOT_ALLOWED_TO_UPDATE_CONFERENCE_NAME:
+		case V5ErrorReason_tag.V5_CONFERENCE_CLIENT_METHOD_NOT_ALLOWED_TO_UNKNOWN_EVENT:
 			message = string.Format("{0} {1}", Resources.ERROR_NOT_ALLOWED, codesText);
 			break;
 		default:
@@ -1116,19 +1116,19 @@ internal class NormalController : Controller
 		string message = string.Empty;
 		switch (result.reason)
 		{
-		case V5ErrorReason_tag.V5_ERROR_REASON_120000u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_120300u:
+		case V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_HTTP_REQUEST_SEND_NG:
+		case V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_HTTP_RESPONSE_EMAIL_ADDRESS_EMPTY:
 			caption = Resources.INVITE_ERROR_TITLE;
 			message = string.Format("{0}\n{1}", Resources.INVITE_EMAIL_ADDRESS_IS_INVALID, codesText);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_120100u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_120200u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_120400u:
-		case V5ErrorReason_tag.V5_ERROR_REASON_120500u:
+		case V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_HTTP_RESPONSE_DATA_PARSE_NG:
+		case V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_HTTP_RESPONSE_NOT_FILLED_WITH_DATA:
+		case V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_HTTP_RESPONSE_RESULT_NG:
+		case V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_HTTP_SENDASYNC_FUNCCALL_NG:
 			caption = Resources.INVITE_ERROR_TITLE;
 			message = string.Format("{0}\n{1}", Resources.INVITE_INTERNAL_SERVER_ERRORS, codesText);
 			break;
-		case V5ErrorReason_tag.V5_ERROR_REASON_120600u:
+		case V5ErrorReason_tag.V5_PORTAL_INVITE_MAIL_EMAIL_SEND_SUCCESS:
 			caption = Resources.INVITE_SUCCESS_TITLE;
 			// Comma-separated addresses are listed one per line. For example, "a,b" is shown as
 			// "a", then a new line, then "b".
