@@ -8,7 +8,7 @@ using libv5liteWrapper;
   public class V5ConferenceStatisticsInfoCli
   {
 	  //
-    // Dalmevel statistics information.
+    // Vidyo statistics information.
     // 
     public V5VidyoStatisticsInfoCli vidyoStatisticsInfo;
     //
@@ -25,8 +25,8 @@ using libv5liteWrapper;
     internal unsafe V5ConferenceStatisticsInfoCli(V5ConferenceStatisticsInfo* confStatInfo)
     {
     
-      vidyoStatisticsInfo = new V5VidyoStatisticsInfoCli((V5DalmevelStatisticsInfo*)confStatInfo);
-      vidyoDynamicParitipantOrderInfo = new V5VidyoDynamicParticipantOrderInfoCli((V5DalmevelDynamicParticipantOrderInfo*)((sbyte*)confStatInfo + 424));
+      vidyoStatisticsInfo = new V5VidyoStatisticsInfoCli((V5VidyoStatisticsInfo*)confStatInfo);
+      vidyoDynamicParitipantOrderInfo = new V5VidyoDynamicParticipantOrderInfoCli((V5VidyoDynamicParticipantOrderInfo*)((sbyte*)confStatInfo + 424));
       adjusterInformation = new V5AdjusterInformationCli((V5AdjusterInformation*)((sbyte*)confStatInfo + 436));
     }
 

@@ -4,7 +4,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelDynamicParticipantOrderInfo internal structure
+  // V5VidyoDynamicParticipantOrderInfo internal structure
   //
   public class V5VidyoDynamicParticipantOrderInfoCli
   {
@@ -17,7 +17,7 @@ using libv5liteWrapper;
     /// Names come out in the order the native list holds them. That order is what this type
     /// reports, so do not sort the array.
     /// </summary>
-    internal unsafe V5VidyoDynamicParticipantOrderInfoCli(V5DalmevelDynamicParticipantOrderInfo* src)
+    internal unsafe V5VidyoDynamicParticipantOrderInfoCli(V5VidyoDynamicParticipantOrderInfo* src)
     {
       {
         var size = Module1.edi((std.cd*)src);

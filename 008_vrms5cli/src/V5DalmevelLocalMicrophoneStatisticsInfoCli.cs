@@ -3,7 +3,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelLocalMicrophoneStatisticsInfo internal structure
+  // V5VidyoLocalMicrophoneStatisticsInfo internal structure
   //
   public class V5VidyoLocalMicrophoneStatisticsInfoCli
   {
@@ -15,7 +15,7 @@ using libv5liteWrapper;
     public uint bitsPerSample;
     public string format;
     //
-    // Dalmevel specific id of the microphone.
+    // Vidyo specific id of the microphone.
     // 
     public string id;
     //
@@ -32,7 +32,7 @@ using libv5liteWrapper;
     /// Strings sit at 12, 36 and 60, each 24 bytes. The remote speaker list at 92 takes 12 bytes,
     /// which is why sampleRateMeasured starts at 104 and not 92.
     /// </summary>
-    internal unsafe V5VidyoLocalMicrophoneStatisticsInfoCli(V5DalmevelLocalMicrophoneStatisticsInfo* src)
+    internal unsafe V5VidyoLocalMicrophoneStatisticsInfoCli(V5VidyoLocalMicrophoneStatisticsInfo* src)
     {
       aecEchoCoupling = (uint)(*((int*)(src)));
       agcAverageGain = (uint)(*((int*)((sbyte*)src + 4)));
@@ -47,7 +47,7 @@ using libv5liteWrapper;
       {
         // Each microphone carries its own list of remote speaker streams. An empty list gives an
         // empty array.
-        var items = (V5DalmevelLocalMicrophoneStatisticsInfo*)((sbyte*)src + 92);
+        var items = (V5VidyoLocalMicrophoneStatisticsInfo*)((sbyte*)src + 92);
         var size = Module1.ecs((std.fy*)items);
         remoteSpeakerStreams = new V5VidyoRemoteSpeakerStreamStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)

@@ -3,7 +3,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelLocalSpeakerStatisticsInfo internal structure
+  // V5VidyoLocalSpeakerStatisticsInfo internal structure
   //
   public class V5VidyoLocalSpeakerStatisticsInfoCli
   {
@@ -13,7 +13,7 @@ using libv5liteWrapper;
     public uint bitsPerSample;
     public string format;
     //
-    // Dalmevel specific id of the speaker.
+    // Vidyo specific id of the speaker.
     // 
     public string id;
     //
@@ -27,7 +27,7 @@ using libv5liteWrapper;
     /// <summary>
     /// A single int comes first, then three 24-byte strings from 4 to 76, then three ints.
     /// </summary>
-    internal unsafe V5VidyoLocalSpeakerStatisticsInfoCli(V5DalmevelLocalSpeakerStatisticsInfo* src)
+    internal unsafe V5VidyoLocalSpeakerStatisticsInfoCli(V5VidyoLocalSpeakerStatisticsInfo* src)
     {
       bitsPerSample = (uint)(*((int*)(src)));
       format = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 4)));

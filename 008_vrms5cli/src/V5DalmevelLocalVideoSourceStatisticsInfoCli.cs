@@ -3,7 +3,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelLocalVideoSourceStatisticsInfo internal structure
+  // V5VidyoLocalVideoSourceStatisticsInfo internal structure
   //
   public class V5VidyoLocalVideoSourceStatisticsInfoCli
   {
@@ -18,7 +18,7 @@ using libv5liteWrapper;
     public ulong frameIntervalSet;
     public uint height;
     //
-    // Dalmevel specific id of the video source.
+    // Vidyo specific id of the video source.
     // 
     public string id;
     public V5VidyoLocalRendererStreamStatisticsInfoCli[] localRendererStreams;
@@ -38,7 +38,7 @@ using libv5liteWrapper;
     /// The string slots at 44 and 80 are 24 bytes each, and the lists at 68 and 104 are 12 bytes
     /// each. targetBitRate, totalFrames and width follow at 116 to 124.
     /// </summary>
-    internal unsafe V5VidyoLocalVideoSourceStatisticsInfoCli(V5DalmevelLocalVideoSourceStatisticsInfo* src)
+    internal unsafe V5VidyoLocalVideoSourceStatisticsInfoCli(V5VidyoLocalVideoSourceStatisticsInfo* src)
     {
       format = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)(src)));
       frameIntervalMeasured = (ulong)(*((long*)((sbyte*)src + 24)));
@@ -52,7 +52,7 @@ using libv5liteWrapper;
       {
         // Local and remote renderer lists use different native list types, so each has its own
         // size and element accessor.
-        var items = (V5DalmevelLocalVideoSourceStatisticsInfo*)((sbyte*)src + 68);
+        var items = (V5VidyoLocalVideoSourceStatisticsInfo*)((sbyte*)src + 68);
         var size = Module1.edg((std.gf*)items);
         localRendererStreams = new V5VidyoLocalRendererStreamStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -61,7 +61,7 @@ using libv5liteWrapper;
         }
       }
       {
-        var items = (V5DalmevelLocalVideoSourceStatisticsInfo*)((sbyte*)src + 104);
+        var items = (V5VidyoLocalVideoSourceStatisticsInfo*)((sbyte*)src + 104);
         var size = Module1.ecu((std.fz*)items);
         remoteRendererStreams = new V5VidyoRemoteRendererStreamStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)

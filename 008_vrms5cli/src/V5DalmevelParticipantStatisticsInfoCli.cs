@@ -3,7 +3,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelParticipantStatisticsInfo internal structure
+  // V5VidyoParticipantStatisticsInfo internal structure
   //
   public class V5VidyoParticipantStatisticsInfoCli
   {
@@ -12,7 +12,7 @@ using libv5liteWrapper;
     /// </summary>
     public string displayName;
     //
-    // Dalmevel specific id of the participant.
+    // Vidyo specific id of the participant.
     // 
     public string id;
     //
@@ -38,7 +38,7 @@ using libv5liteWrapper;
     /// the native layout exactly. Strings sit in 24-byte slots (0, 24, 48, 108) and the three lists
     /// in 12-byte slots (72, 84, 96). Nothing is kept pointing at native memory afterwards.
     /// </summary>
-    internal unsafe V5VidyoParticipantStatisticsInfoCli(V5DalmevelParticipantStatisticsInfo* src)
+    internal unsafe V5VidyoParticipantStatisticsInfoCli(V5VidyoParticipantStatisticsInfo* src)
     {
       displayName = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)(src)));
       id = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 24)));
@@ -47,7 +47,7 @@ using libv5liteWrapper;
       {
         // Camera and window share lists use the same element type, so both go through ede and edd.
         // An empty native list yields an empty array, never null.
-        var items = (V5DalmevelParticipantStatisticsInfo*)((sbyte*)src + 72);
+        var items = (V5VidyoParticipantStatisticsInfo*)((sbyte*)src + 72);
         var size = Module1.ede((std.ge*)items);
         remoteCameraStats = new V5VidyoRemoteVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -57,7 +57,7 @@ using libv5liteWrapper;
       }
       {
         // Microphone entries are a different native list type, so they go through edc and edb.
-        var items = (V5DalmevelParticipantStatisticsInfo*)((sbyte*)src + 84);
+        var items = (V5VidyoParticipantStatisticsInfo*)((sbyte*)src + 84);
         var size = Module1.edc((std.gd*)items);
         remoteMicrophoneStats = new V5VidyoRemoteMicrophoneStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -66,7 +66,7 @@ using libv5liteWrapper;
         }
       }
       {
-        var items = (V5DalmevelParticipantStatisticsInfo*)((sbyte*)src + 96);
+        var items = (V5VidyoParticipantStatisticsInfo*)((sbyte*)src + 96);
         var size = Module1.ede((std.ge*)items);
         remoteWindowShareStats = new V5VidyoRemoteVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)

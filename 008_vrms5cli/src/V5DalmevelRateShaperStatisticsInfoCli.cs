@@ -3,7 +3,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelRateShaperStatisticsInfo internal structure
+  // V5VidyoRateShaperStatisticsInfo internal structure
   //
   public class V5VidyoRateShaperStatisticsInfoCli
   {
@@ -32,7 +32,7 @@ using libv5liteWrapper;
     /// Five consecutive 4-byte counters, 20 bytes in all. The room record reads three of these back
     /// to back at 304, 324 and 344.
     /// </summary>
-    internal unsafe V5VidyoRateShaperStatisticsInfoCli(V5DalmevelRateShaperStatisticsInfo* src)
+    internal unsafe V5VidyoRateShaperStatisticsInfoCli(V5VidyoRateShaperStatisticsInfo* src)
     {
       // Each value is read as a signed int and cast to uint, so the bit pattern is kept and a
       // native value above int.MaxValue is not lost.

@@ -3,7 +3,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelRemoteRendererStreamStatisticsInfo internal structure
+  // V5VidyoRemoteRendererStreamStatisticsInfo internal structure
   //
   public class V5VidyoRemoteRendererStreamStatisticsInfoCli
   {
@@ -29,8 +29,8 @@ using libv5liteWrapper;
     public uint sendNetworkBitRate;
     //
     // Average round trip delay(microsecond) in sending packets from the
-    // client to the Dalmevel Video Router and back to the client, including
-    // the processing time of the Dalmevel Video Router and a delay caused
+    // client to the Vidyo Video Router and back to the client, including
+    // the processing time of the Vidyo Video Router and a delay caused
     // by the packet retransmission.
     // 
     public long sendNetworkRtt;
@@ -41,7 +41,7 @@ using libv5liteWrapper;
     /// sendNetworkRtt at 104, which are 8 bytes. The gap from 52 to 56 keeps the 8-byte value
     /// aligned.
     /// </summary>
-    internal unsafe V5VidyoRemoteRendererStreamStatisticsInfoCli(V5DalmevelRemoteRendererStreamStatisticsInfo* src)
+    internal unsafe V5VidyoRemoteRendererStreamStatisticsInfoCli(V5VidyoRemoteRendererStreamStatisticsInfo* src)
     {
       codecFir = (uint)(*((int*)(src)));
       codecIFrames = (uint)(*((int*)((sbyte*)src + 4)));

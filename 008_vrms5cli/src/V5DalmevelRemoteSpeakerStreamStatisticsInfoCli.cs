@@ -3,7 +3,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelRemoteSpeakerStreamStatisticsInfo internal structure
+  // V5VidyoRemoteSpeakerStreamStatisticsInfo internal structure
   //
   public class V5VidyoRemoteSpeakerStreamStatisticsInfoCli
   {
@@ -20,8 +20,8 @@ using libv5liteWrapper;
     public uint sendNetworkBitRate;
     //
     // Average round trip delay(microsecond) in sending packets from the
-    // client to the Dalmevel Video Router and back to the client, including
-    // the processing time of the Dalmevel Video Router and a delay caused
+    // client to the Vidyo Video Router and back to the client, including
+    // the processing time of the Vidyo Video Router and a delay caused
     // by the packet retransmission.
     // 
     public long sendNetworkRtt;
@@ -30,7 +30,7 @@ using libv5liteWrapper;
     /// Two int fields come first, then the codec name string at 8 and the speaker name at 36. The
     /// round trip time is an 8-byte signed value at 72.
     /// </summary>
-    internal unsafe V5VidyoRemoteSpeakerStreamStatisticsInfoCli(V5DalmevelRemoteSpeakerStreamStatisticsInfo* src)
+    internal unsafe V5VidyoRemoteSpeakerStreamStatisticsInfoCli(V5VidyoRemoteSpeakerStreamStatisticsInfo* src)
     {
       bitsPerSample = (uint)(*((int*)(src)));
       codecDtx = (uint)(*((int*)((sbyte*)src + 4)));

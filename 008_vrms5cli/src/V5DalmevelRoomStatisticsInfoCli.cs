@@ -3,7 +3,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelRoomStatisticsInfo internal structure
+  // V5VidyoRoomStatisticsInfo internal structure
   //
   public class V5VidyoRoomStatisticsInfoCli
   {
@@ -59,7 +59,7 @@ using libv5liteWrapper;
     public ulong currentCpuDecodePixelRate;
     public ulong currentCpuEncodePixelRate;
     //
-    // Dalmevel specific id of the room.
+    // Vidyo specific id of the room.
     // 
     public string id;
     public ulong maxDecodePixelRate;
@@ -85,11 +85,11 @@ using libv5liteWrapper;
     // 
     public V5VidyoRateShaperStatisticsInfoCli rateShaperVideo;
     //
-    // The total bit rate the DalmevelClient can receive from the DalmevelRouter.
+    // The total bit rate the VidyoClient can receive from the VidyoRouter.
     // 
     public ulong receiveBitRateAvailable;
     //
-    // The total bit rate being received from the DalmevelRouter.
+    // The total bit rate being received from the VidyoRouter.
     // 
     public ulong receiveBitRateTotal;
     //
@@ -97,11 +97,11 @@ using libv5liteWrapper;
     // 
     public string reflectorId;
     //
-    // The total bit rate the DalmevelClient can send to the DalmevelRouter.
+    // The total bit rate the VidyoClient can send to the VidyoRouter.
     // 
     public ulong sendBitRateAvailable;
     //
-    // The total bit rate being sent from the DalmevelRouter.
+    // The total bit rate being sent from the VidyoRouter.
     // 
     public ulong sendBitRateTotal;
     //
@@ -116,7 +116,7 @@ using libv5liteWrapper;
     /// (16, 64, 112), so strings start at 160. The rate shaper blocks are 20 bytes apart. A layout
     /// change on the native side silently corrupts every field after it.
     /// </summary>
-    internal unsafe V5VidyoRoomStatisticsInfoCli(V5DalmevelRoomStatisticsInfo* src)
+    internal unsafe V5VidyoRoomStatisticsInfoCli(V5VidyoRoomStatisticsInfo* src)
     {
       availableDecodeBwPercent = (uint)(*((int*)(src)));
       availableDecodeCpuPercent = (uint)(*((int*)((sbyte*)src + 4)));
@@ -149,7 +149,7 @@ using libv5liteWrapper;
       {
         // Each participant is converted in turn, including its own camera, microphone and share
         // lists, so the cost grows with the number of participants times their streams.
-        var items = (V5DalmevelRoomStatisticsInfo*)((sbyte*)src + 292);
+        var items = (V5VidyoRoomStatisticsInfo*)((sbyte*)src + 292);
         var size = Module1.eda((std.gc*)items);
         participantStats = new V5VidyoParticipantStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -157,12 +157,12 @@ using libv5liteWrapper;
           participantStats[i] = new V5VidyoParticipantStatisticsInfoCli(Module1.ecz((std.gc*)items, i));
         }
       }
-      rateShaperApp = new V5VidyoRateShaperStatisticsInfoCli((V5DalmevelRateShaperStatisticsInfo*)((sbyte*)src + 304));
-      rateShaperAudio = new V5VidyoRateShaperStatisticsInfoCli((V5DalmevelRateShaperStatisticsInfo*)((sbyte*)src + 324));
-      rateShaperVideo = new V5VidyoRateShaperStatisticsInfoCli((V5DalmevelRateShaperStatisticsInfo*)((sbyte*)src + 344));
+      rateShaperApp = new V5VidyoRateShaperStatisticsInfoCli((V5VidyoRateShaperStatisticsInfo*)((sbyte*)src + 304));
+      rateShaperAudio = new V5VidyoRateShaperStatisticsInfoCli((V5VidyoRateShaperStatisticsInfo*)((sbyte*)src + 324));
+      rateShaperVideo = new V5VidyoRateShaperStatisticsInfoCli((V5VidyoRateShaperStatisticsInfo*)((sbyte*)src + 344));
       {
         // Transport entries sit last in the record, at offset 428.
-        var items = (V5DalmevelRoomStatisticsInfo*)((sbyte*)src + 428);
+        var items = (V5VidyoRoomStatisticsInfo*)((sbyte*)src + 428);
         var size = Module1.ecy((std.gb*)items);
         transportInformation = new V5VidyoMediaConnectionTransportStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)

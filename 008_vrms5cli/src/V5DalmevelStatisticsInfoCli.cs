@@ -3,12 +3,12 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelStatisticsInfo internal structure
+  // V5VidyoStatisticsInfo internal structure
   //
   public class V5VidyoStatisticsInfoCli
   {
     //
-    // Dalmevel VC WebRTC library application tag. v60012 for 6.0.1.2. v0 if telemetry is turned off.
+    // Vidyo VC WebRTC library application tag. v60012 for 6.0.1.2. v0 if telemetry is turned off.
     // 
     public string applicationTag;
     /// <summary>
@@ -37,7 +37,7 @@ using libv5liteWrapper;
     // 
     public string connectTime;
     //
-    // Dalmevel specific id of this conference.
+    // Vidyo specific id of this conference.
     // 
     public string id;
     /// <summary>
@@ -139,7 +139,7 @@ using libv5liteWrapper;
     /// embeds this one at offset 0 and places more data from 424 onward, so this layout must end
     /// before 424.
     /// </summary>
-    internal unsafe V5VidyoStatisticsInfoCli(V5DalmevelStatisticsInfo* src)
+    internal unsafe V5VidyoStatisticsInfoCli(V5VidyoStatisticsInfo* src)
     {
       applicationTag = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)(src)));
       buildTag = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 24)));
@@ -167,7 +167,7 @@ using libv5liteWrapper;
       {
         // Camera, monitor, window share and virtual source lists all share one native list type,
         // so all of them go through ecq and ecp.
-        var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 152);
+        var items = (V5VidyoStatisticsInfo*)((sbyte*)src + 152);
         var size = Module1.ecq((std.fx*)items);
         localCameraStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -176,7 +176,7 @@ using libv5liteWrapper;
         }
       }
       {
-        var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 164);
+        var items = (V5VidyoStatisticsInfo*)((sbyte*)src + 164);
         var size = Module1.eco((std.fw*)items);
         localMicrophoneStats = new V5VidyoLocalMicrophoneStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -185,7 +185,7 @@ using libv5liteWrapper;
         }
       }
       {
-        var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 176);
+        var items = (V5VidyoStatisticsInfo*)((sbyte*)src + 176);
         var size = Module1.ecm((std.fv*)items);
         localSpeakerStats = new V5VidyoLocalSpeakerStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -194,7 +194,7 @@ using libv5liteWrapper;
         }
       }
       {
-        var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 188);
+        var items = (V5VidyoStatisticsInfo*)((sbyte*)src + 188);
         var size = Module1.ecq((std.fx*)items);
         localMonitorStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -203,7 +203,7 @@ using libv5liteWrapper;
         }
       }
       {
-        var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 200);
+        var items = (V5VidyoStatisticsInfo*)((sbyte*)src + 200);
         var size = Module1.ecq((std.fx*)items);
         localWindowShareStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -213,7 +213,7 @@ using libv5liteWrapper;
       }
       {
         // Users hold rooms, and rooms hold participants, so this loop converts most of the tree.
-        var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 400);
+        var items = (V5VidyoStatisticsInfo*)((sbyte*)src + 400);
         var size = Module1.eck((std.fu*)items);
         userStats = new V5VidyoUserStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)
@@ -222,7 +222,7 @@ using libv5liteWrapper;
         }
       }
       {
-        var items = (V5DalmevelStatisticsInfo*)((sbyte*)src + 412);
+        var items = (V5VidyoStatisticsInfo*)((sbyte*)src + 412);
         var size = Module1.ecq((std.fx*)items);
         virtualVideoSourceStats = new V5VidyoLocalVideoSourceStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)

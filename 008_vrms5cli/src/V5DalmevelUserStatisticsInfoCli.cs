@@ -3,7 +3,7 @@ using libv5liteWrapper;
 #pragma warning disable
 
   //
-  // V5DalmevelUserStatisticsInfo internal structure
+  // V5VidyoUserStatisticsInfo internal structure
   //
   public class V5VidyoUserStatisticsInfoCli
   {
@@ -12,7 +12,7 @@ using libv5liteWrapper;
     // 
     public string host;
     //
-    // Dalmevel specific id of the user.
+    // Vidyo specific id of the user.
     // 
     public string id;
     //
@@ -32,14 +32,14 @@ using libv5liteWrapper;
     /// The room list at 52 lies between port at 48 and serviceType at 64, so field order here does
     /// not follow offset order.
     /// </summary>
-    internal unsafe V5VidyoUserStatisticsInfoCli(V5DalmevelUserStatisticsInfo* src)
+    internal unsafe V5VidyoUserStatisticsInfoCli(V5VidyoUserStatisticsInfo* src)
     {
       host = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)(src)));
       id = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 24)));
       port = (uint)(*((int*)((sbyte*)src + 48)));
       serviceType = Utf8UnicodeConverter.ToUnicode(Module1.dta((std.bx*)((sbyte*)src + 64)));
       {
-        var items = (V5DalmevelUserStatisticsInfo*)((sbyte*)src + 52);
+        var items = (V5VidyoUserStatisticsInfo*)((sbyte*)src + 52);
         var size = Module1.ecw((std.ga*)items);
         roomStats = new V5VidyoRoomStatisticsInfoCli[size];
         for (var i = 0u; i < size; i++)

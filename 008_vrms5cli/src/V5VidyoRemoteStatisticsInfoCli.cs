@@ -13,7 +13,7 @@ public class V5VidyoRemoteVideoSourceStatisticsInfoCli
     public uint receiveNetworkRecoveredWithFec;
     public long videoDeltaFromAudioMs;
     public uint width;
-    internal unsafe V5VidyoRemoteVideoSourceStatisticsInfoCli(V5DalmevelRemoteVideoSourceStatisticsInfo* src)
+    internal unsafe V5VidyoRemoteVideoSourceStatisticsInfoCli(V5VidyoRemoteVideoSourceStatisticsInfo* src)
     {
     }
 }
@@ -28,7 +28,7 @@ public class V5VidyoRemoteMicrophoneStatisticsInfoCli
     public uint receiveNetworkPacketsConcealed;
     public uint receiveNetworkPacketsLost;
     public uint sampleRateMeasured;
-    internal unsafe V5VidyoRemoteMicrophoneStatisticsInfoCli(V5DalmevelRemoteMicrophoneStatisticsInfo* src)
+    internal unsafe V5VidyoRemoteMicrophoneStatisticsInfoCli(V5VidyoRemoteMicrophoneStatisticsInfo* src)
     {
     }
 }
@@ -40,7 +40,7 @@ public class V5VidyoMediaConnectionTransportStatisticsInfoCli
     public string connectionType;
     public string interfaceType;
     public string transportPlugIn;
-    internal unsafe V5VidyoMediaConnectionTransportStatisticsInfoCli(V5DalmevelMediaConnectionTransportStatisticsInfo* src)
+    internal unsafe V5VidyoMediaConnectionTransportStatisticsInfoCli(V5VidyoMediaConnectionTransportStatisticsInfo* src)
     {
     }
 }
