@@ -111,14 +111,14 @@ namespace V5LiteHelper
                     // Unlike the other settings, this library takes a space separated list of
                     // level@component entries; the only difference from the INFO branch is that
                     // VidyoClient and VidyoConnector move to debug.
-                    logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VYDIO = "error debug@VidyoClient debug@VidyoConnector warning@LmiCsConnMgr warning@LmiPortalSession warning@LmiCsEmcp";
+                    logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VIDYO = "error debug@VidyoClient debug@VidyoConnector warning@LmiCsConnMgr warning@LmiPortalSession warning@LmiCsEmcp";
                     logSettingManager.LIB_WB_LOG_LEVEL = "DEBUG";
                 }
                 else
                 {
                     logSettingManager.LOG_LEVEL = "INFO";
                     logSettingManager.LIB_CONF_LOG_LEVEL_FOR_EVSATOR = "INFO";
-                    logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VYDIO = "error warning@VidyoClient warning@VidyoConnector warning@LmiCsConnMgr warning@LmiPortalSession warning@LmiCsEmcp";
+                    logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VIDYO = "error warning@VidyoClient warning@VidyoConnector warning@LmiCsConnMgr warning@LmiPortalSession warning@LmiCsEmcp";
                     logSettingManager.LIB_WB_LOG_LEVEL = "INFO";
                 }
                 // Save must come before the restart request, otherwise the restarted app would

@@ -153,7 +153,7 @@ namespace V5LiteHelper
             // The libraries log into the same folder as the application.
             logSettingManager.LIB_LOG_FILE_DIR = logSettingManager.LOG_FILE_DIR;
             logSettingManager.LIB_CONF_LOG_LEVEL_FOR_EVSATOR = LibConfLogLevel1CombBox.SelectedItem.ToString();
-            logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VYDIO = LibConfLogLevel2Text.Text;
+            logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VIDYO = LibConfLogLevel2Text.Text;
             try
             {
                 logSettingManager.LIB_CONF_ROTATE_CONFERENCE_COUNT = int.Parse( LibConfRotateConferenceCountText.Text );
@@ -186,7 +186,7 @@ namespace V5LiteHelper
             RotateFileSizeText.Text = logSettingManager.ROTATE_FILE_SIZE.ToString();
 
             LibConfLogLevel1CombBox.SelectedItem = logSettingManager.LIB_CONF_LOG_LEVEL_FOR_EVSATOR;
-            LibConfLogLevel2Text.Text = logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VYDIO;
+            LibConfLogLevel2Text.Text = logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VIDYO;
             LibConfRotateConferenceCountText.Text = logSettingManager.LIB_CONF_ROTATE_CONFERENCE_COUNT.ToString();
             LibConfRotateFileCountText.Text = logSettingManager.LIB_CONF_ROTATE_FILE_COUNT.ToString();
             LibConfRotateFileSizeText.Text = logSettingManager.LIB_CONF_ROTATE_FILE_SIZE.ToString();

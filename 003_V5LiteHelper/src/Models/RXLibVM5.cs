@@ -77,7 +77,7 @@ namespace V5LiteHelper.Models
             var logSettingManager = new LogSettingManager();
 			var logFileFolder = PathTool.AppendBackSlashIfNotEndWith(logSettingManager.LIB_LOG_FILE_DIR);
 			var libLogLevel = logSettingManager.GetLibVM5LogLevel();
-			var libConfLogLevel = logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VYDIO;
+			var libConfLogLevel = logSettingManager.LIB_CONF_LOG_LEVEL_FOR_VIDYO;
 			// These casts to uint turn a negative setting into a very large count rather than
 			// failing.
 			var confRotateCount = (uint)logSettingManager.LIB_CONF_ROTATE_CONFERENCE_COUNT;

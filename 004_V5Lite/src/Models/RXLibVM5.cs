@@ -185,7 +185,7 @@ namespace V5Lite.Models
             // folder.
             var libLogFolderPath = PathTool.AppendBackSlashIfNotEndWith(settings.LIB_LOG_FILE_DIR);
             var vm5LibLogLevel = settings.GetLibVM5LogLevel();
-            var vydioLogLevel = settings.LIB_CONF_LOG_LEVEL_FOR_VYDIO;
+            var vidyoLogLevel = settings.LIB_CONF_LOG_LEVEL_FOR_VIDYO;
             // Settings values are cast to uint unchecked, so a negative count or size wraps to a
             // very large value instead of failing.
             var rotateConferenceCount = (uint)settings.LIB_CONF_ROTATE_CONFERENCE_COUNT;
@@ -203,7 +203,7 @@ namespace V5Lite.Models
             LibV5Lite.Initialize(
                 libLogFolderPath,
                 vm5LibLogLevel,
-                vydioLogLevel,
+                vidyoLogLevel,
                 rotateConferenceCount,
                 rotateFileCount,
                 rotateFileSize, true, CustomConstants.GetCrashDumpFolderPathIfNotExistMake(), "http://crashreporter.example:1127/post");

@@ -58,7 +58,7 @@ namespace V5Lite
         /// ライブラリログ (会議)用
         /// デフォルトの出力レベル (VIDYO)
         /// </summary>
-        public const string DEFAULT_LIB_CONF_LOG_LEVEL_FOR_VYDIO = "error warning@VidyoClient warning@VidyoConnector warning@LmiCsConnMgr warning@LmiPortalSession warning@LmiCsEmcp";
+        public const string DEFAULT_LIB_CONF_LOG_LEVEL_FOR_VIDYO = "error warning@VidyoClient warning@VidyoConnector warning@LmiCsConnMgr warning@LmiPortalSession warning@LmiCsEmcp";
 
         /// <summary>
         /// ライブラリログ (会議)用
@@ -99,7 +99,7 @@ namespace V5Lite
 
         // ライブラリログ (会議)関連
         private const string LIB_CONF_LOG_LEVEL_FOR_EVSATOR_key = "LIB_CONF_LOG_LEVEL_1";
-        private const string LIB_CONF_LOG_LEVEL_FOR_VYDIO_key = "LIB_CONF_LOG_LEVEL_2";
+        private const string LIB_CONF_LOG_LEVEL_FOR_VIDYO_key = "LIB_CONF_LOG_LEVEL_2";
         private const string LIB_CONF_ROTATE_CONFERENCE_COUNT_key = "LIB_CONF_ROTATE_CONFERENCE_COUNT";
         private const string LIB_CONF_ROTATE_FILE_COUNT_key = "LIB_CONF_ROTATE_FILE_COUNT";
         private const string LIB_CONF_ROTATE_FILE_SIZE_key = "LIB_CONF_ROTATE_FILE_SIZE";
@@ -174,7 +174,7 @@ namespace V5Lite
         /// <summary>
         /// 会議ログ (VIDYO)に出力するのログレベル
         /// </summary>
-        public string LIB_CONF_LOG_LEVEL_FOR_VYDIO { get; set; }
+        public string LIB_CONF_LOG_LEVEL_FOR_VIDYO { get; set; }
 
         /// <summary>
         /// 会議ログ (VIDYO)の最大ロールオーバー数 (保持する、会議ログ単位)
@@ -233,7 +233,7 @@ namespace V5Lite
             LIB_WB_LOG_LEVEL = GetStringValue(LIB_WB_LOG_LEVEL_Key, DEFAULT_LIB_WB_LOG_LEVEL);
 
             LIB_CONF_LOG_LEVEL_FOR_EVSATOR = GetStringValue(LIB_CONF_LOG_LEVEL_FOR_EVSATOR_key, DEFAULT_LIB_CONF_LOG_LEVEL_FOR_EVSATOR);
-            LIB_CONF_LOG_LEVEL_FOR_VYDIO = GetStringValue(LIB_CONF_LOG_LEVEL_FOR_VYDIO_key, DEFAULT_LIB_CONF_LOG_LEVEL_FOR_VYDIO);
+            LIB_CONF_LOG_LEVEL_FOR_VIDYO = GetStringValue(LIB_CONF_LOG_LEVEL_FOR_VIDYO_key, DEFAULT_LIB_CONF_LOG_LEVEL_FOR_VIDYO);
             LIB_CONF_ROTATE_CONFERENCE_COUNT = GetIntValue(LIB_CONF_ROTATE_CONFERENCE_COUNT_key, DEFAULT_LIB_CONF_ROTATE_CONFERENCE_COUNT);
             LIB_CONF_ROTATE_FILE_COUNT = GetIntValue(LIB_CONF_ROTATE_FILE_COUNT_key, DEFAULT_LIB_CONF_ROTATE_FILE_COUNT);
             LIB_CONF_ROTATE_FILE_SIZE = GetIntValue(LIB_CONF_ROTATE_FILE_SIZE_key, DEFAULT_LIB_CONF_ROTATE_FILE_SIZE);
@@ -259,7 +259,7 @@ namespace V5Lite
             // an empty value.
             newLogSettings.Add(LIB_WB_LOG_LEVEL_Key, LIB_WB_LOG_LEVEL.ToString());
             newLogSettings.Add(LIB_CONF_LOG_LEVEL_FOR_EVSATOR_key, LIB_CONF_LOG_LEVEL_FOR_EVSATOR.ToString());
-            newLogSettings.Add(LIB_CONF_LOG_LEVEL_FOR_VYDIO_key, LIB_CONF_LOG_LEVEL_FOR_VYDIO.ToString());
+            newLogSettings.Add(LIB_CONF_LOG_LEVEL_FOR_VIDYO_key, LIB_CONF_LOG_LEVEL_FOR_VIDYO.ToString());
             newLogSettings.Add(LIB_CONF_ROTATE_CONFERENCE_COUNT_key, LIB_CONF_ROTATE_CONFERENCE_COUNT.ToString());
             newLogSettings.Add(LIB_CONF_ROTATE_FILE_COUNT_key, LIB_CONF_ROTATE_FILE_COUNT.ToString());
             newLogSettings.Add(LIB_CONF_ROTATE_FILE_SIZE_key, LIB_CONF_ROTATE_FILE_SIZE.ToString());
