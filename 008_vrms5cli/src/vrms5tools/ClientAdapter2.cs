@@ -2,14 +2,14 @@ using System;
 
 namespace vrms5tools {
     // V5Clientのshared_ptrを保持する
-    public unsafe class ClientAdapter2 : IDisposable {
+    public unsafe class ClientSharedPtr : IDisposable {
         private boost.aai* sptr;
 
         /// <summary>
         /// The rawPointer argument is not used; every instance starts with an 8-byte empty holder
         /// made by gjf, or a null holder if allocation returned null.
         /// </summary>
-        public ClientAdapter2(void* rawPointer) {
+        public ClientSharedPtr(void* rawPointer) {
             boost.aai* created;
             var memory = (boost.aai*)Module1.@new(8u);
             if (memory != null) {
@@ -19,7 +19,7 @@ namespace vrms5tools {
             }
             sptr = created;
         }
-        public ClientAdapter2() : this(null) {
+        public ClientSharedPtr() : this(null) {
         }
         private void destruct() {
             boost.aai* p = sptr;
@@ -39,7 +39,7 @@ namespace vrms5tools {
             }
             sptr = null;
         }
-        public ClientAdapter2 op_Assign(boost.aai* sp) {
+        public ClientSharedPtr op_Assign(boost.aai* sp) {
             // Copies the given shared reference into the holder, so this object then shares
             // ownership of that client.
             Module1.gln(sptr, sp);
@@ -61,7 +61,7 @@ namespace vrms5tools {
             }
         }
 
-        ~ClientAdapter2() {
+        ~ClientSharedPtr() {
             Dispose(false);
         }
 

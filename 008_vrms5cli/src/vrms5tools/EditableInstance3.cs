@@ -4,14 +4,14 @@ using libv5liteWrapper;
 
 namespace vrms5tools {
     // 空のコンストラクタが必要
-    public unsafe class EditableInstance3 : IDisposable {
+    public unsafe class ConferenceEventSinkSharedPtr : IDisposable {
         private boost.aaj* sptr;
 
         /// <summary>
         /// The rawPointer argument is not used; an empty 8-byte holder is always created so the
         /// class can be built with no arguments.
         /// </summary>
-        public EditableInstance3(void* rawPointer) {
+        public ConferenceEventSinkSharedPtr(void* rawPointer) {
             boost.aaj* created;
             var memory = (boost.aaj*)Module1.@new(8u);
             if (memory != null) {
@@ -21,7 +21,7 @@ namespace vrms5tools {
             }
             sptr = created;
         }
-        public EditableInstance3() : this(null) {
+        public ConferenceEventSinkSharedPtr() : this(null) {
         }
         private void destruct() {
             boost.aaj* p = sptr;
@@ -65,7 +65,7 @@ namespace vrms5tools {
             }
         }
 
-        ~EditableInstance3() {
+        ~ConferenceEventSinkSharedPtr() {
             Dispose(false);
         }
 
@@ -74,13 +74,13 @@ namespace vrms5tools {
             System.GC.SuppressFinalize(this);
         }
     }
-    public unsafe class EditableInstance7 : IDisposable {
+    public unsafe class ChatEventSinkSharedPtr : IDisposable {
         private boost.aak* sptr;
 
         /// <summary>
-        /// Same pattern as EditableInstance3, holding a chat event sink; rawPointer is ignored.
+        /// Same pattern as ConferenceEventSinkSharedPtr, holding a chat event sink; rawPointer is ignored.
         /// </summary>
-        public EditableInstance7(void* rawPointer) {
+        public ChatEventSinkSharedPtr(void* rawPointer) {
             boost.aak* created;
             var memory = (boost.aak*)Module1.@new(8u);
             if (memory != null) {
@@ -90,7 +90,7 @@ namespace vrms5tools {
             }
             sptr = created;
         }
-        public EditableInstance7() : this(null) {
+        public ChatEventSinkSharedPtr() : this(null) {
         }
         private void destruct() {
             boost.aak* p = sptr;
@@ -128,7 +128,7 @@ namespace vrms5tools {
             }
         }
 
-        ~EditableInstance7() {
+        ~ChatEventSinkSharedPtr() {
             Dispose(false);
         }
 
@@ -137,13 +137,13 @@ namespace vrms5tools {
             System.GC.SuppressFinalize(this);
         }
     }
-    public unsafe class EditableInstance10 : IDisposable {
+    public unsafe class DeviceEventSinkSharedPtr : IDisposable {
         private boost.aal* sptr;
 
         /// <summary>
         /// Same pattern, holding a device event sink; rawPointer is ignored.
         /// </summary>
-        public EditableInstance10(void* rawPointer) {
+        public DeviceEventSinkSharedPtr(void* rawPointer) {
             boost.aal* created;
             var memory = (boost.aal*)Module1.@new(8u);
             if (memory != null) {
@@ -153,7 +153,7 @@ namespace vrms5tools {
             }
             sptr = created;
         }
-        public EditableInstance10() : this(null) {
+        public DeviceEventSinkSharedPtr() : this(null) {
         }
         private void destruct() {
             boost.aal* p = sptr;
@@ -188,7 +188,7 @@ namespace vrms5tools {
             }
         }
 
-        ~EditableInstance10() {
+        ~DeviceEventSinkSharedPtr() {
             Dispose(false);
         }
 
@@ -197,13 +197,13 @@ namespace vrms5tools {
             System.GC.SuppressFinalize(this);
         }
     }
-    public unsafe class EditableInstance11 : IDisposable {
+    public unsafe class ShareEventSinkSharedPtr : IDisposable {
         private boost.aam* sptr;
 
         /// <summary>
         /// Same pattern, holding a share event sink; rawPointer is ignored.
         /// </summary>
-        public EditableInstance11(void* rawPointer) {
+        public ShareEventSinkSharedPtr(void* rawPointer) {
             boost.aam* created;
             var memory = (boost.aam*)Module1.@new(8u);
             if (memory != null) {
@@ -213,7 +213,7 @@ namespace vrms5tools {
             }
             sptr = created;
         }
-        public EditableInstance11() : this(null) {
+        public ShareEventSinkSharedPtr() : this(null) {
         }
         private void destruct() {
             boost.aam* p = sptr;
@@ -251,7 +251,7 @@ namespace vrms5tools {
             }
         }
 
-        ~EditableInstance11() {
+        ~ShareEventSinkSharedPtr() {
             Dispose(false);
         }
 

@@ -63,7 +63,7 @@ namespace libv5liteWrapper
         /// </summary>
         public unsafe FeatureFlags(V5NativeFeaturePermissions_tag* flags)
         {
-            unmanaged = new vrms5tools.ah(Module1.GetFeatureFlags(flags));
+            unmanaged = new vrms5tools.FeatureFlagsSharedPtr(Module1.GetFeatureFlags(flags));
             conferenceOperation = new BitArrayObserver(Module1.GetPermissionGroup(flags, 0));
             quickEnquete = new BitArrayObserver(Module1.GetPermissionGroup(flags, 1));
             sharing = new BitArrayObserver(Module1.GetPermissionGroup(flags, 2));

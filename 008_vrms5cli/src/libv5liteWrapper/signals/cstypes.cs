@@ -178,7 +178,7 @@ namespace libv5liteWrapper
         }
         #endregion
 
-        private vrms5tools.ag m_unmanaged;
+        private vrms5tools.BitArraySharedPtr m_unmanaged;
         private signals.AutoDisconnect m_onChangeConnection;
         
         /// <summary>
@@ -190,7 +190,7 @@ namespace libv5liteWrapper
             // Target is assigned before listen, so an update that arrives during registration
             // finds the fields already set.
             target = new BitArray(32);
-            m_unmanaged = new vrms5tools.ag(@unmanaged);
+            m_unmanaged = new vrms5tools.BitArraySharedPtr(@unmanaged);
             listen(this,@unmanaged);
             
         }
@@ -243,10 +243,10 @@ namespace vrms5tools
     /// <summary>
     /// Owns an 8-byte native copy of a shared pointer.
     /// </summary>
-    public class ag : IDisposable
+    public class BitArraySharedPtr : IDisposable
     {
         private unsafe boost.bz* sptr;
-        public unsafe ag(boost.bz* sp)
+        public unsafe BitArraySharedPtr(boost.bz* sp)
         {
             boost.bz* created;
             // If allocation yields null, sptr stays null and Dispose frees nothing.
@@ -302,9 +302,9 @@ namespace vrms5tools
     }
 
     /// <summary>
-    /// Same ownership scheme as ag, but for boost.cb pointers.
+    /// Same ownership scheme as BitArraySharedPtr, but for boost.cb pointers.
     /// </summary>
-    public class ah : IDisposable
+    public class FeatureFlagsSharedPtr : IDisposable
     {
         private unsafe boost.cb* sptr;
         private unsafe void DestroyPointer()
@@ -340,7 +340,7 @@ namespace vrms5tools
             }
         }
         public void Dispose() {Dispose(true); GC.SuppressFinalize(this);}
-        public unsafe ah(boost.cb* sp)
+        public unsafe FeatureFlagsSharedPtr(boost.cb* sp)
         {
             boost.cb* created;
             boost.cb* storage = (boost.cb*)Module1.@new(8u);
@@ -357,7 +357,7 @@ namespace vrms5tools
         /// <summary>
         /// The argument is never read. This constructor builds the native pointer without a source.
         /// </summary>
-        public unsafe ah(void* empty)
+        public unsafe FeatureFlagsSharedPtr(void* empty)
         {
             boost.cb* created;
             boost.cb* storage = (boost.cb*)Module1.@new(8u);
@@ -381,7 +381,7 @@ namespace libv5liteWrapper
         /// <summary>
         /// The only resource released by Dispose in this class.
         /// </summary>
-        private readonly vrms5tools.ah unmanaged;
+        private readonly vrms5tools.FeatureFlagsSharedPtr unmanaged;
         BitArrayObserver conferenceOperation;
         BitArrayObserver quickEnquete;
         BitArrayObserver sharing;
