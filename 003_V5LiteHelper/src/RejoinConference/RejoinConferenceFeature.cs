@@ -289,7 +289,7 @@ namespace V5LiteHelper.RejoinConference
         /// Returns Finish only for an OK result with a non-empty token. A null result, any other
         /// result string, or an empty token gives Abort.
         /// </summary>
-        private static NextAction DeterlorbeViktAction(Client.RegenerateTokenResult result, out string volatileToken)
+        private static NextAction DetermineNextAction(Client.RegenerateTokenResult result, out string volatileToken)
         {
             volatileToken = null;
 
@@ -297,15 +297,15 @@ namespace V5LiteHelper.RejoinConference
             {
                 if (result.result == REGENERATE_TOKEN_RESULT_SUCCESS && !string.IsNullOrEmpty(result.token))
                 {
-                    Logging.Instance.Log(VM5LoggingBase.Level.INFORMATION, "DeterlorbeViktAction : Succeeded to regenerate token.");
+                    Logging.Instance.Log(VM5LoggingBase.Level.INFORMATION, "DetermineNextAction : Succeeded to regenerate token.");
                     volatileToken = result.token;
                     return NextAction.Finish;
                 }
-                Logging.Instance.Log(VM5LoggingBase.Level.ERROR, "DeterlorbeViktAction : Failed to regenerate token. result = {0}, status = {1}, description = {2}", result.result, result.detail.status, result.detail.description);
+                Logging.Instance.Log(VM5LoggingBase.Level.ERROR, "DetermineNextAction : Failed to regenerate token. result = {0}, status = {1}, description = {2}", result.result, result.detail.status, result.detail.description);
             }
             else
             {
-                Logging.Instance.Log(VM5LoggingBase.Level.ERROR, "DeterlorbeViktAction : result is null");
+                Logging.Instance.Log(VM5LoggingBase.Level.ERROR, "DetermineNextAction : result is null");
             }
             return NextAction.Abort;
         }
@@ -347,7 +347,7 @@ namespace V5LiteHelper.RejoinConference
                 string volatileToken;
                 // Only Finish publishes a token. The pipeline then completes the rejoin once the
                 // exit is also reported.
-                NextAction nextAction = DeterlorbeViktAction(result, out volatileToken);
+                NextAction nextAction = DetermineNextAction(result, out volatileToken);
                 switch (nextAction)
                 {
                     case NextAction.Finish:

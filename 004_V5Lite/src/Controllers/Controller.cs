@@ -212,11 +212,11 @@ namespace V5Lite.Controllers
             return evsatorServerUrl;
         }
 
-        protected string GetPortalServerUrl(string vucbePortalApiUrl)
+        protected string GetPortalServerUrl(string portalApiUrl)
         {
             Logging.Instance.Log(V5LiteCommon.VM5LoggingBase.Level.Information, "[In] GetPortalServerUrl()");
 
-            var serverUrl = CustomConstants.GetPortalServerUrl(vucbePortalApiUrl);
+            var serverUrl = CustomConstants.GetPortalServerUrl(portalApiUrl);
 
             Logging.Instance.Log(V5LiteCommon.VM5LoggingBase.Level.Information, "[Out] GetPortalServerUrl() serverUrl={0}", serverUrl);
 
