@@ -17,7 +17,7 @@ namespace V5Lite
         private PersistenceManager m_persistenceManager;
         private ChangeLayoutMode m_changeLayoutMode;
         private ChangeMuteOnOffCommandVM m_changeMuteOnOffCommandVM;
-		#region Hsah
+		#region Hash
         // Hashgeneratorのインスタンス生成
         private HashGenerator m_hashGenerator = new HashGenerator(200, 500);
 		#endregion

@@ -246,7 +246,7 @@ namespace V5Lite
             // 特に処理なし
         }
 
-        #region memh
+        #region private メソッド
         private void MuteDevices()
         {
             RXLibVM5.V5Library.MuteCamera(true);

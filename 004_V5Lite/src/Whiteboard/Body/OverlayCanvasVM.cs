@@ -13,7 +13,7 @@ namespace V5Lite.Whiteboard.Body
 	/// </summary>
 	public class OverlayCanvasVM : BindableBase, IDisposable
 	{
-		#region Member viroables
+		#region Member variables
 
 		/// <summary>
 		/// Set only by Dispose(true); the dispatched add/remove handlers check it so a callback

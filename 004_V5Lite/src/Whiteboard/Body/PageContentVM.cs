@@ -13,7 +13,7 @@ namespace V5Lite.Whiteboard.Body
     public class PageContentVM : BindableBase, IDisposable
     {
 
-        #region Member viroables
+        #region Member variables
 
         private Size originalSize;
         private Point actualOffset;

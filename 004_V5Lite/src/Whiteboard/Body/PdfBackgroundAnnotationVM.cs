@@ -41,7 +41,7 @@ namespace V5Lite.Whiteboard.Body
     /// </summary>
     public class PdfBackgroundAnnotationVM : ABackgroundAnnotationVM
     {
-        #region Member viroables
+        #region Member variables
 
         private ChangingInfo changingInfo;
         private WBViewHelper wbViewHelper;

@@ -16,7 +16,7 @@ namespace V5Lite.Whiteboard.Body
     /// </summary>
     public class SampleCapturer : IDisposable
     {
-        #region Member viroables
+        #region Member variables
 
         /// <summary>
         /// The control whose rendered image is shared on each timer tick.
