@@ -90,11 +90,11 @@ namespace V5Lite
         }
         #endregion
         #region CallOutButtonIsEnabled
-        private bool callOutButtconIsEnabled;
+        private bool callOutButtonIsEnabled;
         public bool CallOutButtonIsEnabled
         {
-            get { return callOutButtconIsEnabled; }
-            private set { SetProperty(ref callOutButtconIsEnabled, value); }
+            get { return callOutButtonIsEnabled; }
+            private set { SetProperty(ref callOutButtonIsEnabled, value); }
         }
         #endregion
         #region PhoneAddressBookButtonIsEnabled

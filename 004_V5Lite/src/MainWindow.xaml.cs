@@ -202,8 +202,8 @@ namespace V5Lite
 			// 映像タイル: エンジンのレンダラを参加者・アプリケーションのタイルか外部ウィンドウへ振り分ける
 			videoSubscribeView = new VideoSubscribeView( rxLibVM5, this, persistenceManager );
 			videoSubscribeView.VideoRegistrationChanged += () => Dispatcher.BeginInvoke( (Action)( () => vm.VideoImageCount.Value = videoSubscribeView.LayoutedVideoCount ) );
-			videoSubscribeView.HasOccupant.Subscribe( vm.SetHasOccuapnt );
-			VieoAreaBase.SizeChanged += ( s, e ) => {
+			videoSubscribeView.HasOccupant.Subscribe( vm.SetHasOccupant );
+			VideoAreaBase.SizeChanged += ( s, e ) => {
 				videoSubscribeView.VideoAreaSizeChanged( (uint)e.NewSize.Width, (uint)e.NewSize.Height );
 				vm.UpdateVideoAreaSize( e.NewSize );
 			};

@@ -196,7 +196,7 @@ namespace V5Lite
         /// AccessGridに1名以上の出席者がいるかどうかの状態を設定する。
         /// </summary>
         /// <param name="hasOccupant">AccessGridに1名以上参加者がいるか</param>
-        public void SetHasOccuapnt(bool hasOccupant)
+        public void SetHasOccupant(bool hasOccupant)
         {
             // Setting the same value again raises nothing, because the property is created in the
             // default mode, which skips duplicate values.
@@ -351,7 +351,7 @@ namespace V5Lite
                 }).ToReadOnlyReactiveProperty(false, ReactivePropertyMode.Default).AddTo(Disposable);
 
             // Must exist before SetRx, which combines it into the grid state. Starting at false
-            // means an AccessGrid occupant does not block the grid until SetHasOccuapnt reports
+            // means an AccessGrid occupant does not block the grid until SetHasOccupant reports
             // one.
             this.HasOccupant = new ReactiveProperty<bool>(false);
 

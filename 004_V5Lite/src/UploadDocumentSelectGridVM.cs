@@ -318,8 +318,8 @@ namespace V5Lite
 
         private bool ColdDocumentsFilteringPredicate(Object item)
         {
-            var item2 = item as ColdDocumetListItem;
-            if (item2 == null)
+            var documentItem = item as ColdDocumetListItem;
+            if (documentItem == null)
             {
                 return false;
             }
@@ -329,13 +329,13 @@ namespace V5Lite
             var ret = true;
             if (SelectedFilteringType.Value == FilteringTypes.MY_FILE)
             {
-                ret = item2.IsOwner;
+                ret = documentItem.IsOwner;
             }
             if (string.IsNullOrEmpty(SearchNameForFiltering.Value) == false)
             {
                 // IndexOf(string) uses a culture-sensitive, case-sensitive comparison, so "Abc"
                 // does not match "abc".
-                ret &= item2.Title.IndexOf(SearchNameForFiltering.Value) > -1;
+                ret &= documentItem.Title.IndexOf(SearchNameForFiltering.Value) > -1;
             }
             return ret;
         }

@@ -261,8 +261,8 @@ namespace V5Lite
 			this.v5VideoRectCli = default(V5VideoRectCli);
 			// ActualWidth is a double, and the cast to uint truncates it, so a width of 640.7
 			// becomes 640.
-			this.v5VideoRectCli.width = (uint)this.mainWindow.VieoAreaBase.ActualWidth;
-			this.v5VideoRectCli.height = (uint)this.mainWindow.VieoAreaBase.ActualHeight;
+			this.v5VideoRectCli.width = (uint)this.mainWindow.VideoAreaBase.ActualWidth;
+			this.v5VideoRectCli.height = (uint)this.mainWindow.VideoAreaBase.ActualHeight;
 
 			this.rxLibVM5.V5Library.VideoSubscriber.setLayoutArea(this.v5VideoRectCli);
 		}

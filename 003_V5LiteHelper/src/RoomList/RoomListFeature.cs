@@ -175,7 +175,7 @@ namespace V5LiteHelper.RoomList
             }
             return userHash;
         }
-        private static string GetPasswoardHash(string password)
+        private static string GetPasswordHash(string password)
         {
             SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
             byte[] passwordBytes = Encoding.UTF8.GetBytes(password);
@@ -297,7 +297,7 @@ namespace V5LiteHelper.RoomList
                 this.RoomListBookmarksManager.DeleteBookmarks();
             }
 
-            string passwordHash = GetPasswoardHash(password);
+            string passwordHash = GetPasswordHash(password);
             LoginResult loginResult = await this.LoginInternal(userId, passwordHash, withSavingUserCredentials, true);
             Logging.Instance.Log(VM5LoggingBase.Level.Debug, $"[Out] {nameof(RoomListFeature)}.{nameof(Login)}()");
             return loginResult;

@@ -774,7 +774,7 @@ namespace V5Lite.Models
                         // and the actual share call is posted to the dispatcher.
                         this.Status = SharingTask.Prepare;
                         this.RaiseOnWillStartSharingResponsed(this.Request.ShareType, WillSharingResponseType.Ack, this.Request.ShareTarget);
-                        this.Request.RequestShartSharingAsync();
+                        this.Request.RequestStartSharingAsync();
                     }
                 }
                 Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[Out] SharingFeature+OldMode#Execute");
@@ -908,7 +908,7 @@ namespace V5Lite.Models
                             () =>
                             {
                                 this.RaiseOnWillStartSharingResponsed(req.ShareType, WillSharingResponseType.Ack, req.ShareTarget);
-                                req.RequestShartSharingAsync();
+                                req.RequestStartSharingAsync();
                             },
                             () =>
                             {
@@ -1027,14 +1027,14 @@ namespace V5Lite.Models
                 this.SharingAPI.Unshare();
             }
 
-            public void RequestShartSharingAsync()
+            public void RequestStartSharingAsync()
             {
                 // BeginInvoke lets Execute return while still holding the mode lock, and the
                 // library share call then runs later on the UI thread.
-                this.dispatcher.BeginInvoke((Action)(() => this.RequestShartSharing()));
+                this.dispatcher.BeginInvoke((Action)(() => this.RequestStartSharing()));
             }
 
-            protected abstract void RequestShartSharing();
+            protected abstract void RequestStartSharing();
         }
 
         private class SharingDesktopRequest : SharingRequest
@@ -1047,13 +1047,13 @@ namespace V5Lite.Models
                 this.IsPointerEnabled = isPointerEnabled;
             }
 
-            protected override void RequestShartSharing()
+            protected override void RequestStartSharing()
             {
-                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[In] SharingFeature+SharingDesktopRequest#RequestShartSharing");
+                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[In] SharingFeature+SharingDesktopRequest#RequestStartSharing");
                 // ShareTarget must carry a V5Desktop; a target that has only a window would fail
                 // here when the dispatcher runs it.
                 this.SharingAPI.ShareSysDesktop(this.ShareTarget.V5Desktop.sysDesktopId, this.IsPointerEnabled);
-                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[Out] SharingFeature+SharingDesktopRequest#RequestShartSharing");
+                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[Out] SharingFeature+SharingDesktopRequest#RequestStartSharing");
             }
         }
 
@@ -1064,11 +1064,11 @@ namespace V5Lite.Models
             {
             }
 
-            protected override void RequestShartSharing()
+            protected override void RequestStartSharing()
             {
-                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[In] SharingFeature+SharingApplicationRequest#RequestShartSharing");
+                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[In] SharingFeature+SharingApplicationRequest#RequestStartSharing");
                 this.SharingAPI.ShareAppWindow(this.ShareTarget.V5Window.appWindowId);
-                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[Out] SharingFeature+SharingApplicationRequest#RequestShartSharing");
+                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[Out] SharingFeature+SharingApplicationRequest#RequestStartSharing");
             }
         }
 
@@ -1082,11 +1082,11 @@ namespace V5Lite.Models
                 this.onUnshare = onUnshare;
             }
             private Action onUnshare;
-            protected override void RequestShartSharing()
+            protected override void RequestStartSharing()
             {
-                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[In] SharingFeature+SharingExApplicationRequest#RequestShartSharing");
+                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[In] SharingFeature+SharingExApplicationRequest#RequestStartSharing");
                 this.SharingAPI.ShareImageData(this.Size.Width, this.Size.Height);
-                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[Out] SharingFeature+SharingExApplicationRequest#RequestShartSharing");
+                Logging.Instance.Log(VM5LoggingBase.Level.LogLevelDebug, "[Out] SharingFeature+SharingExApplicationRequest#RequestStartSharing");
             }
 
             public override void RequestStopSharing()

@@ -140,7 +140,7 @@ namespace V5LiteCommon
             Application.Current.DispatcherUnhandledException += ApplicationDispatcherUnhandledException;
             // This also catches exceptions on threads other than the dispatcher thread; a
             // dispatcher exception can reach both handlers.
-            AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledExcpeiont;
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
             PostAddress = postAddress;
 
             appVersion = appVersion_;
@@ -248,7 +248,7 @@ namespace V5LiteCommon
         /// </summary>
         /// <param name="sender">DispatcherUnhandledExceptionEventArgs</param>
         /// <param name="unhandledExceptionEventArgs">UnhandledExceptionEventArgs</param>
-        private static void CurrentDomainOnUnhandledExcpeiont(
+        private static void CurrentDomainOnUnhandledException(
             object sender, UnhandledExceptionEventArgs unhandledExceptionEventArgs)
         {
             // ExceptionObject is an object, so a thrown value that is not an Exception makes this

@@ -35,7 +35,7 @@ namespace V5Lite.Questionnaire.Answer
         private bool m_openedWhenEnterRoom;
 
         /** 開くアニメーション */
-        private OpenAnswerNumberAnimation m_ppenAnswerNumberAnimation;
+        private OpenAnswerNumberAnimation m_openAnswerNumberAnimation;
 
         /// <summary>
         /// 閉じるアニメーション
@@ -149,8 +149,8 @@ namespace V5Lite.Questionnaire.Answer
 
             // A new open animation is built on each call, using the delay and duration from the
             // constructor.
-            m_ppenAnswerNumberAnimation = new OpenAnswerNumberAnimation(this, m_beginAfterMsec, m_msec);
-            m_ppenAnswerNumberAnimation.Start(m_height);
+            m_openAnswerNumberAnimation = new OpenAnswerNumberAnimation(this, m_beginAfterMsec, m_msec);
+            m_openAnswerNumberAnimation.Start(m_height);
 
             if (m_updateAnswerNumberAnimation != null)
             {

@@ -53,7 +53,7 @@ namespace V5Lite.Whiteboard.Print
         /// Guards OnFinishPrint so only the first reported result is raised; read and written only
         /// on the dispatcher thread.
         /// </summary>
-        private bool isOnFnishPrintNotified = false;
+        private bool isOnFinishPrintNotified = false;
 
         /// <summary>
         /// One point of the printer DPI curve: printer resolutions up to RawDpi map onto
@@ -316,9 +316,9 @@ namespace V5Lite.Whiteboard.Print
 
             Application.Current.Dispatcher.Invoke(() =>
             {
-                if (!isOnFnishPrintNotified)
+                if (!isOnFinishPrintNotified)
                 {
-                    isOnFnishPrintNotified = true;
+                    isOnFinishPrintNotified = true;
                     if (this.OnFinishPrint != null)
                     {
                         OnFinishPrint(resultType, cancelByAppReason);
