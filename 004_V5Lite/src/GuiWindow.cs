@@ -325,7 +325,7 @@ namespace V5Lite
             DateTime beginDateTime = new DateTime(0) + (DateTime.Now - beginConferenceTime);
             // pastTime is added as seconds.
             beginDateTime = beginDateTime.AddSeconds(pastTime);
-            ConferenceTime = (string)beginDateTime.ToString("HH:mm:ss");
+            ConferenceTime = beginDateTime.ToString("HH:mm:ss");
         }
         public void onPastTimeStart(long time)
         {

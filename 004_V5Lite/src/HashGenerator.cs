@@ -47,7 +47,7 @@ namespace V5Lite
 
                 HashAlgorithm hash = new SHA1CryptoServiceProvider();
                 StringBuilder result = new StringBuilder();
-                for (int i = 0; i < (long)info.hashCount; i++)
+                for (int i = 0; i < info.hashCount; i++)
                 {
                     byte[] value = Encoding.UTF8.GetBytes(info.passwd + info.salt);
                     byte[] hashed = hash.ComputeHash(value);

@@ -168,7 +168,7 @@ namespace libvm5wbWrapper
             /// </summary>
             public override void OnCallback(float scale)
             {
-                PageEditorCli pageEditor = (PageEditorCli)m_PageEditor.Target;
+                PageEditorCli pageEditor = m_PageEditor.Target;
                 if (pageEditor != null) {
                     pageEditor.raise_OnChangeScale(scale);
                 }
@@ -207,7 +207,7 @@ namespace libvm5wbWrapper
 
             public override unsafe void OnCallback(WBFloatPoint* point)
             {
-                PageEditorCli pageEditor = (PageEditorCli)m_PageEditor.Target;
+                PageEditorCli pageEditor = m_PageEditor.Target;
                 if (pageEditor != null) {
                     // Reads two consecutive floats as x then y, so point must be non-null.
                     Point value0 = new Point(((float*)point)[0], ((float*)point)[1]);

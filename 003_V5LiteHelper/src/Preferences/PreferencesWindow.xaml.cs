@@ -204,7 +204,7 @@ namespace V5LiteHelper.Preferences
             // KeepAlive is off so the check does not leave a pooled connection that could be
             // reused after the proxy settings change.
             webRequest.KeepAlive = false;
-            webRequest.Proxy = requestProxyObj as IWebProxy;
+            webRequest.Proxy = requestProxyObj;
 
             //ユーザー名パスワードありの場合
             if (vm.NetworkPreferenceVM.UsePasswordAuthentication.Value == true)

@@ -118,10 +118,9 @@ namespace V5Lite.Models
                         RecordingRequestResult.Value = RecordingRequestResultType.START_CANCELED;
                         break;
                     case vrms5cli.V5ResultRecordStatus_tag.V5_RESULT_RECORD_STATUS_START_FAILED:
-                        // The reason arrives in a different type and is cast to the error-reason
-                        // enum. Any value not listed here, including one with no named member,
-                        // falls to START_FAIL_UNKNOWN.
-                        switch ((vrms5cli.V5ErrorReason_tag)x.reason)
+                        // Any reason not listed here, including one with no named member, falls
+                        // to START_FAIL_UNKNOWN.
+                        switch (x.reason)
                         {
                             case vrms5cli.V5ErrorReason_tag.V5_ERR_REASON_START_RECORD_TIMEOUT:
                                 RecordingRequestResult.Value = RecordingRequestResultType.START_FAIL_SRVER_TIMEOUT;

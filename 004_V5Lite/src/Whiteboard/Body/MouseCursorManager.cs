@@ -208,7 +208,7 @@ namespace V5Lite.Whiteboard.Body
         private System.Windows.Point GetAdjustScale()
         {
             //スケールを調整
-            WindowInteropHelper wih = new WindowInteropHelper(System.Windows.Application.Current.MainWindow as Window);
+            WindowInteropHelper wih = new WindowInteropHelper(System.Windows.Application.Current.MainWindow);
             Graphics gs = System.Drawing.Graphics.FromHwnd(wih.Handle);
             // The scale is relative to 96 DPI: 120 DPI gives 1.25 and 144 DPI gives 1.5.
             return new System.Windows.Point(gs.DpiX / 96.0, gs.DpiY / 96.0);

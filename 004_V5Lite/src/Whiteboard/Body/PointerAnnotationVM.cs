@@ -45,7 +45,7 @@ namespace V5Lite.Whiteboard.Body
 
             // Placed once at the initial point before subscribing, so the pointer shows up before
             // the first move event arrives.
-            this.OnMoved(((IAnnotationCli)this.pointerAnnotationCli).InitialPoint);
+            this.OnMoved(this.pointerAnnotationCli.InitialPoint);
 
             this.pointerAnnotationCli.OnMove += this.OnMoved;
 
