@@ -514,7 +514,7 @@ namespace V5Lite
             // occupant in AccessGrid. For example, 16 targets keep the normal video area even with
             // nothing shared, and 17 targets switch to the grid only while the other five
             // conditions also hold.
-            return (isInConference && isAvailable && renderingTargetCount >= 17 && !isPcWindowSharing && !isWhiteboardSharing && !hasOccupant);
+            return (isInConference && isAvailable && renderingTargetCount >= CustomConstants.MassVideoLayout.THRESHOLD_PARTICIPANT_COUNT && !isPcWindowSharing && !isWhiteboardSharing && !hasOccupant);
         }
 
         /// @brief コンテンツ共有エリアの向きを設定する。

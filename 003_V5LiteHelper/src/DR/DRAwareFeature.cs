@@ -315,7 +315,7 @@ namespace V5LiteHelper.DR
         private void UpdateResolvedLocalIncidents(Headline latestServiceStatusHeadline)
         {
             if (latestServiceStatusHeadline != null &&
-                     latestServiceStatusHeadline.State == 200)
+                     latestServiceStatusHeadline.State == Headline.StateOK)
             {
                 resolvedLocalIncident.Value = serviceStatusFeature.GetResolvedLocalIncident();
             }
@@ -406,8 +406,7 @@ namespace V5LiteHelper.DR
             await checkServiceStatusAsyncSemaphore.WaitAsync();
             try
             {
-                var ret = await CheckServiceStatusAsyncInternal();
-                return ret;
+                return await CheckServiceStatusAsyncInternal();
             }
             finally
             {
@@ -441,7 +440,7 @@ namespace V5LiteHelper.DR
             }
 
             // State 200 is the only value that triggers a return to the normal server.
-            return headline.State == 200;
+            return headline.State == Headline.StateOK;
         }
 
         private Headline UpdateServiceStatusHeadline(Headline headine)

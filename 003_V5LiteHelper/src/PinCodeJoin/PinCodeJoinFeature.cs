@@ -6,6 +6,7 @@ using V5Lite;
 using V5Lite.Preferences;
 using V5LiteCommon;
 using V5LiteCommon.Network;
+using V5LiteCommon.Portal.API;
 using V5LiteHelper.Portal.API;
 
 namespace V5LiteHelper.PinCodeJoin
@@ -241,7 +242,7 @@ namespace V5LiteHelper.PinCodeJoin
 
                 // Only status 1 means success; then error_info is read, and data is read only on
                 // success.
-                if (loginWithPinCodeResult.status != 1)
+                if (loginWithPinCodeResult.status != APIResult.Success)
                 {
                     //ログイン失敗
 

@@ -5,6 +5,7 @@ using System.Threading;
 using V5Lite.Preferences;
 using Reactive.Bindings;
 using V5LiteCommon.Network;
+using V5LiteCommon.Portal.API;
 
 namespace V5LiteHelper.PinCodeJoin
 {
@@ -207,7 +208,7 @@ namespace V5LiteHelper.PinCodeJoin
                 Portal.API.Meeting.StartResult ret = await this.CreateMeeting(this.ServerUrl, networkPreference).Start(this.sessionId, this.roomId, Portal.API.Meeting.NativeLoginType.WithPinCode);
                 // Only status 1 counts as success. Any other value means the token in ret.data is
                 // not used.
-                if (ret.status != 1)
+                if (ret.status != APIResult.Success)
                 {
                     return EnterRoomResult.GenericError;
                 }
@@ -855,7 +856,7 @@ namespace V5LiteHelper.PinCodeJoin
                 this.sessionId = null;
 
                 Portal.API.User.LoginWithPinCodeResult result = await webAPI.LoginWithPinCode(this.pinCode);
-                if (result.status != 1)
+                if (result.status != APIResult.Success)
                 {
                     // Any non-1 status from the PIN login is reported as InvalidPinCode. The
                     // update loop turns this into ConferenceFinished.
@@ -1045,7 +1046,7 @@ namespace V5LiteHelper.PinCodeJoin
                 // participants and reservations. Both must succeed before LastRoomInfo changes, so
                 // a failure leaves the previous snapshot in place.
                 var roomDetailData = await webAPI.GetRoomDetail(this.sessionId, this.roomId);
-                if (roomDetailData.status != 1)
+                if (roomDetailData.status != APIResult.Success)
                 {
                     Logging.Instance.Log(V5LiteCommon.VM5LoggingBase.Level.Debug, "PinCodeJoinFeature.ReloadRoomInfo() : GetRoomDetail() failed");
                     return UpdateRoomInfoResult.GenericError;
@@ -1059,7 +1060,7 @@ namespace V5LiteHelper.PinCodeJoin
                 }
 
                 var result = await webAPI.GetRoomStatus(this.sessionId, new string[] { this.roomId });
-                if (result.status != 1)
+                if (result.status != APIResult.Success)
                 {
                     Logging.Instance.Log(V5LiteCommon.VM5LoggingBase.Level.Debug, "PinCodeJoinFeature.ReloadRoomInfo() : GetRoomStatus() failed");
                     return UpdateRoomInfoResult.GenericError;

@@ -14,6 +14,7 @@ using V5Lite.Preferences;
 using V5LiteCommon;
 using V5LiteCommon.Amplitude;
 using V5LiteCommon.Network;
+using V5LiteCommon.Portal.API;
 using V5LiteHelper.DR;
 using V5LiteHelper.Portal.API;
 
@@ -771,9 +772,7 @@ namespace V5LiteHelper.RoomList
             // machine becomes 1970-01-01 09:00.
             var timespan = TimeSpan.FromSeconds(timestamp);
 
-            var dt2 = TimeZoneInfo.ConvertTimeFromUtc(baseUtcTime + timespan, TimeZoneInfo.Local);
-
-            return dt2; //Windowsの時間帯の設定
+            return TimeZoneInfo.ConvertTimeFromUtc(baseUtcTime + timespan, TimeZoneInfo.Local); //Windowsの時間帯の設定
         } // private DateTime ConvertReservationTimestamp(long timestamp)
 
         /// <summary>
@@ -928,11 +927,11 @@ namespace V5LiteHelper.RoomList
                 }
 
                 User.GetRoomListResult roomListResult = await session.UserWebAPI.GetRoomList(session.SessionId, timeout, cancellationToken);
-                if (roomListResult.status != 1)
+                if (roomListResult.status != APIResult.Success)
                 {
                     // An error message of ROOM_NOTFOUND with status 0 is reported as RoomNotFound.
                     // Every other status other than 1 becomes GenericError.
-                    if (roomListResult.status == 0 && roomListResult.error_msg == "ROOM_NOTFOUND")
+                    if (roomListResult.status == APIResult.Failure && roomListResult.error_msg == "ROOM_NOTFOUND")
                     {
                         Logging.Instance.Log(VM5LoggingBase.Level.Debug, "roomListSessionManager.GetRoomList() Room Not Found");
                         return new GetRoomListResult(RoomListLoadResult.RoomNotFound, null);
@@ -982,7 +981,7 @@ namespace V5LiteHelper.RoomList
                 }
 
                 User.GetRoomStatusResult roomStatus = await session.UserWebAPI.GetRoomStatus(session.SessionId, roomIdList.ToArray(), timeout, cancellationToken);
-                if (roomStatus.status != 1)
+                if (roomStatus.status != APIResult.Success)
                 {
                     Logging.Instance.Log(VM5LoggingBase.Level.Debug, "roomListSessionManager.GetRoomList() GetRoomStatus failed");
                     return new GetRoomListResult(RoomListLoadResult.GenericError, null);

@@ -250,7 +250,7 @@ namespace V5Lite.MassVideoLayout
                 var encoder = new JpegBitmapEncoder();
                 encoder.Frames.Add( BitmapFrame.Create( resizedImage ) );
                 // JPEG quality runs from 1 to 100. A low value keeps the upload small.
-                encoder.QualityLevel = 30;
+                encoder.QualityLevel = CustomConstants.MassVideoLayout.JPEG_QUALITY_LEVEL;
 
                 using( var ms = new MemoryStream() )
                 {

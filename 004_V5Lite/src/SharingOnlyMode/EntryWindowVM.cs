@@ -370,7 +370,7 @@ namespace V5Lite.SharingOnlyMode
 
             // This checks the argument, not ServiceStatusHeadline, so a State of 200 can open the
             // resolved popup even when the primary URL was rejected above.
-            if(headline != null && headline.State == 200)
+            if(headline != null && headline.State == Headline.StateOK)
             {
                 this.ResolvedIncident.Value = RXLibVM5.ServiceStatusFeature.GetResolvedLocalIncident();
                 if(this.ResolvedIncident.Value != null)

@@ -153,7 +153,7 @@ namespace V5LiteCommon.Models
         /// </summary>
         public IncidentInfo GetResolvedLocalIncident()
         {
-            var states = GetAllLocalIncidents().Where(incident => incident.State == 205).OrderBy(incident => incident.Id).ToList();
+            var states = GetAllLocalIncidents().Where(incident => incident.State == IncidentInfo.StateProblemResolved).OrderBy(incident => incident.Id).ToList();
             if (states.Count() > 0)
             {
                 return states[0];
@@ -234,7 +234,7 @@ namespace V5LiteCommon.Models
 
             // Deletable incident is not hidden currently.
             // (Hidden incident is not under management in anywhere.)
-            return incidentInfo.State == 205;
+            return incidentInfo.State == IncidentInfo.StateProblemResolved;
         }
 
         /// <summary>
