@@ -28,13 +28,13 @@ namespace V5Lite
         /// @{
         #region Variables
 
-        #region Layout personnel
+        #region Layout members
 
         V5Lite.Layout.Coordinator layoutCoordinator;
 
         #endregion
 
-        #region EVSATOR Meeting 5 Lite personnel
+        #region EVSATOR Meeting 5 Lite members
 
         // @brief EVSATOR Meeting 5 Liteのコア。
         V5Lite.Models.RXLibVM5 rxLibVM5;

@@ -276,7 +276,7 @@ namespace V5Lite.Whiteboard.Body
             return true;
         }
 
-        #region Movel Handling Methods
+        #region Model Handling Methods
 
         /// <summary>
         /// Documentのロード完了時

@@ -19,7 +19,7 @@ namespace V5Lite.Whiteboard.Body
 
         private SerialDisposable VMSubscription { get; } = new SerialDisposable();
 
-        #region Contractor
+        #region Constructor
 
         public WBNotificationGrid()
         {
