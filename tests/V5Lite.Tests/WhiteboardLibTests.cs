@@ -118,6 +118,18 @@ namespace V5Lite.Tests
         }
 
         [Fact]
+        public unsafe void ColdDocumentHandleRefersToTheObjectItIsGiven()
+        {
+            int item = 0;
+            using (var handle = new vrms5tools.ColdDocumentHandle(&item))
+            using (var empty = new vrms5tools.ColdDocumentHandle(null))
+            {
+                Assert.True(handle.op_Explicit());
+                Assert.False(empty.op_Explicit());
+            }
+        }
+
+        [Fact]
         public void StrokesStayOnThePageThroughClearAndUndo()
         {
             var editor = SharedBlankDocument();

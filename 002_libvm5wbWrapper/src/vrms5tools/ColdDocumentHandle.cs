@@ -16,13 +16,13 @@ namespace vrms5tools
         private unsafe boost.RefCountedDocumentBlock* sptr;
         public unsafe ColdDocumentHandle(void* nativeObject)
         {
-            // If Allocate returns null, sptr stays null. Both words start at zero, so op_Explicit
-            // reports false until the block is filled.
+            // If Allocate returns null, sptr stays null. The first word holds the object pointer,
+            // so op_Explicit reports false only for a null object; the counter word starts at zero.
             boost.RefCountedDocumentBlock* block = (boost.RefCountedDocumentBlock*)Module1.Allocate(8u);
             boost.RefCountedDocumentBlock* result;
             if (block != null)
             {
-                *(int*)block = 0;
+                *(int*)block = (int)nativeObject;
                 *(int*)((nint)block + 4) = 0;
                 result = block;
             }
