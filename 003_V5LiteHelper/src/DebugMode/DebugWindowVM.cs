@@ -45,13 +45,13 @@ namespace V5LiteHelper.DebugMode
 					// message display.
 					this.connectionCheckWindowVM = new ConnectionCheckWindowVM( connectionCheckFeature:null );
 					this.connectionCheckWindow.DataContext = this.connectionCheckWindowVM;
-					// Closing by hand resets the switch so a later true opens a fresh window, and
-					// drops the reference so the false handler does not close it twice.
+					// Closing by hand drops the reference first, so the false handler does not close
+					// it twice, and then resets the switch so a later true opens a fresh window.
 					this.connectionCheckWindow.Closed += ( object e, System.EventArgs s ) =>
 					{
+						this.connectionCheckWindow = null;
 						this.ShowConnectionCheckWindow.Value = false;
 						this.connectionCheckWindowVM.Dispose();
-						this.connectionCheckWindow = null;
 					};
 				}
 				this.connectionCheckWindow.Show();
@@ -59,8 +59,8 @@ namespace V5LiteHelper.DebugMode
 				Logging.Instance.Log( VM5LoggingBase.Level.DEBUG, "DebugWindowVM ShowConnectionCheckWindow {0}", x );
 
 			});
-			// The false handler runs again from inside Closed; by then the reference is still set,
-			// so Close is called on a window that is already closing.
+			// The false handler also runs from inside Closed; the reference is already cleared
+			// there, so only a window still open is closed.
 			this.ShowConnectionCheckWindow.Where(x => x == false ).Subscribe( x =>
 			{
 				if( this.connectionCheckWindow != null )
