@@ -108,12 +108,6 @@ namespace V5Lite
             // setting is on.
             IsShowDisplayName = Observable.CombineLatest(IsAutoHideDisplayName, rxLibVM5.SettingsFeature.IsShowParticipantName, (a, b) => a && b).ToReactiveProperty().AddTo(Disposable);
 
-            Renderer.DisposeEvent += DisposeEvent;
-            Renderer.MoveEvent += MoveEvent;
-            Renderer.RenderEvent += RenderEvent;
-            // The initial render is queued at Background priority, so it runs after the layout
-            // block above.
-            RenderEvent();//レンダラが生成された時点で、1回レンダリングしておく
             // The layout work is queued to the UI dispatcher. A later DisposeEvent queues at the
             // same priority, so it runs after this block and finds participantViewGrid already
             // created.
@@ -139,6 +133,13 @@ namespace V5Lite
                     DisposeEvent();
                 }
             }));
+
+            Renderer.DisposeEvent += DisposeEvent;
+            Renderer.MoveEvent += MoveEvent;
+            Renderer.RenderEvent += RenderEvent;
+            // The initial render is queued at Background priority, so it runs after the layout
+            // block above.
+            RenderEvent();//レンダラが生成された時点で、1回レンダリングしておく
 
             //リモートポインティングオーバーレイの参照位置が仮想位置になったときViewの移動でおかしなことがあったため
             IsOverlayCursorVisible = rxLibVM5.ReceiveOverlayCursorFeature.IsVisible.CombineLatest(ActualVideoImageSize, (a, b) => a && b.Width > 0 && b.Height > 0).ToReadOnlyReactiveProperty().AddTo(Disposable);

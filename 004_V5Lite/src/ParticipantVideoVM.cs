@@ -119,12 +119,6 @@ namespace V5Lite
                                      this.videoRect.X,
                                      this.videoRect.Y);
 
-            // Each handler posts its UI work through the dispatcher rather than touching WPF
-            // objects directly.
-            this.Renderer.DisposeEvent += this.DisposeEvent;
-            this.Renderer.MoveEvent += this.MoveEvent;
-            this.Renderer.RenderEvent += this.RenderEvent;
-            
             // The commands, IsCamMuteMaskVisible, IsCamMuteMaskIconVisible, the context-menu flags
             // and participantViewGrid stay null until this posted block runs. Anything that uses
             // them must run after it on the dispatcher.
@@ -193,6 +187,13 @@ namespace V5Lite
                    mainwindow.videoArea.Children.Add(this.participantViewGrid);
                    this.UpdatePinningImageVisibility();
                }));
+
+            // Each handler posts its UI work through the dispatcher rather than touching WPF
+            // objects directly. They are attached after the block above is posted, so their work
+            // is queued behind it.
+            this.Renderer.DisposeEvent += this.DisposeEvent;
+            this.Renderer.MoveEvent += this.MoveEvent;
+            this.Renderer.RenderEvent += this.RenderEvent;
 
             this.IsParticipantViewUniform
                 .ObserveOnUIDispatcher()
