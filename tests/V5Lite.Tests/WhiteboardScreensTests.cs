@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows;
 using libvm5wbWrapper;
@@ -124,6 +125,23 @@ namespace V5Lite.Tests
             // 1000 wide at rate 2: the clip moves 0..500 and shows 500, so the thumb is half the track.
             Assert.Equal(500, bar.Maximum.Value);
             Assert.Equal(500, bar.ViewportSize.Value);
+        }
+
+        [Fact]
+        public void StoppingTheShareInEditModeLeavesTheToolInViewModeForTheNextDocument()
+        {
+            var editor = WhiteboardLibTests.SharedDocument("%PDF /Type /Page");
+            var model = ModelOf(editor);
+            // as OnStartShareDocument and the construction leave them
+            typeof(WhiteboardModel).GetField("documentEditorCli", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(model, editor);
+            typeof(WhiteboardModel).GetProperty("IStartWBSharing").SetValue(model, new ReactiveProperty<bool>(true));
+            typeof(WhiteboardModel).GetField("rxLibVM5", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(model, ScreensVideoTests.Uninitialized<V5Lite.Models.RXLibVM5>(
+                "SettingsFeature", ScreensVideoTests.Uninitialized<V5Lite.Models.SettingsFeature>("VideoModeIsFullFlat", new ReactiveProperty<bool>(true))));
+            model.ChangeToEditMode();
+
+            model.OnStopShareDocument(editor.DocumentID);
+
+            Assert.True(model.ToolSetting.InViewMode.Value);
         }
 
         [Fact]

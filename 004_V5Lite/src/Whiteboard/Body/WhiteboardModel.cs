@@ -237,11 +237,13 @@ namespace V5Lite.Whiteboard.Body
 
             this.documentEditorCli = null;
 
+            // The tool goes back to view mode while the document is still published, since
+            // ChangeToViewMode does nothing without one.
+            this.ChangeToViewMode();
             this.IStartWBSharing.Value = false;
             this.DocumentEditorCli.Value = null;
             this.PageNum.Value = 0;
             this.CurrentPageEditorCli.Value = null;
-            this.ChangeToViewMode();
 
             rxLibVM5.SettingsFeature.VideoModeIsFullFlat.Value = false;
             Logging.Instance.Log(VM5LoggingBase.Level.Here, "[Out] WhiteboardModel.OnStopShareDocument()");
