@@ -1,8 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using V5Lite;
 using V5Lite.Preferences;
 using V5Lite.Util;
+using V5LiteCommon.Network;
 using Xunit;
 
 namespace V5Lite.Tests
@@ -33,6 +39,66 @@ namespace V5Lite.Tests
             Assert.Equal(vrms5cli.V5LogLevel.V5_LOG_LEVEL_WARNING, settings.GetLibVM5LogLevel());
             settings.LIB_CONF_LOG_LEVEL_FOR_EVSATOR = "FATAL";
             Assert.Equal(vrms5cli.V5LogLevel.V5_LOG_LEVEL_OFF, settings.GetLibVM5LogLevel());
+        }
+
+        [Fact]
+        public void LogSettingFileWithALineWithoutEqualsStillLoadsItsSettings()
+        {
+            var path = CustomConstants.GetConfigFilePath();
+            var before = File.Exists(path) ? File.ReadAllText(path) : null;
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            try
+            {
+                File.WriteAllText(path, "[log]\r\nLOG_LEVEL=DEBUG\r\n");
+
+                Assert.Equal("DEBUG", new LogSettingManager().LOG_LEVEL);
+            }
+            finally
+            {
+                if (before == null) { File.Delete(path); } else { File.WriteAllText(path, before); }
+            }
+        }
+
+        [Fact]
+        public void PortalRequestGetsThroughAfterAMistypedProxyPortIsPutBack()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var server = new HttpListener();
+            server.Prefixes.Add($"http://127.0.0.1:{port}/");
+            server.Start();
+            var before = new NetworkPreference(new PersistenceManager());
+            before.Load();
+            Action<bool, string> saveProxy = (useProxy, proxyPort) => new NetworkPreference(new PersistenceManager())
+            {
+                UseProxySetting = useProxy, ServerName = "proxy.test", PortNumber = proxyPort, UserName = "", Password = "",
+            }.Save();
+            try
+            {
+                saveProxy(false, "8080");
+                var api = new WebAPIBase2($"http://127.0.0.1:{port}/", new NetworkPreference(new PersistenceManager()), V5LiteHelper.Logging.Instance);
+                var uri = new Uri($"http://127.0.0.1:{port}/api");
+
+                saveProxy(true, "80a");
+                Assert.ThrowsAny<Exception>(() => api.Call(uri, new Dictionary<string, string>()).Wait(TimeSpan.FromSeconds(10)));
+                saveProxy(false, "80a");
+                var answer = api.Call(uri, new Dictionary<string, string>());
+                var context = server.GetContextAsync();
+                Assert.True(context.Wait(TimeSpan.FromSeconds(10)));
+                var body = System.Text.Encoding.UTF8.GetBytes("{\"result\":\"ok\"}");
+                context.Result.Response.OutputStream.Write(body, 0, body.Length);
+                context.Result.Response.Close();
+
+                Assert.True(answer.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Equal("ok", (string)answer.Result["result"]);
+            }
+            finally
+            {
+                before.Save();
+                server.Close();
+            }
         }
 
         [Fact]

@@ -88,9 +88,11 @@ namespace V5LiteCommon.Network
             {
                 this.Logger.Log(VM5LoggingBase.Level.INFO, "WebAPIBase2#RebuildHttpClientIfNecessary Proxy settings changed");
                 // Disposing here is only sound because the semaphore keeps every other request off
-                // this client.
-                this.HttpClient.Dispose();
+                // this client. The old client is kept until the new one is built, so a proxy that
+                // cannot be built leaves the working client in place.
+                var oldHttpClient = this.HttpClient;
                 this.HttpClient = BuildHttpClient(destinationURI, this.networkPreference);
+                oldHttpClient.Dispose();
                 this.HttpClient.Timeout = TimeSpan.FromMilliseconds(this.MaxTimeout);
             }
         }
@@ -103,10 +105,10 @@ namespace V5LiteCommon.Network
                 await this.HttpClientSemaphore.WaitAsync();
                 // WaitAsync sits outside the inner try, so Release in its finally runs only after
                 // the slot was acquired and the count stays balanced.
-                RebuildHttpClientIfNecessary(apiURI.AbsoluteUri);  // 必要なら HttpClient を再生成する。
                 String responseContent;
                 try
                 {
+                    RebuildHttpClientIfNecessary(apiURI.AbsoluteUri);  // 必要なら HttpClient を再生成する。
                     IEnumerable<KeyValuePair<string, string>> concatedAPIParameters;
                     if (apiParametersWithoutLogging != null)
                     {
