@@ -405,14 +405,13 @@ namespace V5Lite
                         // is skipped.
                         input = input.Trim();
 
-                        // Lines starting with "//" are comments. A blank line splits into one
-                        // empty element, and the check below stops at that element before reading
-                        // a second one.
+                        // Lines starting with "//" are comments. A blank line or a line without
+                        // '=' splits into one element and is skipped.
                         if (!input.StartsWith("//"))
                         {
                             // Split cuts at every '=', so "A=b=c" stores "b" for A.
                             string[] tempDef = input.Split('=');
-                            if (tempDef[0] != String.Empty && tempDef[1] != String.Empty)
+                            if (tempDef.Length > 1 && tempDef[0] != String.Empty && tempDef[1] != String.Empty)
                             {
                                 // A key repeated in the file makes Add throw, and the exception
                                 // leaves the LogSettingManager constructor.
