@@ -181,7 +181,7 @@ namespace V5Lite
                            this.ContextMenuPinCommand,
                            this.IsParticipantOccupant,
                            this.ContextMenuOccupyCommand
-                       );
+                       ).AddTo(this.Disposable);
                    // DisposeEvent removes this grid again. The pin marker is computed only after
                    // the grid exists.
                    mainwindow.videoArea.Children.Add(this.participantViewGrid);

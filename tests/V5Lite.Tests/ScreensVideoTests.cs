@@ -162,7 +162,7 @@ namespace V5Lite.Tests
         /// An object whose ctor needs the WPF application or UI dispatcher, carrying only the given
         /// properties (name, value pairs).
         /// </summary>
-        private static T Uninitialized<T>(params object[] propertyValues)
+        internal static T Uninitialized<T>(params object[] propertyValues)
         {
             var obj = (T)FormatterServices.GetUninitializedObject(typeof(T));
             GC.SuppressFinalize(obj);
@@ -219,6 +219,32 @@ namespace V5Lite.Tests
             var targets = new RenderingTargets(rx);
 
             Assert.Equal(1, targets.Count.Value);
+        }
+
+        [Fact]
+        public void ParticipantContextMenuStopsFollowingTheParticipantOnceDisposed()
+        {
+            var participants = new ParticipantFeature(new EngineOnly(null) { ConferenceFeature = Uninitialized<ConferenceFeature>(
+                "JoinedConference", new Subject<V5ConferenceInfoCli>(), "ParticipantListUpdated", new Subject<V5ParticipantCli[]>(),
+                "ReconnectConference", new Subject<V5ConferenceInfoCli>(), "ParticipantStatusUpdated", new Subject<V5ParticipantCli>()) });
+            var bob = new ParticipantItem(null, "p2", "Bob", default(VM5UserRole_tag), false, false, true, true);
+            participants.Participants.Add(bob);
+            var on = new ReactiveProperty<bool>(true);
+            var rx = Uninitialized<RXLibVM5>(
+                "ParticipantFeature", participants,
+                "PermissionFeature", Uninitialized<PermissionFeature>(
+                    "IsRemoteCamMuteSendAvailabled", on, "IsRemoteCamMuteSystemAvailabled", on, "IsRemoteCamMuteUserAvailabled", on,
+                    "IsRemoteMicMuteSendAvailabled", on, "IsRemoteMicMuteSystemAvailabled", on, "IsRemoteMicMuteUserAvailabled", on,
+                    "IsKickoutPerticipantsEnabled", on));
+            var menu = new V5Lite.Controls.ContextMenus.ParticipantViewContextMenuVM(rx, new ReactiveProperty<string>("Bob"),
+                new ReactiveProperty<bool>(), new ReactiveProperty<bool>(), new ReactiveCommand(), new ReactiveProperty<bool>(), new ReactiveCommand());
+
+            bob.IsCamMute.Value = true;
+            Assert.False(menu.IsOccupyEnable.Value);
+            menu.Dispose();
+            bob.IsCamMute.Value = false;
+
+            Assert.False(menu.IsOccupyEnable.Value);
         }
 
         [Fact]

@@ -226,7 +226,7 @@ namespace V5Lite.MassVideoLayout
                 IsParticipantPinned,
                 ContextMenuPinCommand,
                 IsParticipantOccupant,
-                ContextMenuOccupyCommand);
+                ContextMenuOccupyCommand).AddTo(Disposable);
             var cm = new ParticipantViewContextMenu();
             cm.DataContext = contextMenuVM;
             cm.Opened += ContextMenu_Opened;

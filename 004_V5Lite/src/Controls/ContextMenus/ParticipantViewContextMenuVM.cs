@@ -1,4 +1,5 @@
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -131,15 +132,17 @@ namespace V5Lite.Controls.ContextMenus
             // Pin/Unpinのコンテキストメニューと文字列
             this.PinText = rxIsParticipantPinned
                 .Select(x => GetPinText(x))
-                .ToReadOnlyReactiveProperty();
+                .ToReadOnlyReactiveProperty()
+                .AddTo(this.Disposable);
             // Pin/Unpinのコマンド登録
             this.PinCommand = rxPinCommand;
             // Occupy/Unoccupy有効化
-            this.IsOccupyEnable = rxLibVM5.ParticipantFeature.GetIsCamMute(this.DisplayName.Value).Select(x => !x).ToReadOnlyReactiveProperty();
+            this.IsOccupyEnable = rxLibVM5.ParticipantFeature.GetIsCamMute(this.DisplayName.Value).Select(x => !x).ToReadOnlyReactiveProperty().AddTo(this.Disposable);
             // Occupy/Unoccupyのコンテキストメニューと文字列
             this.OccupyText = rxIsParticipantOccupant
                 .Select(x => GetOccupyText(x))
-                .ToReadOnlyReactiveProperty();
+                .ToReadOnlyReactiveProperty()
+                .AddTo(this.Disposable);
             // Occupy/Unoccupyのコマンド登録
             this.OccupyCommand = rxOccupyCommand;
             // 遠隔OFF cam
@@ -155,7 +158,8 @@ namespace V5Lite.Controls.ContextMenus
                 rxLibVM5.ParticipantFeature.GetIsCamMute(this.DisplayName.Value),
                 (send, recv, system, user, ismute) => send & recv & system & user & !ismute
                 )
-                .ToReadOnlyReactiveProperty();
+                .ToReadOnlyReactiveProperty()
+                .AddTo(this.Disposable);
             // 遠隔OFF mic
             var micMuteObserver = rxLibVM5.ParticipantFeature.GetCanMicMute(this.DisplayName.Value);
             // Same rule for the microphone: all four permission streams must be true and the
@@ -168,24 +172,27 @@ namespace V5Lite.Controls.ContextMenus
                 rxLibVM5.ParticipantFeature.GetIsMicMute(this.DisplayName.Value),
                 (send, recv, system, user, ismute) => send & recv & system & user & !ismute
                 )
-                .ToReadOnlyReactiveProperty();
+                .ToReadOnlyReactiveProperty()
+                .AddTo(this.Disposable);
             // Depends only on the kick-out permission, not on the participant's state.
             this.IsForceExitEnabled = rxLibVM5.PermissionFeature.IsKickoutPerticipantsEnabled
-                .ToReadOnlyReactiveProperty();
+                .ToReadOnlyReactiveProperty()
+                .AddTo(this.Disposable);
             // The label follows only the per-participant stream: false shows the "cannot mute"
             // text, true shows the request text. This holds even while the item is disabled for
             // other reasons.
             this.CamMuteMenuText = camMuteObserver.Select(x =>
                     !x ? Resources.LABEL_CANNOT_CAM_MUTE : Resources.LABEL_REQUEST_CAM_MUTE
-                ).ToReadOnlyReactiveProperty();
+                ).ToReadOnlyReactiveProperty().AddTo(this.Disposable);
             // Same label rule for the microphone.
             this.MicMuteMenuText = micMuteObserver.Select(x =>
                     !x ? Resources.LABEL_CANNOT_MIC_MUTE : Resources.LABEL_REQUEST_MIC_MUTE
-                ).ToReadOnlyReactiveProperty();
+                ).ToReadOnlyReactiveProperty().AddTo(this.Disposable);
 
             // Occupy/UnoccupyメニューのCommandの登録
             this.OccupyCommand
-                .Subscribe(_ => rxLibVM5.AmplitudeManager.SetEventType("Setting - Zoom In User [Extra]"));
+                .Subscribe(_ => rxLibVM5.AmplitudeManager.SetEventType("Setting - Zoom In User [Extra]"))
+                .AddTo(this.Disposable);
 
             // Remote camera mute(off)のCommandの登録
             this.RequestCamMuteCommand
@@ -197,7 +204,7 @@ namespace V5Lite.Controls.ContextMenus
                     // request does nothing. The command parameter is ignored; the display name is
                     // sent instead.
                     rxLibVM5.ParticipantFeature.RequestCamMuteCommand.Execute(this.DisplayName.Value);
-                });
+                }).AddTo(this.Disposable);
 
             // Remote microphone mute(off)のCommandの登録
             this.RequestMicMuteCommand
@@ -208,7 +215,7 @@ namespace V5Lite.Controls.ContextMenus
                     // Event first, then the request, keyed by the display name; the command
                     // parameter is ignored.
                     rxLibVM5.ParticipantFeature.RequestMicMuteCommand.Execute(this.DisplayName.Value);
-                });
+                }).AddTo(this.Disposable);
 
             // Kickout のCommandの登録
             this.ForceExitContextMenuCommand
@@ -218,7 +225,7 @@ namespace V5Lite.Controls.ContextMenus
                     // is not removed at this point.
                     rxLibVM5.AmplitudeManager.SetEventType("Setting - Forced Exit [Extra]");
                     rxLibVM5.ParticipantFeature.ShowForceExitConfirmPopupCommand.Execute(this.DisplayName.Value);
-                });
+                }).AddTo(this.Disposable);
         }
 
         #endregion
