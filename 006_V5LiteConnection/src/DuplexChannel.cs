@@ -435,7 +435,7 @@ namespace V5LiteConnection
                     Message message = channel.EndReceive(ar);
 
                     // A null message means the remote side closed its session, so this side closes
-                    // too and the receive loop ends.
+                    // too, the receive loop ends and the owner hears of it as a receive error.
                     if (message == null)
                     {
                         Logger.Warning("  Message is null.");
@@ -446,6 +446,7 @@ namespace V5LiteConnection
                         {
                             channel.Close();
                         }
+                        RaiseReceiveErrorEvent(new CommunicationException("The remote side closed the session."));
                         return;
                     }
 

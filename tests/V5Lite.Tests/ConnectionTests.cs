@@ -82,6 +82,51 @@ namespace V5Lite.Tests
             }
         }
 
+        /// <summary>An open pipe channel whose remote side has ended the session: its receive ends with no message.</summary>
+        private class ClosedByRemoteChannel : RealProxy
+        {
+            public CommunicationState State = CommunicationState.Created;
+
+            public ClosedByRemoteChannel() : base(typeof(IDuplexSessionChannel)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object result = null;
+                if (call.MethodName == "get_State")
+                {
+                    result = State;
+                }
+                else if (call.MethodName == "BeginReceive")
+                {
+                    var completion = new TaskCompletionSource<object>(call.Args[1]);
+                    completion.SetResult(null);
+                    ((AsyncCallback)call.Args[0])(completion.Task);
+                    result = completion.Task;
+                }
+                else if (call.MethodName == "Close")
+                {
+                    State = CommunicationState.Closed;
+                }
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void SessionEndedByTheRemoteSideIsClosedHereAndReported()
+        {
+            var remote = new ClosedByRemoteChannel();
+            var channel = new DuplexChannel((IDuplexSessionChannel)remote.GetTransparentProxy(), new NullLogger());
+            Exception error = null;
+            channel.OnReceiveError += e => error = e;
+            remote.State = CommunicationState.Opened;
+
+            channel.BeginReceive();
+
+            Assert.Equal(CommunicationState.Closed, remote.State);
+            Assert.IsType<CommunicationException>(error);
+        }
+
         [Fact]
         public void SendThatFailsAsItCompletesIsReportedAsAnErrorAndNotAsSent()
         {
