@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using V5Lite;
 using V5Lite.Preferences;
 using V5Lite.Util;
-using V5LiteCommon.Network;
 using Xunit;
 
 namespace V5Lite.Tests
@@ -62,13 +59,7 @@ namespace V5Lite.Tests
         [Fact]
         public void PortalRequestGetsThroughAfterAMistypedProxyPortIsPutBack()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var server = new HttpListener();
-            server.Prefixes.Add($"http://127.0.0.1:{port}/");
-            server.Start();
+            var portal = ScreensSharingTests.StartPortal("{}", "{\"status\":1}", new List<string>());
             var before = new NetworkPreference(new PersistenceManager());
             before.Load();
             Action<bool, string> saveProxy = (useProxy, proxyPort) => new NetworkPreference(new PersistenceManager())
@@ -78,26 +69,20 @@ namespace V5Lite.Tests
             try
             {
                 saveProxy(false, "8080");
-                var api = new WebAPIBase2($"http://127.0.0.1:{port}/", new NetworkPreference(new PersistenceManager()), V5LiteHelper.Logging.Instance);
-                var uri = new Uri($"http://127.0.0.1:{port}/api");
+                var user = new V5LiteHelper.Portal.API.User(portal.Prefixes.Single(), new NetworkPreference(new PersistenceManager()));
 
                 saveProxy(true, "80a");
-                Assert.ThrowsAny<Exception>(() => api.Call(uri, new Dictionary<string, string>()).Wait(TimeSpan.FromSeconds(10)));
+                Assert.ThrowsAny<Exception>(() => user.LoginWithPinCode("1234").Wait(TimeSpan.FromSeconds(10)));
                 saveProxy(false, "80a");
-                var answer = api.Call(uri, new Dictionary<string, string>());
-                var context = server.GetContextAsync();
-                Assert.True(context.Wait(TimeSpan.FromSeconds(10)));
-                var body = System.Text.Encoding.UTF8.GetBytes("{\"result\":\"ok\"}");
-                context.Result.Response.OutputStream.Write(body, 0, body.Length);
-                context.Result.Response.Close();
+                var login = user.LoginWithPinCode("1234");
 
-                Assert.True(answer.Wait(TimeSpan.FromSeconds(10)));
-                Assert.Equal("ok", (string)answer.Result["result"]);
+                Assert.True(login.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Equal(1, login.Result.status);
             }
             finally
             {
                 before.Save();
-                server.Close();
+                portal.Close();
             }
         }
 

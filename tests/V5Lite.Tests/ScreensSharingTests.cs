@@ -24,7 +24,7 @@ namespace V5Lite.Tests
     public class ScreensSharingTests
     {
         /// <summary>A portal on 127.0.0.1 answering pin_login and meeting start with the given JSON.</summary>
-        private static HttpListener StartPortal(string pinLoginJson, string startJson, List<string> requests)
+        internal static HttpListener StartPortal(string pinLoginJson, string startJson, List<string> requests)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
